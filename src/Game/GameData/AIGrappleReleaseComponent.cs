@@ -1,0 +1,43 @@
+using Onyx;
+using Newtonsoft.Json;
+
+namespace Game.GameData
+{
+    /// <summary>
+    /// Has no fields; Parse only advances the reader past the object.
+    /// </summary>
+    public class AIGrappleReleaseComponent : GameDataComponent
+    {
+        public AIGrappleReleaseComponent()
+        {
+        }
+        #region Empty
+        static AIGrappleReleaseComponent s_empty = null;
+        public static AIGrappleReleaseComponent Empty {
+            get {
+                // Built lazily on first access and shared after that by every caller.
+                if (s_empty == null)
+                {
+                    s_empty = new AIGrappleReleaseComponent();
+                    s_empty.InitEmptyComponent();
+                }
+                return s_empty;
+            }
+        }
+        #endregion
+        public override void Parse(JsonTextReader jsonReader)
+        {
+            while (jsonReader.Read())
+            {
+                if (jsonReader.TokenType == JsonToken.PropertyName)
+                {
+                }
+                else if (jsonReader.TokenType == JsonToken.EndObject)
+                {
+                    // Property values are never read; the loop stops at the first EndObject token.
+                    break;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,31 @@
+using System;
+using UnityEngine;
+
+namespace Game
+{
+    ///////////////////////////////////////////////////////////////////////////////////////////////
+	[Serializable]
+	public class ItemsDatabaseString : DatabaseString
+	{
+	    ///////////////////////////////////////////////////////////////////////////////////////////
+		public ItemsDatabaseString() : base(StringTableType.Items) {}
+	    ///////////////////////////////////////////////////////////////////////////////////////////
+		public ItemsDatabaseString(int id) : base(StringTableType.Items, id) {}
+
+	    ///////////////////////////////////////////////////////////////////////////////////////////
+	    public override bool IsStringTableMutable
+	    {
+	        // Item strings report themselves as not mutable.
+	        get { return false; }
+	    }
+
+	    ///////////////////////////////////////////////////////////////////////////////////////////
+		public override StringTableType GetStringTable()
+		{
+			// Both constructors and this override fix the table to Items, so this type always
+			// reads from the items table.
+			return StringTableType.Items;
+		}
+	}
+
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+using Game;
+
+using MsgPack.Serialization;
+using Newtonsoft.Json;
+using Polenter.Serialization;
+
+using OEIFormats.FlowCharts;
+
+using Onyx.Fsm;
+
+namespace Game
+{
+    /// <summary>
+    /// Holds Portrait entries in one asset, in Inspector order.
+    /// </summary>
+    public class PortraitList : ScriptableObject
+    {
+        public Portrait[] portraits;
+    }
+}

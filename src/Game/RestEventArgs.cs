@@ -1,0 +1,17 @@
+using UnityEngine;
+using Game.GameData;
+using Game.GameData.TriggerCondition;
+using Onyx;
+
+namespace Game
+{
+	/// <summary>
+	/// Read-only value handed to rest handlers; it is set only through the constructor.
+	/// </summary>
+	public struct RestEventArgs
+	{
+		public readonly bool IsFullRestore;
+		
+		public RestEventArgs(bool isFullRestore) { IsFullRestore = isFullRestore; }
+	}
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace Game
+{
+    [AttributeUsage(AttributeTargets.Class)]
+    public class ScriptDisplayStringAttribute : Attribute
+    {
+        public ScriptDisplayStringAttribute(string functionName)
+        {
+            FunctionName = functionName;
+        }
+
+        public string FunctionName { get; private set; }
+    }
+}

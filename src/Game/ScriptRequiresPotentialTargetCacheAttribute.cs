@@ -1,0 +1,9 @@
+using System;
+
+namespace Game
+{
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = true)]
+    public sealed class ScriptRequiresPotentialTargetCacheAttribute : Attribute
+    {
+    }
+}

@@ -1,0 +1,178 @@
+using System;
+using System.IO;
+using Game.GameData;
+using Onyx;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Game.UI
+{
+	/// <summary>
+	/// Shows a class resource icon on the action bar and keeps its count in step with the selected
+	/// character, or that character's master.
+	/// </summary>
+	public class UIAbilityBarLeaderIcon : UIParentSelectorListener<CharacterStats>
+	{
+		public enum Mode
+		{
+			None,
+			ClassPool,
+			Accrued,
+			Spellcasts
+		}
+
+		public UISprite Background;
+
+		public UISprite BackgroundGlow;
+
+		public TextMeshPro Label;
+
+		private UIActionBarTooltipTrigger m_textTooltipTrigger;
+
+		private UITooltipContentTrigger m_abilityTooltipTrigger;
+
+		/// <summary>
+		/// Starts at -1 so the first refresh differs from any count of zero or more and writes the
+		/// label.
+		/// </summary>
+		private OnyxInt m_lastQuantity = (OnyxInt)(-1);
+
+		public CharacterClass CharacterClass;
+
+		[Tooltip("If set, uses the class's accrued resource instead of the class pool.")]
+		public Mode ResourceMode;
+
+		public int SpellLevel;
+
+		protected override void OnyxAwake()
+		{
+			base.OnyxAwake();
+			// Background must already carry the text tooltip trigger; the content trigger is added
+			// when absent.
+			m_textTooltipTrigger = ((Component)Background).GetComponent<UIActionBarTooltipTrigger>();
+			m_abilityTooltipTrigger = ResourceManager.GetOrAddComponent<UITooltipContentTrigger>(((Component)Background).gameObject);
+		}
+
+		protected override void OnyxUpdate()
+		{
+			base.OnyxUpdate();
+			UpdateQuantityLabel();
+		}
+
+		protected override void NotifySelectionChanged(CharacterStats selection)
+		{
+			base.NotifySelectionChanged(selection);
+			UpdateQuantityLabel();
+		}
+
+		public void Set(string sprite, string tooltip)
+		{
+			// None makes the quantity refresh return early, so the cleared label stays empty.
+			ResourceMode = Mode.None;
+			Background.spriteName = sprite;
+			BackgroundGlow.spriteName = string.Empty;
+			Label.text = string.Empty;
+			m_textTooltipTrigger.SetText(tooltip);
+		}
+
+		public void Set(CharacterClass characterClass, int spellLevel, Mode mode)
+		{
+			CharacterClassGameData characterClassGameDataObject = CustomGameDataLookup.GetCharacterClassGameDataObject(characterClass);
+			SpellLevel = spellLevel;
+			ResourceMode = mode;
+			CharacterClass = characterClass;
+			string text;
+			if (ResourceMode == Mode.Accrued)
+			{
+				text = Path.GetFileNameWithoutExtension(characterClassGameDataObject.AccruedResourceIcon);
+				// The accrued tint keeps the class name's case and adds a suffix; the other modes
+				// use the lowercased name.
+				BackgroundGlow.spriteName = "leaderTint_" + characterClass.ToString() + "Resource";
+			}
+			else
+			{
+				text = Path.GetFileNameWithoutExtension(characterClassGameDataObject.PowerPoolIcon);
+				BackgroundGlow.spriteName = "leaderTint_" + characterClass.ToString().ToLower();
+			}
+			Background.spriteName = text;
+			switch (mode)
+			{
+			case Mode.Accrued:
+				((Behaviour)m_abilityTooltipTrigger).enabled = false;
+				((Behaviour)m_textTooltipTrigger).enabled = true;
+				m_textTooltipTrigger.SetText(characterClassGameDataObject.CharacterClassComponent.AccruedResourceNameStringTable, characterClassGameDataObject.AccruedResourceName);
+				((Graphic)Label).color = ColorUtilities.Color(characterClassGameDataObject.LightColor);
+				break;
+			case Mode.ClassPool:
+				((Behaviour)m_abilityTooltipTrigger).enabled = true;
+				((Behaviour)m_textTooltipTrigger).enabled = false;
+				m_abilityTooltipTrigger.SetTooltipContent(new ClassPool(characterClassGameDataObject, ParentSelector.SelectedObject));
+				((Graphic)Label).color = ColorUtilities.Color(characterClassGameDataObject.LightColor);
+				break;
+			case Mode.Spellcasts:
+				((Behaviour)m_abilityTooltipTrigger).enabled = true;
+				((Behaviour)m_textTooltipTrigger).enabled = false;
+				m_abilityTooltipTrigger.SetTooltipContent(new SpellcastsTooltip(characterClassGameDataObject, ParentSelector.SelectedObject, spellLevel));
+				((Graphic)Label).color = ColorUtilities.Color(characterClassGameDataObject.LightColor);
+				break;
+			default:
+				((Behaviour)m_abilityTooltipTrigger).enabled = false;
+				((Behaviour)m_textTooltipTrigger).enabled = false;
+				((Graphic)Label).color = Color.white;
+				break;
+			}
+			// Refresh now so the label does not wait for the next update tick.
+			UpdateQuantityLabel();
+		}
+
+		private void UpdateQuantityLabel()
+		{
+			OnyxInt val;
+			if ((OnyxBehavior)(object)ParentSelector.SelectedObject == (OnyxBehavior)null)
+			{
+				// With nothing selected the count shows 0.
+				val = (OnyxInt)0;
+			}
+			else
+			{
+				CharacterStats val2 = ParentSelector.SelectedObject;
+				// A character with a master shows the master's counts.
+				GameObject val3 = GameUtilities.FindMaster(((Component)ParentSelector.SelectedObject).gameObject, false);
+				if ((UnityEngine.Object)val3 != (UnityEngine.Object)null)
+				{
+					val2 = ComponentUtils.GetComponent<CharacterStats>(val3);
+				}
+				switch (ResourceMode)
+				{
+				case Mode.Accrued:
+					val = val2.GetAccruedResource(CharacterClass);
+					break;
+				case Mode.ClassPool:
+					val = val2.GetClassPowerPoolPointsAvailable(CharacterClass);
+					break;
+				case Mode.Spellcasts:
+					val = val2.GetSpellCastsRemaining(CharacterClass, SpellLevel);
+					break;
+				default:
+					// None leaves the label as it is.
+					return;
+				}
+			}
+			// The label is rewritten only on a change, sparing a text rebuild every frame.
+			if (m_lastQuantity != val)
+			{
+				if (ResourceMode == Mode.Spellcasts)
+				{
+					// Spell casts read as a multiplier, e.g. 3 becomes "×3".
+					Label.text = '×'.ToString() + val;
+				}
+				else
+				{
+					Label.text = val.ToString();
+				}
+				m_lastQuantity = val;
+			}
+		}
+	}
+}
