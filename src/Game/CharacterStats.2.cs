@@ -172,7 +172,7 @@ namespace Game
 
         public event CombatEventHandler OnPostIncomingAttackRollCalculated;
 
-        public event DefenseEvent OnDefenseAdjustment;
+        public event DefenseAdjustmentEvent OnDefenseAdjustment;
 
         public event CombatEventHandler OnEngagement;
 

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using Onyx;
 using Game;
 using Game.GameData;
-using Game.Core;
 using Game.AI;
 using Game.UI;
 namespace Game
@@ -684,7 +683,7 @@ namespace Game
 			// root is taken at the end. A radius of 2 becomes 4, a 1.5 area multiplier gives 6,
 			// and the result is a radius of about 2.45.
 			AdjustedValue chantRadius = (AdjustedValue)(baseRadius * baseRadius);
-			chantRadius = AdjustEffectArea(chantRadius, breakdown: breakdown);
+			chantRadius = AdjustEffectArea(chantRadius, null, breakdown: breakdown);
 			chantRadius *= StatusEffectManager.CalculateValueForStat(StatusEffectType.ChanterPhraseAoEMult, breakdown);
 			return Mathf.Sqrt((float)chantRadius);
 		}

@@ -811,17 +811,17 @@ namespace Game
 
 		public void TriggerWhenEntersAttack(GameObject enemy, AttackBase attack, Vector3 location)
 		{
-			if (this.WhenEntersAttack != null)
+			if (this.OnAttackEnter != null)
 			{
 				DamageInfo eventData = new DamageInfo(enemy, 0f, attack);
 				// With no enemy, the event carries the target location instead of a target object.
 				if (enemy == null)
 				{
-					this.WhenEntersAttack(base.gameObject, new CombatEventArgs(eventData, base.gameObject, location));
+					this.OnAttackEnter(base.gameObject, new CombatEventArgs(eventData, base.gameObject, location));
 				}
 				else
 				{
-					this.WhenEntersAttack(base.gameObject, new CombatEventArgs(eventData, base.gameObject, enemy));
+					this.OnAttackEnter(base.gameObject, new CombatEventArgs(eventData, base.gameObject, enemy));
 				}
 			}
 			if (AnalyticsManager.Instance != null)
@@ -832,17 +832,17 @@ namespace Game
 
 		public void TriggerOnHitFrame(GameObject enemy, DamageInfo damage)
 		{
-			if (this.OnHitFrame != null)
+			if (this.OnAttackHitFrame != null)
 			{
-				this.OnHitFrame(base.gameObject, new CombatEventArgs(damage, base.gameObject, enemy));
+				this.OnAttackHitFrame(base.gameObject, new CombatEventArgs(damage, base.gameObject, enemy));
 			}
 		}
 
 		public void TriggerWhenHits(GameObject enemy, DamageInfo damage)
 		{
-			if (this.WhenHits != null)
+			if (this.OnAttackHits != null)
 			{
-				this.WhenHits(base.gameObject, new CombatEventArgs(damage, base.gameObject, enemy));
+				this.OnAttackHits(base.gameObject, new CombatEventArgs(damage, base.gameObject, enemy));
 			}
 		}
 	}

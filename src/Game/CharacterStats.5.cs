@@ -19,8 +19,8 @@ namespace Game
         /// </summary>
         public void TriggerWhenMiss(GameObject enemy, DamageInfo damage)
         {
-            if(qt != null)
-                qt(this.gameObject, new CombatEventArgs(damage, this.gameObject, enemy));
+            if(OnAttackMiss != null)
+                OnAttackMiss(this.gameObject, new CombatEventArgs(damage, this.gameObject, enemy));
         }
 
         /// <summary>
@@ -29,8 +29,8 @@ namespace Game
         /// </summary>
         public void TriggerWhenBeamHits(GameObject enemy)
         {
-            if(qu != null)
-                qu(this.gameObject, new CombatEventArgs(this.gameObject, enemy));
+            if(OnBeamHits != null)
+                OnBeamHits(this.gameObject, new CombatEventArgs(this.gameObject, enemy));
         }
 
         public void RevealDefense(Game.GameData.DefenseType type)
@@ -370,7 +370,7 @@ namespace Game
         /// Gets this character's actual to hit, rebased to a range from 0-100, and formatted as an int.
         /// </summary>
         /// <returns>This character's actual to hit, rebased to a range from 0-100, and formatted as an int.</returns>
-        public int CalculateAccuracyForUi(AttackBase attack, GenericAbility ability, GameObject enemy, StatBreakdown breakdown = null)
+        public int CalculateAccuracyForUi(AttackBase attack, GenericAbility ability, GameObject enemy = null, StatBreakdown breakdown = null)
         {
             // A null attack passes null attack data through, so only ability and character bonuses
             // remain.
@@ -381,7 +381,7 @@ namespace Game
         /// Gets this character's actual to hit, rebased to a range from 0-100, and formatted as an int.
         /// </summary>
         /// <returns>This character's actual to hit, rebased to a range from 0-100, and formatted as an int.</returns>
-        public int CalculateAccuracyForUi(AttackBase attack, Game.GameData.AttackBaseGameData attackData, GenericAbility ability, GameObject enemy, StatBreakdown breakdown = null)
+        public int CalculateAccuracyForUi(AttackBase attack, Game.GameData.AttackBaseGameData attackData, GenericAbility ability, GameObject enemy = null, StatBreakdown breakdown = null)
         {
             DamageInfo display = new DamageInfo();
             display.Attack = attack;
@@ -798,10 +798,10 @@ namespace Game
 
             // The external hook adds to a zeroed value, so each subscriber adds its share by
             // reference.
-            if (this.rg != null)
+            if (this.OnDefenseAdjustment != null)
             {
                 int value = 0;
-                this.rg(defenseType, attack, enemy, isSecondary, ref value);
+                this.OnDefenseAdjustment(defenseType, attack, enemy, isSecondary, ref value);
                 defense += value;
             }
 

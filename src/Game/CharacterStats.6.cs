@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Game.Animations;
 using Game.GameData;
 using Game.UI;
-using Game.UI.DialogPanel;
 using JetBrains.Annotations;
 using Onyx;
 using UnityEngine;
@@ -363,7 +361,7 @@ namespace Game
 		/// <param name="damageInfo">Info about the killing blow.</param>
 		public void NotifyKill(GameObject victim, DamageInfo damageInfo)
 		{
-			EventHandler<CombatEventArgs> handler = OnKilledEnemy;
+			CombatEventHandler handler = OnKill;
 
 			if (victim != null && handler != null)
 			{
@@ -396,7 +394,7 @@ namespace Game
 		/// <param name="eventArgs">Post attack roll event args to pass to the event callbacks.</param>
 		public void NotifyPostIncomingAttackRollCalculated(CombatEventArgs eventArgs)
 		{
-			EventHandler<CombatEventArgs> handler = OnPostIncomingAttackRollCalculated;
+			CombatEventHandler handler = OnPostIncomingAttackRollCalculated;
 			if (handler != null)
 			{
 				handler(gameObject, eventArgs);

@@ -398,7 +398,7 @@ namespace Game
             }
         }
 
-        public delegate void DefenseEvent(DefenseType defenseType, AttackBase attack, GameObject enemy, bool isSecondary, ref int defense);
+        public delegate void DefenseAdjustmentEvent(DefenseType defenseType, AttackBase attack, GameObject enemy, bool isSecondary, ref int defense);
 
         public enum EffectType
         {
@@ -468,8 +468,8 @@ namespace Game
                 }
             }
             // The event is raised even when damageInfo is null, with a null attacker in that case.
-            if (!testing && this.rb != null)
-                this.rb(this.gameObject, new CombatEventArgs(damageInfo, damageInfo == null ? (GameObject) null : damageInfo.Attacker, this.gameObject));
+            if (!testing && this.OnApplyPenetrationRatio != null)
+                this.OnApplyPenetrationRatio(this.gameObject, new CombatEventArgs(damageInfo, damageInfo == null ? (GameObject) null : damageInfo.Attacker, this.gameObject));
             if (!testing && (damageInfo == null || !damageInfo.IsMiss) && this.IsImmuneToDamageType(dmgType))
                 UIPopcornTextManager.ShowNotice(GuiStringTable.GetText(2188), this.gameObject, 1f);
             return (float)amount;

@@ -254,7 +254,7 @@ using Onyx;
 			return (object) equipment.SecondaryAttack == attack;
 		}
 		
-		public static string NameColored(MonoBehaviour obj)
+		public static string NameColored(this MonoBehaviour obj)
 		{
 			// Unity's bool conversion is also false for destroyed objects, not only for null.
 			if(obj)
@@ -268,7 +268,7 @@ using Onyx;
 			}
 		}
 		
-		public static string NameColored(GameObject obj)
+		public static string NameColored(this GameObject obj)
 		{
 			return Name(obj, NameStyle.Colored | NameStyle.Linked);
 		}
@@ -295,7 +295,7 @@ using Onyx;
 		    // Coloring runs before linking, so the link wraps the colored text.
 		    if ((style & NameStyle.Colored) != 0)
 			{
-				name = TextTagging.ColorizeText(name, ConversationUtilities.GetColor(obj));
+				name = TextTagging.ColorizeText(name, ConversationUtilities.GetColor(obj, 0f));
 		    }
 
 			// Linked takes precedence. If both link flags are set, the link is always created and
@@ -324,7 +324,7 @@ using Onyx;
 			if ((style & NameStyle.Colored) != 0)
 			{
 				GameObject obj = InstanceID.GetObjectByID(id);
-				name = TextTagging.ColorizeText(name, ConversationUtilities.GetColor(obj));
+				name = TextTagging.ColorizeText(name, ConversationUtilities.GetColor(obj, 0f));
 			}
 
 			if((style & NameStyle.Linked) != 0)

@@ -5,7 +5,6 @@ using System.Linq;
 
 using Game.GameData;
 using GameSaveData = Game.GameData.GameSaveData;
-using GameSystem = OEIFormats.FlowCharts.System;
 using DataObject = Onyx.DataObject;
 using AIDecisionTreeData = Onyx.AIDecisionTreeData;
 using AIActionData = Onyx.AIActionData;

@@ -1,7 +1,7 @@
 using Game.GameData;
 using Game.UI;
 using UnityEngine;
-using Scripts;
+using static Game.Scripts;
 
 namespace Game
 {

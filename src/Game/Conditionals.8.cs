@@ -3,20 +3,8 @@ using System.Collections.Generic;
 using Onyx;
 using Game.GameData;
 using Game;
-using Game.GameState;
 using System;
-using Scripts;
-using Cinematics;
-using Game.Quests;
 using Game.AI;
-using GameState;
-using Aspects;
-using Cinematics.Dynamics;
-using Game.BattleGrid;
-using Cards;
-using Onyx.AssetVariants;
-using Cards.Decks;
-using Cards.Hands;
 
 namespace Game
 {

@@ -1,6 +1,7 @@
 using Newtonsoft.Json;
-using TORMERENFormats.FlowCharts;
-using TORMERENFormats.FlowCharts.AI;
+using OEIFormats.FlowCharts;
+using OEIFormats.FlowCharts.AI;
+using AIDecisionTreeData = Onyx.AIDecisionTreeData;
 using Onyx;
 using System;
 using System.Collections.Generic;

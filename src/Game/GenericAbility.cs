@@ -3113,7 +3113,7 @@ namespace Game
             {
                 if (attack.AttackData.DoesDamage)
                 {
-                    tooltip.AppendLine(StatBlockUtils.FormatPropertyWC(GuiStringTable.GetText(428), StatBlockUtils.StringKeyColors.Default, attack.AttackData.DamageData.GetString(stats, null, attack.AttackData, attack)));
+                    tooltip.AppendLine(StatBlockUtils.FormatPropertyWC(GuiStringTable.GetText(428), StatBlockUtils.StringKeyColors.Default, attack.AttackData.DamageData.GetString(stats, null, attack.AttackData, attack, 1f)));
                     if (attack.AttackData.DamageData.DamageType != DamageType.Raw)
                     {
                         tooltip.AppendLine(StatBlockUtils.FormatPropertyWC(GuiStringTable.GetText(2585), StatBlockUtils.StringKeyColors.Default, attack.AttackData.PenetrationRating.ToStringLocal("#0") + attack.AttackData.DamageData.GetDamageTypeString()));

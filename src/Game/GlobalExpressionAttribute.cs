@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace Game
 {
-    [AttributeUsage(AttributeTargets.Class)]
+    [AttributeUsage(AttributeTargets.Method)]
     public class AbilityRequirementAttribute : ConditionalDisplayAttribute
     {
         public AbilityRequirementAttribute(string paramAbilityIdName)
@@ -27,7 +27,7 @@ namespace Game
         }
     }
 
-    [AttributeUsage(AttributeTargets.Class)]
+    [AttributeUsage(AttributeTargets.Method)]
     public class FactionReputationRequirementAttribute : StatRequirementAttribute
     {
         #region Constructors
@@ -58,7 +58,7 @@ namespace Game
         #endregion
     }
 
-    [AttributeUsage(AttributeTargets.Class)]
+    [AttributeUsage(AttributeTargets.Method)]
     public class GlobalExpressionAttribute : ConditionalDisplayAttribute
     {
         public GlobalExpressionAttribute(string paramExpressionIdName)
@@ -85,7 +85,7 @@ namespace Game
         }
     }
 
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    [AttributeUsage(AttributeTargets.Method, AllowMultiple = true)]
     public sealed class GlobalVariableRequirementAttribute : ConditionalDisplayAttribute
     {
         public readonly string ParamName;
@@ -116,7 +116,7 @@ namespace Game
         }
     }
 
-    [AttributeUsage(AttributeTargets.Class)]
+    [AttributeUsage(AttributeTargets.Method)]
     public class ItemRequirementAttribute : ConditionalDisplayAttribute
     {
         private string m_itemParamName;
@@ -169,7 +169,7 @@ namespace Game
         }
     }
 
-    [AttributeUsage(AttributeTargets.Class)]
+    [AttributeUsage(AttributeTargets.Method)]
     public class MoneyRequirementAttribute : ConditionalDisplayAttribute
     {
         public MoneyRequirementAttribute()
@@ -188,7 +188,7 @@ namespace Game
         }
     }
 
-    [AttributeUsage(AttributeTargets.Class)]
+    [AttributeUsage(AttributeTargets.Method)]
     public class ObjectReputationRequirementAttribute : StatRequirementAttribute
     {
         #region Constructors
@@ -206,7 +206,7 @@ namespace Game
         #endregion
     }
 
-    [AttributeUsage(AttributeTargets.Class)]
+    [AttributeUsage(AttributeTargets.Method)]
     public class SameGameDataRequirementAttribute : ConditionalDisplayAttribute
     {
         public readonly string ParamName1;
@@ -241,7 +241,7 @@ namespace Game
         }
     }
 
-    [AttributeUsage(AttributeTargets.Class)]
+    [AttributeUsage(AttributeTargets.Method)]
     public class ShipDuelActionAttribute : ConditionalDisplayAttribute
     {
         public readonly string ParamParticipantName;

@@ -8,7 +8,7 @@ namespace Game
 		/// Walks up the origin chain. An origin that can supply T directly takes priority over a
 		/// plain type match. Returns null on a null origin or when the chain ends without a match.
 		/// </summary>
-		public static T GetOriginOfType<T>(IStatusEffectOrigin origin) where T:class
+		public static T GetOriginOfType<T>(this IStatusEffectOrigin origin) where T:class
 		{
 			if (origin == null)
 			{
@@ -43,7 +43,7 @@ namespace Game
 		/// Two origins match if either one's parent chain reaches the other. Null on either side is
 		/// never a match.
 		/// </summary>
-		public static bool HasSameOrigin(IStatusEffectOrigin origin1, IStatusEffectOrigin origin2)
+		public static bool HasSameOrigin(this IStatusEffectOrigin origin1, IStatusEffectOrigin origin2)
 		{
 			if (origin1 == null || origin2 == null)
 			{

@@ -2,7 +2,7 @@ using System;
 
 namespace Game
 {
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
+    [AttributeUsage(AttributeTargets.Method, AllowMultiple = false)]
     public sealed class ConditionalScriptAttribute : ScriptAttribute
     {
         public ConditionalScriptAttribute(string name, string path) : base(name, path)
@@ -10,7 +10,7 @@ namespace Game
         }
     }
 
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
+    [AttributeUsage(AttributeTargets.Method, AllowMultiple = false)]
     public class ScriptAttribute : Attribute
     {
         public ScriptAttribute(string name, string path)
@@ -23,7 +23,7 @@ namespace Game
         public string Path { get; private set; }
     }
 
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
+    [AttributeUsage(AttributeTargets.Method, AllowMultiple = false)]
     public sealed class PreferenceScriptAttribute : ScriptAttribute
     {
         public PreferenceScriptAttribute(string name, string path) : base(name, path)
@@ -31,7 +31,7 @@ namespace Game
         }
     }
 
-    [AttributeUsage(AttributeTargets.Class)]
+    [AttributeUsage(AttributeTargets.Method)]
     public sealed class QuestEventAttribute : Attribute
     {
         public QuestEventAttribute()

@@ -2,7 +2,7 @@ using System;
 
 namespace Game
 {
-    [AttributeUsage(AttributeTargets.Class)]
+    [AttributeUsage(AttributeTargets.Method)]
     public class ScriptDisplayStringAttribute : Attribute
     {
         public ScriptDisplayStringAttribute(string functionName)

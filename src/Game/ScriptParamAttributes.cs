@@ -31,4 +31,16 @@ namespace Game {
 		public ScriptParam1Attribute(string displayName, string description, string defaultValue, string dataTypeID, Scripts.BrowserType browser) : base(displayName, description, defaultValue, dataTypeID, browser) { }
 		public ScriptParam1Attribute(string displayName, string description, string defaultValue, string fileExtension, string rootDirectory) : base(displayName, description, defaultValue, fileExtension, rootDirectory) { }
 	}
+
+	/// <summary>
+	/// Same overload set as ScriptParam0Attribute, for the third parameter.
+	/// </summary>
+	[System.AttributeUsage(System.AttributeTargets.Method, AllowMultiple = false)]
+	public sealed class ScriptParam2Attribute: BaseScriptParamAttribute {
+		public ScriptParam2Attribute(string displayName, string description, object defaultValue) : base(displayName, description, defaultValue) { }
+		public ScriptParam2Attribute(string displayName, string description, string defaultValue) : base(displayName, description, defaultValue) { }
+		public ScriptParam2Attribute(string displayName, string description, string defaultValue, Scripts.BrowserType browser) : base(displayName, description, defaultValue, browser) { }
+		public ScriptParam2Attribute(string displayName, string description, string defaultValue, string dataTypeID, Scripts.BrowserType browser) : base(displayName, description, defaultValue, dataTypeID, browser) { }
+		public ScriptParam2Attribute(string displayName, string description, string defaultValue, string fileExtension, string rootDirectory) : base(displayName, description, defaultValue, fileExtension, rootDirectory) { }
+	}
 }

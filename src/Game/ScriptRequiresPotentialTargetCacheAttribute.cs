@@ -2,7 +2,7 @@ using System;
 
 namespace Game
 {
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false, Inherited = true)]
+    [AttributeUsage(AttributeTargets.Method, AllowMultiple = false, Inherited = true)]
     public sealed class ScriptRequiresPotentialTargetCacheAttribute : Attribute
     {
     }

@@ -2,7 +2,7 @@ using System;
 
 namespace Game
 {
-    [AttributeUsage(AttributeTargets.Class)]
+    [AttributeUsage(AttributeTargets.Method)]
     public sealed class ScriptSyncInfoAttribute : Attribute
     {
         public ScriptSyncInfoAttribute(Scripts.ScriptSyncType syncType, int nameParamIndex, int valueParamIndex)

@@ -1,12 +1,12 @@
 using System;
 using Game;
-using Game.Scripts;
+using static Game.Scripts;
 using Onyx;
 using UnityEngine;
 
 namespace Game
 {
-    [AttributeUsage(AttributeTargets.Class)]
+    [AttributeUsage(AttributeTargets.Method)]
     public abstract class BaseScriptParamAttribute : Attribute
     {
         private bool m_guidSet = false;
@@ -104,7 +104,7 @@ namespace Game
 				typeof(ScriptParam4Attribute), typeof(ScriptParam5Attribute), typeof(ScriptParam6Attribute), typeof(ScriptParam7Attribute)};
     }
 
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
+    [AttributeUsage(AttributeTargets.Method, AllowMultiple = false)]
     public sealed class ScriptParam4Attribute : BaseScriptParamAttribute
     {
         public ScriptParam4Attribute(string displayName, string description, object defaultValue) : base(displayName, description, defaultValue) { }
@@ -114,7 +114,7 @@ namespace Game
         public ScriptParam4Attribute(string displayName, string description, string defaultValue, string fileExtension, string rootDirectory) : base(displayName, description, defaultValue, fileExtension, rootDirectory) { }
     }
 
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
+    [AttributeUsage(AttributeTargets.Method, AllowMultiple = false)]
     public sealed class ScriptParam5Attribute : BaseScriptParamAttribute
     {
         public ScriptParam5Attribute(string displayName, string description, object defaultValue) : base(displayName, description, defaultValue) { }
@@ -124,7 +124,7 @@ namespace Game
         public ScriptParam5Attribute(string displayName, string description, string defaultValue, string fileExtension, string rootDirectory) : base(displayName, description, defaultValue, fileExtension, rootDirectory) { }
     }
 
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
+    [AttributeUsage(AttributeTargets.Method, AllowMultiple = false)]
     public sealed class ScriptParam6Attribute : BaseScriptParamAttribute
     {
         public ScriptParam6Attribute(string displayName, string description, object defaultValue) : base(displayName, description, defaultValue) { }
@@ -134,7 +134,7 @@ namespace Game
         public ScriptParam6Attribute(string displayName, string description, string defaultValue, string fileExtension, string rootDirectory) : base(displayName, description, defaultValue, fileExtension, rootDirectory) { }
     }
 
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = false)]
+    [AttributeUsage(AttributeTargets.Method, AllowMultiple = false)]
     public sealed class ScriptParam7Attribute : BaseScriptParamAttribute
     {
         public ScriptParam7Attribute(string displayName, string description, object defaultValue) : base(displayName, description, defaultValue) { }

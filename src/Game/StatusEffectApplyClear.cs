@@ -4,14 +4,10 @@ using System;
 using System.Collections.Generic;
 using Game;
 using Game.AI;
-using Game.Fog;
 using Game.GameData;
 using Game.UI;
-using Game.Terrain;
-using Game.Compute;
 using OEIFormats;
 
-using Game.Capabilities;
 
 
 namespace Game
@@ -644,7 +640,7 @@ namespace Game
                 };
                 // The target effect must fully match this effect's filter, checked by keywords and
                 // affliction type, before the type-specific rule is applied.
-                if (queryParams.Match(instance) != MatchType.Any)
+                if (queryParams.Match(instance) != StatusEffectDataType.None)
                 {
                     continue;
                 }
@@ -694,7 +690,7 @@ namespace Game
                     KeywordSource = targetStatusEffect,
                     AfflictionType = targetStatusEffect.AfflictionType,
                 };
-                if (queryParams.Match(instance) != MatchType.Any)
+                if (queryParams.Match(instance) != StatusEffectDataType.None)
                 {
                     continue;
                 }

@@ -709,7 +709,7 @@ namespace Game
             }
             else
             {
-                baseValue = GameData.GetBaseValue(Origin, Target, breakdown: breakdown);
+                baseValue = GameData.GetBaseValue(Origin, Target, Empowered, breakdown: breakdown);
             }
 
             return baseValue;
@@ -1533,7 +1533,7 @@ namespace Game
             if (TriggerCount < GameData.TriggerAdjustment.MaxTriggerCount || GameData.TriggerAdjustment.IgnoreMaxTriggerCount)
             {
                 // Check the ChanceToTrigger and return if we failed the check.
-                if (!TORMERENRandom.Chance(GameData.TriggerAdjustment.ChanceToTrigger))
+                if (!OEIRandom.Chance(GameData.TriggerAdjustment.ChanceToTrigger))
                 {
                     return;
                 }
@@ -2129,7 +2129,7 @@ namespace Game
         {
             if (StatusEffectManager.GetTypeData(this.GameData.StatusEffectType).OperatorType == StatusEffectStatModOperatorType.Multiply)
             {
-                return (float)Math.Pow(GameData.TriggerAdjustment.ValueAdjustment, TriggerCount);
+                return (float)System.Math.Pow(GameData.TriggerAdjustment.ValueAdjustment, TriggerCount);
             }
             
             return GameData.TriggerAdjustment.ValueAdjustment * TriggerCount;

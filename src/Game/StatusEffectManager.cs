@@ -10,8 +10,6 @@ using System.Linq;
 
 using Onyx;
 using Newtonsoft.Json;
-using Game.UI.Shared;
-using Game.UI.Shortcut;
 
 using Game.GameData;
 
@@ -2062,7 +2060,7 @@ namespace Game
 
                 // With no damageInfo, every applied effect of this stat counts. Otherwise the
                 // effect must match the attack filters.
-                if (damageInfo == null || queryParams.Match(effect) == StatusEffectQueryParams.MatchType.Valid)
+                if (damageInfo == null || queryParams.Match(effect) == StatusEffectDataType.None)
                     range += effect.CalculateValue();
 
             }
@@ -2081,7 +2079,7 @@ namespace Game
                 if (effect.IsApplied == false || effect.GameData.StatusEffectComponent.StatusEffectType != stat)
                     continue;
 
-                if (damageInfo == null || queryParams.Match(effect) == StatusEffectQueryParams.MatchType.Valid)
+                if (damageInfo == null || queryParams.Match(effect) == StatusEffectDataType.None)
                 {
                     range += effect.CalculateValue();
                     if (pick <= range)

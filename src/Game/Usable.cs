@@ -5,7 +5,7 @@ using Newtonsoft.Json;
 
 using GameData = Game.GameData;
 
-using TORMERENFormats.FlowCharts;
+using OEIFormats.FlowCharts;
 
 using UnityEngine;
 using Onyx;

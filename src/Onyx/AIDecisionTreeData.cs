@@ -1,10 +1,10 @@
 using System;
-using TORMERENFormats.FlowCharts.AI;
+using OEIFormats.FlowCharts.AI;
 using UnityEngine;
 
 namespace Onyx
 {
-    public class AIDecisionTreeData : TORMERENFormats.FlowCharts.AI.AIDecisionTreeData
+    public class AIDecisionTreeData : OEIFormats.FlowCharts.AI.AIDecisionTreeData
     {
         public static AIDecisionTreeData s_CurrentDecisionTreeProcessing = null;
 
@@ -34,7 +34,7 @@ namespace Onyx
         /// Component and DebugName are copied only when the source is this derived type. Otherwise
         /// they keep their current values.
         /// </summary>
-        public override void OverrideContents(TORMERENFormats.FlowCharts.AI.AIDecisionTreeData aiDecisionTreeData)
+        public override void OverrideContents(OEIFormats.FlowCharts.AI.AIDecisionTreeData aiDecisionTreeData)
         {
             base.OverrideContents(aiDecisionTreeData);
             var item = aiDecisionTreeData as AIDecisionTreeData;

@@ -1,6 +1,5 @@
 using System;
-using Game.DataEditors;
-using TORMERENFormats.FlowCharts.AI;
+using OEIFormats.FlowCharts.AI;
 
 namespace Onyx
 {

@@ -19,7 +19,7 @@ namespace Game.GameData
     /// <summary>
     /// The gender overload lets the string table return a gendered variant of the same entry.
     /// </summary>
-    public string GetTitle(Game.Gender gender)
+    public string GetTitle(Game.GameData.Gender gender)
     {
         return StringTableManager.GetText(StringTableType.LoadingTips, Title, gender);
     }
@@ -30,7 +30,7 @@ namespace Game.GameData
     {
         return StringTableManager.GetText(StringTableType.LoadingTips, DescriptionText);
     }
-    public string GetDescriptionText(Game.Gender gender)
+    public string GetDescriptionText(Game.GameData.Gender gender)
     {
         return StringTableManager.GetText(StringTableType.LoadingTips, DescriptionText, gender);
     }

@@ -15,7 +15,7 @@ namespace Game.GameData
     {
         return StringTableManager.GetText(StringTableType.LoadingTips, String);
     }
-    public string GetString(Game.Gender gender)
+    public string GetString(Game.GameData.Gender gender)
     {
         return StringTableManager.GetText(StringTableType.LoadingTips, String, gender);
     }

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using Onyx;
 using System.Collections.Generic;
-using Game.Audio;
 
 namespace Game.GameData
 {

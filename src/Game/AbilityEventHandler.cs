@@ -1,0 +1,5 @@
+
+namespace Game
+{
+	public delegate void AbilityEventHandler( GenericAbility ability, CombatEventArgs args );
+}

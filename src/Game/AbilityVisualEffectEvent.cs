@@ -1,0 +1,9 @@
+namespace Game
+{
+	public enum AbilityVisualEffectEvent
+	{
+		None,
+		OnActivate,
+		OnDeactivate,
+	}
+}

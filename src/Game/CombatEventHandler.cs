@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace Game
+{
+	public delegate void CombatEventHandler( GameObject source, CombatEventArgs args );
+}

@@ -1,0 +1,34 @@
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using Onyx;
+
+namespace Game.GameData
+{
+	/// <summary>
+	/// The status effects a keyword brings by default.
+	/// </summary>
+	public class KeywordEffect : GameDataStructure
+	{
+		public KeywordEffect()
+		{
+		}
+
+
+		public override void Parse(JsonTextReader jsonReader)
+		{
+			while (jsonReader.Read())
+			{
+				if (jsonReader.TokenType == JsonToken.PropertyName)
+				{
+					string propertyName = jsonReader.Value as string;
+					JsonUtilities.DiscardNextBlock(jsonReader);
+				}
+				else if (jsonReader.TokenType == JsonToken.EndObject)
+				{
+					return;
+				}
+			}
+		}
+	}
+}

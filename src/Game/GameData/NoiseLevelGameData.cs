@@ -1,0 +1,48 @@
+using System;
+using System.Collections.Generic;
+using Onyx;
+
+namespace Game.GameData
+{
+	/// <summary>
+	/// A noise level and the radius in which it is heard.
+	/// </summary>
+	public class NoiseLevelGameData : GameDataObject
+	{
+		public const string DataTypeID = "951f27c2-5d04-4b7e-bcd3-df61fcd8adb3";
+		public const string BundleName = "global";
+
+		private static NoiseLevelGameData s_empty;
+
+		public static NoiseLevelGameData Empty
+		{
+			get
+			{
+				if (s_empty == null)
+				{
+					s_empty = new NoiseLevelGameData();
+					s_empty.InitEmptyGameDataObject();
+				}
+				return s_empty;
+			}
+		}
+
+		public NoiseLevelComponent NoiseLevelComponent { get; private set; }
+
+		public float Radius { get { return NoiseLevelComponent.Radius; } }
+
+		/// <summary>
+		/// A missing component falls back to its Empty, so the pass-throughs never read null.
+		/// </summary>
+		public override void AssignComponentLinks()
+		{
+			base.AssignComponentLinks();
+
+			NoiseLevelComponent = GetComponent(typeof(NoiseLevelComponent)) as NoiseLevelComponent;
+			if (NoiseLevelComponent == null)
+			{
+				NoiseLevelComponent = Game.GameData.NoiseLevelComponent.Empty;
+			}
+		}
+	}
+}

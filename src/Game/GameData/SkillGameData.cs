@@ -1,0 +1,67 @@
+using System;
+using System.Collections.Generic;
+using Onyx;
+
+namespace Game.GameData
+{
+	/// <summary>
+	/// A skill: its name, icon and glossary entry, and whether it is an active or a passive skill.
+	/// </summary>
+	public class SkillGameData : GameDataObject, IDisplayName, IIcon
+	{
+		public const string DataTypeID = "90b913bb-960f-4f6c-8394-d01796148367";
+		public const string BundleName = "global";
+
+		private static SkillGameData s_empty;
+
+		public static SkillGameData Empty
+		{
+			get
+			{
+				if (s_empty == null)
+				{
+					s_empty = new SkillGameData();
+					s_empty.InitEmptyGameDataObject();
+				}
+				return s_empty;
+			}
+		}
+
+		public SkillComponent SkillComponent { get; private set; }
+
+		public string Icon { get { return SkillComponent.Icon; } }
+		public bool ActiveSkill { get { return SkillComponent.ActiveSkill; } }
+		public GlossaryEntryGameData GlossaryEntry { get { return SkillComponent.GlossaryEntry; } }
+		public Guid GlossaryEntryID { get { return SkillComponent.GlossaryEntryID; } }
+		public int DisplayName { get { return SkillComponent.DisplayName; } }
+		public string GetDisplayName() { return SkillComponent.GetDisplayName(); }
+		public string GetDisplayName(Gender gender) { return SkillComponent.GetDisplayName(gender); }
+		public int Description { get { return SkillComponent.Description; } }
+		public string GetDescription() { return SkillComponent.GetDescription(); }
+		public string GetDescription(Gender gender) { return SkillComponent.GetDescription(gender); }
+
+		public SpriteKey GetSpriteIcon()
+		{
+			return new SpriteKey(UI.UIAtlasManager.Instance.GameSystemIcons, System.IO.Path.GetFileNameWithoutExtension(Icon));
+		}
+
+		public string GetName(Gender gender)
+		{
+			return GetDisplayName(gender);
+		}
+
+		/// <summary>
+		/// A missing component falls back to its Empty, so the pass-throughs never read null.
+		/// </summary>
+		public override void AssignComponentLinks()
+		{
+			base.AssignComponentLinks();
+
+			SkillComponent = GetComponent(typeof(SkillComponent)) as SkillComponent;
+			if (SkillComponent == null)
+			{
+				SkillComponent = Game.GameData.SkillComponent.Empty;
+			}
+		}
+	}
+}

@@ -1,0 +1,10 @@
+namespace Game.GameData
+{
+    /// <summary>
+    /// What a soulbound item counts toward unlocking its next stage.
+    /// </summary>
+    public enum SoulbindUnlockType
+    {
+        Kills,
+    }
+}

@@ -1,0 +1,44 @@
+using System;
+using System.Collections.Generic;
+using Onyx;
+
+namespace Game.GameData
+{
+	public class StatusEffectAudioEventListGameData : GameDataObject
+	{
+		public const string DataTypeID = "8234333a-a48b-4cee-942a-cdbbaf3cd259";
+		public const string BundleName = "global";
+
+		private static StatusEffectAudioEventListGameData s_empty;
+
+		public static StatusEffectAudioEventListGameData Empty
+		{
+			get
+			{
+				if (s_empty == null)
+				{
+					s_empty = new StatusEffectAudioEventListGameData();
+					s_empty.InitEmptyGameDataObject();
+				}
+				return s_empty;
+			}
+		}
+
+		public StatusEffectAudioEventListComponent StatusEffectAudioEventListComponent { get; private set; }
+
+
+		/// <summary>
+		/// A missing component falls back to its Empty, so the pass-throughs never read null.
+		/// </summary>
+		public override void AssignComponentLinks()
+		{
+			base.AssignComponentLinks();
+
+			StatusEffectAudioEventListComponent = GetComponent(typeof(StatusEffectAudioEventListComponent)) as StatusEffectAudioEventListComponent;
+			if (StatusEffectAudioEventListComponent == null)
+			{
+				StatusEffectAudioEventListComponent = Game.GameData.StatusEffectAudioEventListComponent.Empty;
+			}
+		}
+	}
+}

@@ -1,0 +1,61 @@
+using System;
+using System.Collections.Generic;
+using Onyx;
+
+namespace Game.GameData
+{
+	/// <summary>
+	/// A subrace of a race.
+	/// </summary>
+	public class SubraceGameData : GameDataObject, IDisplayName
+	{
+		public const string DataTypeID = "5b0c3e2d-7f1a-4c6e-9d8b-2a4f6e8c0d11";
+		public const string BundleName = "characters";
+
+		private static SubraceGameData s_empty;
+
+		public static SubraceGameData Empty
+		{
+			get
+			{
+				if (s_empty == null)
+				{
+					s_empty = new SubraceGameData();
+					s_empty.InitEmptyGameDataObject();
+				}
+				return s_empty;
+			}
+		}
+
+		public SubraceComponent SubraceComponent { get; private set; }
+
+		public Subrace Type { get { return SubraceComponent.Type; } }
+		public RaceGameData Race { get { return SubraceComponent.Race; } }
+		public Guid RaceID { get { return SubraceComponent.RaceID; } }
+		public int DisplayName { get { return SubraceComponent.DisplayName; } }
+		public string GetDisplayName() { return SubraceComponent.GetDisplayName(); }
+		public string GetDisplayName(Gender gender) { return SubraceComponent.GetDisplayName(gender); }
+		public int Description { get { return SubraceComponent.Description; } }
+		public string GetDescription() { return SubraceComponent.GetDescription(); }
+		public string GetDescription(Gender gender) { return SubraceComponent.GetDescription(gender); }
+
+		public string GetName(Gender gender)
+		{
+			return GetDisplayName(gender);
+		}
+
+		/// <summary>
+		/// A missing component falls back to its Empty, so the pass-throughs never read null.
+		/// </summary>
+		public override void AssignComponentLinks()
+		{
+			base.AssignComponentLinks();
+
+			SubraceComponent = GetComponent(typeof(SubraceComponent)) as SubraceComponent;
+			if (SubraceComponent == null)
+			{
+				SubraceComponent = Game.GameData.SubraceComponent.Empty;
+			}
+		}
+	}
+}

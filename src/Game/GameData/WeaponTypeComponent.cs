@@ -1,0 +1,66 @@
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using Onyx;
+
+namespace Game.GameData
+{
+	/// <summary>
+	/// Weapon type and its name.
+	/// </summary>
+	public class WeaponTypeComponent : GameDataComponent
+	{
+		private static WeaponTypeComponent s_empty;
+
+		public static WeaponTypeComponent Empty
+		{
+			get
+			{
+				if (s_empty == null)
+				{
+					s_empty = new WeaponTypeComponent();
+					s_empty.InitEmptyComponent();
+				}
+				return s_empty;
+			}
+		}
+
+		public WeaponType Type { get; private set; }
+		public int DisplayName { get; private set; }
+		public StringTableType DisplayNameStringTable { get { return StringTableType.Gui; } }
+		public string GetDisplayName() { return StringTableManager.GetText(DisplayNameStringTable, DisplayName); }
+		public string GetDisplayName(Gender gender) { return StringTableManager.GetText(DisplayNameStringTable, DisplayName, gender); }
+
+		protected override void InitEmptyComponent()
+		{
+			DisplayName = -1;
+		}
+
+		public override void Parse(JsonTextReader jsonReader)
+		{
+			while (jsonReader.Read())
+			{
+				if (jsonReader.TokenType == JsonToken.PropertyName)
+				{
+					string propertyName = jsonReader.Value as string;
+					if (propertyName.Equals("Type"))
+					{
+						Type = (WeaponType)Enum.Parse(typeof(WeaponType), jsonReader.ReadAsString());
+					}
+					else if (propertyName.Equals("DisplayName"))
+					{
+						DisplayName = jsonReader.ReadAsInt32().Value;
+					}
+					else
+					{
+						JsonUtilities.DiscardNextBlock(jsonReader);
+					}
+				}
+				else if (jsonReader.TokenType == JsonToken.EndObject)
+				{
+					return;
+				}
+			}
+		}
+	}
+}

@@ -1,0 +1,62 @@
+using System;
+using System.Collections.Generic;
+using Onyx;
+
+namespace Game.GameData
+{
+	/// <summary>
+	/// One weather condition: its wind and precipitation.
+	/// </summary>
+	public class WeatherConditionGameData : GameDataObject
+	{
+		public const string DataTypeID = "2c4e6a8d-0b1f-4a3e-b5c7-7f3b5d9a1e21";
+		public const string BundleName = "global";
+
+		private static WeatherConditionGameData s_empty;
+
+		public static WeatherConditionGameData Empty
+		{
+			get
+			{
+				if (s_empty == null)
+				{
+					s_empty = new WeatherConditionGameData();
+					s_empty.InitEmptyGameDataObject();
+				}
+				return s_empty;
+			}
+		}
+
+		public WindComponent WindComponent { get; private set; }
+		public PrecipitationComponent PrecipitationComponent { get; private set; }
+
+		public WeatherStrengthType WindStrengthType { get { return WindComponent.WindStrengthType; } }
+		public WindDirectionType WindDirectionType { get { return WindComponent.WindDirectionType; } }
+		public float WindDirection { get { return WindComponent.WindDirection; } }
+		public float WindStrength { get { return WindComponent.WindStrength; } }
+		public float WindTurbulence { get { return WindComponent.WindTurbulence; } }
+		public PrecipitationType PrecipitationType { get { return PrecipitationComponent.PrecipitationType; } }
+		public WeatherStrengthType PrecipitationStrengthType { get { return PrecipitationComponent.PrecipitationStrengthType; } }
+		public float PrecipitationStrength { get { return PrecipitationComponent.PrecipitationStrength; } }
+
+		/// <summary>
+		/// A missing component falls back to its Empty, so the pass-throughs never read null.
+		/// </summary>
+		public override void AssignComponentLinks()
+		{
+			base.AssignComponentLinks();
+
+			WindComponent = GetComponent(typeof(WindComponent)) as WindComponent;
+			if (WindComponent == null)
+			{
+				WindComponent = Game.GameData.WindComponent.Empty;
+			}
+
+			PrecipitationComponent = GetComponent(typeof(PrecipitationComponent)) as PrecipitationComponent;
+			if (PrecipitationComponent == null)
+			{
+				PrecipitationComponent = Game.GameData.PrecipitationComponent.Empty;
+			}
+		}
+	}
+}

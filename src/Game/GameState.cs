@@ -1,0 +1,304 @@
+using System;
+using System.Threading;
+using Onyx;
+using UnityEngine;
+using Game.GameData;
+
+namespace Game
+{
+	/// <summary>
+	/// The state of the running game session: the options, the player, the current map, combat,
+	/// loading and pause, and the events that the rest of the game listens to (reset, level
+	/// unload/load, scene entered, combat start/end, resting, per-frame update). One GameState
+	/// object lives in the first scene; most members are static so they can be read before it wakes.
+	/// </summary>
+	public class GameState : OnyxBehavior
+	{
+		public enum ResetStyle
+		{
+			NewGame,
+			LoadedGame,
+			ReturnToMainMenu
+		}
+
+		public static GameState Instance { get; private set; }
+
+		public static GameMode Option = new GameMode();
+
+		public static OnyxEvent<ResetStyle> OnReset = new OnyxEvent<ResetStyle>();
+		public static OnyxEvent<MapGameData> OnLevelUnload = new OnyxEvent<MapGameData>();
+		public static OnyxEvent<string> OnLevelLoaded = new OnyxEvent<string>();
+		public static OnyxEvent<string> OnSceneEntered = new OnyxEvent<string>();
+		public static OnyxEvent OnCombatStart = new OnyxEvent();
+		public static OnyxEvent OnCombatEnd = new OnyxEvent();
+		public static OnyxEvent OnResting = new OnyxEvent();
+		public static OnyxEvent OnUpdate = new OnyxEvent();
+
+		private static Player s_playerCharacter = null;
+		private static bool s_inCombat = false;
+		private static int s_mainThreadId = Thread.CurrentThread.ManagedThreadId;
+		private static bool s_applicationQuitting = false;
+		private static int s_wordsRead = 0;
+
+		private MapGameData m_nextMap = null;
+
+		public static bool IsLoading { get; set; }
+
+		/// <summary>
+		/// True while a saved game is being loaded: the loader restores the persistent data of
+		/// the scenes it brings in.
+		/// </summary>
+		public static bool LoadedGame { get; set; }
+
+		/// <summary>
+		/// True until the first level has finished loading; the design global objects are loaded
+		/// with that first level.
+		/// </summary>
+		public static bool IsFirstSceneLoad { get; private set; }
+
+		/// <summary>
+		/// True from the first level load of a new or loaded game until the return to the main menu.
+		/// </summary>
+		public static bool IsInGameSession { get; private set; }
+
+		public static bool Paused { get; set; }
+
+		public static bool BackerBetaMode = false;
+
+		public static bool IsSoulMemoryEnabled { get; set; }
+
+		public static bool PartyDead { get; set; }
+
+		public static bool GameComplete { get; set; }
+
+		public static GameObject LastPersonToUseScriptedInteraction { get; set; }
+
+		/// <summary>
+		/// Seconds spent in the current combat, counted in game time; zero outside combat.
+		/// </summary>
+		public static float InCombatDuration { get; private set; }
+
+		/// <summary>
+		/// Number of words of dialogue text shown to the player this session.
+		/// </summary>
+		public static int WordsRead
+		{
+			get { return s_wordsRead; }
+		}
+
+		static GameState()
+		{
+			IsFirstSceneLoad = true;
+		}
+
+		/// <summary>
+		/// The player's character, found in the scene the first time it is asked for.
+		/// </summary>
+		public static Player PlayerCharacter
+		{
+			get
+			{
+				if (s_playerCharacter == null)
+				{
+					s_playerCharacter = UnityEngine.Object.FindObjectOfType<Player>();
+				}
+				return s_playerCharacter;
+			}
+			set
+			{
+				s_playerCharacter = value;
+			}
+		}
+
+		/// <summary>
+		/// Setting it raises OnCombatStart or OnCombatEnd when the value changes.
+		/// </summary>
+		public static bool InCombat
+		{
+			get { return s_inCombat; }
+			set
+			{
+				if (s_inCombat == value)
+				{
+					return;
+				}
+				s_inCombat = value;
+				InCombatDuration = 0f;
+				if (value)
+				{
+					OnCombatStart.Trigger();
+				}
+				else
+				{
+					OnCombatEnd.Trigger();
+				}
+			}
+		}
+
+		public static bool ApplicationIsPlaying
+		{
+			get { return Application.isPlaying && !s_applicationQuitting; }
+		}
+
+		public static bool IsMainThread
+		{
+			get { return Thread.CurrentThread.ManagedThreadId == s_mainThreadId; }
+		}
+
+		public MapGameData CurrentMap { get; private set; }
+
+		public bool CheatsEnabled { get; set; }
+
+		public bool IgnoreResourceLimits { get; set; }
+
+		public bool UnlockPets { get; set; }
+
+		public GameDifficulty Difficulty
+		{
+			get { return Option.Difficulty; }
+			set { Option.Difficulty = value; }
+		}
+
+		public bool IsDifficultyStoryTime
+		{
+			get { return Difficulty == GameDifficulty.StoryTime; }
+		}
+
+		public bool IsDifficultyPotd
+		{
+			get { return Difficulty == GameDifficulty.PathOfTheDamned; }
+		}
+
+		protected override void OnyxAwake()
+		{
+			base.OnyxAwake();
+			Instance = this;
+			s_mainThreadId = Thread.CurrentThread.ManagedThreadId;
+		}
+
+		protected override void OnyxDestroy()
+		{
+			if (Instance == this)
+			{
+				Instance = null;
+			}
+			base.OnyxDestroy();
+		}
+
+		protected override void OnyxUpdate()
+		{
+			base.OnyxUpdate();
+			if (s_inCombat && !Paused)
+			{
+				InCombatDuration += Time.deltaTime;
+			}
+			OnUpdate.Trigger();
+		}
+
+		private void OnApplicationQuit()
+		{
+			s_applicationQuitting = true;
+		}
+
+		/// <summary>
+		/// Puts the session back to its start and tells the listeners how (new game, loaded game,
+		/// back to the main menu).
+		/// </summary>
+		public static void Reset(ResetStyle style)
+		{
+			s_inCombat = false;
+			InCombatDuration = 0f;
+			Paused = false;
+			PartyDead = false;
+			LastPersonToUseScriptedInteraction = null;
+			LoadedGame = (style == ResetStyle.LoadedGame);
+			if (style == ResetStyle.ReturnToMainMenu)
+			{
+				IsInGameSession = false;
+				GameComplete = false;
+			}
+			OnReset.Trigger(style);
+		}
+
+		/// <summary>
+		/// A level switch begins: the current level is told it unloads.
+		/// </summary>
+		public void HandleBeginLevelSwitch(MapGameData nextMap)
+		{
+			m_nextMap = nextMap;
+			IsLoading = true;
+			OnLevelUnload.Trigger(nextMap);
+		}
+
+		/// <summary>
+		/// The scene of the level being switched to becomes the active one.
+		/// </summary>
+		public void SetActiveScene(string sceneName)
+		{
+			if (m_nextMap != null && m_nextMap.SceneName == sceneName)
+			{
+				CurrentMap = m_nextMap;
+			}
+			UnityEngine.SceneManagement.Scene scene = UnityEngine.SceneManagement.SceneManager.GetSceneByName(sceneName);
+			if (scene.IsValid())
+			{
+				UnityEngine.SceneManagement.SceneManager.SetActiveScene(scene);
+			}
+		}
+
+		/// <summary>
+		/// The switched-to level is active: loading ends and the level loaded and scene entered
+		/// events are raised with its scene name.
+		/// </summary>
+		public void FinalizeLevelLoad()
+		{
+			string sceneName = (CurrentMap != null) ? CurrentMap.SceneName : UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+			m_nextMap = null;
+			IsLoading = false;
+			LoadedGame = false;
+			IsFirstSceneLoad = false;
+			IsInGameSession = true;
+			OnLevelLoaded.Trigger(sceneName);
+			OnSceneEntered.Trigger(sceneName);
+		}
+
+		public static void ChangeLevel(MapGameData mapData)
+		{
+			SceneLoadManager.Instance.AsyncLoadAndSwitchToScene(mapData, false);
+		}
+
+		/// <summary>
+		/// A load step failed: the session is reset and loading stops, leaving the game at the
+		/// main menu state.
+		/// </summary>
+		public static void ReturnToMainMenuFromError()
+		{
+			Debug.LogError("GameState: returning to the main menu after an error.");
+			IsLoading = false;
+			Reset(ResetStyle.ReturnToMainMenu);
+		}
+
+		/// <summary>
+		/// Pauses the game if the player's options ask for a pause on this event.
+		/// </summary>
+		public static void AutoPause(AutoPauseOptions.PauseEvent pauseEvent, GameObject target, GameObject triggerer = null, object context = null)
+		{
+			if (Option != null && Option.AutoPause.IsEventSet(pauseEvent))
+			{
+				Paused = true;
+			}
+		}
+
+		/// <summary>
+		/// Adds the number of words in the text to the words read this session.
+		/// </summary>
+		public static void CountWords(string text)
+		{
+			if (string.IsNullOrEmpty(text))
+			{
+				return;
+			}
+			s_wordsRead += text.Split((char[])null, StringSplitOptions.RemoveEmptyEntries).Length;
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace Game
+{
+	/// <summary>
+	/// Marks what holds a character's abilities.
+	/// </summary>
+	public interface IAbilityOwner
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace Game
+{
+	/// <summary>
+	/// Marks what can make attacks.
+	/// </summary>
+	public interface IAttacker
+	{
+	}
+}

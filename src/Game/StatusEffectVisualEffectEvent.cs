@@ -1,0 +1,11 @@
+namespace Game
+{
+	public enum StatusEffectVisualEffectEvent
+	{
+		OnApply,
+		OnStart,
+		OnStop,
+		OnTriggerOn,
+		OnTriggerOff,
+	}
+}

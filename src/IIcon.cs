@@ -1,0 +1,9 @@
+using Game;
+
+/// <summary>
+/// Anything shown with an icon.
+/// </summary>
+public interface IIcon
+{
+	SpriteKey GetSpriteIcon();
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Onyx
+{
+	public interface IUniqueID
+	{
+		Guid GetUniqueID();
+	}
+}

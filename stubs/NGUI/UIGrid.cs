@@ -1,0 +1,77 @@
+// Stand-in for the NGUI UI toolkit: UIGrid, which lays its children out in fixed-size cells, in
+// rows or columns, wrapping after maxPerLine.
+
+using System.Collections.Generic;
+using UnityEngine;
+
+public class UIGrid : MonoBehaviour
+{
+	public enum Arrangement
+	{
+		Horizontal,
+		Vertical,
+	}
+
+	public Arrangement arrangement = Arrangement.Horizontal;
+	public int maxPerLine = 0;
+	public float cellWidth = 200f;
+	public float cellHeight = 200f;
+	public bool repositionNow = false;
+	public bool sorted = false;
+	public bool hideInactive = true;
+
+	bool mStarted = false;
+
+	void Start()
+	{
+		mStarted = true;
+		Reposition();
+	}
+
+	void Update()
+	{
+		if (repositionNow)
+		{
+			repositionNow = false;
+			Reposition();
+		}
+	}
+
+	/// <summary>
+	/// Places every (active) child in its cell; with sorted, in the order of their names.
+	/// </summary>
+	public void Reposition()
+	{
+		if (!mStarted)
+		{
+			repositionNow = true;
+			return;
+		}
+
+		Transform myTrans = transform;
+		List<Transform> list = new List<Transform>();
+		for (int i = 0; i < myTrans.childCount; ++i)
+		{
+			Transform t = myTrans.GetChild(i);
+			if (t != null && (!hideInactive || t.gameObject.activeSelf)) list.Add(t);
+		}
+		if (sorted) list.Sort((a, b) => string.CompareOrdinal(a.name, b.name));
+
+		int x = 0;
+		int y = 0;
+		for (int i = 0; i < list.Count; ++i)
+		{
+			Transform t = list[i];
+			float depth = t.localPosition.z;
+			t.localPosition = (arrangement == Arrangement.Horizontal) ?
+				new Vector3(cellWidth * x, -cellHeight * y, depth) :
+				new Vector3(cellWidth * y, -cellHeight * x, depth);
+
+			if (++x >= maxPerLine && maxPerLine > 0)
+			{
+				x = 0;
+				++y;
+			}
+		}
+	}
+}

@@ -1,0 +1,32 @@
+// Stand-in for the maker's data-format library (OEIFormats): a colour as the data files store it,
+// four float channels.
+using System;
+
+namespace OEIFormats
+{
+	[Serializable]
+	public class OEIColor
+	{
+		public float R { get; set; }
+		public float G { get; set; }
+		public float B { get; set; }
+		public float A { get; set; }
+
+		public OEIColor()
+		{
+		}
+
+		public OEIColor(float r, float g, float b, float a)
+		{
+			R = r;
+			G = g;
+			B = b;
+			A = a;
+		}
+
+		public override string ToString()
+		{
+			return "RGBA(" + R + ", " + G + ", " + B + ", " + A + ")";
+		}
+	}
+}

@@ -1,0 +1,243 @@
+// Stand-in for the Unity engine: assets (ScriptableObject, TextAsset, AudioClip), Resources and asset bundles. No art or bundles ship: loads give null.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+	public class ScriptableObject : Object
+	{
+		private static readonly List<WeakReference<ScriptableObject>> s_instances = new List<WeakReference<ScriptableObject>>();
+
+		// Runs Awake and OnEnable, as the engine does on creation.
+		public static ScriptableObject CreateInstance(Type type)
+		{
+			ScriptableObject instance = (ScriptableObject)Activator.CreateInstance(type, true);
+			instance.name = string.Empty;
+			s_instances.Add(new WeakReference<ScriptableObject>(instance));
+			EngineMessages.CallPlain(instance, "Awake");
+			EngineMessages.CallPlain(instance, "OnEnable");
+			return instance;
+		}
+
+		public static T CreateInstance<T>() where T : ScriptableObject
+		{
+			return (T)CreateInstance(typeof(T));
+		}
+
+		public static ScriptableObject CreateInstance(string className)
+		{
+			foreach (System.Reflection.Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				foreach (Type type in assembly.GetTypes())
+				{
+					if (type.Name == className && typeof(ScriptableObject).IsAssignableFrom(type))
+					{
+						return CreateInstance(type);
+					}
+				}
+			}
+			return null;
+		}
+
+		internal override void DestroyNow()
+		{
+			if (m_destroyed)
+			{
+				return;
+			}
+			EngineMessages.CallPlain(this, "OnDisable");
+			EngineMessages.CallPlain(this, "OnDestroy");
+			base.DestroyNow();
+		}
+
+		internal static IEnumerable<ScriptableObject> Live()
+		{
+			s_instances.RemoveAll(w => !w.TryGetTarget(out ScriptableObject o) || o.m_destroyed);
+			foreach (WeakReference<ScriptableObject> w in s_instances.ToArray())
+			{
+				if (w.TryGetTarget(out ScriptableObject o))
+				{
+					yield return o;
+				}
+			}
+		}
+	}
+
+	public class TextAsset : Object
+	{
+		private readonly byte[] m_bytes;
+
+		public TextAsset() : this(string.Empty)
+		{
+		}
+
+		public TextAsset(string text)
+		{
+			m_bytes = System.Text.Encoding.UTF8.GetBytes(text ?? string.Empty);
+		}
+
+		internal TextAsset(byte[] bytes)
+		{
+			m_bytes = bytes;
+		}
+
+		public string text
+		{
+			get { return System.Text.Encoding.UTF8.GetString(m_bytes); }
+		}
+
+		public byte[] bytes
+		{
+			get { return m_bytes; }
+		}
+	}
+
+	public sealed class AudioClip : Object
+	{
+		public float length { get; private set; }
+
+		public int samples { get; private set; }
+
+		public int channels { get; private set; } = 1;
+
+		public int frequency { get; private set; } = 44100;
+	}
+
+	public sealed class AssetBundleRequest : AsyncOperation
+	{
+		public Object asset { get; internal set; }
+
+		public Object[] allAssets
+		{
+			get { return asset != null ? new Object[] { asset } : new Object[0]; }
+		}
+	}
+
+	public sealed class AssetBundleCreateRequest : AsyncOperation
+	{
+		public AssetBundle assetBundle { get; internal set; }
+	}
+
+	// A bundle file names its assets but carries no art here: each asset loads as null.
+	public sealed class AssetBundle : Object
+	{
+		private static readonly List<AssetBundle> s_loaded = new List<AssetBundle>();
+		private string m_path;
+
+		public static AssetBundle LoadFromFile(string path)
+		{
+			if (!File.Exists(path))
+			{
+				Debug.LogError("Unable to open archive file: " + path);
+				return null;
+			}
+			AssetBundle bundle = new AssetBundle { name = Path.GetFileName(path), m_path = path };
+			s_loaded.Add(bundle);
+			return bundle;
+		}
+
+		public static AssetBundleCreateRequest LoadFromFileAsync(string path)
+		{
+			return new AssetBundleCreateRequest { assetBundle = LoadFromFile(path) };
+		}
+
+		public static IEnumerable<AssetBundle> GetAllLoadedAssetBundles()
+		{
+			return s_loaded.ToArray();
+		}
+
+		public bool Contains(string name)
+		{
+			return false;
+		}
+
+		public string[] GetAllAssetNames()
+		{
+			return new string[0];
+		}
+
+		public Object LoadAsset(string name)
+		{
+			return null;
+		}
+
+		public Object LoadAsset(string name, Type type)
+		{
+			return null;
+		}
+
+		public T LoadAsset<T>(string name) where T : Object
+		{
+			return null;
+		}
+
+		public AssetBundleRequest LoadAssetAsync(string name)
+		{
+			return new AssetBundleRequest();
+		}
+
+		public AssetBundleRequest LoadAssetAsync(string name, Type type)
+		{
+			return new AssetBundleRequest();
+		}
+
+		public AssetBundleRequest LoadAssetAsync<T>(string name)
+		{
+			return new AssetBundleRequest();
+		}
+
+		public void Unload(bool unloadAllLoadedObjects)
+		{
+			s_loaded.Remove(this);
+		}
+
+		public static void UnloadAllAssetBundles(bool unloadAllObjects)
+		{
+			s_loaded.Clear();
+		}
+	}
+
+	// Nothing ships under Resources: loads give null.
+	public static class Resources
+	{
+		public static Object Load(string path)
+		{
+			return null;
+		}
+
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			return null;
+		}
+
+		public static T Load<T>(string path) where T : Object
+		{
+			return null;
+		}
+
+		public static T[] LoadAll<T>(string path) where T : Object
+		{
+			return new T[0];
+		}
+
+		public static Object[] FindObjectsOfTypeAll(Type type)
+		{
+			return new List<Object>(EngineHost.FindLive(type, true)).ToArray();
+		}
+
+		public static T[] FindObjectsOfTypeAll<T>() where T : Object
+		{
+			return Array.ConvertAll(FindObjectsOfTypeAll(typeof(T)), o => (T)o);
+		}
+
+		public static AsyncOperation UnloadUnusedAssets()
+		{
+			return new AsyncOperation();
+		}
+
+		public static void UnloadAsset(Object assetToUnload)
+		{
+		}
+	}
+}

@@ -1,0 +1,459 @@
+// Stand-in for the Unity engine: Camera (real projection math, no drawing), Light, Screen, Input, Gizmos, GL, Graphics, RenderSettings.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum LightType
+	{
+		Spot,
+		Directional,
+		Point,
+		Area
+	}
+
+	public enum LightShadows
+	{
+		None,
+		Hard,
+		Soft
+	}
+
+	public enum CameraClearFlags
+	{
+		Skybox = 1,
+		SolidColor = 2,
+		Depth = 3,
+		Nothing = 4
+	}
+
+	public enum TransparencySortMode
+	{
+		Default,
+		Perspective,
+		Orthographic,
+		CustomAxis
+	}
+
+	[Flags]
+	public enum DepthTextureMode
+	{
+		None = 0,
+		Depth = 1,
+		DepthNormals = 2,
+		MotionVectors = 4
+	}
+
+	public struct RenderBuffer
+	{
+		internal RenderTexture m_texture;
+	}
+
+	public sealed class Camera : Behaviour
+	{
+		private static readonly List<Camera> s_cameras = new List<Camera>();
+		private Rect m_rect = new Rect(0f, 0f, 1f, 1f);
+		private float? m_aspect;
+		private Matrix4x4? m_projection;
+
+		public static Camera current { get; internal set; }
+
+		public float fieldOfView { get; set; } = 60f;
+
+		public float nearClipPlane { get; set; } = 0.3f;
+
+		public float farClipPlane { get; set; } = 1000f;
+
+		public bool orthographic { get; set; }
+
+		public float orthographicSize { get; set; } = 5f;
+
+		public float depth { get; set; }
+
+		public int cullingMask { get; set; } = -1;
+
+		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
+
+		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
+
+		public RenderTexture targetTexture { get; set; }
+
+		public TransparencySortMode transparencySortMode { get; set; }
+
+		public DepthTextureMode depthTextureMode { get; set; }
+
+		public bool allowHDR { get; set; }
+
+		public bool useOcclusionCulling { get; set; } = true;
+
+		public Camera()
+		{
+			s_cameras.Add(this);
+		}
+
+		internal override void OnDestroyed()
+		{
+			s_cameras.Remove(this);
+		}
+
+		// The enabled camera tagged MainCamera.
+		public static Camera main
+		{
+			get
+			{
+				foreach (Camera c in s_cameras)
+				{
+					if (c != null && c.isActiveAndEnabled && c.CompareTag("MainCamera"))
+					{
+						return c;
+					}
+				}
+				return null;
+			}
+		}
+
+		public static Camera[] allCameras
+		{
+			get { return s_cameras.FindAll(c => c != null && c.isActiveAndEnabled).ToArray(); }
+		}
+
+		public static int allCamerasCount
+		{
+			get { return allCameras.Length; }
+		}
+
+		public Rect rect
+		{
+			get { return m_rect; }
+			set { m_rect = value; }
+		}
+
+		public Rect pixelRect
+		{
+			get
+			{
+				float w = targetTexture != null ? targetTexture.width : Screen.width;
+				float h = targetTexture != null ? targetTexture.height : Screen.height;
+				return new Rect(m_rect.x * w, m_rect.y * h, m_rect.width * w, m_rect.height * h);
+			}
+			set
+			{
+				float w = targetTexture != null ? targetTexture.width : Screen.width;
+				float h = targetTexture != null ? targetTexture.height : Screen.height;
+				m_rect = new Rect(value.x / w, value.y / h, value.width / w, value.height / h);
+			}
+		}
+
+		public int pixelWidth
+		{
+			get { return (int)pixelRect.width; }
+		}
+
+		public int pixelHeight
+		{
+			get { return (int)pixelRect.height; }
+		}
+
+		public float aspect
+		{
+			get
+			{
+				if (m_aspect.HasValue)
+				{
+					return m_aspect.Value;
+				}
+				Rect r = pixelRect;
+				return r.height > 0f ? r.width / r.height : 1f;
+			}
+			set { m_aspect = value; }
+		}
+
+		public void ResetAspect()
+		{
+			m_aspect = null;
+		}
+
+		public Matrix4x4 projectionMatrix
+		{
+			get
+			{
+				if (m_projection.HasValue)
+				{
+					return m_projection.Value;
+				}
+				if (orthographic)
+				{
+					float w = orthographicSize * aspect;
+					return Matrix4x4.Ortho(-w, w, -orthographicSize, orthographicSize, nearClipPlane, farClipPlane);
+				}
+				return Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane);
+			}
+			set { m_projection = value; }
+		}
+
+		public void ResetProjectionMatrix()
+		{
+			m_projection = null;
+		}
+
+		// Camera space looks down -z, as the engine.
+		public Matrix4x4 worldToCameraMatrix
+		{
+			get { return Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * transform.worldToLocalMatrix; }
+		}
+
+		public Matrix4x4 cameraToWorldMatrix
+		{
+			get { return worldToCameraMatrix.inverse; }
+		}
+
+		public Vector3 WorldToViewportPoint(Vector3 position)
+		{
+			Vector3 view = worldToCameraMatrix.MultiplyPoint3x4(position);
+			Vector4 clip = projectionMatrix * new Vector4(view.x, view.y, view.z, 1f);
+			float w = clip.w != 0f ? clip.w : 1f;
+			return new Vector3((clip.x / w + 1f) * 0.5f, (clip.y / w + 1f) * 0.5f, -view.z);
+		}
+
+		public Vector3 WorldToScreenPoint(Vector3 position)
+		{
+			Vector3 v = WorldToViewportPoint(position);
+			Rect r = pixelRect;
+			return new Vector3(r.x + v.x * r.width, r.y + v.y * r.height, v.z);
+		}
+
+		public Vector3 ViewportToWorldPoint(Vector3 position)
+		{
+			float nx = position.x * 2f - 1f;
+			float ny = position.y * 2f - 1f;
+			float z = position.z;
+			Vector3 view;
+			if (orthographic)
+			{
+				view = new Vector3(nx * orthographicSize * aspect, ny * orthographicSize, -z);
+			}
+			else
+			{
+				float t = Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad);
+				view = new Vector3(nx * z * t * aspect, ny * z * t, -z);
+			}
+			return cameraToWorldMatrix.MultiplyPoint3x4(view);
+		}
+
+		public Vector3 ScreenToViewportPoint(Vector3 position)
+		{
+			Rect r = pixelRect;
+			return new Vector3((position.x - r.x) / r.width, (position.y - r.y) / r.height, position.z);
+		}
+
+		public Vector3 ViewportToScreenPoint(Vector3 position)
+		{
+			Rect r = pixelRect;
+			return new Vector3(r.x + position.x * r.width, r.y + position.y * r.height, position.z);
+		}
+
+		public Vector3 ScreenToWorldPoint(Vector3 position)
+		{
+			return ViewportToWorldPoint(ScreenToViewportPoint(position));
+		}
+
+		public Ray ViewportPointToRay(Vector3 position)
+		{
+			Vector3 near = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane));
+			Vector3 far = ViewportToWorldPoint(new Vector3(position.x, position.y, nearClipPlane + 1f));
+			return new Ray(near, far - near);
+		}
+
+		public Ray ScreenPointToRay(Vector3 position)
+		{
+			return ViewportPointToRay(ScreenToViewportPoint(position));
+		}
+
+		// Nothing is drawn; the scripts on the camera's object get their render calls.
+		public void Render()
+		{
+			Camera previous = current;
+			current = this;
+			EngineHost.CallOnObject(gameObject, "OnPreCull");
+			EngineHost.CallOnObject(gameObject, "OnPreRender");
+			EngineHost.CallOnObject(gameObject, "OnPostRender");
+			current = previous;
+		}
+
+		public void SetTargetBuffers(RenderBuffer colorBuffer, RenderBuffer depthBuffer)
+		{
+			targetTexture = colorBuffer.m_texture;
+		}
+
+		public void SetTargetBuffers(RenderBuffer[] colorBuffer, RenderBuffer depthBuffer)
+		{
+			targetTexture = colorBuffer.Length > 0 ? colorBuffer[0].m_texture : null;
+		}
+
+		public void SetReplacementShader(Shader shader, string replacementTag)
+		{
+		}
+
+		public void ResetReplacementShader()
+		{
+		}
+	}
+
+	public sealed class Light : Behaviour
+	{
+		public LightType type { get; set; } = LightType.Point;
+
+		public Color color { get; set; } = Color.white;
+
+		public float intensity { get; set; } = 1f;
+
+		public float range { get; set; } = 10f;
+
+		public float spotAngle { get; set; } = 30f;
+
+		public LightShadows shadows { get; set; }
+
+		public float shadowStrength { get; set; } = 1f;
+
+		public int cullingMask { get; set; } = -1;
+
+		public Texture cookie { get; set; }
+	}
+
+	public static class Screen
+	{
+		public static int width { get; private set; } = 1920;
+
+		public static int height { get; private set; } = 1080;
+
+		public static bool fullScreen { get; set; }
+
+		public static float dpi
+		{
+			get { return 96f; }
+		}
+
+		public static void SetResolution(int width, int height, bool fullscreen)
+		{
+			Screen.width = width;
+			Screen.height = height;
+			fullScreen = fullscreen;
+		}
+	}
+
+	public enum KeyCode
+	{
+		None = 0,
+		Backspace = 8,
+		Tab = 9,
+		Return = 13,
+		Escape = 27,
+		Space = 32,
+		UpArrow = 273,
+		DownArrow = 274,
+		RightArrow = 275,
+		LeftArrow = 276,
+		RightShift = 303,
+		LeftShift = 304,
+		RightControl = 305,
+		LeftControl = 306,
+		RightAlt = 307,
+		LeftAlt = 308,
+		Mouse0 = 323,
+		Mouse1 = 324,
+		Mouse2 = 325
+	}
+
+	// No keyboard or mouse here: nothing is pressed.
+	public static class Input
+	{
+		public static Vector3 mousePosition { get; set; }
+
+		public static bool anyKey
+		{
+			get { return false; }
+		}
+
+		public static bool GetKey(KeyCode key) { return false; }
+		public static bool GetKeyDown(KeyCode key) { return false; }
+		public static bool GetKeyUp(KeyCode key) { return false; }
+		public static bool GetMouseButton(int button) { return false; }
+		public static bool GetMouseButtonDown(int button) { return false; }
+		public static bool GetMouseButtonUp(int button) { return false; }
+		public static float GetAxis(string axisName) { return 0f; }
+	}
+
+	// Editor drawing aids: nothing is drawn, the colour and matrix are kept.
+	public static class Gizmos
+	{
+		public static Color color { get; set; } = Color.white;
+
+		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
+
+		public static void DrawLine(Vector3 from, Vector3 to) { }
+		public static void DrawSphere(Vector3 center, float radius) { }
+		public static void DrawWireSphere(Vector3 center, float radius) { }
+		public static void DrawCube(Vector3 center, Vector3 size) { }
+		public static void DrawWireCube(Vector3 center, Vector3 size) { }
+		public static void DrawRay(Vector3 from, Vector3 direction) { }
+		public static void DrawIcon(Vector3 center, string name) { }
+	}
+
+	// Immediate-mode drawing: nothing is drawn.
+	public static class GL
+	{
+		public const int TRIANGLES = 4;
+		public const int QUADS = 7;
+		public const int LINES = 1;
+
+		public static void PushMatrix() { }
+		public static void PopMatrix() { }
+		public static void LoadOrtho() { }
+		public static void LoadIdentity() { }
+		public static void Begin(int mode) { }
+		public static void End() { }
+		public static void Vertex3(float x, float y, float z) { }
+		public static void Vertex(Vector3 v) { }
+		public static void TexCoord2(float x, float y) { }
+		public static void TexCoord(Vector3 v) { }
+		public static void Color(Color c) { }
+		public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor) { }
+		public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor, float depth) { }
+
+		public static Matrix4x4 GetGPUProjectionMatrix(Matrix4x4 proj, bool renderIntoTexture)
+		{
+			return proj;
+		}
+	}
+
+	public static class Graphics
+	{
+		public static void SetRenderTarget(RenderTexture rt)
+		{
+			RenderTexture.active = rt;
+		}
+
+		public static void SetRenderTarget(RenderTexture rt, int mipLevel)
+		{
+			RenderTexture.active = rt;
+		}
+
+		public static void Blit(Texture source, RenderTexture dest) { }
+		public static void Blit(Texture source, RenderTexture dest, Material mat) { }
+		public static void Blit(Texture source, RenderTexture dest, Material mat, int pass) { }
+		public static void DrawMeshNow(Mesh mesh, Matrix4x4 matrix) { }
+		public static void DrawMeshNow(Mesh mesh, Matrix4x4 matrix, int materialIndex) { }
+		public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer) { }
+	}
+
+	public static class RenderSettings
+	{
+		public static Color ambientLight { get; set; } = new Color(0.2f, 0.2f, 0.2f, 1f);
+
+		public static bool fog { get; set; }
+
+		public static Color fogColor { get; set; } = Color.gray;
+
+		public static float fogDensity { get; set; } = 0.01f;
+	}
+}

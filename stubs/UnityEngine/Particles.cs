@@ -1,0 +1,174 @@
+// Stand-in for the Unity engine: ParticleSystem (a holder of its settings; no particles are simulated).
+using System;
+
+namespace UnityEngine
+{
+	public enum ParticleSystemGradientMode
+	{
+		Color,
+		Gradient,
+		TwoColors,
+		TwoGradients,
+		RandomColor
+	}
+
+	public enum ParticleSystemCurveMode
+	{
+		Constant,
+		Curve,
+		TwoCurves,
+		TwoConstants
+	}
+
+	public sealed class ParticleSystem : Component
+	{
+		private MinMaxGradient m_startColor = new MinMaxGradient(Color.white);
+		private MinMaxCurve m_rateOverTime = new MinMaxCurve(10f);
+		private bool m_emissionEnabled = true;
+		private bool m_playing = true;
+
+		[Serializable]
+		public struct MinMaxGradient
+		{
+			public ParticleSystemGradientMode mode { get; set; }
+
+			public Color color { get; set; }
+
+			public Color colorMin { get; set; }
+
+			public Color colorMax { get; set; }
+
+			public Gradient gradient { get; set; }
+
+			public MinMaxGradient(Color color)
+			{
+				mode = ParticleSystemGradientMode.Color;
+				this.color = color;
+				colorMin = color;
+				colorMax = color;
+				gradient = null;
+			}
+
+			public static implicit operator MinMaxGradient(Color color)
+			{
+				return new MinMaxGradient(color);
+			}
+		}
+
+		[Serializable]
+		public struct MinMaxCurve
+		{
+			public ParticleSystemCurveMode mode { get; set; }
+
+			public float constantMin { get; set; }
+
+			public float constantMax { get; set; }
+
+			public float constant
+			{
+				get { return constantMax; }
+				set { constantMax = value; }
+			}
+
+			public MinMaxCurve(float constant)
+			{
+				mode = ParticleSystemCurveMode.Constant;
+				constantMin = 0f;
+				constantMax = constant;
+			}
+
+			public static implicit operator MinMaxCurve(float constant)
+			{
+				return new MinMaxCurve(constant);
+			}
+		}
+
+		// As the engine: a module is a view of its system, so setting on a copy changes the system.
+		public struct MainModule
+		{
+			private readonly ParticleSystem m_system;
+
+			internal MainModule(ParticleSystem system)
+			{
+				m_system = system;
+			}
+
+			public MinMaxGradient startColor
+			{
+				get { return m_system.m_startColor; }
+				set { m_system.m_startColor = value; }
+			}
+		}
+
+		public struct EmissionModule
+		{
+			private readonly ParticleSystem m_system;
+
+			internal EmissionModule(ParticleSystem system)
+			{
+				m_system = system;
+			}
+
+			public bool enabled
+			{
+				get { return m_system.m_emissionEnabled; }
+				set { m_system.m_emissionEnabled = value; }
+			}
+
+			public MinMaxCurve rateOverTime
+			{
+				get { return m_system.m_rateOverTime; }
+				set { m_system.m_rateOverTime = value; }
+			}
+		}
+
+		public MainModule main
+		{
+			get { return new MainModule(this); }
+		}
+
+		public EmissionModule emission
+		{
+			get { return new EmissionModule(this); }
+		}
+
+		public int particleCount
+		{
+			get { return 0; }
+		}
+
+		public bool isPlaying
+		{
+			get { return m_playing; }
+		}
+
+		public bool isEmitting
+		{
+			get { return m_playing && m_emissionEnabled; }
+		}
+
+		public bool IsAlive()
+		{
+			return m_playing;
+		}
+
+		public bool IsAlive(bool withChildren)
+		{
+			return m_playing;
+		}
+
+		public void Play()
+		{
+			m_playing = true;
+		}
+
+		public void Stop()
+		{
+			m_playing = false;
+		}
+
+		public void Clear()
+		{
+		}
+	}
+}

@@ -1,0 +1,16 @@
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class StartTests
+	{
+		[Fact]
+		public void StartRunsFrames()
+		{
+			EngineHost.Reset();
+			Host.Start.Report report = Host.Start.Run(10, System.IO.TextWriter.Null);
+			Assert.Equal(10, report.Frames);
+		}
+	}
+}
