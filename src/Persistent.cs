@@ -4,7 +4,6 @@ using System.Reflection.Emit;
 using Onyx;
 using Game;
 
-using MsgPack.Serialization;
 using Newtonsoft.Json;
 using Polenter.Serialization;
 

@@ -4,7 +4,7 @@ using UnityEngine;
 
 namespace Game
 {
-    [AttributeUsage(AttributeTargets.Class)]
+    [AttributeUsage(AttributeTargets.Method)]
     public class AbilityConditionAttribute : ConditionalDisplayAttribute
     {
         public readonly string Parameter;

@@ -51,13 +51,13 @@ namespace Game
 
 		public void ExpendResource( int amount )
 		{
-			m_resource = Math.Max( 0, (int)m_resource - amount );
+			m_resource = System.Math.Max( 0, (int)m_resource - amount );
 		}
 
 		public void RestoreResource( int amount )
 		{
 			OnyxInt max = GetResourceMax();
-			m_resource = max.IsPositiveInfinity ? (OnyxInt)( (int)m_resource + amount ) : (OnyxInt)Math.Min( (int)max, (int)m_resource + amount );
+			m_resource = max.IsPositiveInfinity ? (OnyxInt)( (int)m_resource + amount ) : (OnyxInt)System.Math.Min( (int)max, (int)m_resource + amount );
 		}
 
 		/// <summary>

@@ -619,7 +619,9 @@ namespace Game
 			if ( damage.DefendedBy != DefenseType.None && m_ownerStats != null && enemyStats != null )
 			{
 				int accuracy = m_ownerStats.CalculateAccuracy( this, enemyStats.gameObject );
-				int defense = enemyStats.CalculateDefense( damage.DefendedBy, this, Owner );
+				// Count stands for the weapon's own defense, which is deflection.
+				DefenseType defendedBy = damage.DefendedBy == DefenseType.Count ? DefenseType.Deflect : damage.DefendedBy;
+				int defense = enemyStats.CalculateDefense( defendedBy, this, Owner );
 				int roll = m_ownerStats.GetAttackerToHitRollOverride( OEIRandom.Range( 1, 101 ) );
 				damage.RememberAccuracy( accuracy, null );
 				int result = roll + accuracy - defense;
@@ -720,6 +722,10 @@ namespace Game
 			List<GameObject> targets = new List<GameObject>( m_targetCache );
 			for ( int i = 0; i < targets.Count; ++i )
 			{
+				if ( m_ownerStats != null )
+				{
+					m_ownerStats.TriggerWhenBeamHits( targets[i] );
+				}
 				HitTarget( targets[i] );
 			}
 		}

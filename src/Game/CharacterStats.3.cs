@@ -996,9 +996,9 @@ namespace Game
                 ResourceManager.GetEffectsPrefab(BloodData.SlashEffect, BloodData);
             }
 
-            if (Started != null)
+            if (OnCharacterStatsStart != null)
             {
-                Started(this, null);
+                OnCharacterStatsStart(this, null);
             }
 
             // The cached getters begin caching only after this point, so anything above that reads
@@ -1279,7 +1279,7 @@ namespace Game
             float healthPerLevel = 0;
 
             // Get the number of classes for the average
-            int numberOfClasses = GetClassCount();
+            int numberOfClasses = this.GetClassCount();
             // If you have a creature type, we'll use that for your values
             if (!CreatureType.IsNullOrEmpty())
             {
@@ -1313,7 +1313,7 @@ namespace Game
             }
 
             // Use the character's primary class title.
-            if (breakdown != null && GetClassTitleStringID() >= 0)
+            if (breakdown != null && this.GetClassTitleStringID() >= 0)
             {
                 breakdown.OverrideBaseValueString = CharacterClassTitle;
             }

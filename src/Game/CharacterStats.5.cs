@@ -381,7 +381,7 @@ namespace Game
         /// Gets this character's actual to hit, rebased to a range from 0-100, and formatted as an int.
         /// </summary>
         /// <returns>This character's actual to hit, rebased to a range from 0-100, and formatted as an int.</returns>
-        public int CalculateAccuracyForUi(AttackBase attack, Game.GameData.AttackBaseGameData attackData, GenericAbility ability, GameObject enemy = null, StatBreakdown breakdown = null)
+        public int CalculateAccuracyForUi(AttackBase attack, Game.GameData.AttackBaseGameData attackData, GenericAbility ability = null, GameObject enemy = null, StatBreakdown breakdown = null)
         {
             DamageInfo display = new DamageInfo();
             display.Attack = attack;

@@ -123,9 +123,9 @@ namespace Game
 				}
 			}
 
-			if (OnAdjustDamageDealt != null)
+			if (OnPostDamageDealt != null)
 			{
-				OnAdjustDamageDealt(gameObject, new CombatEventArgs(damage, gameObject, enemy));
+				OnPostDamageDealt(gameObject, new CombatEventArgs(damage, gameObject, enemy));
 			}
 		}
 
@@ -1115,9 +1115,9 @@ namespace Game
 
 		public void WoundAdded()
 		{
-			if (OnWoundsAdded != null)
+			if (OnWoundAdded != null)
 			{
-				OnWoundsAdded(this, EventArgs.Empty);
+				OnWoundAdded(this, EventArgs.Empty);
 			}
 		}
 

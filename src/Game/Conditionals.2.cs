@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using Game.GameData;
-using GameSaveData = Game.GameData.GameSaveData;
 using DataObject = Onyx.DataObject;
 using AIDecisionTreeData = Onyx.AIDecisionTreeData;
 using AIActionData = Onyx.AIActionData;

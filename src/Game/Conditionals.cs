@@ -8,8 +8,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Game.AI;
-using Game.World;
-using MovementState = Game.AI.MovementState;
 using Action = Game.AI.Action;
 
 

@@ -12,7 +12,7 @@ namespace Game
 	/// unload/load, scene entered, combat start/end, resting, per-frame update). One GameState
 	/// object lives in the first scene; most members are static so they can be read before it wakes.
 	/// </summary>
-	public class GameState : OnyxBehavior
+	public partial class GameState : OnyxBehavior
 	{
 		public enum ResetStyle
 		{
@@ -23,8 +23,6 @@ namespace Game
 
 		public static GameState Instance { get; private set; }
 
-		public static GameMode Option = new GameMode();
-
 		public static OnyxEvent<ResetStyle> OnReset = new OnyxEvent<ResetStyle>();
 		public static OnyxEvent<MapGameData> OnLevelUnload = new OnyxEvent<MapGameData>();
 		public static OnyxEvent<string> OnLevelLoaded = new OnyxEvent<string>();
@@ -34,7 +32,6 @@ namespace Game
 		public static OnyxEvent OnResting = new OnyxEvent();
 		public static OnyxEvent OnUpdate = new OnyxEvent();
 
-		private static Player s_playerCharacter = null;
 		private static bool s_inCombat = false;
 		private static int s_mainThreadId = Thread.CurrentThread.ManagedThreadId;
 		private static bool s_applicationQuitting = false;
@@ -92,25 +89,6 @@ namespace Game
 		}
 
 		/// <summary>
-		/// The player's character, found in the scene the first time it is asked for.
-		/// </summary>
-		public static Player PlayerCharacter
-		{
-			get
-			{
-				if (s_playerCharacter == null)
-				{
-					s_playerCharacter = UnityEngine.Object.FindObjectOfType<Player>();
-				}
-				return s_playerCharacter;
-			}
-			set
-			{
-				s_playerCharacter = value;
-			}
-		}
-
-		/// <summary>
 		/// Setting it raises OnCombatStart or OnCombatEnd when the value changes.
 		/// </summary>
 		public static bool InCombat
@@ -152,22 +130,6 @@ namespace Game
 		public bool IgnoreResourceLimits { get; set; }
 
 		public bool UnlockPets { get; set; }
-
-		public GameDifficulty Difficulty
-		{
-			get { return Option.Difficulty; }
-			set { Option.Difficulty = value; }
-		}
-
-		public bool IsDifficultyStoryTime
-		{
-			get { return Difficulty == GameDifficulty.StoryTime; }
-		}
-
-		public bool IsDifficultyPotd
-		{
-			get { return Difficulty == GameDifficulty.PathOfTheDamned; }
-		}
 
 		protected override void OnyxAwake()
 		{
@@ -262,11 +224,6 @@ namespace Game
 			OnSceneEntered.Trigger(sceneName);
 		}
 
-		public static void ChangeLevel(MapGameData mapData)
-		{
-			SceneLoadManager.Instance.AsyncLoadAndSwitchToScene(mapData, false);
-		}
-
 		/// <summary>
 		/// A load step failed: the session is reset and loading stops, leaving the game at the
 		/// main menu state.
@@ -276,17 +233,6 @@ namespace Game
 			Debug.LogError("GameState: returning to the main menu after an error.");
 			IsLoading = false;
 			Reset(ResetStyle.ReturnToMainMenu);
-		}
-
-		/// <summary>
-		/// Pauses the game if the player's options ask for a pause on this event.
-		/// </summary>
-		public static void AutoPause(AutoPauseOptions.PauseEvent pauseEvent, GameObject target, GameObject triggerer = null, object context = null)
-		{
-			if (Option != null && Option.AutoPause.IsEventSet(pauseEvent))
-			{
-				Paused = true;
-			}
 		}
 
 		/// <summary>

@@ -5,7 +5,8 @@ using Onyx;
 namespace Game
 {
     /// <summary>
-    /// Tracks the state of each quest by ID: not started, active, completed or failed.
+    /// Tracks each quest's progress by ID: whether it has started, completed or failed, which of
+    /// its nodes are active, and which of its events, addenda and end states have triggered.
     /// </summary>
     public class QuestManager : SingletonBehavior<QuestManager>
     {
@@ -17,33 +18,72 @@ namespace Game
             Failed,
         }
 
-        private Dictionary<Guid, QuestState> m_questStates = new Dictionary<Guid, QuestState>();
+        private class QuestProgress
+        {
+            public QuestState State = QuestState.NotStarted;
+            public HashSet<int> ActiveNodes = new HashSet<int>();
+            public HashSet<int> TriggeredEvents = new HashSet<int>();
+            public HashSet<int> TriggeredAddenda = new HashSet<int>();
+            public HashSet<int> TriggeredEndStates = new HashSet<int>();
+        }
+
+        private Dictionary<Guid, QuestProgress> m_quests = new Dictionary<Guid, QuestProgress>();
 
         public QuestState GetQuestState(Guid questID)
         {
-            QuestState state;
-            return m_questStates.TryGetValue(questID, out state) ? state : QuestState.NotStarted;
+            QuestProgress progress;
+            return m_quests.TryGetValue(questID, out progress) ? progress.State : QuestState.NotStarted;
         }
 
         /// <summary>
-        /// Starts a quest that has not started; a started quest keeps its state.
+        /// Starts a quest at its start node; a quest that has started keeps its progress.
         /// </summary>
-        public void StartQuest(Guid questID)
+        public void StartQuest(Guid questID, int startNodeID)
         {
-            if (GetQuestState(questID) == QuestState.NotStarted)
+            QuestProgress progress = GetProgress(questID);
+            if (progress.State == QuestState.NotStarted)
             {
-                m_questStates[questID] = QuestState.Active;
+                progress.State = QuestState.Active;
+                progress.ActiveNodes.Add(startNodeID);
             }
         }
 
-        public void CompleteQuest(Guid questID)
+        /// <summary>
+        /// Moves an active quest from one node to another.
+        /// </summary>
+        public void AdvanceQuest(Guid questID, int fromNodeID, int toNodeID)
         {
-            m_questStates[questID] = QuestState.Completed;
+            QuestProgress progress = GetProgress(questID);
+            progress.ActiveNodes.Remove(fromNodeID);
+            progress.ActiveNodes.Add(toNodeID);
+        }
+
+        public void TriggerEvent(Guid questID, int questEventID)
+        {
+            GetProgress(questID).TriggeredEvents.Add(questEventID);
+        }
+
+        public void TriggerAddendum(Guid questID, int addendumID)
+        {
+            GetProgress(questID).TriggeredAddenda.Add(addendumID);
+        }
+
+        /// <summary>
+        /// Reaching an end state completes the quest.
+        /// </summary>
+        public void TriggerEndState(Guid questID, int endStateID)
+        {
+            QuestProgress progress = GetProgress(questID);
+            progress.TriggeredEndStates.Add(endStateID);
+            progress.ActiveNodes.Clear();
+            progress.State = QuestState.Completed;
         }
 
         public void FailQuest(Guid questID)
         {
-            m_questStates[questID] = QuestState.Failed;
+            QuestProgress progress = GetProgress(questID);
+            progress.ActiveNodes.Clear();
+            progress.State = QuestState.Failed;
         }
 
         public bool HasQuestStarted(Guid questID)
@@ -59,6 +99,46 @@ namespace Game
         public bool IsQuestCompleted(Guid questID)
         {
             return GetQuestState(questID) == QuestState.Completed;
+        }
+
+        public bool IsQuestFailed(Guid questID)
+        {
+            return GetQuestState(questID) == QuestState.Failed;
+        }
+
+        public bool IsQuestStateActive(Guid questID, int nodeID)
+        {
+            QuestProgress progress;
+            return m_quests.TryGetValue(questID, out progress) && progress.ActiveNodes.Contains(nodeID);
+        }
+
+        public bool IsEventTriggered(Guid questID, int questEventID)
+        {
+            QuestProgress progress;
+            return m_quests.TryGetValue(questID, out progress) && progress.TriggeredEvents.Contains(questEventID);
+        }
+
+        public bool IsAddendumTriggered(Guid questID, int addendumID)
+        {
+            QuestProgress progress;
+            return m_quests.TryGetValue(questID, out progress) && progress.TriggeredAddenda.Contains(addendumID);
+        }
+
+        public bool IsEndStateTriggered(Guid questID, int endStateID)
+        {
+            QuestProgress progress;
+            return m_quests.TryGetValue(questID, out progress) && progress.TriggeredEndStates.Contains(endStateID);
+        }
+
+        private QuestProgress GetProgress(Guid questID)
+        {
+            QuestProgress progress;
+            if (!m_quests.TryGetValue(questID, out progress))
+            {
+                progress = new QuestProgress();
+                m_quests.Add(questID, progress);
+            }
+            return progress;
         }
     }
 }

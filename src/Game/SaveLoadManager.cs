@@ -210,10 +210,19 @@ namespace Game
 
 		/// <summary>
 		/// Loads a packet into the object: each record goes to the component of its type, which is
-		/// added when the object lacks it. Records of unknown types are skipped.
+		/// added when the object lacks it. Records of unknown types are skipped. The object is
+		/// then found under its loaded instance ID.
 		/// </summary>
 		public static void ApplyObjectPacket(GameObject gameObject, byte[] packet)
 		{
+			// The object leaves the ID tables under the ID it has now and joins them again under
+			// the loaded one.
+			InstanceID instanceID = gameObject.GetComponent<InstanceID>();
+			if (instanceID != null)
+			{
+				instanceID.RemoveFromInstanceIDObjectDictionaries();
+			}
+
 			List<IPersistentData> persistentComponents = GetPersistentComponents(gameObject);
 			using (MemoryStream stream = new MemoryStream(packet))
 			using (BinaryReader reader = new BinaryReader(stream))
@@ -251,9 +260,13 @@ namespace Game
 				}
 			}
 
-			InstanceID instanceID = gameObject.GetComponent<InstanceID>();
+			if (instanceID == null)
+			{
+				instanceID = gameObject.GetComponent<InstanceID>();
+			}
 			if (instanceID != null)
 			{
+				instanceID.ForceAssignGuid(instanceID.Guid);
 				instanceID.Restored();
 			}
 		}

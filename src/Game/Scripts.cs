@@ -32,6 +32,25 @@ namespace Game
 			GlobalVariables
 		}
 
+		/// <summary>
+		/// The color of the console lines that script commands post.
+		/// </summary>
+		public static readonly Color ConsoleNotifyColor = Color.yellow;
+
+		/// <summary>
+		/// Shows or hides the object with the Guid.
+		/// </summary>
+		public static void ActivateObject(Guid objectGuid, bool activate)
+		{
+			GameObject gameObject = GetObjectByGuid(objectGuid);
+			if (gameObject == null)
+			{
+				Debug.LogError("ActivateObject could not find object " + objectGuid + ".");
+				return;
+			}
+			gameObject.SetActive(activate);
+		}
+
 		public static GameObject GetObjectByGuid(Guid objectGuid)
 		{
 			return InstanceID.GetObjectByID(objectGuid);

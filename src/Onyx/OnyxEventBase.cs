@@ -21,6 +21,14 @@ namespace Onyx
 			m_handlers = (TDelegate)Delegate.Remove(m_handlers, handler);
 		}
 
+		/// <summary>
+		/// Unsubscribe for teardown code: a handler that is not subscribed is no error.
+		/// </summary>
+		public void UnsubscribeSafe(TDelegate handler)
+		{
+			Unsubscribe(handler);
+		}
+
 		public void Clear()
 		{
 			m_handlers = null;

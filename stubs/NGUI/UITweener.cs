@@ -240,7 +240,8 @@ public abstract class UITweener : MonoBehaviour
 	protected abstract void OnUpdate(float factor, bool isFinished);
 
 	/// <summary>
-	/// Adds (or reuses) a tween of type T on the object and starts it from the beginning.
+	/// Adds (or reuses) a tween of type T on the object and starts it from the beginning, playing once
+	/// forward with no finish callbacks.
 	/// </summary>
 	public static T Begin<T>(GameObject go, float duration) where T : UITweener
 	{
@@ -251,6 +252,9 @@ public abstract class UITweener : MonoBehaviour
 		comp.mFactor = 0f;
 		comp.mAmountPerDelta = Mathf.Abs(comp.amountPerDelta);
 		comp.style = Style.Once;
+		comp.eventReceiver = null;
+		comp.callWhenFinished = null;
+		comp.onFinished = null;
 		comp.enabled = true;
 		return comp;
 	}

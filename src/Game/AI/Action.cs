@@ -30,6 +30,11 @@ namespace Game.AI
 		public GameObject Owner { get { return m_owner; } }
 
 		/// <summary>
+		/// The decision tree targeting node that chose the target, when a tree chose it.
+		/// </summary>
+		public AITargetingData TargetingData { get; set; }
+
+		/// <summary>
 		/// True from the moment the attack or cast starts until it ends.
 		/// </summary>
 		public bool IsMidAction
@@ -65,6 +70,7 @@ namespace Game.AI
 			m_isActionFinished = false;
 			m_shouldShoutToAlliesIntermittently = false;
 			m_allowedMovementType = AllowedMovementToTargetType.BreakEngagement;
+			TargetingData = null;
 		}
 
 		public void Init( GameObject owner, GameObject target )

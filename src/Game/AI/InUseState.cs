@@ -1,13 +1,9 @@
-using Game.Objects;
 using OEIFormats.Blocks;
 using OEIFormats.BehaviorTrees;
 using OEIFormats.FlowCharts;
 using UnityEngine;
 using Onyx;
 using Game.GameData;
-using Game.World;
-using Game.Objects.Actions;
-using Game.Messaging;
 
 
 namespace Game.AI

@@ -675,4 +675,908 @@ namespace Game.GameData
         None = 0,
         [System.ComponentModel.Description("Lle A Rhemen")] LleARhemen = 1,
     }
+    public enum AbilityModType
+    {
+        None,
+        [System.ComponentModel.Description("Additional Use")] AdditionalUse,
+        [System.ComponentModel.Description("Attack Speed Multiplier")] AttackSpeedMultiplier,
+        [System.ComponentModel.Description("Finishing Blow Damage Percent Adjustment")] FinishingBlowDamagePercentAdjustment,
+        [System.ComponentModel.Description("Negative Religious Trait Multiplier")] NegativeReligiousTraitMultiplier,
+        [System.ComponentModel.Description("Replace Particle FX")] ReplaceParticleFX,
+        [System.ComponentModel.Description("Add Ability Status Effects")] AddAbilityStatusEffects,
+        [System.ComponentModel.Description("Add Attack Status Effects")] AddAttackStatusEffects,
+    }
+    /// <summary>
+    /// Where a character got an ability. Ability is 0, the plain default.
+    /// </summary>
+    public enum AbilitySource
+    {
+        Ability,
+        Native,
+        Racial,
+        Talent,
+        Progression,
+        Attribute,
+        Grimoire,
+        [System.ComponentModel.Description("Weapon Or Shield")] WeaponOrShield,
+    }
+    /// <summary>
+    /// None is 0: the ability belongs to no set whose members replace one another.
+    /// </summary>
+    public enum AbilityUniqueSetType
+    {
+        None,
+        Walls,
+        Storms,
+    }
+    /// <summary>
+    /// Primary is 0; FullAttack uses both hands.
+    /// </summary>
+    public enum AbilityWeaponType
+    {
+        Primary,
+        [System.ComponentModel.Description("On Hand")] OnHand,
+        [System.ComponentModel.Description("Full Attack")] FullAttack,
+    }
+    public enum AIBehaviorType
+    {
+        None,
+        Idle,
+        Move,
+        Attack,
+        Cast,
+        Patrol,
+        [System.ComponentModel.Description("Preparing To Act")] PreparingToAct,
+        [System.ComponentModel.Description("Queued Action")] QueuedAction,
+        [System.ComponentModel.Description("Pushed Back")] PushedBack,
+        Standup,
+        [System.ComponentModel.Description("Wait For Clear Path")] WaitForClearPath,
+        [System.ComponentModel.Description("Wait For Dialogue To End")] WaitForDialogueToEnd,
+    }
+    /// <summary>
+    /// RandomOrder is 0, so an unset progression table picks its decision trees in random order.
+    /// </summary>
+    public enum AIDecisionTreeSelectionType
+    {
+        [System.ComponentModel.Description("Random Order")] RandomOrder,
+        [System.ComponentModel.Description("In Order")] InOrder,
+    }
+    /// <summary>
+    /// None is 0: a character that nobody summoned.
+    /// </summary>
+    public enum AISummonType
+    {
+        None,
+        Summoned,
+        [System.ComponentModel.Description("Animal Companion")] AnimalCompanion,
+    }
+    public enum AllowedMovementToTargetType
+    {
+        [System.ComponentModel.Description("If Not Engaged")] IfNotEngaged,
+        [System.ComponentModel.Description("Break Engagement")] BreakEngagement,
+        [System.ComponentModel.Description("Must Stay In Engagement")] MustStayInEngagement,
+        [System.ComponentModel.Description("Will Not Move")] WillNotMove,
+    }
+    /// <summary>
+    /// Used as a dictionary key and named in audio data; None is 0.
+    /// </summary>
+    public enum AnimationAIAudioEventType
+    {
+        None,
+        Idle,
+        Combat,
+        Death,
+        Knockdown,
+        Stun,
+    }
+    public enum DailyResourceType
+    {
+        Food,
+        Drink,
+        Wages,
+    }
+    /// <summary>
+    /// None is 0 and the seven normal types run from Slash (1) to Corrode (7), in the order the armor
+        /// switches list them. All is 8: loops run from Slash up to All, and the bestiary's
+        /// ArmorRatingsKnown (8 bits) is indexed by the normal types. MAX and NONE are other names for All
+        /// and None that some loops and checks use. Raw is after All, so it is not a normal type.
+    /// </summary>
+    public enum DamageType
+    {
+        None = 0,
+        Slash = 1,
+        Crush = 2,
+        Pierce = 3,
+        Burn = 4,
+        Freeze = 5,
+        Shock = 6,
+        Corrode = 7,
+        All = 8,
+        Raw = 9,
+        MAX = All,
+        NONE = None,
+    }
+    public enum DeathState
+    {
+        Alive,
+        Unconscious,
+        Dead,
+    }
+    /// <summary>
+    /// Deflect to Will are 0 to 3: DefensesKnown (4 bits) and the bool[4] defense lists are indexed
+        /// by them, and Count (4) follows them. Count in an ability's DefendedBy means "use the
+        /// weapon's own defense". Normal is the weapon attack's usual defense, deflection, so it is the
+        /// same value as Deflect. None comes after Count.
+    /// </summary>
+    public enum DefenseType
+    {
+        Deflect = 0,
+        Fortitude = 1,
+        Reflex = 2,
+        Will = 3,
+        Count = 4,
+        None = 5,
+        Normal = Deflect,
+    }
+    public enum EffectAttachMode
+    {
+        Attach,
+        Position,
+    }
+    public enum EffectAttachObject
+    {
+        Owner,
+        Caster,
+        Target,
+    }
+    /// <summary>
+    /// Root is 0: effects attach at the object root unless data names a point.
+    /// </summary>
+    public enum EffectAttachType
+    {
+        Root,
+        Ground,
+        Head,
+        Chest,
+        Hand,
+        Weapon,
+    }
+    public enum EffectMeshType
+    {
+        None,
+    }
+    /// <summary>
+    /// The standard slots run from Head (0) to GrimoireOrTrinket and end at NumStandardSlots, which
+        /// sizes the LockedSlots array; only they can be locked, and loops run from Head up to it. The
+        /// weapon slots are standard (they can be locked); PrimaryWeapon is directly followed by
+        /// SecondaryWeapon, which loops rely on. The values past NumStandardSlots are alternate weapon
+        /// sets, summoned weapons, props and combined slot choices.
+    /// </summary>
+    public enum EquipmentSlot
+    {
+        Head,
+        Neck,
+        Armor,
+        Waist,
+        Feet,
+        Hands,
+        [System.ComponentModel.Description("Left Ring")] LeftRing,
+        [System.ComponentModel.Description("Right Ring")] RightRing,
+        Cape,
+        Pet,
+        [System.ComponentModel.Description("Primary Weapon")] PrimaryWeapon,
+        [System.ComponentModel.Description("Secondary Weapon")] SecondaryWeapon,
+        [System.ComponentModel.Description("Grimoire Or Trinket")] GrimoireOrTrinket,
+        [System.ComponentModel.Description("Num Standard Slots")] NumStandardSlots,
+        [System.ComponentModel.Description("Primary Weapon2")] PrimaryWeapon2,
+        [System.ComponentModel.Description("Secondary Weapon2")] SecondaryWeapon2,
+        [System.ComponentModel.Description("Primary Weapon Summoned")] PrimaryWeaponSummoned,
+        [System.ComponentModel.Description("Secondary Weapon Summoned")] SecondaryWeaponSummoned,
+        [System.ComponentModel.Description("Primary Prop")] PrimaryProp,
+        [System.ComponentModel.Description("Secondary Prop")] SecondaryProp,
+        [System.ComponentModel.Description("Both Primary And Secondary")] BothPrimaryAndSecondary,
+        [System.ComponentModel.Description("Primary Weapon Only")] PrimaryWeaponOnly,
+        [System.ComponentModel.Description("Secondary Weapon Only")] SecondaryWeaponOnly,
+        [System.ComponentModel.Description("Any Weapon")] AnyWeapon,
+        None,
+    }
+    public enum FatigueLevel
+    {
+        None,
+        Minor,
+        Major,
+        Critical,
+    }
+    /// <summary>
+    /// Ordered from easiest to hardest.
+    /// </summary>
+    public enum GameDifficulty
+    {
+        [System.ComponentModel.Description("Story Time")] StoryTime,
+        Beginner,
+        Easy,
+        Normal,
+        Hard,
+        [System.ComponentModel.Description("Path Of The Damned")] PathOfTheDamned,
+    }
+    /// <summary>
+    /// Male is 0, Female 1, Neuter 2; character creation casts its stored gender number to this enum.
+    /// </summary>
+    public enum Gender
+    {
+        Male,
+        Female,
+        Neuter,
+    }
+    public enum HitReactType
+    {
+        None,
+        Small,
+        Medium,
+        Large,
+        Knockdown,
+    }
+    /// <summary>
+    /// Ordered from worst to best result; None is 0 for no roll.
+    /// </summary>
+    public enum HitType
+    {
+        None,
+        Miss,
+        Graze,
+        Hit,
+        Crit,
+    }
+    public enum HostilityType
+    {
+        None,
+        Hostile,
+        [System.ComponentModel.Description("Non Hostile")] NonHostile,
+        All,
+    }
+    /// <summary>
+    /// Sequential from 0: the bestiary formatter takes the enum's names in order and casts the
+        /// index of a matching name back to this enum.
+    /// </summary>
+    public enum IndexableStat
+    {
+        None,
+        Name,
+        Description,
+        Picture,
+        Level,
+        Race,
+        Health,
+        Accuracy,
+        Deflection,
+        Fortitude,
+        Reflexes,
+        Will,
+        [System.ComponentModel.Description("Armor Rating")] ArmorRating,
+        [System.ComponentModel.Description("Special Armor Ratings")] SpecialArmorRatings,
+        Immunities,
+        Might,
+        Constitution,
+        Dexterity,
+        Perception,
+        Intellect,
+        Resolve,
+        [System.ComponentModel.Description("Primary Damage")] PrimaryDamage,
+        [System.ComponentModel.Description("Secondary Damage")] SecondaryDamage,
+        Abilities,
+        Kills,
+    }
+    public enum InterruptType
+    {
+        None,
+        Interrupt,
+        Ignore,
+    }
+    /// <summary>
+    /// Bit flags: stash and inventory filters combine them with |. None is 0.
+    /// </summary>
+    [System.Flags]
+    public enum ItemFilter
+    {
+        None = 0,
+        Weapons = 1 << 0,
+        Armor = 1 << 1,
+        Clothing = 1 << 2,
+        Consumables = 1 << 3,
+        [System.ComponentModel.Description("Food Or Drink")] FoodOrDrink = 1 << 4,
+        Ingredients = 1 << 5,
+        Quest = 1 << 6,
+        Misc = 1 << 7,
+        Artifact = 1 << 8,
+        [System.ComponentModel.Description("Ship Hulls")] ShipHulls = 1 << 9,
+        [System.ComponentModel.Description("Ship Sails")] ShipSails = 1 << 10,
+        [System.ComponentModel.Description("Ship Cannons")] ShipCannons = 1 << 11,
+        [System.ComponentModel.Description("Ship Flags")] ShipFlags = 1 << 12,
+        [System.ComponentModel.Description("Ship Upgrades")] ShipUpgrades = 1 << 13,
+        [System.ComponentModel.Description("Ship Permanent Upgrades")] ShipPermanentUpgrades = 1 << 14,
+        [System.ComponentModel.Description("Ship Crew")] ShipCrew = 1 << 15,
+    }
+    /// <summary>
+    /// Default is 0: the map decides whether jumping is allowed.
+    /// </summary>
+    public enum JumpType
+    {
+        Default,
+        [System.ComponentModel.Description("Can Jump")] CanJump,
+        [System.ComponentModel.Description("Cant Jump")] CantJump,
+    }
+    public enum MapType
+    {
+        None,
+        Map,
+        [System.ComponentModel.Description("World Map")] WorldMap,
+    }
+    public enum MovementType
+    {
+        None,
+        Walk,
+        Run,
+    }
+    public enum OverrideAttackValue
+    {
+        None,
+        Primary,
+        Secondary,
+        [System.ComponentModel.Description("Full Attack")] FullAttack,
+    }
+    public enum PartyMemberStatus
+    {
+        [System.ComponentModel.Description("Not In Party")] NotInParty,
+        Active,
+        [System.ComponentModel.Description("Active Not Controllable")] ActiveNotControllable,
+        [System.ComponentModel.Description("Inactive Available")] InactiveAvailable,
+        [System.ComponentModel.Description("Inactive On Adventure")] InactiveOnAdventure,
+    }
+    public enum PartyMemberType
+    {
+        Undefined,
+        Primary,
+        Summon,
+    }
+    public enum PointOfInterestType
+    {
+        None,
+        Default,
+    }
+    public enum PrecipitationType
+    {
+        None,
+        Rain,
+        Snow,
+        Hail,
+    }
+    /// <summary>
+    /// Bit flags: each package is the bit at its ProductConfiguration.PackageIndex position, so
+        /// ActivePackage holds a set of packages and HasPackage tests bits.
+    /// </summary>
+    [System.Flags]
+    public enum ProductPackage
+    {
+        [System.ComponentModel.Description("Base Game")] BaseGame = 1 << 0,
+        [System.ComponentModel.Description("Backer Beta")] BackerBeta = 1 << 1,
+        LAX1 = 1 << 2,
+        LAX2 = 1 << 3,
+        LAX3 = 1 << 4,
+        LAX4 = 1 << 5,
+        LAXA = 1 << 6,
+        LAXB = 1 << 7,
+        LAXC = 1 << 8,
+        LAXD = 1 << 9,
+        Unused = 1 << 10,
+        LAXE = 1 << 11,
+    }
+    public enum QueueType
+    {
+        None,
+        Queue,
+        Discard,
+    }
+    /// <summary>
+    /// None is 0; Universal (last) matches any race in filters.
+    /// </summary>
+    public enum Race
+    {
+        None,
+        Human,
+        Elf,
+        Dwarf,
+        Godlike,
+        Orlan,
+        Aumaua,
+        Universal,
+    }
+    public enum RegionEnum
+    {
+        None,
+    }
+    public enum RelationshipThreshold
+    {
+        [System.ComponentModel.Description("Very Negative")] VeryNegative,
+        Negative,
+        Neutral,
+        Positive,
+        [System.ComponentModel.Description("Very Positive")] VeryPositive,
+    }
+    public enum ScreenShakeType
+    {
+        None,
+        Small,
+        Medium,
+        Large,
+    }
+    public enum ShareTargetTypes
+    {
+        None,
+        Allies,
+        Enemies,
+    }
+    public enum ShipAttributeType
+    {
+        None,
+        [System.ComponentModel.Description("Combat Speed")] CombatSpeed,
+    }
+    public enum ShipCombatRelativeBearing
+    {
+        Fore,
+        Starboard,
+        Aft,
+        Port,
+    }
+    /// <summary>
+    /// Invalid (-1) is no job at all and None (0) an unassigned crew member. Captain to Deckhand are
+        /// the jobs; Count follows them, and Reserve and Unassigned come after it.
+    /// </summary>
+    public enum ShipCrewJobType
+    {
+        Invalid = -1,
+        None = 0,
+        Captain,
+        Boatswain,
+        Helmsman,
+        Navigator,
+        Surgeon,
+        Cook,
+        Cannoneer,
+        Deckhand,
+        Count,
+        Reserve,
+        Unassigned,
+    }
+    public enum ShipDamageState
+    {
+        None,
+        Damaged,
+        Sinking,
+    }
+    public enum ShipDistance
+    {
+        None,
+        Close,
+        Medium,
+        Far,
+    }
+    public enum ShipDuelActionType
+    {
+        Hold,
+        [System.ComponentModel.Description("Sail Half")] SailHalf,
+        [System.ComponentModel.Description("Sail Full")] SailFull,
+        [System.ComponentModel.Description("Turn Port")] TurnPort,
+        [System.ComponentModel.Description("Turn Starboard")] TurnStarboard,
+        [System.ComponentModel.Description("Turn Reverse")] TurnReverse,
+        [System.ComponentModel.Description("Fire Cannons")] FireCannons,
+    }
+    public enum ShipDuelDamageType
+    {
+        Hull,
+        Sail,
+        [System.ComponentModel.Description("Any Crew")] AnyCrew,
+        [System.ComponentModel.Description("Above Deck Crew")] AboveDeckCrew,
+        [System.ComponentModel.Description("Below Deck Crew")] BelowDeckCrew,
+    }
+    public enum ShipDuelEventType
+    {
+        [System.ComponentModel.Description("Hull Damage")] HullDamage,
+        [System.ComponentModel.Description("Sail Damage")] SailDamage,
+        [System.ComponentModel.Description("Crew Damage")] CrewDamage,
+        [System.ComponentModel.Description("Above Deck Crew Damage")] AboveDeckCrewDamage,
+        [System.ComponentModel.Description("Below Deck Crew Damage")] BelowDeckCrewDamage,
+        [System.ComponentModel.Description("Lose Resource")] LoseResource,
+        [System.ComponentModel.Description("Lose Repair Supplies")] LoseRepairSupplies,
+        [System.ComponentModel.Description("Multiply Combat Speed")] MultiplyCombatSpeed,
+        [System.ComponentModel.Description("Sink Clock")] SinkClock,
+    }
+    public enum ShipLocation
+    {
+        None,
+        [System.ComponentModel.Description("Above Deck")] AboveDeck,
+        [System.ComponentModel.Description("Below Deck")] BelowDeck,
+    }
+    public enum ShipMovementType
+    {
+        None,
+        Sail,
+        Drift,
+    }
+    public enum ShipSpawnType
+    {
+        Always,
+        Player,
+        Encounter,
+        Override,
+    }
+    public enum ShipSupplyType
+    {
+        Ammunition,
+        Repair,
+    }
+    public enum ShipType
+    {
+        None,
+    }
+    public enum ShipUpgradeSlotType
+    {
+        Hull,
+        Sails,
+        [System.ComponentModel.Description("Cannons Port")] CannonsPort,
+        [System.ComponentModel.Description("Cannons Starboard")] CannonsStarboard,
+        [System.ComponentModel.Description("Cannons Fore")] CannonsFore,
+        [System.ComponentModel.Description("Cannons Aft")] CannonsAft,
+        Flag,
+    }
+    public enum StatusEffectApplyBehavior
+    {
+        [System.ComponentModel.Description("Stack If Already Applied")] StackIfAlreadyApplied,
+        [System.ComponentModel.Description("Dont Apply If Already Applied")] DontApplyIfAlreadyApplied,
+        [System.ComponentModel.Description("Remove Existing If Already Applied")] RemoveExistingIfAlreadyApplied,
+        [System.ComponentModel.Description("Use Longer Duration If Already Applied")] UseLongerDurationIfAlreadyApplied,
+        [System.ComponentModel.Description("Add Duration If Already Applied")] AddDurationIfAlreadyApplied,
+        [System.ComponentModel.Description("Make It Last Longer")] MakeItLastLonger,
+    }
+    public enum StatusEffectApplyType
+    {
+        [System.ComponentModel.Description("Apply On Tick")] ApplyOnTick,
+        [System.ComponentModel.Description("Apply Over Time")] ApplyOverTime,
+        [System.ComponentModel.Description("Apply At Start")] ApplyAtStart,
+        [System.ComponentModel.Description("Apply At End")] ApplyAtEnd,
+    }
+    public enum StatusEffectChildUsageType
+    {
+        None,
+        Child,
+        [System.ComponentModel.Description("Triggered Child")] TriggeredChild,
+        Transfer,
+    }
+    public enum StatusEffectDurationType
+    {
+        [System.ComponentModel.Description("Use Duration Time")] UseDurationTime,
+        Instant,
+        Infinite,
+        Temporary,
+        [System.ComponentModel.Description("One Hit Use")] OneHitUse,
+    }
+    public enum StatusEffectStatModOperatorType
+    {
+        Add,
+        Multiply,
+        [System.ComponentModel.Description("Multiply Square Root")] MultiplySquareRoot,
+    }
+    /// <summary>
+    /// None is 0; the rest are named by status effect data.
+    /// </summary>
+    public enum StatusEffectType
+    {
+        None = 0,
+        [System.ComponentModel.Description("AOEDamage Multiplier")] AOEDamageMultiplier,
+        AOEDefense,
+        [System.ComponentModel.Description("Ability Power Pool Maximum")] AbilityPowerPoolMaximum,
+        [System.ComponentModel.Description("Add Empower Points")] AddEmpowerPoints,
+        [System.ComponentModel.Description("Add Focus")] AddFocus,
+        [System.ComponentModel.Description("Add Phrases")] AddPhrases,
+        [System.ComponentModel.Description("Add Resource")] AddResource,
+        [System.ComponentModel.Description("Add Wounds")] AddWounds,
+        [System.ComponentModel.Description("Adjust Duration Of Beneficial Effects")] AdjustDurationOfBeneficialEffects,
+        [System.ComponentModel.Description("Adjust Duration Of Hostile Effects")] AdjustDurationOfHostileEffects,
+        [System.ComponentModel.Description("Adjust Max Empower Points")] AdjustMaxEmpowerPoints,
+        [System.ComponentModel.Description("Adjust Soulbind Progress")] AdjustSoulbindProgress,
+        [System.ComponentModel.Description("Affliction Immunity")] AfflictionImmunity,
+        [System.ComponentModel.Description("Affliction Resistance")] AfflictionResistance,
+        [System.ComponentModel.Description("Affliction Type Duration Adjustment")] AfflictionTypeDurationAdjustment,
+        [System.ComponentModel.Description("Affliction Type Duration Mult")] AfflictionTypeDurationMult,
+        [System.ComponentModel.Description("All Accuracy")] AllAccuracy,
+        [System.ComponentModel.Description("All Defense")] AllDefense,
+        [System.ComponentModel.Description("All Defense Except Deflection")] AllDefenseExceptDeflection,
+        [System.ComponentModel.Description("Ao EMult")] AoEMult,
+        [System.ComponentModel.Description("Apply Status Effect On Event")] ApplyStatusEffectOnEvent,
+        [System.ComponentModel.Description("Apply Status Effect On Event With Chance")] ApplyStatusEffectOnEventWithChance,
+        [System.ComponentModel.Description("Apply Status Effect To Enemy By Damage Dealt")] ApplyStatusEffectToEnemyByDamageDealt,
+        [System.ComponentModel.Description("Apply Status Effect To Enemy By Damage Recieved")] ApplyStatusEffectToEnemyByDamageRecieved,
+        [System.ComponentModel.Description("Apply Status Effect To Enemy By Damage Type")] ApplyStatusEffectToEnemyByDamageType,
+        [System.ComponentModel.Description("Apply Status Effect To Enemy On Event")] ApplyStatusEffectToEnemyOnEvent,
+        [System.ComponentModel.Description("Apply Status Effect To Enemy On Event With Chance")] ApplyStatusEffectToEnemyOnEventWithChance,
+        [System.ComponentModel.Description("Apply Status Effect To Enemy With Damage Burst")] ApplyStatusEffectToEnemyWithDamageBurst,
+        [System.ComponentModel.Description("Apply Status Effect To Self By Damage Dealt")] ApplyStatusEffectToSelfByDamageDealt,
+        [System.ComponentModel.Description("Apply Status Effect To Self By Damage Recieved")] ApplyStatusEffectToSelfByDamageRecieved,
+        [System.ComponentModel.Description("Armor Rating")] ArmorRating,
+        [System.ComponentModel.Description("Armor Speed Factor Adj")] ArmorSpeedFactorAdj,
+        [System.ComponentModel.Description("Attack Enemy On Event With Chance")] AttackEnemyOnEventWithChance,
+        [System.ComponentModel.Description("Attack Resistance")] AttackResistance,
+        [System.ComponentModel.Description("Attack Speed Multiplier")] AttackSpeedMultiplier,
+        [System.ComponentModel.Description("Attack Target On Event")] AttackTargetOnEvent,
+        [System.ComponentModel.Description("Attacks Target All")] AttacksTargetAll,
+        [System.ComponentModel.Description("Backstab Accuracy")] BackstabAccuracy,
+        [System.ComponentModel.Description("Beneficial Effect Duration Multiplier")] BeneficialEffectDurationMultiplier,
+        [System.ComponentModel.Description("Bonus Accuracy For Nearest Ally On Same Enemy")] BonusAccuracyForNearestAllyOnSameEnemy,
+        [System.ComponentModel.Description("Bonus Crit To Hit Chance")] BonusCritToHitChance,
+        [System.ComponentModel.Description("Bonus Damage Proc")] BonusDamageProc,
+        [System.ComponentModel.Description("Bonus Graze To Hit Chance")] BonusGrazeToHitChance,
+        [System.ComponentModel.Description("Bonus Graze To Hit Chance Melee One Hand")] BonusGrazeToHitChanceMeleeOneHand,
+        [System.ComponentModel.Description("Bonus Graze To Miss Chance")] BonusGrazeToMissChance,
+        [System.ComponentModel.Description("Bonus Healing Given Mult")] BonusHealingGivenMult,
+        [System.ComponentModel.Description("Bonus Hit To Crit Chance")] BonusHitToCritChance,
+        [System.ComponentModel.Description("Bonus Hit To Crit Chance Enemy Distance")] BonusHitToCritChanceEnemyDistance,
+        [System.ComponentModel.Description("Bonus Hit To Crit Chance Enemy Health")] BonusHitToCritChanceEnemyHealth,
+        [System.ComponentModel.Description("Bonus Hit To Graze Chance")] BonusHitToGrazeChance,
+        [System.ComponentModel.Description("Bonus Miss To Graze Chance")] BonusMissToGrazeChance,
+        [System.ComponentModel.Description("Bonus Quick Slots")] BonusQuickSlots,
+        [System.ComponentModel.Description("Bonus Ranged Weapon Close Enemy Damage Mult")] BonusRangedWeaponCloseEnemyDamageMult,
+        [System.ComponentModel.Description("Bonus Shield Deflection")] BonusShieldDeflection,
+        [System.ComponentModel.Description("Bonus Weapon Sets")] BonusWeaponSets,
+        [System.ComponentModel.Description("Break All Engagement")] BreakAllEngagement,
+        [System.ComponentModel.Description("Break Engagement")] BreakEngagement,
+        [System.ComponentModel.Description("Cannot Equip Offhand")] CannotEquipOffhand,
+        [System.ComponentModel.Description("Cannot Equip Shields")] CannotEquipShields,
+        [System.ComponentModel.Description("Cannot Move")] CannotMove,
+        [System.ComponentModel.Description("Cannot Use Potions")] CannotUsePotions,
+        [System.ComponentModel.Description("Cannot Use Scrolls")] CannotUseScrolls,
+        [System.ComponentModel.Description("Cant Use Food Drink Drugs")] CantUseFoodDrinkDrugs,
+        /// <summary>
+        /// Another name for CantUseFoodDrinkDrugs: consumables check this name, effects register under that one.
+        /// </summary>
+        CannotUseFoodDrinkDrugs = CantUseFoodDrinkDrugs,
+        [System.ComponentModel.Description("Change Form")] ChangeForm,
+        [System.ComponentModel.Description("Chanter Phrase Ao EMult")] ChanterPhraseAoEMult,
+        Concentration,
+        Constitution,
+        [System.ComponentModel.Description("Convert Damage To Healing")] ConvertDamageToHealing,
+        [System.ComponentModel.Description("Critical Damage Multiplier")] CriticalDamageMultiplier,
+        [System.ComponentModel.Description("DOTTick Mult")] DOTTickMult,
+        Damage,
+        [System.ComponentModel.Description("Damage And Apply Status")] DamageAndApplyStatus,
+        [System.ComponentModel.Description("Damage Minimum")] DamageMinimum,
+        [System.ComponentModel.Description("Damage Plus Status Effect")] DamagePlusStatusEffect,
+        Deflection,
+        Destroy,
+        Dexterity,
+        [System.ComponentModel.Description("Disable Active Abilities")] DisableActiveAbilities,
+        [System.ComponentModel.Description("Disable Hostile Abilities")] DisableHostileAbilities,
+        [System.ComponentModel.Description("Disable Keyword Abilities")] DisableKeywordAbilities,
+        [System.ComponentModel.Description("Disable Modal Abilities")] DisableModalAbilities,
+        [System.ComponentModel.Description("Disable Spellcasting")] DisableSpellcasting,
+        [System.ComponentModel.Description("Disengagement Accuracy")] DisengagementAccuracy,
+        [System.ComponentModel.Description("Disengagement Damage")] DisengagementDamage,
+        [System.ComponentModel.Description("Disengagement Defense")] DisengagementDefense,
+        [System.ComponentModel.Description("Distant Enemy Bonus")] DistantEnemyBonus,
+        [System.ComponentModel.Description("Distant Enemy Weapon Accuracy Bonus")] DistantEnemyWeaponAccuracyBonus,
+        [System.ComponentModel.Description("Dual Wield Weapon Recovery Multiplier")] DualWieldWeaponRecoveryMultiplier,
+        [System.ComponentModel.Description("Enemies Needed To Flank Adj")] EnemiesNeededToFlankAdj,
+        [System.ComponentModel.Description("Enemy Crit To Hit Chance")] EnemyCritToHitChance,
+        [System.ComponentModel.Description("Enemy Critical Damage Multiplier")] EnemyCriticalDamageMultiplier,
+        [System.ComponentModel.Description("Enemy Deflect Reflex Hit To Graze Chance")] EnemyDeflectReflexHitToGrazeChance,
+        [System.ComponentModel.Description("Enemy Fortitude Will Hit To Graze Chance")] EnemyFortitudeWillHitToGrazeChance,
+        [System.ComponentModel.Description("Enemy Graze To Miss Chance")] EnemyGrazeToMissChance,
+        [System.ComponentModel.Description("Enemy Hit To Crit Chance")] EnemyHitToCritChance,
+        [System.ComponentModel.Description("Enemy Hit To Graze Chance")] EnemyHitToGrazeChance,
+        [System.ComponentModel.Description("Enemy Reflex Graze To Miss Chance")] EnemyReflexGrazeToMissChance,
+        [System.ComponentModel.Description("Engagement Limit")] EngagementLimit,
+        [System.ComponentModel.Description("Extra Straight Bounces")] ExtraStraightBounces,
+        [System.ComponentModel.Description("Finishing Blow Damage Mult")] FinishingBlowDamageMult,
+        [System.ComponentModel.Description("Force Walk")] ForceWalk,
+        Fortitude,
+        [System.ComponentModel.Description("Grimoire Cooldown Bonus")] GrimoireCooldownBonus,
+        Health,
+        [System.ComponentModel.Description("Health Multiplier")] HealthMultiplier,
+        [System.ComponentModel.Description("Health Recharge Rate")] HealthRechargeRate,
+        [System.ComponentModel.Description("Health Recharge Rate Multiplier")] HealthRechargeRateMultiplier,
+        [System.ComponentModel.Description("Hides Health")] HidesHealth,
+        [System.ComponentModel.Description("Hostile Effect Duration Multiplier")] HostileEffectDurationMultiplier,
+        Immunity,
+        Injury,
+        [System.ComponentModel.Description("Injury Max Health Multiplier")] InjuryMaxHealthMultiplier,
+        Intellect,
+        [System.ComponentModel.Description("Inverse Keyword Immunity")] InverseKeywordImmunity,
+        Invisible,
+        [System.ComponentModel.Description("Knocked Down")] KnockedDown,
+        [System.ComponentModel.Description("Marked Prey")] MarkedPrey,
+        [System.ComponentModel.Description("Max Health")] MaxHealth,
+        [System.ComponentModel.Description("Max Health Multiplier")] MaxHealthMultiplier,
+        [System.ComponentModel.Description("Melee Accuracy")] MeleeAccuracy,
+        [System.ComponentModel.Description("Melee Attack Distance Multiplier")] MeleeAttackDistanceMultiplier,
+        [System.ComponentModel.Description("Melee Weapon Recovery Multiplier")] MeleeWeaponRecoveryMultiplier,
+        Might,
+        [System.ComponentModel.Description("Minimum Weapon Damage Multiplier")] MinimumWeaponDamageMultiplier,
+        [System.ComponentModel.Description("Modify Resource Cost")] ModifyResourceCost,
+        [System.ComponentModel.Description("Modify Resource Cost Mult")] ModifyResourceCostMult,
+        [System.ComponentModel.Description("Movement Rate")] MovementRate,
+        [System.ComponentModel.Description("Movement Rate Mult")] MovementRateMult,
+        [System.ComponentModel.Description("Neg Move Tick Mult")] NegMoveTickMult,
+        [System.ComponentModel.Description("Negate Next Recovery")] NegateNextRecovery,
+        [System.ComponentModel.Description("Non Engageable")] NonEngageable,
+        [System.ComponentModel.Description("Non Engageable By Lower Level")] NonEngageableByLowerLevel,
+        [System.ComponentModel.Description("Non Targetable")] NonTargetable,
+        [System.ComponentModel.Description("Outgoing Affliction Type Duration Mult")] OutgoingAfflictionTypeDurationMult,
+        Paralyzed,
+        [System.ComponentModel.Description("Penetration Mult")] PenetrationMult,
+        [System.ComponentModel.Description("Penetration Rating")] PenetrationRating,
+        Perception,
+        [System.ComponentModel.Description("Power Level")] PowerLevel,
+        [System.ComponentModel.Description("Prevent Interrupts")] PreventInterrupts,
+        [System.ComponentModel.Description("Projectile Count Mult")] ProjectileCountMult,
+        Push,
+        [System.ComponentModel.Description("Push Defense")] PushDefense,
+        [System.ComponentModel.Description("Quick Item Recovery Mult")] QuickItemRecoveryMult,
+        [System.ComponentModel.Description("Ranged Accuracy")] RangedAccuracy,
+        [System.ComponentModel.Description("Ranged Attack Distance Multiplier")] RangedAttackDistanceMultiplier,
+        [System.ComponentModel.Description("Ranged Moving Recovery Speed Multiplier")] RangedMovingRecoverySpeedMultiplier,
+        [System.ComponentModel.Description("Ranged Weapon Recovery Multiplier")] RangedWeaponRecoveryMultiplier,
+        [System.ComponentModel.Description("Recovery Time Multiplier")] RecoveryTimeMultiplier,
+        Reflect,
+        Reflex,
+        [System.ComponentModel.Description("Reset Max Focus")] ResetMaxFocus,
+        Resolve,
+        [System.ComponentModel.Description("Retaliate On Event")] RetaliateOnEvent,
+        [System.ComponentModel.Description("Revive And Add Health")] ReviveAndAddHealth,
+        [System.ComponentModel.Description("Scale Multiplier")] ScaleMultiplier,
+        [System.ComponentModel.Description("Script Event")] ScriptEvent,
+        [System.ComponentModel.Description("Set Animation Status")] SetAnimationStatus,
+        [System.ComponentModel.Description("Shared Defense")] SharedDefense,
+        [System.ComponentModel.Description("Shield Deflection Extend To Reflex")] ShieldDeflectionExtendToReflex,
+        [System.ComponentModel.Description("Single Weapon Recovery Multiplier")] SingleWeaponRecoveryMultiplier,
+        Skill,
+        [System.ComponentModel.Description("Skill All")] SkillAll,
+        [System.ComponentModel.Description("Spell Cast Bonus")] SpellCastBonus,
+        [System.ComponentModel.Description("Spell Steal")] SpellSteal,
+        [System.ComponentModel.Description("Status Effect Defense")] StatusEffectDefense,
+        [System.ComponentModel.Description("Status Effect Duration Adjustment")] StatusEffectDurationAdjustment,
+        [System.ComponentModel.Description("Status Effect Duration Multiplier")] StatusEffectDurationMultiplier,
+        Stunned,
+        [System.ComponentModel.Description("Summon Consumable")] SummonConsumable,
+        [System.ComponentModel.Description("Summon Weapon Primary Slot")] SummonWeaponPrimarySlot,
+        [System.ComponentModel.Description("Summon Weapon Secondary Slot")] SummonWeaponSecondarySlot,
+        [System.ComponentModel.Description("Suspend Beneficial Effects")] SuspendBeneficialEffects,
+        [System.ComponentModel.Description("Suspend Hostile Effects")] SuspendHostileEffects,
+        [System.ComponentModel.Description("Take Control")] TakeControl,
+        [System.ComponentModel.Description("Transfer Damage To Owner")] TransferDamageToOwner,
+        [System.ComponentModel.Description("Transition OVS")] TransitionOVS,
+        [System.ComponentModel.Description("Two Handed Deflection Bonus")] TwoHandedDeflectionBonus,
+        [System.ComponentModel.Description("Unarmed Accuracy")] UnarmedAccuracy,
+        [System.ComponentModel.Description("Veil Deflection")] VeilDeflection,
+        [System.ComponentModel.Description("Weapon Proficiency")] WeaponProficiency,
+        [System.ComponentModel.Description("Weapon Switch Cooldown Bonus")] WeaponSwitchCooldownBonus,
+        [System.ComponentModel.Description("While Knocked Down Defense")] WhileKnockedDownDefense,
+        [System.ComponentModel.Description("While Stunned Defense")] WhileStunnedDefense,
+        Will,
+    }
+    public enum StatusEffectValueType
+    {
+        None,
+        Health,
+        Focus,
+        Phrases,
+        [System.ComponentModel.Description("Power Pool")] PowerPool,
+        Wounds,
+        [System.ComponentModel.Description("Engaged Targets")] EngagedTargets,
+        [System.ComponentModel.Description("Threatened Targets")] ThreatenedTargets,
+        [System.ComponentModel.Description("Skill Value")] SkillValue,
+        Deity,
+        [System.ComponentModel.Description("Paladin Order")] PaladinOrder,
+        [System.ComponentModel.Description("Primary Weapon")] PrimaryWeapon,
+        [System.ComponentModel.Description("Secondary Weapon")] SecondaryWeapon,
+    }
+    /// <summary>
+    /// None is 0 and is not a real subrace (colour lists skip index 0). Unknown marks a subrace not
+        /// yet picked.
+    /// </summary>
+    public enum Subrace
+    {
+        None,
+        [System.ComponentModel.Description("Meadow Human")] Meadow_Human,
+        [System.ComponentModel.Description("Ocean Human")] Ocean_Human,
+        [System.ComponentModel.Description("Savannah Human")] Savannah_Human,
+        [System.ComponentModel.Description("Wood Elf")] Wood_Elf,
+        [System.ComponentModel.Description("Snow Elf")] Snow_Elf,
+        [System.ComponentModel.Description("Mountain Dwarf")] Mountain_Dwarf,
+        [System.ComponentModel.Description("Boreal Dwarf")] Boreal_Dwarf,
+        [System.ComponentModel.Description("Death Godlike")] Death_Godlike,
+        [System.ComponentModel.Description("Fire Godlike")] Fire_Godlike,
+        [System.ComponentModel.Description("Nature Godlike")] Nature_Godlike,
+        [System.ComponentModel.Description("Moon Godlike")] Moon_Godlike,
+        [System.ComponentModel.Description("Hearth Orlan")] Hearth_Orlan,
+        [System.ComponentModel.Description("Wild Orlan")] Wild_Orlan,
+        [System.ComponentModel.Description("Coastal Aumaua")] Coastal_Aumaua,
+        [System.ComponentModel.Description("Island Aumaua")] Island_Aumaua,
+        [System.ComponentModel.Description("Avian Godlike")] Avian_Godlike,
+        Unknown,
+    }
+    /// <summary>
+    /// PrefabTeam keeps the team set on the summoned prefab.
+    /// </summary>
+    public enum SummonTeam
+    {
+        [System.ComponentModel.Description("Prefab Team")] PrefabTeam,
+        [System.ComponentModel.Description("Summoner Team")] SummonerTeam,
+    }
+    public enum TalentCategory
+    {
+        None,
+        General,
+        Class,
+    }
+    public enum TargetStyle
+    {
+        Object,
+        Location,
+    }
+    public enum TargetType
+    {
+        None,
+        All,
+        Self,
+        [System.ComponentModel.Description("Not Self")] NotSelf,
+        [System.ComponentModel.Description("Ally Not Self")] AllyNotSelf,
+        [System.ComponentModel.Description("Ally Not Self Or Hostile")] AllyNotSelfOrHostile,
+        [System.ComponentModel.Description("All Hostiles")] All_Hostiles,
+    }
+    public enum TeamType
+    {
+        None,
+    }
+    public enum VisualStateEffectEvent
+    {
+        [System.ComponentModel.Description("On Enter")] OnEnter,
+        [System.ComponentModel.Description("On Exit")] OnExit,
+        [System.ComponentModel.Description("On Anim Event")] OnAnimEvent,
+    }
+    /// <summary>
+    /// None is 0; Universal (last) matches any weapon in filters.
+    /// </summary>
+    public enum WeaponType
+    {
+        None,
+        Unarmed,
+        [System.ComponentModel.Description("Hunting Bow")] HuntingBow,
+        [System.ComponentModel.Description("War Bow")] WarBow,
+        Universal,
+    }
+    public enum WeatherSettingsStrengthType
+    {
+        None,
+        Light,
+        Moderate,
+        Heavy,
+        Extreme,
+    }
+    public enum WeatherSettingsTemperatureType
+    {
+        None,
+        Cold,
+        Mild,
+        Hot,
+    }
+    public enum WindowEventType
+    {
+        Open,
+        Close,
+    }
+    public enum WindowType
+    {
+        None,
+        Inventory,
+        [System.ComponentModel.Description("Area Map")] AreaMap,
+        [System.ComponentModel.Description("World Map Overview")] WorldMapOverview,
+    }
 }

@@ -10,7 +10,7 @@ namespace Game.GameData
 	/// One entry of a progression table: an ability or talent a character can gain, in which
 	/// category, how (picked or granted), and what it requires.
 	/// </summary>
-	public class UnlockableAbility : GameDataStructure
+	public class UnlockableAbility : GameDataStructure, IAbilityTooltipContent
 	{
 		/// <summary>
 		/// What a character needs before it may gain the unlockable.
@@ -196,6 +196,18 @@ namespace Game.GameData
 		public IAbilityTooltipContent GetTooltipObject()
 		{
 			return AddAbility as IAbilityTooltipContent;
+		}
+
+		public string GetName( Gender gender )
+		{
+			IAbilityTooltipContent content = GetTooltipObject();
+			return content != null ? content.GetName( gender ) : string.Empty;
+		}
+
+		public string GetTooltipContent( GameObject owner, bool advancedMode )
+		{
+			IAbilityTooltipContent content = GetTooltipObject();
+			return content != null ? content.GetTooltipContent( owner, advancedMode ) : string.Empty;
 		}
 
 		public SpriteKey GetSpriteIcon()
