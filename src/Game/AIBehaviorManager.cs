@@ -4,6 +4,7 @@ using UnityEngine;
 using Onyx;
 using Game.AI;
 using Game.GameData;
+using AIParamsType = OEIFormats.FlowCharts.AI.AIParamsType;
 
 namespace Game
 {

@@ -59,6 +59,8 @@ namespace Game
 		private GameObject m_currentTarget;
 		private GameObject m_hatredTarget;
 		private Faction m_highestDamageInflictor;
+		private Dictionary<Faction, float> m_damageInflicted = new Dictionary<Faction, float>();
+		private Health m_subscribedHealth;
 
 		private List<AIDecisionTreeData> m_decisionTrees = new List<AIDecisionTreeData>();
 		private Dictionary<Guid, ActionCooldown[]> m_cooldowns = new Dictionary<Guid, ActionCooldown[]>();
@@ -301,6 +303,9 @@ namespace Game
 		protected override void OnyxStart()
 		{
 			base.OnyxStart();
+			// Components added after this one were not there when it woke; look again.
+			CacheComponents();
+			SubscribeToHealth();
 			m_retreatPosition = transform.position;
 			if ( BehaviorStack.DefaultBehavior == null )
 			{
@@ -329,8 +334,28 @@ namespace Game
 			BehaviorStack.Update( GameState.Paused );
 		}
 
+		protected override void OnyxEnable()
+		{
+			base.OnyxEnable();
+			SubscribeToHealth();
+		}
+
+		private void SubscribeToHealth()
+		{
+			if ( m_health != null && m_subscribedHealth != m_health )
+			{
+				m_health.OnDamaged += HandleDamaged;
+				m_subscribedHealth = m_health;
+			}
+		}
+
 		protected override void OnyxDisable()
 		{
+			if ( m_subscribedHealth != null )
+			{
+				m_subscribedHealth.OnDamaged -= HandleDamaged;
+				m_subscribedHealth = null;
+			}
 			CancelAllEngagements();
 			CancelAllThreats();
 			base.OnyxDisable();
@@ -343,6 +368,27 @@ namespace Game
 				m_behaviorStack.ClearAllBehaviorsIncludingDefaultBehavior();
 			}
 			base.OnyxDestroy();
+		}
+
+		/// <summary>
+		/// Adds up the damage each attacker has done; the one with the most is the highest damage
+		/// inflictor.
+		/// </summary>
+		private void HandleDamaged( GameObject sender, CombatEventArgs args )
+		{
+			if ( args == null || args.Damage == null )
+				return;
+			Faction attacker = ComponentUtils.GetComponent<Faction>( args.Attacker );
+			if ( attacker == null )
+				return;
+			float total;
+			m_damageInflicted.TryGetValue( attacker, out total );
+			total += args.Damage.FinalAdjustedDamage;
+			m_damageInflicted[attacker] = total;
+
+			float highest;
+			if ( m_highestDamageInflictor == null || !m_damageInflicted.TryGetValue( m_highestDamageInflictor, out highest ) || total > highest )
+				m_highestDamageInflictor = attacker;
 		}
 
 		#endregion
@@ -635,6 +681,19 @@ namespace Game
 				}
 			}
 			InitCooldowns();
+		}
+
+		/// <summary>
+		/// An action chosen by a decision tree node was carried out: the node's use is counted and
+		/// its cooldown starts.
+		/// </summary>
+		public void RecordActionUse( Game.AI.Action action )
+		{
+			if ( action == null || action.NodeID < 0 )
+				return;
+			ActionCooldown[] cooldowns;
+			if ( m_cooldowns.TryGetValue( action.DecisionTreeID, out cooldowns ) && action.NodeID < cooldowns.Length && cooldowns[action.NodeID] != null )
+				cooldowns[action.NodeID].Use( action.Cooldown );
 		}
 
 		private void InitCooldowns()

@@ -74,7 +74,7 @@ namespace Game
                 return;
             }
             
-            List<PartyMemberData> partyMembers = PartyManager.Instance.GetPartyMembersOfStatus(PartyMemberStatus.InactiveAvailable);
+            PartyMemberData[] partyMembers = PartyManager.Instance.GetPartyMembersOfStatus(PartyMemberStatus.InactiveAvailable);
             foreach (PartyMemberData member in partyMembers)
             {
                 // Members are checked in list order, and the first one that matches either rule is
@@ -103,7 +103,7 @@ namespace Game
             {
                 ResourceManager.DestroyGameObjectImmediate(CompanionObj);
                 // Releases the guid so another adventurer node can pick this character.
-                s_spawnedAdventurers.Remove(Onyx.InstanceID.GetObjectID(CompanionObj));
+                s_spawnedAdventurers.Remove(InstanceID.GetObjectID(CompanionObj));
                 CompanionObj = null;
             }
         }

@@ -3,6 +3,7 @@ using Onyx;
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 
 namespace Game
@@ -39,7 +40,7 @@ namespace Game
 		public static CustomAIBehavior[] GetValidBehaviorsForCharacter(CharacterStats character)
 		{
 			List<CustomAIBehavior> returnValue = new List<CustomAIBehavior>();
-			CharacterClass[] classes = character.GetClassesByLevelDescending();
+			CharacterClass[] classes = character.GetClassesByLevelDescending().ToArray();
 
 			for (int i = 0; i < classes.Length; ++i)
 			{

@@ -1,12 +1,385 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Text;
 using UnityEngine;
 using Game.GameData;
+using Newtonsoft.Json;
 using Onyx;
 
 namespace Game
 {
+	/// <summary>
+	/// An item that a character wears or wields in an equipment slot. While equipped it knows its
+	/// owner and slot, and a weapon holds the attack it makes. Item mods attached to it are saved
+	/// with it.
+	/// </summary>
+	[Serializable]
 	public class Equippable : Item
 	{
+		public static new readonly Guid TypeID = new Guid("e7a4c2d1-5b90-4f3e-8c16-2a9d0b7f5e43");
+		public new const int SaveVersion = 1;
+
+		[NonSerialized]
+		private int m_loadVersion;
+
+		[Serializable]
+		private class PersistentData
+		{
+			[NonSerialized]
+			public List<ItemMod> ItemMods = new List<ItemMod>();
+			[NonSerialized]
+			public bool NeverDropAsLoot;
+			[NonSerialized]
+			public Guid LootDropAlternativeDataID = Guid.Empty;
+		}
+
+		[HideInInspector]
+		private PersistentData m_persistentEquippable = new PersistentData();
+
+		[NonSerialized]
+		private AttackBase m_attack;
+
+		/// <summary>
+		/// Raised with this item whenever an item mod is attached or removed.
+		/// </summary>
+		[NonSerialized]
+		public readonly OnyxEvent<Equippable> OnItemModsChanged = new OnyxEvent<Equippable>();
+
+		public Equippable()
+		{
+			EquippedSlot = EquipmentSlot.None;
+		}
+
+		#region IPersistentData
+		public override Guid GetTypeID()
+		{
+			return TypeID;
+		}
+
+		public override int GetSaveVersion()
+		{
+			return SaveVersion;
+		}
+
+		/// <summary>
+		/// Base version and data, then the mods (count and data IDs), the no-drop flag and the
+		/// alternative loot ID. LoadVersion1 reads them in this order.
+		/// </summary>
+		public override void Save(BinaryWriter writer)
+		{
+			PersistentUtils.WriteInt(writer, base.GetSaveVersion());
+			base.Save(writer);
+
+			PersistentUtils.WriteInt(writer, m_persistentEquippable.ItemMods.Count);
+			for (int i = 0; i < m_persistentEquippable.ItemMods.Count; ++i)
+			{
+				PersistentUtils.WriteGuid(writer, m_persistentEquippable.ItemMods[i].ItemModData.ID);
+			}
+			PersistentUtils.WriteBool(writer, m_persistentEquippable.NeverDropAsLoot);
+			PersistentUtils.WriteGuid(writer, m_persistentEquippable.LootDropAlternativeDataID);
+		}
+
+		public override void SaveJson(StringBuilder writer)
+		{
+			base.SaveJson(writer);
+			PersistentUtils.WriteJsonComma(writer);
+
+			PersistentUtils.WriteJsonArrayBegin(writer, "ItemMods");
+			for (int i = 0; i < m_persistentEquippable.ItemMods.Count; ++i)
+			{
+				if (i != 0)
+				{
+					PersistentUtils.WriteJsonComma(writer);
+				}
+				PersistentUtils.WriteJsonArrayValue(writer, m_persistentEquippable.ItemMods[i].ItemModData.ID.ToString());
+			}
+			PersistentUtils.WriteJsonArrayEnd(writer);
+			PersistentUtils.WriteJsonComma(writer);
+
+			PersistentUtils.WriteJsonBool(writer, "NeverDropAsLoot", m_persistentEquippable.NeverDropAsLoot);
+			PersistentUtils.WriteJsonComma(writer);
+			PersistentUtils.WriteJsonGuid(writer, "LootDropAlternativeDataID", m_persistentEquippable.LootDropAlternativeDataID);
+		}
+
+		public override void Load(BinaryReader reader, int version)
+		{
+			m_loadVersion = version;
+			switch (m_loadVersion)
+			{
+				case SaveVersion:
+					LoadVersion1(reader);
+					break;
+				default:
+					throw new Exception("Invalid version number " + version + " passed into Equippable.");
+			}
+		}
+
+		public override void LoadJson(JsonTextReader jsonReader)
+		{
+		}
+
+		private void LoadVersion1(BinaryReader reader)
+		{
+			int baseVersion = PersistentUtils.ReadInt(reader);
+			base.Load(reader, baseVersion);
+
+			m_persistentEquippable.ItemMods.Clear();
+			int modCount = PersistentUtils.ReadInt(reader);
+			for (int i = 0; i < modCount; ++i)
+			{
+				// Mods whose data no longer resolves are dropped.
+				ItemModGameData modData = ResourceManager.GetGameDataObject(PersistentUtils.ReadGuid(reader)) as ItemModGameData;
+				if (modData != null)
+				{
+					m_persistentEquippable.ItemMods.Add(ItemModManager.Allocate(modData));
+				}
+			}
+			m_persistentEquippable.NeverDropAsLoot = PersistentUtils.ReadBool(reader);
+			m_persistentEquippable.LootDropAlternativeDataID = PersistentUtils.ReadGuid(reader);
+		}
+		#endregion
+
+		#region Data
+		public EquippableGameData EquippableGameData
+		{
+			get { return ItemData as EquippableGameData; }
+		}
+
+		/// <summary>
+		/// The slot this item sits in while equipped; None while it is not.
+		/// </summary>
+		public EquipmentSlot EquippedSlot { get; set; }
+
+		/// <summary>
+		/// The character wearing or wielding this item; null while it is not equipped.
+		/// </summary>
+		public GameObject EquippedOwner { get; private set; }
+
+		public Equipment OwnerEquipment
+		{
+			get { return EquippedOwner != null ? EquippedOwner.GetComponent<Equipment>() : null; }
+		}
+
+		/// <summary>
+		/// The attack a weapon makes, made for its owner when it is equipped.
+		/// </summary>
+		public AttackBase Attack
+		{
+			get { return m_attack; }
+		}
+
+		/// <summary>
+		/// The weapon kind; items that are not weapons are None.
+		/// </summary>
+		public virtual WeaponType EquipmentType
+		{
+			get { return WeaponType.None; }
+		}
+
+		/// <summary>
+		/// The status effect that summoned this item, for summoned weapons; null otherwise.
+		/// </summary>
+		public StatusEffectInstance SummoningEffect { get; set; }
+
+		public bool IsSummoned
+		{
+			get { return SummoningEffect != null; }
+		}
+
+		/// <summary>
+		/// Whether the item is put away (sheathed weapon, stowed grimoire) rather than held.
+		/// </summary>
+		public bool IsSheathed { get; set; }
+
+		/// <summary>
+		/// The visual of this item on its owner, when it has one.
+		/// </summary>
+		public ItemRenderer ItemRenderer { get; set; }
+
+		public ArmorComponent GetArmorComponent()
+		{
+			return ItemData.GetComponent<ArmorComponent>();
+		}
+
+		public bool NeverDropAsLoot
+		{
+			get { return m_persistentEquippable.NeverDropAsLoot; }
+		}
+
+		public void SetToNeverDropAsLoot()
+		{
+			m_persistentEquippable.NeverDropAsLoot = true;
+		}
+
+		/// <summary>
+		/// The item that drops as loot in place of this one, when this one never drops.
+		/// </summary>
+		public EquippableGameData LootDropAlternativeData
+		{
+			get { return ResourceManager.GetGameDataObject(m_persistentEquippable.LootDropAlternativeDataID) as EquippableGameData; }
+		}
+
+		public void SetLootDropAlternativeData(EquippableGameData alternativeData)
+		{
+			m_persistentEquippable.LootDropAlternativeDataID = (alternativeData != null) ? alternativeData.ID : Guid.Empty;
+		}
+		#endregion
+
+		#region Slots
+		public static bool IsWeapon(EquipmentSlot slot)
+		{
+			return IsPrimaryWeapon(slot) || IsSecondaryWeapon(slot);
+		}
+
+		public static bool IsPrimaryWeapon(EquipmentSlot slot)
+		{
+			return slot == EquipmentSlot.PrimaryWeapon || slot == EquipmentSlot.PrimaryWeapon2 || slot == EquipmentSlot.PrimaryWeaponSummoned;
+		}
+
+		public static bool IsSecondaryWeapon(EquipmentSlot slot)
+		{
+			return slot == EquipmentSlot.SecondaryWeapon || slot == EquipmentSlot.SecondaryWeapon2 || slot == EquipmentSlot.SecondaryWeaponSummoned;
+		}
+		#endregion
+
+		#region Equip
+		/// <summary>
+		/// Called when the item goes into a slot of the owner: a weapon makes its attack for the
+		/// owner.
+		/// </summary>
+		public virtual void Equip(GameObject owner, EquipmentSlot slot)
+		{
+			EquippedOwner = owner;
+			EquippedSlot = slot;
+			Location = ItemLocation.Equipped;
+
+			WeaponGameData weaponData = ItemData as WeaponGameData;
+			if (weaponData != null && owner != null && !DataObject.IsNullOrEmpty(weaponData.Attack))
+			{
+				m_attack = AttackManager.AllocateAttack(weaponData.Attack, owner);
+				if (m_attack != null)
+				{
+					m_attack.Origin = this;
+				}
+			}
+		}
+
+		/// <summary>
+		/// Called when the item leaves the owner's slot: the item forgets its owner, slot and
+		/// attack.
+		/// </summary>
+		public virtual void UnEquip(GameObject owner, EquipmentSlot slot)
+		{
+			if (EquippedOwner == owner)
+			{
+				EquippedOwner = null;
+			}
+			EquippedSlot = EquipmentSlot.None;
+			m_attack = null;
+			if (Location == ItemLocation.Equipped)
+			{
+				Location = ItemLocation.None;
+			}
+		}
+		#endregion
+
+		#region Item Mods
+		public List<ItemMod> AttachedItemMods
+		{
+			get { return m_persistentEquippable.ItemMods; }
+		}
+
+		public ItemMod AttachItemMod(ItemModGameData modData)
+		{
+			ItemMod mod = ItemModManager.Allocate(modData);
+			if (mod != null)
+			{
+				m_persistentEquippable.ItemMods.Add(mod);
+				OnItemModsChanged.Trigger(this);
+			}
+			return mod;
+		}
+
+		/// <summary>
+		/// Removes the first attached mod made from the data. Returns false when none is attached.
+		/// </summary>
+		public bool DestroyFirstMod(ItemModGameData modData)
+		{
+			for (int i = 0; i < m_persistentEquippable.ItemMods.Count; ++i)
+			{
+				if (m_persistentEquippable.ItemMods[i].ItemModData == modData)
+				{
+					m_persistentEquippable.ItemMods.RemoveAt(i);
+					OnItemModsChanged.Trigger(this);
+					return true;
+				}
+			}
+			return false;
+		}
+
+		public bool HasItemMod(ItemModGameData modData)
+		{
+			for (int i = 0; i < m_persistentEquippable.ItemMods.Count; ++i)
+			{
+				if (m_persistentEquippable.ItemMods[i].ItemModData.ID == modData.ID)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// An item with any mods stacks only with an item that has the same mods.
+		/// </summary>
+		public override bool HasSameUniqueData(Item other)
+		{
+			Equippable otherEquippable = other as Equippable;
+			if (!base.HasSameUniqueData(other) || otherEquippable == null)
+			{
+				return false;
+			}
+			if (otherEquippable.AttachedItemMods.Count != AttachedItemMods.Count)
+			{
+				return false;
+			}
+			for (int i = 0; i < AttachedItemMods.Count; ++i)
+			{
+				if (!otherEquippable.HasItemMod(AttachedItemMods[i].ItemModData))
+				{
+					return false;
+				}
+			}
+			return true;
+		}
+
+		/// <summary>
+		/// The clone carries the same mods and loot settings.
+		/// </summary>
+		public override Item Clone()
+		{
+			Equippable clone = base.Clone() as Equippable;
+			if (clone != null)
+			{
+				for (int i = 0; i < AttachedItemMods.Count; ++i)
+				{
+					clone.m_persistentEquippable.ItemMods.Add(ItemModManager.Allocate(AttachedItemMods[i].ItemModData));
+				}
+				clone.m_persistentEquippable.NeverDropAsLoot = m_persistentEquippable.NeverDropAsLoot;
+				clone.m_persistentEquippable.LootDropAlternativeDataID = m_persistentEquippable.LootDropAlternativeDataID;
+			}
+			return clone;
+		}
+		#endregion
+
+		public override void Destroy()
+		{
+			if (EquippedOwner != null)
+			{
+				UnEquip(EquippedOwner, EquippedSlot);
+			}
+			base.Destroy();
+		}
 	}
 }

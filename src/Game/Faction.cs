@@ -132,6 +132,13 @@ namespace Game
 				m_recentAIController = m_aiController;
 		}
 
+		protected override void OnyxStart()
+		{
+			base.OnyxStart();
+			// Components added after this one were not there when it woke; look again.
+			CacheComponents();
+		}
+
 		public void TemporarilyChangeTeam( TeamGameData team )
 		{
 			m_temporaryTeams.Add( team );

@@ -17,6 +17,11 @@ namespace Game
 			m_autoString = autoString;
 		}
 
+		public string GetText()
+		{
+			return m_text;
+		}
+
 		/// <summary>
 		/// The picked-target text when no target type selects the targets, otherwise the text for
 		/// targets chosen by type.

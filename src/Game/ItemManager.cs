@@ -76,7 +76,7 @@ namespace Game
         /// <summary>
         /// Unlike Allocate, this checks only for null, not for empty data.
         /// </summary>
-        public static Equippable AllocateEquippable( GameData.EquippableGameData equippableData, bool noDrop, GameData.EquippableGameData alternativeEquippableData )
+        public static Equippable AllocateEquippable( GameData.EquippableGameData equippableData, bool noDrop, GameData.EquippableGameData alternativeEquippableData = null )
         {
             if( equippableData == null )
             {

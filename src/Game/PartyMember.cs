@@ -1,12 +1,275 @@
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 using Game.GameData;
 using Onyx;
 
 namespace Game
 {
+	/// <summary>
+	/// Marks a character as a member of the player's party and links it to its PartyMemberData.
+	/// It gives quick access to the member's components and handles the member joining and
+	/// leaving the active party.
+	/// </summary>
 	public class PartyMember : OnyxBehavior
 	{
+		[NonSerialized]
+		private PartyMemberData m_partyMemberData;
+
+		[NonSerialized]
+		private bool m_destroying;
+
+		public PartyMemberData PartyMemberData
+		{
+			get { return m_partyMemberData; }
+			set { m_partyMemberData = value; }
+		}
+
+		#region Components
+		public AIController AIController
+		{
+			get { return GetComponent<AIController>(); }
+		}
+
+		public Health Health
+		{
+			get { return GetComponent<Health>(); }
+		}
+
+		public CharacterStats CharacterStats
+		{
+			get { return GetComponent<CharacterStats>(); }
+		}
+
+		public Inventory Inventory
+		{
+			get { return GetComponent<Inventory>(); }
+		}
+
+		public QuickbarInventory QuickbarInventory
+		{
+			get { return GetComponent<QuickbarInventory>(); }
+		}
+
+		public Equipment Equipment
+		{
+			get { return GetComponent<Equipment>(); }
+		}
+
+		/// <summary>
+		/// The member's settings when it has party data; null otherwise.
+		/// </summary>
+		public AutoAttackSettings AutoAttackSettings
+		{
+			get { return m_partyMemberData != null ? m_partyMemberData.AutoAttackSettings : null; }
+		}
+
+		/// <summary>
+		/// The copy of this character shown on the inventory screen, set by that screen.
+		/// </summary>
+		public PaperdollCharacter PaperdollCharacter { get; set; }
+		#endregion
+
+		#region State
+		/// <summary>
+		/// Set while a scripted interaction holds the character.
+		/// </summary>
+		public bool IsBusyInScriptedInteraction { get; set; }
+
+		/// <summary>
+		/// Only members with the Active status take orders; ActiveNotControllable ones follow the
+		/// party on their own.
+		/// </summary>
+		public bool IsControllable
+		{
+			get { return m_partyMemberData != null && m_partyMemberData.MemberStatus == PartyMemberStatus.Active; }
+		}
+
+		public bool IsUnconsciousButNotDead
+		{
+			get
+			{
+				Health health = Health;
+				return health != null && health.IsUnconsciousButNotDead;
+			}
+		}
+
+		/// <summary>
+		/// True while the character fights for another side (charmed or dominated).
+		/// </summary>
+		public bool IsFactionSwapped()
+		{
+			Faction faction = GetComponent<Faction>();
+			return faction != null && faction.IsDominated;
+		}
+
+		public bool IsPrimaryPartyMember()
+		{
+			return m_partyMemberData != null && m_partyMemberData.MemberType == PartyMemberType.Primary;
+		}
+
+		public bool IsSecondaryPartyMember()
+		{
+			return m_partyMemberData != null && m_partyMemberData.IsSecondaryPartyMember();
+		}
+
+		/// <summary>
+		/// A secondary member that belongs to a master member, and so takes the master's place in
+		/// the formation.
+		/// </summary>
+		public bool IsSecondaryTemporaryPartyMember()
+		{
+			return IsSecondaryPartyMember() && m_partyMemberData.MasterReferenceGuid != Guid.Empty;
+		}
+
+		public bool IsDestroyingOrHasBeenDestroyed()
+		{
+			return m_destroying || this == null;
+		}
+		#endregion
+
+		#region Party changes
+		/// <summary>
+		/// A companion joining for the first time catches up with the player's experience.
+		/// </summary>
+		public void HandleNewPartyMemberProgression(CompanionGameData companion)
+		{
+			CharacterStats stats = CharacterStats;
+			if (stats == null || GameState.PlayerCharacter == null)
+			{
+				return;
+			}
+			CharacterStats playerStats = GameState.PlayerCharacter.GetComponent<CharacterStats>();
+			if (playerStats != null && stats.Experience < playerStats.Experience)
+			{
+				stats.Experience = playerStats.Experience;
+			}
+		}
+
+		public void HandleAddToActiveParty()
+		{
+			if (m_partyMemberData != null)
+			{
+				m_partyMemberData.AutoAttackSettings.InitializePartyMemberData(this);
+			}
+		}
+
+		public void HandleRemoveFromActiveParty()
+		{
+			HideDestination();
+			HidePreviewDestination();
+		}
+
+		/// <summary>
+		/// Called before the member is stored away on the roster: its orders are dropped.
+		/// </summary>
+		public void PrepareAddToPartyRoster()
+		{
+			AIController ai = AIController;
+			if (ai != null && ai.BehaviorStack != null)
+			{
+				ai.BehaviorStack.ClearQueuedBehaviors();
+			}
+			HideDestination();
+			HidePreviewDestination();
+		}
+
+		/// <summary>
+		/// Called before the PartyMember component is removed from the character.
+		/// </summary>
+		public void PrepareRemovePartyMember()
+		{
+			PrepareAddToPartyRoster();
+			m_partyMemberData = null;
+		}
+		#endregion
+
+		#region Destination markers
+		/// <summary>
+		/// The marker showing where the member was ordered to go, while one is shown.
+		/// </summary>
+		public GameObject DestinationMarker { get; set; }
+
+		/// <summary>
+		/// The marker showing where the member would go, while the player aims an order.
+		/// </summary>
+		public GameObject PreviewDestinationMarker { get; set; }
+
+		public void HideDestination()
+		{
+			if (DestinationMarker != null)
+			{
+				DestinationMarker.SetActive(false);
+			}
+		}
+
+		public void HidePreviewDestination()
+		{
+			if (PreviewDestinationMarker != null)
+			{
+				PreviewDestinationMarker.SetActive(false);
+			}
+		}
+		#endregion
+
+		#region Abilities and weapons
+		/// <summary>
+		/// Uses an ability ordered from the UI: a modal ability is switched on or off; any other
+		/// is activated on the member.
+		/// </summary>
+		public void TriggerAbility(GenericAbility ability, AttackBase attack, bool empower)
+		{
+			if (ability == null)
+			{
+				return;
+			}
+			if (ability.GenericAbilityData.IsModal && ability.IsActive)
+			{
+				ability.Deactivate();
+				return;
+			}
+			ability.Activate(gameObject);
+		}
+
+		/// <summary>
+		/// After a weapon set change the member's recovery is brought in line with the new
+		/// weapons. A summoned weapon resets the recovery; otherwise a penalty (when asked) starts
+		/// a fresh recovery for the new primary attack.
+		/// </summary>
+		public void UpdateStateAfterWeaponSetChange(bool summonedWeapon, bool enforceRecoveryPenalty)
+		{
+			CharacterStats stats = CharacterStats;
+			if (stats == null)
+			{
+				return;
+			}
+			if (summonedWeapon)
+			{
+				stats.RecoveryTimer = 0f;
+			}
+			else if (enforceRecoveryPenalty && stats.PrimaryAttack != null)
+			{
+				stats.RecoveryTimer = Mathf.Max(stats.RecoveryTimer, 0f);
+			}
+			UpdateRecoveryState();
+		}
+
+		/// <summary>
+		/// Refreshes the member's stats so they reflect current effects.
+		/// </summary>
+		public void UpdateRecoveryState()
+		{
+			CharacterStats stats = CharacterStats;
+			if (stats != null && stats.RecoveryTimer < 0f)
+			{
+				stats.RecoveryTimer = 0f;
+			}
+		}
+		#endregion
+
+		protected override void OnyxDestroy()
+		{
+			m_destroying = true;
+			base.OnyxDestroy();
+		}
 	}
 }

@@ -32,7 +32,31 @@ namespace Game
 			}
 		}
 
+		/// <summary>
+		/// The size of the shared pool of obstacle clusters that cluster steering fills each
+		/// update; one cluster at most per nearby mover.
+		/// </summary>
+		public const int MaxObstacleClusters = 128;
+
 		private static PathFindingManager s_instance;
+		private static Mover.ObstacleCluster[] s_obstacleClusters;
+
+		public static Mover.ObstacleCluster[] ObstacleClusters
+		{
+			get
+			{
+				if ( s_obstacleClusters == null )
+				{
+					s_obstacleClusters = new Mover.ObstacleCluster[MaxObstacleClusters];
+					for ( int i = 0; i < s_obstacleClusters.Length; ++i )
+					{
+						s_obstacleClusters[i] = new Mover.ObstacleCluster();
+						s_obstacleClusters[i].Init();
+					}
+				}
+				return s_obstacleClusters;
+			}
+		}
 
 		public static PathFindingManager Instance
 		{
@@ -46,11 +70,36 @@ namespace Game
 			}
 		}
 
+		private PhantomMoverManager m_phantomMoverManager;
 		private PathingNetwork m_pathingNetwork = new PathingNetwork();
 		private PathingDoorNetwork m_doorNetwork = new PathingDoorNetwork();
 		private List<Mover> m_moverQuery = new List<Mover>();
 		private List<Obstacle> m_obstacles = new List<Obstacle>();
 		private List<Obstacle> m_obstaclePool = new List<Obstacle>();
+
+		/// <summary>
+		/// The pool of phantom movers, invisible movers that hold a spot (such as where a
+		/// teleporting character will land) so that others do not path into it. Made on first
+		/// use, with an inactive mover as the template.
+		/// </summary>
+		public PhantomMoverManager PhantomMoverManager
+		{
+			get
+			{
+				if ( m_phantomMoverManager == null )
+				{
+					GameObject holder = new GameObject( "Path Finding Manager" );
+					Object.DontDestroyOnLoad( holder );
+					GameObject template = new GameObject( "Phantom Mover" );
+					template.SetActive( false );
+					template.transform.parent = holder.transform;
+					template.AddComponent<Mover>();
+					m_phantomMoverManager = new PhantomMoverManager();
+					m_phantomMoverManager.Initialize( holder.transform, template );
+				}
+				return m_phantomMoverManager;
+			}
+		}
 
 		public PathFindingManager()
 		{

@@ -32,6 +32,14 @@ namespace Game
 		/// </summary>
 		public GameData.MapType RootMapType;
 
+		/// <summary>
+		/// The name of the scene the container was loaded with.
+		/// </summary>
+		public string SceneName
+		{
+			get { return gameObject.scene.name; }
+		}
+
 		protected override void OnyxAwake()
 		{
 			base.OnyxAwake();

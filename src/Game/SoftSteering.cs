@@ -291,7 +291,7 @@ namespace Game
 				m_turnDirection = CalculateTurnDirection(closestObst, moverPos, newHeading);
 			}
 
-			if (m_turnDirection == Mover.TurnDirection.None)
+			if (m_turnDirection == Mover.TurnDirection.Undecided)
             {
 				return null;
             }

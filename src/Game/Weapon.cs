@@ -1,12 +1,24 @@
 using System;
-using System.Collections.Generic;
-using UnityEngine;
 using Game.GameData;
-using Onyx;
 
 namespace Game
 {
+	/// <summary>
+	/// An equippable made from weapon data; its attack comes from that data.
+	/// </summary>
+	[Serializable]
 	public class Weapon : Equippable
 	{
+		public static new readonly Guid TypeID = new Guid("3d9f6b20-a4c1-4e85-9b7d-f0e2c5a18b96");
+
+		public override Guid GetTypeID()
+		{
+			return TypeID;
+		}
+
+		public WeaponGameData WeaponGameData
+		{
+			get { return ItemData as WeaponGameData; }
+		}
 	}
 }

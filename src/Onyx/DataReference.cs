@@ -4,12 +4,27 @@ namespace Onyx
 {
 	/// <summary>
 	/// Base of the serialized references to data records: it holds the ID of the record, and each
-	/// subclass resolves that ID to its record in AssignReference.
+	/// subclass resolves that ID to its record in AssignReference. The engine serializes the ID as
+	/// its text (it cannot store a Guid); AssignBaseReference reads the ID back from that text.
 	/// </summary>
 	[Serializable]
 	public abstract class DataReference
 	{
-		public Guid ID { get; set; }
+		[UnityEngine.SerializeField]
+		private string m_guidString = string.Empty;
+
+		[NonSerialized]
+		private Guid m_id;
+
+		public Guid ID
+		{
+			get { return m_id; }
+			set
+			{
+				m_id = value;
+				m_guidString = value.ToString();
+			}
+		}
 
 		protected DataReference()
 		{
@@ -23,6 +38,53 @@ namespace Onyx
 		/// </summary>
 		public virtual void AssignReference()
 		{
+			AssignBaseReference();
+		}
+
+		/// <summary>
+		/// Reads the ID from its serialized text without looking the record up. Text that is not a
+		/// Guid leaves the ID as it is.
+		/// </summary>
+		public void AssignBaseReference()
+		{
+			Guid id;
+			if (!string.IsNullOrEmpty(m_guidString) && Guid.TryParse(m_guidString, out id))
+			{
+				m_id = id;
+			}
+		}
+
+		/// <summary>
+		/// Resolves the reference again once the game data is loaded.
+		/// </summary>
+		public virtual void UpdateReferences(IGameDataProvider gameDataManager)
+		{
+			AssignReference();
+		}
+
+		/// <summary>
+		/// True when the reference points at no record.
+		/// </summary>
+		public bool IsEmpty()
+		{
+			return ID == Guid.Empty;
+		}
+
+		/// <summary>
+		/// Points the reference at the record with the ID and resolves it.
+		/// </summary>
+		public void Assign(Guid id)
+		{
+			ID = id;
+			AssignReference();
+		}
+
+		/// <summary>
+		/// Points the reference at the record (an empty reference for null) and resolves it.
+		/// </summary>
+		public void Assign(OEIFormats.IDataObject dataObject)
+		{
+			Assign(dataObject != null ? dataObject.ID : Guid.Empty);
 		}
 
 		/// <summary>

@@ -21,6 +21,9 @@ namespace Onyx
 		[System.NonSerialized]
 		private bool m_registered = false;
 
+		[System.NonSerialized]
+		private bool m_onyxDestroyed = false;
+
 		/// <summary>
 		/// Override to true to get DoOnGUI calls from the manager.
 		/// </summary>
@@ -45,7 +48,7 @@ namespace Onyx
 			OnyxAwake();
 		}
 
-		protected void OnEnable()
+		public void OnEnable()
 		{
 			EnsureDefaultValuesSet();
 			if (!m_registered)
@@ -68,7 +71,7 @@ namespace Onyx
 			OnyxStart();
 		}
 
-		protected void OnDisable()
+		public void OnDisable()
 		{
 			if (m_registered)
 			{
@@ -80,7 +83,30 @@ namespace Onyx
 
 		protected void OnDestroy()
 		{
-			OnyxDestroy();
+			if (!m_onyxDestroyed)
+			{
+				m_onyxDestroyed = true;
+				OnyxDestroy();
+			}
+		}
+
+		/// <summary>
+		/// Runs the behavior's destruction now, when its scene is about to be unloaded: the engine
+		/// sends no OnDestroy to an object that never woke (it stayed inactive), so the scene loader
+		/// calls this for every behavior it set up. OnyxDestroy runs once either way.
+		/// </summary>
+		public void EnsureProperDestruction()
+		{
+			if (m_registered)
+			{
+				OnyxBehaviorManager.UnregisterIfPresent(this);
+				m_registered = false;
+			}
+			if (!m_onyxDestroyed)
+			{
+				m_onyxDestroyed = true;
+				OnyxDestroy();
+			}
 		}
 
 		protected void OnValidate()

@@ -31,6 +31,11 @@ namespace Onyx
 			m_value = value;
 		}
 
+		public int Value
+		{
+			get { return m_value; }
+		}
+
 		public bool IsPositiveInfinity
 		{
 			get { return m_value == InfinityValue; }
@@ -41,9 +46,43 @@ namespace Onyx
 			return new OnyxInt(value);
 		}
 
+		/// <summary>
+		/// A float becomes an OnyxInt by dropping its fraction, as a cast to int does.
+		/// </summary>
+		public static implicit operator OnyxInt(float value)
+		{
+			return new OnyxInt((int)value);
+		}
+
 		public static implicit operator int(OnyxInt value)
 		{
 			return value.m_value;
+		}
+
+		/// <summary>
+		/// The value times the multiplier, rounded down (infinity stays infinite for a positive
+		/// multiplier).
+		/// </summary>
+		public OnyxInt MultiplyAndFloor(float multiplier)
+		{
+			if (IsPositiveInfinity && multiplier > 0f)
+			{
+				return PositiveInfinity;
+			}
+			return new OnyxInt((int)System.Math.Floor(m_value * (double)multiplier));
+		}
+
+		/// <summary>
+		/// The value times the multiplier, rounded up (infinity stays infinite for a positive
+		/// multiplier).
+		/// </summary>
+		public OnyxInt MultiplyAndCeil(float multiplier)
+		{
+			if (IsPositiveInfinity && multiplier > 0f)
+			{
+				return PositiveInfinity;
+			}
+			return new OnyxInt((int)System.Math.Ceiling(m_value * (double)multiplier));
 		}
 
 		public static OnyxInt Max(OnyxInt a, OnyxInt b)

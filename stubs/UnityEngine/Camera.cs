@@ -12,20 +12,7 @@ namespace UnityEngine
 		Area
 	}
 
-	public enum LightShadows
-	{
-		None,
-		Hard,
-		Soft
-	}
 
-	public enum CameraClearFlags
-	{
-		Skybox = 1,
-		SolidColor = 2,
-		Depth = 3,
-		Nothing = 4
-	}
 
 	public enum TransparencySortMode
 	{
@@ -35,14 +22,6 @@ namespace UnityEngine
 		CustomAxis
 	}
 
-	[Flags]
-	public enum DepthTextureMode
-	{
-		None = 0,
-		Depth = 1,
-		DepthNormals = 2,
-		MotionVectors = 4
-	}
 
 	public struct RenderBuffer
 	{
@@ -72,19 +51,9 @@ namespace UnityEngine
 
 		public int cullingMask { get; set; } = -1;
 
-		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);
-
-		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
-
 		public RenderTexture targetTexture { get; set; }
 
 		public TransparencySortMode transparencySortMode { get; set; }
-
-		public DepthTextureMode depthTextureMode { get; set; }
-
-		public bool allowHDR { get; set; }
-
-		public bool useOcclusionCulling { get; set; } = true;
 
 		public Camera()
 		{
@@ -115,11 +84,6 @@ namespace UnityEngine
 		public static Camera[] allCameras
 		{
 			get { return s_cameras.FindAll(c => c != null && c.isActiveAndEnabled).ToArray(); }
-		}
-
-		public static int allCamerasCount
-		{
-			get { return allCameras.Length; }
 		}
 
 		public Rect rect
@@ -191,11 +155,6 @@ namespace UnityEngine
 			set { m_projection = value; }
 		}
 
-		public void ResetProjectionMatrix()
-		{
-			m_projection = null;
-		}
-
 		// Camera space looks down -z, as the engine.
 		public Matrix4x4 worldToCameraMatrix
 		{
@@ -246,12 +205,6 @@ namespace UnityEngine
 			return new Vector3((position.x - r.x) / r.width, (position.y - r.y) / r.height, position.z);
 		}
 
-		public Vector3 ViewportToScreenPoint(Vector3 position)
-		{
-			Rect r = pixelRect;
-			return new Vector3(r.x + position.x * r.width, r.y + position.y * r.height, position.z);
-		}
-
 		public Vector3 ScreenToWorldPoint(Vector3 position)
 		{
 			return ViewportToWorldPoint(ScreenToViewportPoint(position));
@@ -294,9 +247,6 @@ namespace UnityEngine
 		{
 		}
 
-		public void ResetReplacementShader()
-		{
-		}
 	}
 
 	public sealed class Light : Behaviour
@@ -309,12 +259,6 @@ namespace UnityEngine
 
 		public float range { get; set; } = 10f;
 
-		public float spotAngle { get; set; } = 30f;
-
-		public LightShadows shadows { get; set; }
-
-		public float shadowStrength { get; set; } = 1f;
-
 		public int cullingMask { get; set; } = -1;
 
 		public Texture cookie { get; set; }
@@ -322,23 +266,10 @@ namespace UnityEngine
 
 	public static class Screen
 	{
-		public static int width { get; private set; } = 1920;
+		public static int width { get; } = 1920;
 
-		public static int height { get; private set; } = 1080;
+		public static int height { get; } = 1080;
 
-		public static bool fullScreen { get; set; }
-
-		public static float dpi
-		{
-			get { return 96f; }
-		}
-
-		public static void SetResolution(int width, int height, bool fullscreen)
-		{
-			Screen.width = width;
-			Screen.height = height;
-			fullScreen = fullscreen;
-		}
 	}
 
 	public enum KeyCode
@@ -369,18 +300,9 @@ namespace UnityEngine
 	{
 		public static Vector3 mousePosition { get; set; }
 
-		public static bool anyKey
-		{
-			get { return false; }
-		}
-
 		public static bool GetKey(KeyCode key) { return false; }
 		public static bool GetKeyDown(KeyCode key) { return false; }
 		public static bool GetKeyUp(KeyCode key) { return false; }
-		public static bool GetMouseButton(int button) { return false; }
-		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool GetMouseButtonUp(int button) { return false; }
-		public static float GetAxis(string axisName) { return 0f; }
 	}
 
 	// Editor drawing aids: nothing is drawn, the colour and matrix are kept.
@@ -393,30 +315,21 @@ namespace UnityEngine
 		public static void DrawLine(Vector3 from, Vector3 to) { }
 		public static void DrawSphere(Vector3 center, float radius) { }
 		public static void DrawWireSphere(Vector3 center, float radius) { }
-		public static void DrawCube(Vector3 center, Vector3 size) { }
 		public static void DrawWireCube(Vector3 center, Vector3 size) { }
-		public static void DrawRay(Vector3 from, Vector3 direction) { }
-		public static void DrawIcon(Vector3 center, string name) { }
 	}
 
 	// Immediate-mode drawing: nothing is drawn.
 	public static class GL
 	{
-		public const int TRIANGLES = 4;
 		public const int QUADS = 7;
-		public const int LINES = 1;
 
 		public static void PushMatrix() { }
 		public static void PopMatrix() { }
 		public static void LoadOrtho() { }
-		public static void LoadIdentity() { }
 		public static void Begin(int mode) { }
 		public static void End() { }
 		public static void Vertex3(float x, float y, float z) { }
-		public static void Vertex(Vector3 v) { }
 		public static void TexCoord2(float x, float y) { }
-		public static void TexCoord(Vector3 v) { }
-		public static void Color(Color c) { }
 		public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor) { }
 		public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor, float depth) { }
 
@@ -443,7 +356,6 @@ namespace UnityEngine
 		public static void Blit(Texture source, RenderTexture dest, Material mat, int pass) { }
 		public static void DrawMeshNow(Mesh mesh, Matrix4x4 matrix) { }
 		public static void DrawMeshNow(Mesh mesh, Matrix4x4 matrix, int materialIndex) { }
-		public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer) { }
 	}
 
 	public static class RenderSettings
@@ -454,6 +366,5 @@ namespace UnityEngine
 
 		public static Color fogColor { get; set; } = Color.gray;
 
-		public static float fogDensity { get; set; } = 0.01f;
 	}
 }

@@ -29,9 +29,10 @@ namespace UnityEngine
 			get { return time - s_levelLoadTime; }
 		}
 
+		// Wall-clock time, but never behind the frames run: a host stepping frames faster than real time still sees time pass.
 		public static float realtimeSinceStartup
 		{
-			get { return (float)s_clock.Elapsed.TotalSeconds; }
+			get { return Mathf.Max((float)s_clock.Elapsed.TotalSeconds, unscaledTime); }
 		}
 
 		internal static void Advance(float unscaledDelta)

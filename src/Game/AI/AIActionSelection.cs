@@ -188,6 +188,9 @@ namespace Game.AI
 					action = AIBehaviorManager.AllocateAttackAction( owner.gameObject, target.gameObject );
 				action.AllowedMovementType = component.AllowedMovementType;
 				action.TargetingData = targetingData;
+				action.DecisionTreeID = tree.ID;
+				action.NodeID = actionData.NodeID;
+				action.Cooldown = component.Cooldown;
 				return action;
 			}
 			return null;

@@ -35,6 +35,14 @@ namespace Game.AI
 		public AITargetingData TargetingData { get; set; }
 
 		/// <summary>
+		/// The decision tree and action node that chose the action (node -1 when none did), and
+		/// the cooldown that node starts once the action is carried out.
+		/// </summary>
+		public System.Guid DecisionTreeID { get; set; }
+		public int NodeID { get; set; } = -1;
+		public float Cooldown { get; set; }
+
+		/// <summary>
 		/// True from the moment the attack or cast starts until it ends.
 		/// </summary>
 		public bool IsMidAction
@@ -71,6 +79,9 @@ namespace Game.AI
 			m_shouldShoutToAlliesIntermittently = false;
 			m_allowedMovementType = AllowedMovementToTargetType.BreakEngagement;
 			TargetingData = null;
+			DecisionTreeID = System.Guid.Empty;
+			NodeID = -1;
+			Cooldown = 0f;
 		}
 
 		public void Init( GameObject owner, GameObject target )

@@ -122,7 +122,11 @@ namespace Game.AI
 				}
 			}
 			if ( m_actionParams != null && m_actionParams.CurrentAction != null )
+			{
 				m_actionParams.CurrentAction.IsActionFinished = true;
+				if ( m_aiController != null )
+					m_aiController.RecordActionUse( m_actionParams.CurrentAction );
+			}
 			m_isStateFinished = true;
 		}
 

@@ -63,6 +63,14 @@ namespace Game.AI
 			m_castStartTime = Time.time;
 		}
 
+		/// <summary>
+		/// True when the ability is delivered through the caster's weapon attack.
+		/// </summary>
+		public bool IsCastingWithPrimaryAttack()
+		{
+			return m_ability != null && m_ability.UsePrimaryOrFullAttack;
+		}
+
 		public override ActionType GetActionType()
 		{
 			return ActionType.Cast;

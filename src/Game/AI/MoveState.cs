@@ -16,6 +16,11 @@ namespace Game.AI
 		protected PathingParams m_pathingParams = new PathingParams();
 		protected IMoveParams m_moveParams;
 
+		/// <summary>
+		/// The params of the running behaviour, under the name the derived states use.
+		/// </summary>
+		protected AIParams m_params { get { return AIParams; } }
+
 		protected virtual MovementType GetMovementType()
 		{
 			return ( m_moveParams != null ) ? m_moveParams.GetMovementType() : MovementType.Run;
@@ -76,6 +81,8 @@ namespace Game.AI
 				return;
 			}
 
+			// A behaviour that stopped movement on enter switched the mover off; moving needs it on.
+			m_mover.enabled = true;
 			m_pathingParams.Reset();
 			m_pathingParams.Target = GetTargetObject();
 			m_pathingParams.Destination = GetDestination();

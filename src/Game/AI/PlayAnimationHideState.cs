@@ -22,6 +22,11 @@ namespace Game.AI
 		private float m_timer;
 		private bool m_hasHit;
 
+		/// <summary>
+		/// The params of the running behaviour, under the name the derived states use.
+		/// </summary>
+		protected AIParams m_params { get { return AIParams; } }
+
 		protected abstract AnimationType GetAnimationType();
 
 		protected abstract int GetVariation();

@@ -6,7 +6,8 @@ namespace Game.AI
 {
 	/// <summary>
 	/// Pushes the behaviour of the type its component names on top of the owner's stack; the
-	/// behaviour it belongs to resumes once that one is popped.
+	/// behaviour it belongs to resumes once that one is popped. An action being prepared is handed
+	/// to a pushed behaviour that carries actions (an attack or a cast), which then owns it.
 	/// </summary>
 	public class PushBehaviorState : AIState
 	{
@@ -19,8 +20,20 @@ namespace Game.AI
 			if ( component == null || ai == null )
 				return;
 			AIBehavior behavior = AIBehaviorManager.AllocateBehavior( component.BehaviorType );
-			if ( behavior != null )
-				ai.BehaviorStack.PushBehavior( behavior );
+			if ( behavior == null )
+				return;
+
+			ActionParams actionParams = behavior.AIParams as ActionParams;
+			PreparingToActParams combatParams = ParentBehavior.AIParams as PreparingToActParams;
+			if ( actionParams != null && combatParams != null && combatParams.CurrentAction != null )
+			{
+				actionParams.CurrentAction = combatParams.CurrentAction;
+				actionParams.CurrentAttack = combatParams.CurrentAction.GetAttack();
+				if ( combatParams.ForcedAction == combatParams.CurrentAction )
+					combatParams.ForcedAction = null;
+				combatParams.CurrentAction = null;
+			}
+			ai.BehaviorStack.PushBehavior( behavior );
 		}
 	}
 }

@@ -1,6 +1,5 @@
 using System;
 using Onyx;
-using Game.Combat;
 
 namespace Game.GameData
 {

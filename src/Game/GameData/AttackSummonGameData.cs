@@ -4,7 +4,6 @@ using System.Text;
 using System.Xml.Serialization;
 
 using Onyx;
-using Game.Components;
 
 namespace Game.GameData
 {

@@ -299,6 +299,10 @@ namespace Game.GameData
     public enum CharacterClass
     {
         None = 0,
+        /// <summary>
+        /// Another name for None, which some checks use.
+        /// </summary>
+        NONE = None,
         Fighter,
         Rogue,
         Priest,

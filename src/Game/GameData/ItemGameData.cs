@@ -11,7 +11,7 @@ namespace Game.GameData
 	/// </summary>
 	public class ItemGameData : GameDataObject, IDisplayName
 	{
-		public const string DataTypeID = "1c7a2e4f-6b3d-4f8a-9e0c-5d2b7a9f3c10";
+		public const string DataTypeID = "b051b1a5-b45c-45ef-8db3-1eb49e8361d0";
 		public const string BundleName = "items";
 
 		private static ItemGameData s_empty;

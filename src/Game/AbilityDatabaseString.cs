@@ -1,0 +1,23 @@
+using System;
+using UnityEngine;
+
+namespace Game
+{
+	[Serializable]
+	public class AbilityDatabaseString : DatabaseString
+	{
+		public AbilityDatabaseString() : base(StringTableType.Abilities) {}
+		public AbilityDatabaseString(int id) : base(StringTableType.Abilities, id) {}
+
+		public override bool IsStringTableMutable
+		{
+			// Ability strings always read from their own table.
+			get { return false; }
+		}
+
+		public override StringTableType GetStringTable()
+		{
+			return StringTableType.Abilities;
+		}
+	}
+}

@@ -1,0 +1,58 @@
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using OEIFormats.FlowCharts;
+using Onyx;
+using UnityEngine;
+
+namespace Game.GameData
+{
+    /// <summary>
+    /// Record whose values are read through AbilityModComponent.
+    /// </summary>
+    public class AbilityModGameData : GameDataObject
+    {
+        public const string DataTypeID = "e1853093-53ca-427d-8e42-bfcb8318b786";
+        public const string BundleName = "abilities";
+
+        public AbilityModGameData()
+            : base()
+        {
+        }
+
+        private static AbilityModGameData s_empty;
+        public static AbilityModGameData Empty
+        {
+            get
+            {
+                if (s_empty == null)
+                {
+                    s_empty = new AbilityModGameData();
+                    s_empty.InitEmptyGameDataObject();
+                }
+                return s_empty;
+            }
+        }
+
+        public AbilityModComponent AbilityModComponent { get; private set; }
+
+        public AbilityModType Type { get { return AbilityModComponent.Type; } }
+        public float Value { get { return AbilityModComponent.Value; } }
+        public List<StatusEffectGameData> StatusEffects { get { return AbilityModComponent.StatusEffects; } }
+        public ReplacedVisualEffect[] ReplacedVisualEffects { get { return AbilityModComponent.ReplacedVisualEffects; } }
+
+        /// <summary>
+        /// A missing component is swapped for the shared empty one, so the accessors never see null.
+        /// </summary>
+        public override void AssignComponentLinks()
+        {
+            base.AssignComponentLinks();
+
+            AbilityModComponent = GetComponent(typeof(AbilityModComponent)) as AbilityModComponent;
+            if (AbilityModComponent == null)
+            {
+                AbilityModComponent = Game.GameData.AbilityModComponent.Empty;
+            }
+        }
+    }
+}

@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using OEIFormats.FlowCharts;
+using Onyx;
+using UnityEngine;
+
+namespace Game.GameData
+{
+    /// <summary>
+    /// Record whose values are read through AnimationAudioComponent, AnimationAIAudioComponent, FootstepAudioComponent, FoleyAudioComponent.
+    /// </summary>
+    public class AnimationAudioEventListGameData : GameDataObject
+    {
+        public const string DataTypeID = "9e74331c-8a48-4e59-a08c-518c36ecca6f";
+        public const string BundleName = "audio";
+
+        public AnimationAudioEventListGameData()
+            : base()
+        {
+        }
+
+        private static AnimationAudioEventListGameData s_empty;
+        public static AnimationAudioEventListGameData Empty
+        {
+            get
+            {
+                if (s_empty == null)
+                {
+                    s_empty = new AnimationAudioEventListGameData();
+                    s_empty.InitEmptyGameDataObject();
+                }
+                return s_empty;
+            }
+        }
+
+        public AnimationAudioComponent AnimationAudioComponent { get; private set; }
+        public AnimationAIAudioComponent AnimationAIAudioComponent { get; private set; }
+        public FootstepAudioComponent FootstepAudioComponent { get; private set; }
+        public FoleyAudioComponent FoleyAudioComponent { get; private set; }
+
+        public AnimationAudioItem[] AnimationAudioEvents { get { return AnimationAudioComponent.AnimationAudioEvents; } }
+        public AnimationAIAudioItem[] AnimationAIAudioEvents { get { return AnimationAIAudioComponent.AnimationAIAudioEvents; } }
+        public FootstepAudioItem[] FootstepAudioEvents { get { return FootstepAudioComponent.FootstepAudioEvents; } }
+        public FoleyAudioItem[] FoleyAudioEvents { get { return FoleyAudioComponent.FoleyAudioEvents; } }
+
+        /// <summary>
+        /// A missing component is swapped for the shared empty one, so the accessors never see null.
+        /// </summary>
+        public override void AssignComponentLinks()
+        {
+            base.AssignComponentLinks();
+
+            AnimationAudioComponent = GetComponent(typeof(AnimationAudioComponent)) as AnimationAudioComponent;
+            if (AnimationAudioComponent == null)
+            {
+                AnimationAudioComponent = Game.GameData.AnimationAudioComponent.Empty;
+            }
+
+            AnimationAIAudioComponent = GetComponent(typeof(AnimationAIAudioComponent)) as AnimationAIAudioComponent;
+            if (AnimationAIAudioComponent == null)
+            {
+                AnimationAIAudioComponent = Game.GameData.AnimationAIAudioComponent.Empty;
+            }
+
+            FootstepAudioComponent = GetComponent(typeof(FootstepAudioComponent)) as FootstepAudioComponent;
+            if (FootstepAudioComponent == null)
+            {
+                FootstepAudioComponent = Game.GameData.FootstepAudioComponent.Empty;
+            }
+
+            FoleyAudioComponent = GetComponent(typeof(FoleyAudioComponent)) as FoleyAudioComponent;
+            if (FoleyAudioComponent == null)
+            {
+                FoleyAudioComponent = Game.GameData.FoleyAudioComponent.Empty;
+            }
+        }
+    }
+}

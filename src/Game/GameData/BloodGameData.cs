@@ -1,0 +1,47 @@
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using OEIFormats.FlowCharts;
+using Onyx;
+using UnityEngine;
+
+namespace Game.GameData
+{
+    /// <summary>
+    /// Record type BloodGameData.
+    /// </summary>
+    public class BloodGameData : GameDataObject
+    {
+        public const string DataTypeID = "e7d521d6-72f6-4ec5-b606-864ef6621ce3";
+        public const string BundleName = "global";
+
+        public BloodGameData()
+            : base()
+        {
+        }
+
+        private static BloodGameData s_empty;
+        public static BloodGameData Empty
+        {
+            get
+            {
+                if (s_empty == null)
+                {
+                    s_empty = new BloodGameData();
+                    s_empty.InitEmptyGameDataObject();
+                }
+                return s_empty;
+            }
+        }
+
+
+
+        /// <summary>
+        /// A missing component is swapped for the shared empty one, so the accessors never see null.
+        /// </summary>
+        public override void AssignComponentLinks()
+        {
+            base.AssignComponentLinks();
+        }
+    }
+}

@@ -1,0 +1,47 @@
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using OEIFormats.FlowCharts;
+using Onyx;
+using UnityEngine;
+
+namespace Game.GameData
+{
+    /// <summary>
+    /// Record type CastSpeedGameData.
+    /// </summary>
+    public class CastSpeedGameData : GameDataObject
+    {
+        public const string DataTypeID = "43670aba-75a8-4cca-81ac-ac35e5216384";
+        public const string BundleName = "abilities";
+
+        public CastSpeedGameData()
+            : base()
+        {
+        }
+
+        private static CastSpeedGameData s_empty;
+        public static CastSpeedGameData Empty
+        {
+            get
+            {
+                if (s_empty == null)
+                {
+                    s_empty = new CastSpeedGameData();
+                    s_empty.InitEmptyGameDataObject();
+                }
+                return s_empty;
+            }
+        }
+
+
+
+        /// <summary>
+        /// A missing component is swapped for the shared empty one, so the accessors never see null.
+        /// </summary>
+        public override void AssignComponentLinks()
+        {
+            base.AssignComponentLinks();
+        }
+    }
+}

@@ -1,0 +1,47 @@
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using OEIFormats.FlowCharts;
+using Onyx;
+using UnityEngine;
+
+namespace Game.GameData
+{
+    /// <summary>
+    /// Record type ChangeFormEffectGameData.
+    /// </summary>
+    public class ChangeFormEffectGameData : StatusEffectGameData
+    {
+        public new const string DataTypeID = "0e2837f2-11a7-49f7-b2b0-f079c278552f";
+        public new const string BundleName = "statuseffects";
+
+        public ChangeFormEffectGameData()
+            : base()
+        {
+        }
+
+        private static ChangeFormEffectGameData s_empty;
+        public new static ChangeFormEffectGameData Empty
+        {
+            get
+            {
+                if (s_empty == null)
+                {
+                    s_empty = new ChangeFormEffectGameData();
+                    s_empty.InitEmptyGameDataObject();
+                }
+                return s_empty;
+            }
+        }
+
+
+
+        /// <summary>
+        /// A missing component is swapped for the shared empty one, so the accessors never see null.
+        /// </summary>
+        public override void AssignComponentLinks()
+        {
+            base.AssignComponentLinks();
+        }
+    }
+}

@@ -1,0 +1,66 @@
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using OEIFormats.FlowCharts;
+using Onyx;
+using UnityEngine;
+
+namespace Game.GameData
+{
+    /// <summary>
+    /// Subclass record; its values are read through CharacterSubClassComponent. Paladin and priest subclasses derive from it.
+    /// </summary>
+    public class CharacterSubClassGameData : GameDataObject
+    {
+        public const string DataTypeID = "d69bc336-5696-4b7d-8f09-02df82cf9164";
+        public const string BundleName = "characters";
+
+        public CharacterSubClassGameData()
+            : base()
+        {
+        }
+
+        private static CharacterSubClassGameData s_empty;
+        public static CharacterSubClassGameData Empty
+        {
+            get
+            {
+                if (s_empty == null)
+                {
+                    s_empty = new CharacterSubClassGameData();
+                    s_empty.InitEmptyGameDataObject();
+                }
+                return s_empty;
+            }
+        }
+
+        public CharacterSubClassComponent CharacterSubClassComponent { get; private set; }
+
+        public int DisplayName { get { return CharacterSubClassComponent.DisplayName; } }
+        public string GetDisplayName() { return CharacterSubClassComponent.GetDisplayName(); }
+        public string GetDisplayName(Gender gender) { return CharacterSubClassComponent.GetDisplayName(gender); }
+        public int SummaryText { get { return CharacterSubClassComponent.SummaryText; } }
+        public string GetSummaryText() { return CharacterSubClassComponent.GetSummaryText(); }
+        public string GetSummaryText(Gender gender) { return CharacterSubClassComponent.GetSummaryText(gender); }
+        public int DescriptionText { get { return CharacterSubClassComponent.DescriptionText; } }
+        public string GetDescriptionText() { return CharacterSubClassComponent.GetDescriptionText(); }
+        public string GetDescriptionText(Gender gender) { return CharacterSubClassComponent.GetDescriptionText(gender); }
+        public CharacterClassGameData ForClass { get { return CharacterSubClassComponent.ForClass; } }
+        public bool HideInCharacterCreation { get { return CharacterSubClassComponent.HideInCharacterCreation; } }
+        public CharacterSubClassEnum Subclass { get { return CharacterSubClassComponent.Subclass; } }
+
+        /// <summary>
+        /// A missing component is swapped for the shared empty one, so the accessors never see null.
+        /// </summary>
+        public override void AssignComponentLinks()
+        {
+            base.AssignComponentLinks();
+
+            CharacterSubClassComponent = GetComponent(typeof(CharacterSubClassComponent)) as CharacterSubClassComponent;
+            if (CharacterSubClassComponent == null)
+            {
+                CharacterSubClassComponent = Game.GameData.CharacterSubClassComponent.Empty;
+            }
+        }
+    }
+}

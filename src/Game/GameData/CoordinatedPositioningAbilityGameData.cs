@@ -1,0 +1,47 @@
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using OEIFormats.FlowCharts;
+using Onyx;
+using UnityEngine;
+
+namespace Game.GameData
+{
+    /// <summary>
+    /// Record type CoordinatedPositioningAbilityGameData.
+    /// </summary>
+    public class CoordinatedPositioningAbilityGameData : GenericAbilityGameData
+    {
+        public new const string DataTypeID = "fef7ec32-8757-4b13-bc6d-481322faf5b4";
+        public new const string BundleName = "abilities";
+
+        public CoordinatedPositioningAbilityGameData()
+            : base()
+        {
+        }
+
+        private static CoordinatedPositioningAbilityGameData s_empty;
+        public new static CoordinatedPositioningAbilityGameData Empty
+        {
+            get
+            {
+                if (s_empty == null)
+                {
+                    s_empty = new CoordinatedPositioningAbilityGameData();
+                    s_empty.InitEmptyGameDataObject();
+                }
+                return s_empty;
+            }
+        }
+
+
+
+        /// <summary>
+        /// A missing component is swapped for the shared empty one, so the accessors never see null.
+        /// </summary>
+        public override void AssignComponentLinks()
+        {
+            base.AssignComponentLinks();
+        }
+    }
+}

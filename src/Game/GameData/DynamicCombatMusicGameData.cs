@@ -1,0 +1,47 @@
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using OEIFormats.FlowCharts;
+using Onyx;
+using UnityEngine;
+
+namespace Game.GameData
+{
+    /// <summary>
+    /// Record type DynamicCombatMusicGameData.
+    /// </summary>
+    public class DynamicCombatMusicGameData : GameDataObject
+    {
+        public const string DataTypeID = "60740ffc-716f-413c-88cf-d28f745f8ffe";
+        public const string BundleName = "audio";
+
+        public DynamicCombatMusicGameData()
+            : base()
+        {
+        }
+
+        private static DynamicCombatMusicGameData s_empty;
+        public static DynamicCombatMusicGameData Empty
+        {
+            get
+            {
+                if (s_empty == null)
+                {
+                    s_empty = new DynamicCombatMusicGameData();
+                    s_empty.InitEmptyGameDataObject();
+                }
+                return s_empty;
+            }
+        }
+
+
+
+        /// <summary>
+        /// A missing component is swapped for the shared empty one, so the accessors never see null.
+        /// </summary>
+        public override void AssignComponentLinks()
+        {
+            base.AssignComponentLinks();
+        }
+    }
+}

@@ -1,0 +1,47 @@
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using OEIFormats.FlowCharts;
+using Onyx;
+using UnityEngine;
+
+namespace Game.GameData
+{
+    /// <summary>
+    /// Record type FinishingBlowAbilityGameData.
+    /// </summary>
+    public class FinishingBlowAbilityGameData : GenericAbilityGameData
+    {
+        public new const string DataTypeID = "e43394b7-dc11-43bd-8c2b-c2c18b06c04a";
+        public new const string BundleName = "abilities";
+
+        public FinishingBlowAbilityGameData()
+            : base()
+        {
+        }
+
+        private static FinishingBlowAbilityGameData s_empty;
+        public new static FinishingBlowAbilityGameData Empty
+        {
+            get
+            {
+                if (s_empty == null)
+                {
+                    s_empty = new FinishingBlowAbilityGameData();
+                    s_empty.InitEmptyGameDataObject();
+                }
+                return s_empty;
+            }
+        }
+
+
+
+        /// <summary>
+        /// A missing component is swapped for the shared empty one, so the accessors never see null.
+        /// </summary>
+        public override void AssignComponentLinks()
+        {
+            base.AssignComponentLinks();
+        }
+    }
+}

@@ -1,0 +1,71 @@
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using OEIFormats.FlowCharts;
+using Onyx;
+using UnityEngine;
+
+namespace Game.GameData
+{
+    /// <summary>
+    /// A character gender choice; converts to its Gender value.
+    /// </summary>
+    public class GenderGameData : GameDataObject, IDisplayName
+    {
+        public const string DataTypeID = "558629bd-5c50-43f3-a875-9599cbeb13a4";
+        public const string BundleName = "characters";
+
+        public GenderGameData()
+            : base()
+        {
+        }
+
+        private static GenderGameData s_empty;
+        public static GenderGameData Empty
+        {
+            get
+            {
+                if (s_empty == null)
+                {
+                    s_empty = new GenderGameData();
+                    s_empty.InitEmptyGameDataObject();
+                }
+                return s_empty;
+            }
+        }
+
+        public GenderComponent GenderComponent { get; private set; }
+
+        public Gender Type { get { return GenderComponent.Type; } }
+        public int DisplayName { get { return GenderComponent.DisplayName; } }
+        public string GetDisplayName() { return GenderComponent.GetDisplayName(); }
+        public string GetDisplayName(Gender gender) { return GenderComponent.GetDisplayName(gender); }
+
+        public string GetName(Gender gender)
+        {
+            return GetDisplayName(gender);
+        }
+
+        /// <summary>
+        /// The gender a gender record stands for.
+        /// </summary>
+        public static explicit operator Gender(GenderGameData genderGameData)
+        {
+            return genderGameData.Type;
+        }
+
+        /// <summary>
+        /// A missing component is swapped for the shared empty one, so the accessors never see null.
+        /// </summary>
+        public override void AssignComponentLinks()
+        {
+            base.AssignComponentLinks();
+
+            GenderComponent = GetComponent(typeof(GenderComponent)) as GenderComponent;
+            if (GenderComponent == null)
+            {
+                GenderComponent = Game.GameData.GenderComponent.Empty;
+            }
+        }
+    }
+}

@@ -1,0 +1,58 @@
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using OEIFormats.FlowCharts;
+using Onyx;
+using UnityEngine;
+
+namespace Game.GameData
+{
+    /// <summary>
+    /// Record whose values are read through GlossaryCategoryComponent.
+    /// </summary>
+    public class GlossaryCategoryGameData : GameDataObject
+    {
+        public const string DataTypeID = "c50a80fb-57f0-4649-a53f-37429956e14d";
+        public const string BundleName = "global";
+
+        public GlossaryCategoryGameData()
+            : base()
+        {
+        }
+
+        private static GlossaryCategoryGameData s_empty;
+        public static GlossaryCategoryGameData Empty
+        {
+            get
+            {
+                if (s_empty == null)
+                {
+                    s_empty = new GlossaryCategoryGameData();
+                    s_empty.InitEmptyGameDataObject();
+                }
+                return s_empty;
+            }
+        }
+
+        public GlossaryCategoryComponent GlossaryCategoryComponent { get; private set; }
+
+        public int DisplayName { get { return GlossaryCategoryComponent.DisplayName; } }
+        public string GetDisplayName() { return GlossaryCategoryComponent.GetDisplayName(); }
+        public string GetDisplayName(Gender gender) { return GlossaryCategoryComponent.GetDisplayName(gender); }
+        public int SortOrder { get { return GlossaryCategoryComponent.SortOrder; } }
+
+        /// <summary>
+        /// A missing component is swapped for the shared empty one, so the accessors never see null.
+        /// </summary>
+        public override void AssignComponentLinks()
+        {
+            base.AssignComponentLinks();
+
+            GlossaryCategoryComponent = GetComponent(typeof(GlossaryCategoryComponent)) as GlossaryCategoryComponent;
+            if (GlossaryCategoryComponent == null)
+            {
+                GlossaryCategoryComponent = Game.GameData.GlossaryCategoryComponent.Empty;
+            }
+        }
+    }
+}

@@ -1,0 +1,72 @@
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using OEIFormats.FlowCharts;
+using Onyx;
+using UnityEngine;
+
+namespace Game.GameData
+{
+    /// <summary>
+    /// Record whose values are read through GlossaryEntryComponent.
+    /// </summary>
+    public class GlossaryEntryGameData : GameDataObject
+    {
+        public const string DataTypeID = "4d094e60-e122-401c-8651-70c588e12f1b";
+        public const string BundleName = "global";
+
+        public GlossaryEntryGameData()
+            : base()
+        {
+        }
+
+        private static GlossaryEntryGameData s_empty;
+        public static GlossaryEntryGameData Empty
+        {
+            get
+            {
+                if (s_empty == null)
+                {
+                    s_empty = new GlossaryEntryGameData();
+                    s_empty.InitEmptyGameDataObject();
+                }
+                return s_empty;
+            }
+        }
+
+        public GlossaryEntryComponent GlossaryEntryComponent { get; private set; }
+
+        public int TermCyclopedia { get { return GlossaryEntryComponent.TermCyclopedia; } }
+        public string GetTermCyclopedia() { return GlossaryEntryComponent.GetTermCyclopedia(); }
+        public string GetTermCyclopedia(Gender gender) { return GlossaryEntryComponent.GetTermCyclopedia(gender); }
+        public int TermGui { get { return GlossaryEntryComponent.TermGui; } }
+        public string GetTermGui() { return GlossaryEntryComponent.GetTermGui(); }
+        public string GetTermGui(Gender gender) { return GlossaryEntryComponent.GetTermGui(gender); }
+        public int DescriptionCyclopedia { get { return GlossaryEntryComponent.DescriptionCyclopedia; } }
+        public string GetDescriptionCyclopedia() { return GlossaryEntryComponent.GetDescriptionCyclopedia(); }
+        public string GetDescriptionCyclopedia(Gender gender) { return GlossaryEntryComponent.GetDescriptionCyclopedia(gender); }
+        public int DescriptionGui { get { return GlossaryEntryComponent.DescriptionGui; } }
+        public string GetDescriptionGui() { return GlossaryEntryComponent.GetDescriptionGui(); }
+        public string GetDescriptionGui(Gender gender) { return GlossaryEntryComponent.GetDescriptionGui(gender); }
+        public GlossaryCategoryGameData Category { get { return GlossaryEntryComponent.Category; } }
+        public bool ShowInJournal { get { return GlossaryEntryComponent.ShowInJournal; } }
+        public bool CaseSensitive { get { return GlossaryEntryComponent.CaseSensitive; } }
+        public bool AutomaticallyAddLinks { get { return GlossaryEntryComponent.AutomaticallyAddLinks; } }
+        public List<GlossaryEntryGameData> LinkedEntries { get { return GlossaryEntryComponent.LinkedEntries; } }
+        public GlossaryEntryGameData ParentObject { get { return GlossaryEntryComponent.ParentObject; } }
+
+        /// <summary>
+        /// A missing component is swapped for the shared empty one, so the accessors never see null.
+        /// </summary>
+        public override void AssignComponentLinks()
+        {
+            base.AssignComponentLinks();
+
+            GlossaryEntryComponent = GetComponent(typeof(GlossaryEntryComponent)) as GlossaryEntryComponent;
+            if (GlossaryEntryComponent == null)
+            {
+                GlossaryEntryComponent = Game.GameData.GlossaryEntryComponent.Empty;
+            }
+        }
+    }
+}
