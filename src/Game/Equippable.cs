@@ -197,6 +197,53 @@ namespace Game
 		/// </summary>
 		public ItemRenderer ItemRenderer { get; set; }
 
+		/// <summary>
+		/// Puts the item's visual back on its owner's slot and shows it (hidden while sheathed).
+		/// </summary>
+		public void RefreshRenderer()
+		{
+			if (ItemRenderer == null || EquippedOwner == null)
+			{
+				return;
+			}
+			ItemRenderer.AttachToSlot(EquippedOwner, EquippedSlot);
+			ItemRenderer.SetRenderingEnabled(!IsSheathed);
+		}
+
+		public void LaunchPropVFX(int index, VisualStateEffectEvent effectEvent)
+		{
+			if (ItemRenderer != null)
+			{
+				ItemRenderer.SetPropVFXActive(index, true);
+			}
+		}
+
+		public void ClearPropVFX(int index)
+		{
+			if (ItemRenderer != null)
+			{
+				ItemRenderer.SetPropVFXActive(index, false);
+			}
+		}
+
+		/// <summary>
+		/// The spell book of a grimoire item; null for every other item.
+		/// </summary>
+		public Grimoire Grimoire { get; protected set; }
+
+		public bool IsGrimoire
+		{
+			get { return Grimoire != null; }
+		}
+
+		/// <summary>
+		/// A summoned weapon stays in hand until its summoning ends.
+		/// </summary>
+		public bool CanUnequip()
+		{
+			return !IsSummoned;
+		}
+
 		public ArmorComponent GetArmorComponent()
 		{
 			return ItemData.GetComponent<ArmorComponent>();
@@ -227,6 +274,63 @@ namespace Game
 		#endregion
 
 		#region Slots
+		/// <summary>
+		/// Which hands a weapon may be held in, from the slot its data names. BothPrimaryAndSecondary
+		/// is a two-handed weapon; items that are not weapons are None.
+		/// </summary>
+		public PermittedEquipmentSlot PermittedEquipmentSlot
+		{
+			get
+			{
+				if (EquippableGameData == null)
+				{
+					return PermittedEquipmentSlot.None;
+				}
+				switch (EquippableGameData.EquipmentSlot)
+				{
+					case EquipmentSlot.PrimaryWeapon:
+					case EquipmentSlot.PrimaryWeaponOnly:
+						return PermittedEquipmentSlot.PrimaryWeaponOnly;
+					case EquipmentSlot.SecondaryWeapon:
+					case EquipmentSlot.SecondaryWeaponOnly:
+						return PermittedEquipmentSlot.SecondaryWeaponOnly;
+					case EquipmentSlot.BothPrimaryAndSecondary:
+						return PermittedEquipmentSlot.BothPrimaryAndSecondary;
+					case EquipmentSlot.AnyWeapon:
+						return PermittedEquipmentSlot.AnyWeapon;
+					default:
+						return PermittedEquipmentSlot.None;
+				}
+			}
+		}
+
+		public bool IsTwoHanded
+		{
+			get { return PermittedEquipmentSlot == PermittedEquipmentSlot.BothPrimaryAndSecondary; }
+		}
+
+		/// <summary>
+		/// The slot the item goes in when none is asked for: weapons go to the primary hand unless
+		/// they may only be held in the secondary one.
+		/// </summary>
+		public EquipmentSlot GetPreferredSlot()
+		{
+			switch (PermittedEquipmentSlot)
+			{
+				case PermittedEquipmentSlot.PrimaryWeaponOnly:
+				case PermittedEquipmentSlot.BothPrimaryAndSecondary:
+				case PermittedEquipmentSlot.AnyWeapon:
+					return EquipmentSlot.PrimaryWeapon;
+				case PermittedEquipmentSlot.SecondaryWeaponOnly:
+					return EquipmentSlot.SecondaryWeapon;
+			}
+			if (EquippableGameData == null || EquippableGameData.EquipmentSlot >= EquipmentSlot.NumStandardSlots)
+			{
+				return EquipmentSlot.None;
+			}
+			return EquippableGameData.EquipmentSlot;
+		}
+
 		public static bool IsWeapon(EquipmentSlot slot)
 		{
 			return IsPrimaryWeapon(slot) || IsSecondaryWeapon(slot);
@@ -263,6 +367,23 @@ namespace Game
 					m_attack.Origin = this;
 				}
 			}
+
+			if (owner != null)
+			{
+				ValidateProficiencyAbility(owner);
+			}
+		}
+
+		/// <summary>
+		/// Makes sure the owner has the proficiency ability this item grants.
+		/// </summary>
+		public void ValidateProficiencyAbility(GameObject owner)
+		{
+			CharacterStats stats = owner.GetComponent<CharacterStats>();
+			if (stats != null && EquippableGameData != null && !DataObject.IsNullOrEmpty(EquippableGameData.ProficientAbility))
+			{
+				stats.AddProficiencyAbility(this);
+			}
 		}
 
 		/// <summary>
@@ -271,6 +392,11 @@ namespace Game
 		/// </summary>
 		public virtual void UnEquip(GameObject owner, EquipmentSlot slot)
 		{
+			CharacterStats stats = (owner != null) ? owner.GetComponent<CharacterStats>() : null;
+			if (stats != null && EquippableGameData != null && !DataObject.IsNullOrEmpty(EquippableGameData.ProficientAbility))
+			{
+				stats.RemoveProficiencyAbility(this);
+			}
 			if (EquippedOwner == owner)
 			{
 				EquippedOwner = null;

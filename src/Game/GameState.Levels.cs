@@ -1,15 +1,56 @@
 using Game.GameData;
+using Onyx;
 
 namespace Game
 {
 	public partial class GameState
 	{
+		public static OnyxEvent<MapGameData> OnLevelUnload = new OnyxEvent<MapGameData>();
+
+		private MapGameData m_nextMap = null;
+
+		public MapGameData CurrentMap { get; private set; }
+
 		/// <summary>
-		/// Starts the switch to the level.
+		/// A level switch begins: the current level is told it unloads.
 		/// </summary>
-		public static void ChangeLevel(MapGameData mapData)
+		public void HandleBeginLevelSwitch(MapGameData nextMap)
 		{
-			SceneLoadManager.Instance.AsyncLoadAndSwitchToScene(mapData, false);
+			m_nextMap = nextMap;
+			IsLoading = true;
+			OnLevelUnload.Trigger(nextMap);
+		}
+
+		/// <summary>
+		/// The scene of the level being switched to becomes the active one.
+		/// </summary>
+		public void SetActiveScene(string sceneName)
+		{
+			if (m_nextMap != null && m_nextMap.SceneName == sceneName)
+			{
+				CurrentMap = m_nextMap;
+			}
+			UnityEngine.SceneManagement.Scene scene = UnityEngine.SceneManagement.SceneManager.GetSceneByName(sceneName);
+			if (scene.IsValid())
+			{
+				UnityEngine.SceneManagement.SceneManager.SetActiveScene(scene);
+			}
+		}
+
+		/// <summary>
+		/// The switched-to level is active: loading ends and the level loaded and scene entered
+		/// events are raised with its scene name.
+		/// </summary>
+		public void FinalizeLevelLoad()
+		{
+			string sceneName = (CurrentMap != null) ? CurrentMap.SceneName : UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
+			m_nextMap = null;
+			IsLoading = false;
+			LoadedGame = false;
+			IsFirstSceneLoad = false;
+			IsInGameSession = true;
+			OnLevelLoaded.Trigger(sceneName);
+			OnSceneEntered.Trigger(sceneName);
 		}
 	}
 }

@@ -2,7 +2,6 @@ using System;
 using System.Threading;
 using Onyx;
 using UnityEngine;
-using Game.GameData;
 
 namespace Game
 {
@@ -24,7 +23,6 @@ namespace Game
 		public static GameState Instance { get; private set; }
 
 		public static OnyxEvent<ResetStyle> OnReset = new OnyxEvent<ResetStyle>();
-		public static OnyxEvent<MapGameData> OnLevelUnload = new OnyxEvent<MapGameData>();
 		public static OnyxEvent<string> OnLevelLoaded = new OnyxEvent<string>();
 		public static OnyxEvent<string> OnSceneEntered = new OnyxEvent<string>();
 		public static OnyxEvent OnCombatStart = new OnyxEvent();
@@ -36,8 +34,6 @@ namespace Game
 		private static int s_mainThreadId = Thread.CurrentThread.ManagedThreadId;
 		private static bool s_applicationQuitting = false;
 		private static int s_wordsRead = 0;
-
-		private MapGameData m_nextMap = null;
 
 		public static bool IsLoading { get; set; }
 
@@ -123,8 +119,6 @@ namespace Game
 			get { return Thread.CurrentThread.ManagedThreadId == s_mainThreadId; }
 		}
 
-		public MapGameData CurrentMap { get; private set; }
-
 		public bool CheatsEnabled { get; set; }
 
 		public bool IgnoreResourceLimits { get; set; }
@@ -180,48 +174,6 @@ namespace Game
 				GameComplete = false;
 			}
 			OnReset.Trigger(style);
-		}
-
-		/// <summary>
-		/// A level switch begins: the current level is told it unloads.
-		/// </summary>
-		public void HandleBeginLevelSwitch(MapGameData nextMap)
-		{
-			m_nextMap = nextMap;
-			IsLoading = true;
-			OnLevelUnload.Trigger(nextMap);
-		}
-
-		/// <summary>
-		/// The scene of the level being switched to becomes the active one.
-		/// </summary>
-		public void SetActiveScene(string sceneName)
-		{
-			if (m_nextMap != null && m_nextMap.SceneName == sceneName)
-			{
-				CurrentMap = m_nextMap;
-			}
-			UnityEngine.SceneManagement.Scene scene = UnityEngine.SceneManagement.SceneManager.GetSceneByName(sceneName);
-			if (scene.IsValid())
-			{
-				UnityEngine.SceneManagement.SceneManager.SetActiveScene(scene);
-			}
-		}
-
-		/// <summary>
-		/// The switched-to level is active: loading ends and the level loaded and scene entered
-		/// events are raised with its scene name.
-		/// </summary>
-		public void FinalizeLevelLoad()
-		{
-			string sceneName = (CurrentMap != null) ? CurrentMap.SceneName : UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
-			m_nextMap = null;
-			IsLoading = false;
-			LoadedGame = false;
-			IsFirstSceneLoad = false;
-			IsInGameSession = true;
-			OnLevelLoaded.Trigger(sceneName);
-			OnSceneEntered.Trigger(sceneName);
 		}
 
 		/// <summary>

@@ -9,6 +9,9 @@ namespace Game
 	/// </summary>
 	public class ItemRenderer : MonoBehaviour
 	{
+		[Tooltip("Effects on the item that animation events switch on and off, by index.")]
+		public GameObject[] PropVFX = new GameObject[0];
+
 		private bool m_renderingEnabled = true;
 
 		public bool RenderingEnabled
@@ -44,6 +47,17 @@ namespace Game
 			transform.parent = parent;
 			transform.localPosition = Vector3.zero;
 			transform.localRotation = Quaternion.identity;
+		}
+
+		/// <summary>
+		/// Switches the item's effect at the index on or off; an index out of range does nothing.
+		/// </summary>
+		public void SetPropVFXActive(int index, bool active)
+		{
+			if (PropVFX != null && index >= 0 && index < PropVFX.Length && PropVFX[index] != null)
+			{
+				PropVFX[index].SetActive(active);
+			}
 		}
 	}
 }

@@ -10,7 +10,7 @@ namespace Game
 	/// Text building for stat blocks and tooltips: joining parts, signed bonuses, percentages,
 	/// distances, and a stat breakdown's value linked to its breakdown tooltip.
 	/// </summary>
-	public static class TextUtils
+	public static partial class TextUtils
 	{
 		public static CultureInfo CurrentCulture
 		{
@@ -106,33 +106,6 @@ namespace Game
 				index /= 26;
 			}
 			return result;
-		}
-
-		/// <summary>
-		/// The breakdown's total, linked to the text of its breakdown.
-		/// </summary>
-		public static string FormatBase(StatBreakdown breakdown)
-		{
-			return StatBlockUtils.FormatBase(breakdown.FormatValue(breakdown.TotalRange), breakdown.GetString(GuiStringTable.Comma(), false), breakdown.GetAdjustedValueLinkProtocol());
-		}
-
-		/// <summary>
-		/// Positive when the bonuses raised the total above the base value, negative when they
-		/// lowered it, neutral otherwise.
-		/// </summary>
-		public static TextTagging.LinkProtocol GetAdjustedValueLinkProtocol(this StatBreakdown breakdown)
-		{
-			float total = breakdown.TotalRange.Max;
-			float baseValue = breakdown.BaseValueRange.Max;
-			if (total > baseValue)
-			{
-				return TextTagging.LinkProtocol.PositiveValue;
-			}
-			if (total < baseValue)
-			{
-				return TextTagging.LinkProtocol.NegativeValue;
-			}
-			return TextTagging.LinkProtocol.NeutralValue;
 		}
 
 		/// <summary>

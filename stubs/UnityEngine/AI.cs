@@ -35,13 +35,6 @@ namespace UnityEngine.AI
 
 		public NavMeshPathStatus status { get; internal set; } = NavMeshPathStatus.PathInvalid;
 
-		public int GetCornersNonAlloc(Vector3[] results)
-		{
-			int n = System.Math.Min(results.Length, m_corners.Length);
-			System.Array.Copy(m_corners, results, n);
-			return n;
-		}
-
 		public void ClearCorners()
 		{
 			m_corners = new Vector3[0];
@@ -57,12 +50,6 @@ namespace UnityEngine.AI
 		public Transform endTransform { get; set; }
 
 		public bool biDirectional { get; set; } = true;
-
-		public bool activated { get; set; } = true;
-
-		public float costOverride { get; set; } = -1f;
-
-		public int area { get; set; }
 	}
 
 	public static class NavMesh

@@ -18,15 +18,6 @@ namespace UnityEngine
 		UnscaledTime
 	}
 
-	public enum WrapMode
-	{
-		Once = 1,
-		Loop = 2,
-		PingPong = 4,
-		Default = 0,
-		ClampForever = 8
-	}
-
 	public class Avatar : Object
 	{
 	}
@@ -49,33 +40,17 @@ namespace UnityEngine
 
 		public float speed { get; set; } = 1f;
 
-		public bool applyRootMotion { get; set; }
-
 		public static int StringToHash(string name)
 		{
 			return Shader.PropertyToID(name);
 		}
 
-		public void SetBool(string name, bool value) { m_parameters[StringToHash(name)] = value; }
-		public void SetBool(int id, bool value) { m_parameters[id] = value; }
-		public bool GetBool(string name) { return m_parameters.TryGetValue(StringToHash(name), out object v) && v is bool b && b; }
-		public bool GetBool(int id) { return m_parameters.TryGetValue(id, out object v) && v is bool b && b; }
 		public void SetFloat(string name, float value) { m_parameters[StringToHash(name)] = value; }
 		public void SetFloat(int id, float value) { m_parameters[id] = value; }
 		public float GetFloat(string name) { return m_parameters.TryGetValue(StringToHash(name), out object v) && v is float f ? f : 0f; }
 		public float GetFloat(int id) { return m_parameters.TryGetValue(id, out object v) && v is float f ? f : 0f; }
-		public void SetInteger(string name, int value) { m_parameters[StringToHash(name)] = value; }
-		public void SetInteger(int id, int value) { m_parameters[id] = value; }
-		public int GetInteger(string name) { return m_parameters.TryGetValue(StringToHash(name), out object v) && v is int i ? i : 0; }
-		public int GetInteger(int id) { return m_parameters.TryGetValue(id, out object v) && v is int i ? i : 0; }
 		public void SetTrigger(string name) { m_parameters[StringToHash(name)] = true; }
 		public void SetTrigger(int id) { m_parameters[id] = true; }
-		public void ResetTrigger(string name) { m_parameters.Remove(StringToHash(name)); }
-		public void ResetTrigger(int id) { m_parameters.Remove(id); }
-
-		public void Rebind()
-		{
-		}
 
 		public void Update(float deltaTime)
 		{
@@ -89,11 +64,7 @@ namespace UnityEngine
 
 		public string stringParameter { get; set; }
 
-		public float floatParameter { get; set; }
-
 		public int intParameter { get; set; }
-
-		public Object objectReferenceParameter { get; set; }
 
 		public float time { get; set; }
 	}
@@ -157,24 +128,6 @@ namespace UnityEngine
 		public Keyframe this[int index]
 		{
 			get { return m_keys[index]; }
-		}
-
-		public WrapMode preWrapMode { get; set; }
-
-		public WrapMode postWrapMode { get; set; }
-
-		public int AddKey(float time, float value)
-		{
-			return AddKey(new Keyframe(time, value));
-		}
-
-		public int AddKey(Keyframe key)
-		{
-			List<Keyframe> list = new List<Keyframe>(m_keys);
-			list.Add(key);
-			list.Sort((a, b) => a.time.CompareTo(b.time));
-			m_keys = list.ToArray();
-			return list.IndexOf(key);
 		}
 
 		public float Evaluate(float time)

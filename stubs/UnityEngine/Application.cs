@@ -20,23 +20,6 @@ namespace UnityEngine
 		Switch = 32
 	}
 
-	public enum SystemLanguage
-	{
-		English = 10,
-		French = 14,
-		German = 15,
-		Italian = 21,
-		Japanese = 22,
-		Korean = 23,
-		Polish = 27,
-		Portuguese = 28,
-		Russian = 30,
-		Spanish = 34,
-		ChineseSimplified = 40,
-		ChineseTraditional = 41,
-		Unknown = 42
-	}
-
 	public static class Application
 	{
 		private static string s_dataPath;
@@ -49,35 +32,12 @@ namespace UnityEngine
 			get { return false; }
 		}
 
-		public static bool isBatchMode
-		{
-			get { return true; }
-		}
-
 		public static bool isFocused
 		{
 			get { return true; }
 		}
 
-		public static bool runInBackground { get; set; } = true;
-
-		public static int targetFrameRate { get; set; } = -1;
-
 		public static string version { get; set; } = "1.0";
-
-		public static string productName { get; set; } = "Game";
-
-		public static string companyName { get; set; } = string.Empty;
-
-		public static string unityVersion
-		{
-			get { return "stand-in"; }
-		}
-
-		public static SystemLanguage systemLanguage
-		{
-			get { return SystemLanguage.English; }
-		}
 
 		public static RuntimePlatform platform
 		{
@@ -150,12 +110,9 @@ namespace UnityEngine
 			get { return Path.GetTempPath().Replace('\\', '/'); }
 		}
 
-		public static event Action quitting;
-
 		public static void Quit()
 		{
 			EngineHost.BroadcastQuit();
-			quitting?.Invoke();
 			isPlaying = false;
 		}
 
@@ -247,11 +204,6 @@ namespace UnityEngine
 		public static void DeleteKey(string key)
 		{
 			s_values.Remove(key);
-		}
-
-		public static void DeleteAll()
-		{
-			s_values.Clear();
 		}
 
 		public static void Save()

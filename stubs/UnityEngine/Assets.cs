@@ -107,16 +107,6 @@ namespace UnityEngine
 	public sealed class AssetBundleRequest : AsyncOperation
 	{
 		public Object asset { get; internal set; }
-
-		public Object[] allAssets
-		{
-			get { return asset != null ? new Object[] { asset } : new Object[0]; }
-		}
-	}
-
-	public sealed class AssetBundleCreateRequest : AsyncOperation
-	{
-		public AssetBundle assetBundle { get; internal set; }
 	}
 
 	// A bundle file names its assets but carries no art here: each asset loads as null.
@@ -135,16 +125,6 @@ namespace UnityEngine
 			AssetBundle bundle = new AssetBundle { name = Path.GetFileName(path), m_path = path };
 			s_loaded.Add(bundle);
 			return bundle;
-		}
-
-		public static AssetBundleCreateRequest LoadFromFileAsync(string path)
-		{
-			return new AssetBundleCreateRequest { assetBundle = LoadFromFile(path) };
-		}
-
-		public static IEnumerable<AssetBundle> GetAllLoadedAssetBundles()
-		{
-			return s_loaded.ToArray();
 		}
 
 		public bool Contains(string name)
@@ -191,11 +171,6 @@ namespace UnityEngine
 		{
 			s_loaded.Remove(this);
 		}
-
-		public static void UnloadAllAssetBundles(bool unloadAllObjects)
-		{
-			s_loaded.Clear();
-		}
 	}
 
 	// Nothing ships under Resources: loads give null.
@@ -234,10 +209,6 @@ namespace UnityEngine
 		public static AsyncOperation UnloadUnusedAssets()
 		{
 			return new AsyncOperation();
-		}
-
-		public static void UnloadAsset(Object assetToUnload)
-		{
 		}
 	}
 }

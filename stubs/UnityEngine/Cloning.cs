@@ -1,4 +1,4 @@
-// Stand-in for the engine: how Instantiate copies a component, as the engine's serializer does. Fields the engine
+// Stand-in for the Unity engine: how Instantiate copies a component, as the engine's serializer does. Fields the engine
 // serializes (public or [SerializeField], not [NonSerialized]) are copied by value, [Serializable] classes deeply,
 // arrays and lists element by element; references to objects inside the copied hierarchy point to their copies.
 // Other fields keep the values the new instance's initializers gave. The engine's own components copy all their state.

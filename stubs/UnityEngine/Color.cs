@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: Color, Color32 and Gradient.
+// Stand-in for the Unity engine: Color and Color32.
 using System;
 using System.Globalization;
 using Newtonsoft.Json;
@@ -67,10 +67,6 @@ namespace UnityEngine
 				}
 			}
 		}
-
-		public float grayscale { get { return 0.299f * r + 0.587f * g + 0.114f * b; } }
-
-		public float maxColorComponent { get { return Mathf.Max(Mathf.Max(r, g), b); } }
 
 		public static Color Lerp(Color a, Color b, float t)
 		{

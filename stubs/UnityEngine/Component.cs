@@ -165,11 +165,6 @@ namespace UnityEngine
 			m_gameObject.SendMessage(methodName, value, options);
 		}
 
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			m_gameObject.BroadcastMessage(methodName, parameter, options);
-		}
-
 		// Engine lifecycle hooks -------------------------------------------------------
 
 		internal virtual void OnEnterWorld()

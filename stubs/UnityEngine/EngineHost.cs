@@ -270,7 +270,7 @@ namespace UnityEngine
 			}
 		}
 
-		public static void ProcessDestroys()
+		private static void ProcessDestroys()
 		{
 			while (s_destroyQueue.Count > 0)
 			{

@@ -35,8 +35,6 @@ namespace UnityEngine
 
 		public int layer { get; set; }
 
-		public bool isStatic { get; set; }
-
 		public GameObject() : this("New Game Object")
 		{
 		}
@@ -176,7 +174,6 @@ namespace UnityEngine
 			clone.m_activeSelf = m_activeSelf;
 			clone.tag = tag;
 			clone.layer = layer;
-			clone.isStatic = isStatic;
 			clone.hideFlags = hideFlags;
 			clone.m_transform.CopyLocalFrom(m_transform);
 			foreach (Component c in m_components)
@@ -490,18 +487,6 @@ namespace UnityEngine
 			if (!received && options == SendMessageOptions.RequireReceiver)
 			{
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-			}
-		}
-
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-			foreach (Transform child in m_transform.m_children.ToArray())
-			{
-				if (child.m_gameObject.m_activeInHierarchy)
-				{
-					child.m_gameObject.BroadcastMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-				}
 			}
 		}
 

@@ -12,8 +12,6 @@ namespace UnityEngine
 		internal bool m_enableCalled;
 		internal bool m_started;
 
-		public bool useGUILayout { get; set; } = true;
-
 		internal override void ResetLifecycle()
 		{
 			m_awoken = false;
@@ -370,21 +368,6 @@ namespace UnityEngine
 		public override bool keepWaiting
 		{
 			get { return !m_predicate(); }
-		}
-	}
-
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		private readonly Func<bool> m_predicate;
-
-		public WaitWhile(Func<bool> predicate)
-		{
-			m_predicate = predicate;
-		}
-
-		public override bool keepWaiting
-		{
-			get { return m_predicate(); }
 		}
 	}
 

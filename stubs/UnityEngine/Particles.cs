@@ -3,23 +3,6 @@ using System;
 
 namespace UnityEngine
 {
-	public enum ParticleSystemGradientMode
-	{
-		Color,
-		Gradient,
-		TwoColors,
-		TwoGradients,
-		RandomColor
-	}
-
-	public enum ParticleSystemCurveMode
-	{
-		Constant,
-		Curve,
-		TwoCurves,
-		TwoConstants
-	}
-
 	public sealed class ParticleSystem : Component
 	{
 		private MinMaxGradient m_startColor = new MinMaxGradient(Color.white);
@@ -30,22 +13,13 @@ namespace UnityEngine
 		[Serializable]
 		public struct MinMaxGradient
 		{
-			public ParticleSystemGradientMode mode { get; set; }
-
 			public Color color { get; set; }
-
-			public Color colorMin { get; set; }
-
-			public Color colorMax { get; set; }
 
 			public Gradient gradient { get; set; }
 
 			public MinMaxGradient(Color color)
 			{
-				mode = ParticleSystemGradientMode.Color;
 				this.color = color;
-				colorMin = color;
-				colorMax = color;
 				gradient = null;
 			}
 
@@ -58,10 +32,6 @@ namespace UnityEngine
 		[Serializable]
 		public struct MinMaxCurve
 		{
-			public ParticleSystemCurveMode mode { get; set; }
-
-			public float constantMin { get; set; }
-
 			public float constantMax { get; set; }
 
 			public float constant
@@ -72,8 +42,6 @@ namespace UnityEngine
 
 			public MinMaxCurve(float constant)
 			{
-				mode = ParticleSystemCurveMode.Constant;
-				constantMin = 0f;
 				constantMax = constant;
 			}
 

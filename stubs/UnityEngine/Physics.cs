@@ -5,14 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ForceMode
-	{
-		Force = 0,
-		Acceleration = 5,
-		Impulse = 1,
-		VelocityChange = 2
-	}
-
 	public class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
@@ -66,19 +58,11 @@ namespace UnityEngine
 	{
 		public Vector3 velocity { get; set; }
 
-		public Vector3 angularVelocity { get; set; }
-
 		public float mass { get; set; } = 1f;
 
 		public float drag { get; set; }
 
-		public float angularDrag { get; set; } = 0.05f;
-
 		public float maxAngularVelocity { get; set; } = 7f;
-
-		public bool isKinematic { get; set; }
-
-		public bool useGravity { get; set; } = true;
 
 		public Vector3 position
 		{
@@ -97,26 +81,8 @@ namespace UnityEngine
 		{
 		}
 
-		public void AddForce(Vector3 force, ForceMode mode)
-		{
-		}
-
 		public void AddTorque(Vector3 torque)
 		{
-		}
-
-		public void AddTorque(Vector3 torque, ForceMode mode)
-		{
-		}
-
-		public void MovePosition(Vector3 position)
-		{
-			transform.position = position;
-		}
-
-		public void MoveRotation(Quaternion rot)
-		{
-			transform.rotation = rot;
 		}
 	}
 
@@ -204,31 +170,11 @@ namespace UnityEngine
 			}
 			return index;
 		}
-
-		public static string LayerToName(int layer)
-		{
-			return layer >= 0 && layer < s_layers.Count ? s_layers[layer] : string.Empty;
-		}
-
-		public static int GetMask(params string[] layerNames)
-		{
-			int mask = 0;
-			foreach (string name in layerNames)
-			{
-				int layer = NameToLayer(name);
-				if (layer >= 0)
-				{
-					mask |= 1 << layer;
-				}
-			}
-			return mask;
-		}
 	}
 
 	public static class Physics
 	{
 		public const int DefaultRaycastLayers = -5;
-		public const int AllLayers = -1;
 
 		public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
@@ -247,11 +193,6 @@ namespace UnityEngine
 		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
 			return false;
-		}
-
-		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{
-			return new RaycastHit[0];
 		}
 
 		// Overlap of the two shapes' world boxes; the way out is along the axis of least overlap.

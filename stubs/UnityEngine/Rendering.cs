@@ -82,11 +82,6 @@ namespace UnityEngine
 
 		public TextureFormat format { get; private set; }
 
-		public int mipmapCount
-		{
-			get { return 1; }
-		}
-
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true)
 		{
 		}
@@ -109,11 +104,6 @@ namespace UnityEngine
 		public static Texture2D blackTexture
 		{
 			get { return s_black ?? (s_black = Filled(Color.black, "black")); }
-		}
-
-		public static Texture2D whiteTexture
-		{
-			get { return s_white ?? (s_white = Filled(Color.white, "white")); }
 		}
 
 		private static Texture2D Filled(Color color, string name)
@@ -305,11 +295,6 @@ namespace UnityEngine
 			}
 			return crc;
 		}
-
-		public byte[] EncodeToJPG()
-		{
-			return new byte[0];
-		}
 	}
 
 	public class Texture3D : Texture
@@ -348,6 +333,8 @@ namespace UnityEngine
 	{
 		public static RenderTexture active { get; set; }
 
+		private bool m_created;
+
 		public RenderTextureFormat format { get; set; }
 
 		public int depth { get; set; }
@@ -355,8 +342,6 @@ namespace UnityEngine
 		public bool useMipMap { get; set; }
 
 		public bool autoGenerateMips { get; set; } = true;
-
-		public bool enableRandomWrite { get; set; }
 
 		public int antiAliasing { get; set; } = 1;
 
@@ -369,8 +354,6 @@ namespace UnityEngine
 		{
 			get { return new RenderBuffer { m_texture = this }; }
 		}
-
-		public bool isCreated { get; private set; }
 
 		public RenderTexture(int width, int height, int depth)
 		{
@@ -390,18 +373,18 @@ namespace UnityEngine
 
 		public bool Create()
 		{
-			isCreated = true;
+			m_created = true;
 			return true;
 		}
 
 		public bool IsCreated()
 		{
-			return isCreated;
+			return m_created;
 		}
 
 		public void Release()
 		{
-			isCreated = false;
+			m_created = false;
 		}
 
 		public void DiscardContents()
@@ -409,15 +392,6 @@ namespace UnityEngine
 		}
 
 		public void DiscardContents(bool discardColor, bool discardDepth)
-		{
-		}
-
-		public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0, RenderTextureFormat format = RenderTextureFormat.Default, RenderTextureReadWrite readWrite = RenderTextureReadWrite.Default)
-		{
-			return new RenderTexture(width, height, depthBuffer, format);
-		}
-
-		public static void ReleaseTemporary(RenderTexture temp)
 		{
 		}
 	}
@@ -432,11 +406,6 @@ namespace UnityEngine
 		public int renderQueue { get; set; } = 2000;
 
 		public int maximumLOD { get; set; } = -1;
-
-		public bool isSupported
-		{
-			get { return true; }
-		}
 
 		public static int PropertyToID(string name)
 		{
@@ -473,10 +442,6 @@ namespace UnityEngine
 		public static void SetGlobalTexture(int nameID, Texture value) { s_globals[nameID] = value; }
 		public static void SetGlobalVectorArray(string name, Vector4[] values) { s_globals[PropertyToID(name)] = values; }
 		public static void SetGlobalVectorArray(int nameID, Vector4[] values) { s_globals[nameID] = values; }
-		public static void SetGlobalFloatArray(int nameID, float[] values) { s_globals[nameID] = values; }
-
-		public static float GetGlobalFloat(string name) { return s_globals.TryGetValue(PropertyToID(name), out object v) && v is float f ? f : 0f; }
-		public static Vector4 GetGlobalVector(string name) { return s_globals.TryGetValue(PropertyToID(name), out object v) && v is Vector4 f ? f : Vector4.zero; }
 
 		public static void EnableKeyword(string keyword)
 		{
@@ -488,7 +453,7 @@ namespace UnityEngine
 	}
 
 	// A property set shared by Material and MaterialPropertyBlock.
-	public class ShaderProperties
+	internal class ShaderProperties
 	{
 		internal readonly Dictionary<int, object> m_values = new Dictionary<int, object>();
 
@@ -538,16 +503,6 @@ namespace UnityEngine
 			set { SetTexture("_MainTex", value); }
 		}
 
-		public string[] shaderKeywords
-		{
-			get { return new List<string>(m_keywords).ToArray(); }
-			set
-			{
-				m_keywords.Clear();
-				m_keywords.UnionWith(value);
-			}
-		}
-
 		public void CopyPropertiesFromMaterial(Material mat)
 		{
 			foreach (KeyValuePair<int, object> pair in mat.m_properties.m_values)
@@ -584,17 +539,9 @@ namespace UnityEngine
 		public Texture GetTexture(int nameID) { return m_properties.Get<Texture>(nameID, null); }
 		public void SetVectorArray(string name, Vector4[] values) { m_properties.m_values[Shader.PropertyToID(name)] = values; }
 		public void SetVectorArray(int nameID, Vector4[] values) { m_properties.m_values[nameID] = values; }
-		public void SetFloatArray(string name, float[] values) { m_properties.m_values[Shader.PropertyToID(name)] = values; }
-		public void SetFloatArray(int nameID, float[] values) { m_properties.m_values[nameID] = values; }
-
-		public void SetTextureOffset(string name, Vector2 value) { m_properties.m_values[Shader.PropertyToID(name + "_ST_offset")] = value; }
-		public void SetTextureScale(string name, Vector2 value) { m_properties.m_values[Shader.PropertyToID(name + "_ST_scale")] = value; }
-		public Vector2 GetTextureOffset(string name) { return m_properties.Get(Shader.PropertyToID(name + "_ST_offset"), Vector2.zero); }
-		public Vector2 GetTextureScale(string name) { return m_properties.Get(Shader.PropertyToID(name + "_ST_scale"), Vector2.one); }
 
 		public void EnableKeyword(string keyword) { m_keywords.Add(keyword); }
 		public void DisableKeyword(string keyword) { m_keywords.Remove(keyword); }
-		public bool IsKeywordEnabled(string keyword) { return m_keywords.Contains(keyword); }
 
 		private readonly Dictionary<string, string> m_tags = new Dictionary<string, string>();
 
@@ -648,26 +595,15 @@ namespace UnityEngine
 	{
 		public Vector3[] vertices { get; set; } = new Vector3[0];
 
-		public Vector3[] normals { get; set; } = new Vector3[0];
-
-		public Vector2[] uv { get; set; } = new Vector2[0];
-
 		public Color[] colors { get; set; } = new Color[0];
 
 		public int[] triangles { get; set; } = new int[0];
 
 		public Bounds bounds { get; set; }
 
-		public int vertexCount
-		{
-			get { return vertices.Length; }
-		}
-
 		public void Clear()
 		{
 			vertices = new Vector3[0];
-			normals = new Vector3[0];
-			uv = new Vector2[0];
 			colors = new Color[0];
 			triangles = new int[0];
 		}
@@ -685,14 +621,6 @@ namespace UnityEngine
 				b.Encapsulate(v);
 			}
 			bounds = b;
-		}
-
-		public void RecalculateNormals()
-		{
-		}
-
-		public void MarkDynamic()
-		{
 		}
 	}
 
@@ -713,26 +641,11 @@ namespace UnityEngine
 
 		public bool enabled { get; set; } = true;
 
-		public bool isVisible
-		{
-			get { return false; }
-		}
-
-		public int sortingOrder { get; set; }
-
-		public int sortingLayerID { get; set; }
-
-		public string sortingLayerName { get; set; } = "Default";
-
 		public bool receiveShadows { get; set; } = true;
 
 		public UnityEngine.Rendering.ShadowCastingMode shadowCastingMode { get; set; } = UnityEngine.Rendering.ShadowCastingMode.On;
 
 		public UnityEngine.Rendering.LightProbeUsage lightProbeUsage { get; set; } = UnityEngine.Rendering.LightProbeUsage.BlendProbes;
-
-		public UnityEngine.Rendering.ReflectionProbeUsage reflectionProbeUsage { get; set; }
-
-		public int lightmapIndex { get; set; } = -1;
 
 		public MotionVectorGenerationMode motionVectorGenerationMode { get; set; } = MotionVectorGenerationMode.Object;
 
@@ -805,11 +718,6 @@ namespace UnityEngine
 		public void GetPropertyBlock(MaterialPropertyBlock dest)
 		{
 		}
-
-		public bool HasPropertyBlock()
-		{
-			return m_propertyBlock != null;
-		}
 	}
 
 	public class MeshRenderer : Renderer
@@ -820,22 +728,7 @@ namespace UnityEngine
 	{
 		public Mesh sharedMesh { get; set; }
 
-		public Transform rootBone { get; set; }
-
 		public Transform[] bones { get; set; } = new Transform[0];
-
-		public bool updateWhenOffscreen { get; set; }
-
-		public Bounds localBounds { get; set; }
-
-		public void BakeMesh(Mesh mesh)
-		{
-			if (sharedMesh != null)
-			{
-				mesh.vertices = sharedMesh.vertices;
-				mesh.triangles = sharedMesh.triangles;
-			}
-		}
 	}
 
 	public class LineRenderer : Renderer
@@ -847,8 +740,6 @@ namespace UnityEngine
 		public float endWidth { get; set; } = 1f;
 
 		public Color startColor { get; set; } = Color.white;
-
-		public Color endColor { get; set; } = Color.white;
 
 		public bool useWorldSpace { get; set; } = true;
 
@@ -869,11 +760,6 @@ namespace UnityEngine
 		{
 			return m_positions[index];
 		}
-
-		public void SetPositions(Vector3[] positions)
-		{
-			m_positions = (Vector3[])positions.Clone();
-		}
 	}
 
 	public class Projector : Behaviour
@@ -891,8 +777,6 @@ namespace UnityEngine
 		public bool orthographic { get; set; }
 
 		public float orthographicSize { get; set; } = 10f;
-
-		public int ignoreLayers { get; set; }
 	}
 }
 
@@ -911,14 +795,6 @@ namespace UnityEngine.Rendering
 		Off = 0,
 		BlendProbes = 1,
 		UseProxyVolume = 2
-	}
-
-	public enum ReflectionProbeUsage
-	{
-		Off,
-		BlendProbes,
-		BlendProbesAndSkybox,
-		Simple
 	}
 
 	public enum BlendMode

@@ -103,24 +103,6 @@ namespace UnityEngine.SceneManagement
 			return Record != null;
 		}
 
-		public int rootCount
-		{
-			get { return GetRootGameObjects().Length; }
-		}
-
-		public GameObject[] GetRootGameObjects()
-		{
-			List<GameObject> roots = new List<GameObject>();
-			foreach (GameObject go in EngineHost.LiveGameObjects())
-			{
-				if (go.transform.parent == null && go.scene.handle == m_Handle)
-				{
-					roots.Add(go);
-				}
-			}
-			return roots.ToArray();
-		}
-
 		public static bool operator ==(Scene a, Scene b) { return a.m_Handle == b.m_Handle; }
 		public static bool operator !=(Scene a, Scene b) { return a.m_Handle != b.m_Handle; }
 		public bool Equals(Scene other) { return m_Handle == other.m_Handle; }
@@ -149,7 +131,6 @@ namespace UnityEngine.SceneManagement
 
 		public static event Action<Scene, LoadSceneMode> sceneLoaded;
 		public static event Action<Scene> sceneUnloaded;
-		public static event Action<Scene, Scene> activeSceneChanged;
 
 		static SceneManager()
 		{
@@ -214,15 +195,8 @@ namespace UnityEngine.SceneManagement
 			{
 				return false;
 			}
-			Scene previous = GetActiveScene();
 			s_active = record;
-			activeSceneChanged?.Invoke(previous, scene);
 			return true;
-		}
-
-		public static Scene GetSceneAt(int index)
-		{
-			return new Scene(s_scenes[index].Handle);
 		}
 
 		public static Scene GetSceneByName(string name)

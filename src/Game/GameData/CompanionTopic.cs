@@ -83,7 +83,7 @@ namespace Game.GameData
 					}
 					else if (propertyName.Equals("Conditional"))
 					{
-						Conditional = ParseConditional(jsonReader);
+						Conditional = GameDataObject.ParseConditional(jsonReader);
 					}
 					else
 					{

@@ -1,0 +1,9 @@
+using UnityEngine;
+using Onyx;
+
+namespace Game
+{
+	public class Projectile : OnyxBehavior
+	{
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+using Onyx;
+
+namespace Onyx
+{
+	public class GlobalAudioManager : SingletonBehavior<GlobalAudioManager>
+	{
+	}
+}
