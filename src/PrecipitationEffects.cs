@@ -7,7 +7,7 @@ using Game.GameData;
 [System.Serializable]
 public class PrecipitationEffects
 {
-    [SerializeField] RainEffects m_rainEffects;
+    [SerializeField] RainEffects m_rainEffects = new RainEffects();
 
     public RainEffects RainEffects { get { return m_rainEffects; } }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
@@ -15,7 +16,7 @@ namespace Game
 	/// AddItem hands back whatever did not fit.
 	/// </summary>
 	[Serializable]
-	public class BaseInventory : OnyxBehavior, IPersistentData, IPersistentDataJson, IItemContainer
+	public class BaseInventory : OnyxBehavior, IPersistentData, IPersistentDataJson, IItemContainer, IEnumerable<Item>
 	{
 		public static readonly Guid TypeID = new Guid("0b6f4c1e-8d2a-4f37-9a55-3e1c7b9d2f60");
 		public const int SaveVersion = 1;
@@ -499,6 +500,19 @@ namespace Game
 		public bool Contains(Item item)
 		{
 			return ItemList.Contains(item);
+		}
+
+		/// <summary>
+		/// The items, taken as a list first so they can be moved out while the caller walks them.
+		/// </summary>
+		public IEnumerator<Item> GetEnumerator()
+		{
+			return new List<Item>(ItemList).GetEnumerator();
+		}
+
+		IEnumerator IEnumerable.GetEnumerator()
+		{
+			return GetEnumerator();
 		}
 
 		/// <summary>

@@ -11,21 +11,15 @@ namespace Game
 {
 	/// <summary>
 	/// How one companion feels about the player and about each other companion. Each relationship
-	/// is a running value; the threshold band it falls in is its relationship. A value that leaves
-	/// its band queues a companion conversation, and the new band becomes the relationship once
-	/// it is resolved (after that conversation).
+	/// is a running value; the threshold band it falls in (see CompanionManager) is its
+	/// relationship. A value that leaves its band queues a companion conversation, and the new
+	/// band becomes the relationship once it is resolved (after that conversation).
 	/// </summary>
 	[Serializable]
 	public class CompanionAttitude : IPersistentData, IPersistentDataJson
 	{
 		public static readonly Guid TypeID = new Guid("9b2e5d71-c4a8-4f06-8e3b-05d7f1a6c924");
 		public const int SaveVersion = 1;
-
-		/// <summary>
-		/// The lowest value of each band above VeryNegative, in enum order: Negative, Neutral,
-		/// Positive and VeryPositive.
-		/// </summary>
-		public static readonly int[] ThresholdValues = new int[] { -25, -10, 10, 25 };
 
 		[NonSerialized]
 		private int m_loadVersion;
@@ -62,19 +56,11 @@ namespace Game
 		}
 
 		/// <summary>
-		/// The band a relationship value falls in.
+		/// The band a relationship value falls in, from the companion settings.
 		/// </summary>
 		public static RelationshipThreshold GetThreshold(int value)
 		{
-			RelationshipThreshold threshold = RelationshipThreshold.VeryNegative;
-			for (int i = 0; i < ThresholdValues.Length; ++i)
-			{
-				if (value >= ThresholdValues[i])
-				{
-					threshold = (RelationshipThreshold)(i + 1);
-				}
-			}
-			return threshold;
+			return CompanionManager.GetRelationshipFromValue(value);
 		}
 
 		#region Companions

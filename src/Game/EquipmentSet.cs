@@ -30,7 +30,10 @@ namespace Game
 		[NonSerialized]
 		private int m_loadVersion;
 
-		private Equippable[] m_slots = new Equippable[(int)EquipmentSlot.NumStandardSlots];
+		/// <summary>
+		/// Every slot that is not a weapon hand (the standard slots and the prop slots), by slot.
+		/// </summary>
+		private Equippable[] m_slots = new Equippable[(int)EquipmentSlot.None];
 
 		private WeaponSet[] m_weaponSets = CreateWeaponSets();
 
@@ -113,7 +116,7 @@ namespace Game
 			{
 				return GetSelectedWeaponSet().GetWeapon(slot);
 			}
-			if (slot < EquipmentSlot.NumStandardSlots && slot >= 0)
+			if (slot >= 0 && slot < EquipmentSlot.None)
 			{
 				return m_slots[(int)slot];
 			}
@@ -132,7 +135,7 @@ namespace Game
 		}
 
 		/// <summary>
-		/// The standard slot holding the item, or None.
+		/// The (non-weapon) slot holding the item, or None.
 		/// </summary>
 		public EquipmentSlot GetSlot(Equippable item)
 		{
@@ -168,18 +171,21 @@ namespace Game
 		}
 
 		/// <summary>
-		/// The index of the first weapon set whose primary weapon makes a ranged attack, or -1.
+		/// The index of the first weapon set whose primary weapon makes a ranged attack, with that
+		/// attack; -1 (and null) when there is none.
 		/// </summary>
-		public int GetFirstRangedWeaponSetIndex()
+		public int GetFirstRangedWeaponSetIndex(out AttackBase attack)
 		{
 			for (int i = 0; i < m_weaponSets.Length; ++i)
 			{
-				Equippable weapon = m_weaponSets[i].PrimaryWeapon;
-				if (weapon != null && weapon.Attack is AttackRanged)
+				Weapon weapon = m_weaponSets[i].PrimaryWeapon as Weapon;
+				if (weapon != null && weapon.WeaponGameData != null && weapon.WeaponGameData.Attack is AttackRangedGameData)
 				{
+					attack = weapon.Attack;
 					return i;
 				}
 			}
+			attack = null;
 			return -1;
 		}
 
@@ -268,6 +274,46 @@ namespace Game
 		#endregion
 
 		#region Changes
+		/// <summary>
+		/// Fills the standard slots for a new character: each slot with a starting item reference
+		/// gets that item; otherwise the head and chest come from the base set data. One item is
+		/// made per step. The owner is set afterwards (SetOwner), which equips them all.
+		/// </summary>
+		public IEnumerator InstantiateStartingItems(EquipmentSetReferences startingItems, EquipmentSetComponent setData, GameObject owner)
+		{
+			for (EquipmentSlot slot = EquipmentSlot.Head; slot < EquipmentSlot.NumStandardSlots; ++slot)
+			{
+				EquippableGameData itemData = null;
+				EquippableGameDataReference reference = (startingItems != null) ? startingItems.GetReference(slot) : null;
+				if (reference != null && !reference.IsEmpty())
+				{
+					itemData = reference.Data;
+				}
+				else if (setData != null && slot == EquipmentSlot.Head)
+				{
+					itemData = setData.Head;
+				}
+				else if (setData != null && slot == EquipmentSlot.Armor)
+				{
+					itemData = setData.Chest;
+				}
+
+				if (DataObject.IsNullOrEmpty(itemData))
+				{
+					continue;
+				}
+
+				Equippable item = ItemManager.AllocateEquippable(itemData, false);
+				if (item == null)
+				{
+					Debug.LogError("Failed to make starting item '" + itemData.DebugName + "' for '" + GameUtilities.GetDebugName(owner) + "'.");
+					continue;
+				}
+				EquipItem(item, slot, m_selectedWeaponSet);
+				yield return null;
+			}
+		}
+
 		public void SetOwner(GameObject owner)
 		{
 			Owner = owner;
@@ -283,27 +329,50 @@ namespace Game
 			{
 				if (m_slots[i] != null)
 				{
-					Place(m_slots[i], (EquipmentSlot)i);
+					Place(m_slots[i], (EquipmentSlot)i, true);
 				}
 			}
 			for (int i = 0; i < m_weaponSets.Length; ++i)
 			{
 				if (m_weaponSets[i].PrimaryWeapon != null)
 				{
-					Place(m_weaponSets[i].PrimaryWeapon, EquipmentSlot.PrimaryWeapon);
+					Place(m_weaponSets[i].PrimaryWeapon, EquipmentSlot.PrimaryWeapon, i == m_selectedWeaponSet);
 				}
 				if (m_weaponSets[i].SecondaryWeapon != null)
 				{
-					Place(m_weaponSets[i].SecondaryWeapon, EquipmentSlot.SecondaryWeapon);
+					Place(m_weaponSets[i].SecondaryWeapon, EquipmentSlot.SecondaryWeapon, i == m_selectedWeaponSet);
 				}
 			}
 		}
 
+		/// <summary>
+		/// Makes another weapon set the one in hand: the new set's weapons are taken up and the old
+		/// set's weapons are put away.
+		/// </summary>
 		public void SelectWeaponSet(int index)
 		{
-			if (index >= 0 && index < m_weaponSets.Length)
+			if (index < 0 || index >= m_weaponSets.Length || index == m_selectedWeaponSet)
 			{
-				m_selectedWeaponSet = index;
+				return;
+			}
+			WeaponSet previous = GetSelectedWeaponSet();
+			m_selectedWeaponSet = index;
+			if (previous.PrimaryWeapon != null)
+			{
+				Place(previous.PrimaryWeapon, EquipmentSlot.PrimaryWeapon, false);
+			}
+			if (previous.SecondaryWeapon != null)
+			{
+				Place(previous.SecondaryWeapon, EquipmentSlot.SecondaryWeapon, false);
+			}
+			WeaponSet selected = GetSelectedWeaponSet();
+			if (selected.PrimaryWeapon != null)
+			{
+				Place(selected.PrimaryWeapon, EquipmentSlot.PrimaryWeapon, true);
+			}
+			if (selected.SecondaryWeapon != null)
+			{
+				Place(selected.SecondaryWeapon, EquipmentSlot.SecondaryWeapon, true);
 			}
 		}
 
@@ -317,16 +386,23 @@ namespace Game
 			{
 				return;
 			}
+			bool inHand = true;
 			if (Equippable.IsWeapon(slot))
 			{
-				WeaponSet weaponSet = GetWeaponSet(weaponSetIndex < 0 ? m_selectedWeaponSet : weaponSetIndex);
-				weaponSet.SetWeapon(slot, item);
+				int setIndex = weaponSetIndex < 0 ? m_selectedWeaponSet : weaponSetIndex;
+				GetWeaponSet(setIndex).SetWeapon(slot, item);
+				inHand = setIndex == m_selectedWeaponSet;
 			}
-			else
+			else if (slot >= 0 && slot < EquipmentSlot.None)
 			{
 				m_slots[(int)slot] = item;
 			}
-			Place(item, slot);
+			else
+			{
+				Debug.LogError("Cannot equip '" + item.GetDebugName() + "' in slot " + slot + ".");
+				return;
+			}
+			Place(item, slot, inHand);
 		}
 
 		/// <summary>
@@ -348,27 +424,39 @@ namespace Game
 		/// </summary>
 		public Equippable UnEquipItem(EquipmentSlot slot, int weaponSetIndex)
 		{
+			// The item is told first, while the set still holds it, so that what it takes away
+			// from the owner (a proficiency) can still see the other hand.
 			Equippable item;
+			WeaponSet weaponSet = null;
 			if (Equippable.IsWeapon(slot))
 			{
-				WeaponSet weaponSet = GetWeaponSet(weaponSetIndex < 0 ? m_selectedWeaponSet : weaponSetIndex);
-				item = (weaponSet != null) ? weaponSet.SetWeapon(slot, null) : null;
+				weaponSet = GetWeaponSet(weaponSetIndex < 0 ? m_selectedWeaponSet : weaponSetIndex);
+				item = (weaponSet != null) ? weaponSet.GetWeapon(slot) : null;
 			}
-			else if (slot >= 0 && slot < EquipmentSlot.NumStandardSlots)
+			else if (slot >= 0 && slot < EquipmentSlot.None)
 			{
 				item = m_slots[(int)slot];
-				m_slots[(int)slot] = null;
 			}
 			else
 			{
 				item = null;
 			}
 
-			if (item != null)
+			if (item == null)
 			{
-				item.UnEquip(Owner, slot);
-				item.StoredInventory = null;
+				return null;
 			}
+
+			item.UnEquip(Owner, slot);
+			if (weaponSet != null)
+			{
+				weaponSet.SetWeapon(slot, null);
+			}
+			else
+			{
+				m_slots[(int)slot] = null;
+			}
+			item.StoredInventory = null;
 			return item;
 		}
 
@@ -428,17 +516,25 @@ namespace Game
 			return Owner;
 		}
 
-		private void Place(Equippable item, EquipmentSlot slot)
+		/// <summary>
+		/// Stores the item in this set. An item in hand (standard slots and the selected weapon
+		/// set) is equipped on the owner; a weapon of another set is put away.
+		/// </summary>
+		private void Place(Equippable item, EquipmentSlot slot, bool inHand)
 		{
 			item.StoredInventory = this;
 			item.Location = Item.ItemLocation.Equipped;
-			if (Owner != null)
+			if (Owner == null)
+			{
+				item.EquippedSlot = slot;
+			}
+			else if (inHand)
 			{
 				item.Equip(Owner, slot);
 			}
 			else
 			{
-				item.EquippedSlot = slot;
+				item.PutAway(Owner, slot);
 			}
 		}
 		#endregion
@@ -531,7 +627,7 @@ namespace Game
 
 		private void LoadVersion1(BinaryReader reader)
 		{
-			m_slots = new Equippable[(int)EquipmentSlot.NumStandardSlots];
+			m_slots = new Equippable[(int)EquipmentSlot.None];
 			int slotCount = PersistentUtils.ReadInt(reader);
 			for (int i = 0; i < slotCount; ++i)
 			{

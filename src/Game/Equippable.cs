@@ -41,6 +41,12 @@ namespace Game
 		private AttackBase m_attack;
 
 		/// <summary>
+		/// True while the owner wears or holds the item (not merely keeps it in a weapon set).
+		/// </summary>
+		[NonSerialized]
+		private bool m_inHand;
+
+		/// <summary>
 		/// Raised with this item whenever an item mod is attached or removed.
 		/// </summary>
 		[NonSerialized]
@@ -170,11 +176,16 @@ namespace Game
 		}
 
 		/// <summary>
-		/// The weapon kind; items that are not weapons are None.
+		/// The weapon kind, from the weapon type component of the item's data; items without one
+		/// (everything that is not a weapon) are None.
 		/// </summary>
-		public virtual WeaponType EquipmentType
+		public WeaponType EquipmentType
 		{
-			get { return WeaponType.None; }
+			get
+			{
+				WeaponTypeComponent weaponType = ItemData.GetComponent<WeaponTypeComponent>();
+				return weaponType != null ? weaponType.Type : WeaponType.None;
+			}
 		}
 
 		/// <summary>
@@ -275,38 +286,17 @@ namespace Game
 
 		#region Slots
 		/// <summary>
-		/// Which hands a weapon may be held in, from the slot its data names. BothPrimaryAndSecondary
-		/// is a two-handed weapon; items that are not weapons are None.
+		/// The slot the item's data names. For a weapon it says which hands it may be held in
+		/// (see PermittedEquipmentSlot); BothPrimaryAndSecondary is a two-handed weapon.
 		/// </summary>
-		public PermittedEquipmentSlot PermittedEquipmentSlot
+		public EquipmentSlot PermittedEquipmentSlot
 		{
-			get
-			{
-				if (EquippableGameData == null)
-				{
-					return PermittedEquipmentSlot.None;
-				}
-				switch (EquippableGameData.EquipmentSlot)
-				{
-					case EquipmentSlot.PrimaryWeapon:
-					case EquipmentSlot.PrimaryWeaponOnly:
-						return PermittedEquipmentSlot.PrimaryWeaponOnly;
-					case EquipmentSlot.SecondaryWeapon:
-					case EquipmentSlot.SecondaryWeaponOnly:
-						return PermittedEquipmentSlot.SecondaryWeaponOnly;
-					case EquipmentSlot.BothPrimaryAndSecondary:
-						return PermittedEquipmentSlot.BothPrimaryAndSecondary;
-					case EquipmentSlot.AnyWeapon:
-						return PermittedEquipmentSlot.AnyWeapon;
-					default:
-						return PermittedEquipmentSlot.None;
-				}
-			}
+			get { return EquippableGameData != null ? EquippableGameData.EquipmentSlot : EquipmentSlot.None; }
 		}
 
 		public bool IsTwoHanded
 		{
-			get { return PermittedEquipmentSlot == PermittedEquipmentSlot.BothPrimaryAndSecondary; }
+			get { return PermittedEquipmentSlot == Game.PermittedEquipmentSlot.BothPrimaryAndSecondary; }
 		}
 
 		/// <summary>
@@ -315,20 +305,17 @@ namespace Game
 		/// </summary>
 		public EquipmentSlot GetPreferredSlot()
 		{
-			switch (PermittedEquipmentSlot)
+			EquipmentSlot slot = PermittedEquipmentSlot;
+			switch (slot)
 			{
-				case PermittedEquipmentSlot.PrimaryWeaponOnly:
-				case PermittedEquipmentSlot.BothPrimaryAndSecondary:
-				case PermittedEquipmentSlot.AnyWeapon:
+				case Game.PermittedEquipmentSlot.PrimaryWeaponOnly:
+				case Game.PermittedEquipmentSlot.BothPrimaryAndSecondary:
+				case Game.PermittedEquipmentSlot.AnyWeapon:
 					return EquipmentSlot.PrimaryWeapon;
-				case PermittedEquipmentSlot.SecondaryWeaponOnly:
+				case Game.PermittedEquipmentSlot.SecondaryWeaponOnly:
 					return EquipmentSlot.SecondaryWeapon;
 			}
-			if (EquippableGameData == null || EquippableGameData.EquipmentSlot >= EquipmentSlot.NumStandardSlots)
-			{
-				return EquipmentSlot.None;
-			}
-			return EquippableGameData.EquipmentSlot;
+			return slot;
 		}
 
 		public static bool IsWeapon(EquipmentSlot slot)
@@ -349,29 +336,38 @@ namespace Game
 
 		#region Equip
 		/// <summary>
-		/// Called when the item goes into a slot of the owner: a weapon makes its attack for the
-		/// owner.
+		/// Called when the item goes into a slot of the owner and is worn or held: a weapon makes
+		/// its attack for the owner, and the owner gets the item's proficiency.
 		/// </summary>
 		public virtual void Equip(GameObject owner, EquipmentSlot slot)
 		{
 			EquippedOwner = owner;
 			EquippedSlot = slot;
 			Location = ItemLocation.Equipped;
-
-			WeaponGameData weaponData = ItemData as WeaponGameData;
-			if (weaponData != null && owner != null && !DataObject.IsNullOrEmpty(weaponData.Attack))
-			{
-				m_attack = AttackManager.AllocateAttack(weaponData.Attack, owner);
-				if (m_attack != null)
-				{
-					m_attack.Origin = this;
-				}
-			}
+			EnsureAttack(owner);
 
 			if (owner != null)
 			{
+				m_inHand = true;
 				ValidateProficiencyAbility(owner);
 			}
+		}
+
+		/// <summary>
+		/// Called for a weapon kept by the owner in a weapon set that is not in hand: it keeps its
+		/// attack (and, for a firearm, whether it is loaded) but no longer grants its proficiency.
+		/// </summary>
+		public void PutAway(GameObject owner, EquipmentSlot slot)
+		{
+			if (m_inHand)
+			{
+				RemoveProficiencyAbility(owner);
+				m_inHand = false;
+			}
+			EquippedOwner = owner;
+			EquippedSlot = slot;
+			Location = ItemLocation.Equipped;
+			EnsureAttack(owner);
 		}
 
 		/// <summary>
@@ -387,16 +383,16 @@ namespace Game
 		}
 
 		/// <summary>
-		/// Called when the item leaves the owner's slot: the item forgets its owner, slot and
-		/// attack.
+		/// Called when the item leaves the owner's slot: the owner loses the item's proficiency
+		/// (unless the other hand still gives it), and the item forgets its owner, slot and attack.
 		/// </summary>
 		public virtual void UnEquip(GameObject owner, EquipmentSlot slot)
 		{
-			CharacterStats stats = (owner != null) ? owner.GetComponent<CharacterStats>() : null;
-			if (stats != null && EquippableGameData != null && !DataObject.IsNullOrEmpty(EquippableGameData.ProficientAbility))
+			if (m_inHand && EquippedOwner == owner)
 			{
-				stats.RemoveProficiencyAbility(this);
+				RemoveProficiencyAbility(owner);
 			}
+			m_inHand = false;
 			if (EquippedOwner == owner)
 			{
 				EquippedOwner = null;
@@ -406,6 +402,35 @@ namespace Game
 			if (Location == ItemLocation.Equipped)
 			{
 				Location = ItemLocation.None;
+			}
+		}
+
+		private void RemoveProficiencyAbility(GameObject owner)
+		{
+			CharacterStats stats = (owner != null) ? owner.GetComponent<CharacterStats>() : null;
+			if (stats != null && EquippableGameData != null && !DataObject.IsNullOrEmpty(EquippableGameData.ProficientAbility))
+			{
+				stats.RemoveProficiencyAbility(this);
+			}
+		}
+
+		/// <summary>
+		/// A weapon's attack is made once for each owner.
+		/// </summary>
+		private void EnsureAttack(GameObject owner)
+		{
+			WeaponGameData weaponData = ItemData as WeaponGameData;
+			if (weaponData == null || owner == null || DataObject.IsNullOrEmpty(weaponData.Attack))
+			{
+				return;
+			}
+			if (m_attack == null || m_attack.Owner != owner)
+			{
+				m_attack = AttackManager.AllocateAttack(weaponData.Attack, owner);
+				if (m_attack != null)
+				{
+					m_attack.Origin = this;
+				}
 			}
 		}
 		#endregion
@@ -454,6 +479,15 @@ namespace Game
 				}
 			}
 			return false;
+		}
+
+		/// <summary>
+		/// Adds the extra damage the attached item mods proc to a hit made with this item. The item
+		/// mod data (name, description, category, cost) defines no damage procs, so nothing is
+		/// added for the mods there are now.
+		/// </summary>
+		public void ApplyItemModDamageProcs(DamageInfo damage)
+		{
 		}
 
 		/// <summary>

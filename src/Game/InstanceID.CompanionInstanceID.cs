@@ -1,5 +1,4 @@
 using Game.GameData;
-using Game.GameData.TriggerCondition;
 using Newtonsoft.Json;
 using UnityEngine;
 using System;

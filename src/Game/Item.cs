@@ -1163,7 +1163,7 @@ namespace Game
 		    return GetSingleItemValue().MultiplyAndFloor( GetBuyMultiplier( store ) );
 	    }
 
-		public OnyxInt GetBuyValue( Store store )
+		public OnyxInt GetBuyValue( Store store = null )
 		{
 			if ( store == null )
 			{

@@ -8,9 +8,14 @@ namespace Game
 	/// An enchantment attached to an equippable, made from item mod data.
 	/// </summary>
 	[Serializable]
-	public class ItemMod
+	public class ItemMod : IGameDataInstance
 	{
 		public ItemModGameData ItemModData { get; set; }
+
+		public GameDataObject GetGameData()
+		{
+			return ItemModData;
+		}
 
 		/// <summary>
 		/// Quality mods set the item's quality tier rather than add an effect.

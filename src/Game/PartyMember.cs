@@ -231,30 +231,24 @@ namespace Game
 		}
 
 		/// <summary>
-		/// After a weapon set change the member's recovery is brought in line with the new
-		/// weapons. A summoned weapon resets the recovery; otherwise a penalty (when asked) starts
-		/// a fresh recovery for the new primary attack.
+		/// After a weapon set change the member's queued orders, made with the old weapons, are
+		/// dropped (a summoned weapon keeps them: the summon was one of those orders), and its
+		/// recovery state is refreshed. The recovery penalty itself is applied by CharacterStats
+		/// when the equipment change is raised.
 		/// </summary>
 		public void UpdateStateAfterWeaponSetChange(bool summonedWeapon, bool enforceRecoveryPenalty)
 		{
-			CharacterStats stats = CharacterStats;
-			if (stats == null)
+			AIController ai = AIController;
+			if (!summonedWeapon && ai != null && ai.BehaviorStack != null)
 			{
-				return;
-			}
-			if (summonedWeapon)
-			{
-				stats.RecoveryTimer = 0f;
-			}
-			else if (enforceRecoveryPenalty && stats.PrimaryAttack != null)
-			{
-				stats.RecoveryTimer = Mathf.Max(stats.RecoveryTimer, 0f);
+				ai.BehaviorStack.ClearQueuedBehaviors();
 			}
 			UpdateRecoveryState();
 		}
 
 		/// <summary>
-		/// Refreshes the member's stats so they reflect current effects.
+		/// Brings the recovery timer back to a valid state (never below zero) after a level load or
+		/// a weapon change.
 		/// </summary>
 		public void UpdateRecoveryState()
 		{

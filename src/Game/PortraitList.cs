@@ -7,7 +7,6 @@ using Polenter.Serialization;
 
 using OEIFormats.FlowCharts;
 
-using Onyx.Fsm;
 
 namespace Game
 {

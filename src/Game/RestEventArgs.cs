@@ -1,6 +1,5 @@
 using UnityEngine;
 using Game.GameData;
-using Game.GameData.TriggerCondition;
 using Onyx;
 
 namespace Game

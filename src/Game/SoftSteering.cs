@@ -166,14 +166,14 @@ namespace Game
             // Each candidate is tested against the original desired heading; only the winner's
             // geometry is kept.
             Vector2 newHeading = m_desiredHeading;
-			Vector2 moverPos = m_mover.transform.position.ToVector2();
+			Vector2 moverPos = Math.ToVector2(m_mover.transform.position);
 
 			Mover closestObst = null;
 			float closestDist2 = float.MaxValue;
 			Vector2 obstMoverDirection = Vector2.zero;
 			Vector2 tangent = Vector2.zero;
 
-			Vector2 nextCorner = m_mover.NextCorner.ToVector2();
+			Vector2 nextCorner = Math.ToVector2(m_mover.NextCorner);
 			Vector2 moverToCorner = nextCorner - moverPos;
 			float distToCorner = moverToCorner.magnitude;
 
@@ -188,7 +188,7 @@ namespace Game
 				if (mover2 == null || mover2 == m_mover || !mover2.IsPathingObstacle())
 					continue;
 
-                var obst2Loc = mover2.transform.position.ToVector2();
+                var obst2Loc = Math.ToVector2(mover2.transform.position);
 
                 var moverToObst = (obst2Loc - moverPos);
                 var moverToObstNorm = moverToObst.normalized;
@@ -249,7 +249,7 @@ namespace Game
 
                 // find obstacle to the right or left side of mover.
                 // tangentLocation specifies which side
-				var obstLocation = mover2.transform.position.ToVector2();
+				var obstLocation = Math.ToVector2(mover2.transform.position);
 
                 // Projection of the obstacle onto the heading ray. It is non-negative here because
                 // backward obstacles were skipped above.
@@ -337,9 +337,9 @@ namespace Game
 			// heading, so it follows the path's intent.
 			Mover.TurnDirection direction = Mover.TurnDirection.Left;
 
-			Vector2 nextCorner = m_mover.NextCorner.ToVector2();
+			Vector2 nextCorner = Math.ToVector2(m_mover.NextCorner);
 			Vector2 moverToNextCorner = nextCorner - patherPos;
-			Vector2 moverPos = obstacle.transform.position.ToVector2();
+			Vector2 moverPos = Math.ToVector2(obstacle.transform.position);
 			Vector2 moverToMover = (moverPos - patherPos);
 			Vector2 obstMoverDirection = moverToMover.normalized;			
 
@@ -378,7 +378,7 @@ namespace Game
 				if (fdist < distFromMover)
 				{
 					Vector2 reverseTangent = tangent;
-					Vector2 normal = hit.normal.ToVector2();				
+					Vector2 normal = Math.ToVector2(hit.normal);				
 					float dot = Vector2.Dot(normal, reverseTangent);
 					// Cos(pi/2) is about 0, so this flips the turn when the edge normal points
 					// against the chosen sideways direction.
@@ -431,7 +431,7 @@ namespace Game
 
                     moverToDest *= SoftSteering.NudgeDistance;
 
-                    targetPos += moverToDest.ToVector3();
+                    targetPos += Math.ToVector3(moverToDest);
                 }
             }
             return targetPos;
@@ -439,8 +439,8 @@ namespace Game
 
 		bool IsSteeringOffNavMesh(float dt, Vector2 heading)
 		{
-            Vector2 moverPos = m_mover.transform.position.ToVector2();
-            Vector2 nextCorner = m_mover.NextCorner.ToVector2();
+            Vector2 moverPos = Math.ToVector2(m_mover.transform.position);
+            Vector2 nextCorner = Math.ToVector2(m_mover.NextCorner);
 		    Vector2 moverToCorner = nextCorner - moverPos;
             moverToCorner.Normalize();
 
@@ -461,7 +461,7 @@ namespace Game
 			}
             
 			// Check if new heading is on nav mesh
-			var moverPoint = m_mover.transform.position + (heading.ToVector3() * dist);
+			var moverPoint = m_mover.transform.position + (Math.ToVector3(heading) * dist);
 			var closestPoint = Vector3.zero;
 
             if (!NavMeshUtility.GetPositionOnNavMesh(moverPoint, m_mover, out closestPoint))

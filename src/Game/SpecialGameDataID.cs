@@ -1,17 +1,7 @@
 using System;
 using Onyx;
 using Game.UI;
-using Game.Systems.Interaction;
 using Game.GameData;
-using Game.Systems.Player;
-using Game.Systems.Faction;
-using Game.UI.HUD;
-using Game.Systems.Combat;
-using Game.Systems.EntityStats;
-using Game.Systems.Dialog;
-using Game.Systems.Storylog;
-using Game.Systems.World;
-using Game.Systems.GameEvent;
 	
 namespace Game
 {

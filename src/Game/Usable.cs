@@ -442,7 +442,7 @@ namespace Game
 		{
 			get
 			{
-				if (GameCursor.CurrentMode != GameCursor.CursorMode.Normal)
+				if (GameCursor.CurrentMode != GameCursor.InputMode.Default)
 				{
 					return false;
 				}

@@ -1,5 +1,8 @@
 using System;
+using System.IO;
+using System.Text;
 using UnityEngine;
+using Newtonsoft.Json;
 using Game.GameData;
 using Onyx;
 
@@ -9,8 +12,11 @@ namespace Game
 	/// A character who trades: the money it has to pay the player with and the price rates it
 	/// trades (and lets inn rooms) at.
 	/// </summary>
-	public class Vendor : OnyxBehavior, IDisplayName
+	public class Vendor : OnyxBehavior, IDisplayName, IPersistentData, IPersistentDataJson
 	{
+		public static readonly Guid TypeID = new Guid("5e9c1d84-3a27-4b6f-90d5-c8e2f4a17b39");
+		public const int SaveVersion = 1;
+
 		[Tooltip("The money the vendor starts with.")]
 		public int StartingMoney = 0;
 
@@ -49,5 +55,53 @@ namespace Game
 		{
 			return CharacterStatsUtility.Name(gameObject);
 		}
+	
+		#region IPersistentData
+		public virtual Guid GetTypeID()
+		{
+			return TypeID;
+		}
+
+		public virtual int GetSaveVersion()
+		{
+			return SaveVersion;
+		}
+
+		public virtual void PreSave() { }
+
+		public virtual void PostLoad() { }
+
+		public virtual bool ShouldSave() { return true; }
+
+		public virtual void Save(BinaryWriter writer)
+		{
+			PersistentUtils.WriteInt(writer, m_money.GetSaveVersion());
+			m_money.PreSave();
+			m_money.Save(writer);
+		}
+
+		public virtual void SaveJson(StringBuilder writer)
+		{
+			m_money.PreSave();
+			m_money.SaveJson(writer);
+		}
+
+		public virtual void Load(BinaryReader reader, int version)
+		{
+			switch (version)
+			{
+				case SaveVersion:
+					int moneyVersion = PersistentUtils.ReadInt(reader);
+					m_money.Load(reader, moneyVersion);
+					break;
+				default:
+					throw new Exception("Invalid version number " + version + " passed into Vendor.");
+			}
+		}
+
+		public virtual void LoadJson(JsonTextReader jsonReader)
+		{
+		}
+		#endregion
 	}
 }

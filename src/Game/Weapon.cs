@@ -20,5 +20,13 @@ namespace Game
 		{
 			get { return ItemData as WeaponGameData; }
 		}
+
+		/// <summary>
+		/// A universal weapon counts as every weapon type, so any proficiency covers it.
+		/// </summary>
+		public bool IsUniversalType
+		{
+			get { return EquipmentType == WeaponType.Universal; }
+		}
 	}
 }

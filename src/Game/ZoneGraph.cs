@@ -401,7 +401,7 @@ namespace Game
             // in this class compares.
             newNode.NodeZoneObject.InstanceIDGuidString = nodeSource.GetComponent<InstanceID>().GetUniqueIDString();
 
-            newNode.NodeZoneObject.MapLocation = nodeSource.GetParentRootObjectContainer().GetRootMapType();
+            newNode.NodeZoneObject.MapLocation = RootObjectContainer.GetParentRootObjectContainer(nodeSource).GetRootMapType();
             newNode.NodeZoneObject.CachedDebugName = nodeSource.gameObject.name;
             newNode.NodeZoneObject.Position = nodeSource.transform.position;
 

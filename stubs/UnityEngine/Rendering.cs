@@ -540,6 +540,8 @@ namespace UnityEngine
 		public void SetVectorArray(string name, Vector4[] values) { m_properties.m_values[Shader.PropertyToID(name)] = values; }
 		public void SetVectorArray(int nameID, Vector4[] values) { m_properties.m_values[nameID] = values; }
 
+		public void SetTextureScale(string name, Vector2 value) { m_properties.m_values[Shader.PropertyToID(name + "_ST_scale")] = value; }
+
 		public void EnableKeyword(string keyword) { m_keywords.Add(keyword); }
 		public void DisableKeyword(string keyword) { m_keywords.Remove(keyword); }
 

@@ -1,5 +1,4 @@
 using System;
-using Data.Properties;
 using TorteNexCore;
 using TorteNexCore.Json;
 using Game.GameData;

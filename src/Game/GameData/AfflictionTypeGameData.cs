@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using Data;
-using Data.Properties;
 using TorteNexCore;
 using Onyx;
 

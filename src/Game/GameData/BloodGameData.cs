@@ -8,7 +8,7 @@ using UnityEngine;
 namespace Game.GameData
 {
     /// <summary>
-    /// Record type BloodGameData.
+    /// The blood effects a kind of creature sprays when hit by each physical damage type.
     /// </summary>
     public class BloodGameData : GameDataObject
     {
@@ -34,7 +34,11 @@ namespace Game.GameData
             }
         }
 
+        public BloodComponent BloodComponent { get; private set; }
 
+        public string SlashEffect { get { return BloodComponent.SlashEffect; } }
+        public string PierceEffect { get { return BloodComponent.PierceEffect; } }
+        public string CrushEffect { get { return BloodComponent.CrushEffect; } }
 
         /// <summary>
         /// A missing component is swapped for the shared empty one, so the accessors never see null.
@@ -42,6 +46,12 @@ namespace Game.GameData
         public override void AssignComponentLinks()
         {
             base.AssignComponentLinks();
+
+            BloodComponent = GetComponent(typeof(BloodComponent)) as BloodComponent;
+            if (BloodComponent == null)
+            {
+                BloodComponent = Game.GameData.BloodComponent.Empty;
+            }
         }
     }
 }

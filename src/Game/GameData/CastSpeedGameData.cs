@@ -8,7 +8,7 @@ using UnityEngine;
 namespace Game.GameData
 {
     /// <summary>
-    /// Record type CastSpeedGameData.
+    /// How long casting takes for abilities of this speed.
     /// </summary>
     public class CastSpeedGameData : GameDataObject
     {
@@ -34,7 +34,9 @@ namespace Game.GameData
             }
         }
 
+        public CastSpeedComponent CastSpeedComponent { get; private set; }
 
+        public float Duration { get { return CastSpeedComponent.Duration; } }
 
         /// <summary>
         /// A missing component is swapped for the shared empty one, so the accessors never see null.
@@ -42,6 +44,12 @@ namespace Game.GameData
         public override void AssignComponentLinks()
         {
             base.AssignComponentLinks();
+
+            CastSpeedComponent = GetComponent(typeof(CastSpeedComponent)) as CastSpeedComponent;
+            if (CastSpeedComponent == null)
+            {
+                CastSpeedComponent = Game.GameData.CastSpeedComponent.Empty;
+            }
         }
     }
 }

@@ -8,12 +8,12 @@ using UnityEngine;
 namespace Game.GameData
 {
     /// <summary>
-    /// Record type ChallengeGameData.
+    /// A challenge the player can complete; achievements build on it.
     /// </summary>
     public class ChallengeGameData : GameDataObject
     {
         public const string DataTypeID = "a8bdba84-6eb3-421e-9f96-53a428954779";
-        public const string BundleName = "global";
+        public const string BundleName = "gui";
 
         public ChallengeGameData()
             : base()
@@ -34,7 +34,20 @@ namespace Game.GameData
             }
         }
 
+        public ChallengeComponent ChallengeComponent { get; private set; }
 
+        public int DisplayName { get { return ChallengeComponent.DisplayName; } }
+        public string GetDisplayName() { return ChallengeComponent.GetDisplayName(); }
+        public string GetDisplayName(Gender gender) { return ChallengeComponent.GetDisplayName(gender); }
+        public int Description { get { return ChallengeComponent.Description; } }
+        public string GetDescription() { return ChallengeComponent.GetDescription(); }
+        public string GetDescription(Gender gender) { return ChallengeComponent.GetDescription(gender); }
+        public string Icon { get { return ChallengeComponent.Icon; } }
+
+        public string GetDisplayDescription()
+        {
+            return GetDescription();
+        }
 
         /// <summary>
         /// A missing component is swapped for the shared empty one, so the accessors never see null.
@@ -42,6 +55,12 @@ namespace Game.GameData
         public override void AssignComponentLinks()
         {
             base.AssignComponentLinks();
+
+            ChallengeComponent = GetComponent(typeof(ChallengeComponent)) as ChallengeComponent;
+            if (ChallengeComponent == null)
+            {
+                ChallengeComponent = Game.GameData.ChallengeComponent.Empty;
+            }
         }
     }
 }

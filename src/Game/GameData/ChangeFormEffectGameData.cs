@@ -8,7 +8,7 @@ using UnityEngine;
 namespace Game.GameData
 {
     /// <summary>
-    /// Record type ChangeFormEffectGameData.
+    /// A status effect that changes its target into another form: the new look, animations and sounds, and the abilities and equipment the form has.
     /// </summary>
     public class ChangeFormEffectGameData : StatusEffectGameData
     {
@@ -34,7 +34,14 @@ namespace Game.GameData
             }
         }
 
+        public ChangeFormEffectComponent ChangeFormEffectComponent { get; private set; }
 
+        public string NewFormAppearance { get { return ChangeFormEffectComponent.NewFormAppearance; } }
+        public AnimationAudioEventListGameData AnimationAudio { get { return ChangeFormEffectComponent.AnimationAudio; } }
+        public string AnimationController { get { return ChangeFormEffectComponent.AnimationController; } }
+        public string StateName { get { return ChangeFormEffectComponent.StateName; } }
+        public List<GenericAbilityGameData> TempAbilities { get { return ChangeFormEffectComponent.TempAbilities; } }
+        public List<EquippableGameData> TempEquipment { get { return ChangeFormEffectComponent.TempEquipment; } }
 
         /// <summary>
         /// A missing component is swapped for the shared empty one, so the accessors never see null.
@@ -42,6 +49,12 @@ namespace Game.GameData
         public override void AssignComponentLinks()
         {
             base.AssignComponentLinks();
+
+            ChangeFormEffectComponent = GetComponent(typeof(ChangeFormEffectComponent)) as ChangeFormEffectComponent;
+            if (ChangeFormEffectComponent == null)
+            {
+                ChangeFormEffectComponent = Game.GameData.ChangeFormEffectComponent.Empty;
+            }
         }
     }
 }

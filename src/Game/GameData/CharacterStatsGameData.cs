@@ -422,7 +422,7 @@ namespace Game.GameData
 		{
 			if(m_classLevelData == null)
 			{
-				m_classLevelData = DictionaryHelper.CreateWithEnumKey<CharacterClass, CharacterClassLevelData>(length: 12);
+				m_classLevelData = DictionaryHelper.CreateWithEnumKey<CharacterClass, CharacterClassLevelData>(maxCapacity: 12);
 
 				m_classLevelData[(CharacterClass)CharacterProgressionTable.DefaultClass] = new CharacterClassLevelData((CharacterClass)CharacterProgressionTable.DefaultClass);
 				m_classLevelData[(CharacterClass)CharacterProgressionTable.DefaultClass].ClassLevel = this.BaseClassLevel;

@@ -8,9 +8,9 @@ using UnityEngine;
 namespace Game.GameData
 {
     /// <summary>
-    /// Record type CityGameData.
+    /// A city: its name and whether ships can be repaired and upgraded there.
     /// </summary>
-    public class CityGameData : GameDataObject
+    public class CityGameData : GameDataObject, IDisplayName
     {
         public const string DataTypeID = "d375597c-3a16-4b45-a908-99198ff085da";
         public const string BundleName = "world";
@@ -34,7 +34,17 @@ namespace Game.GameData
             }
         }
 
+        public CityComponent CityComponent { get; private set; }
 
+        public int DisplayName { get { return CityComponent.DisplayName; } }
+        public string GetDisplayName() { return CityComponent.GetDisplayName(); }
+        public string GetDisplayName(Gender gender) { return CityComponent.GetDisplayName(gender); }
+        public bool HasShipyard { get { return CityComponent.HasShipyard; } }
+
+        public string GetName(Gender gender)
+        {
+            return GetDisplayName(gender);
+        }
 
         /// <summary>
         /// A missing component is swapped for the shared empty one, so the accessors never see null.
@@ -42,6 +52,12 @@ namespace Game.GameData
         public override void AssignComponentLinks()
         {
             base.AssignComponentLinks();
+
+            CityComponent = GetComponent(typeof(CityComponent)) as CityComponent;
+            if (CityComponent == null)
+            {
+                CityComponent = Game.GameData.CityComponent.Empty;
+            }
         }
     }
 }

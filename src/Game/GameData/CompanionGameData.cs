@@ -8,7 +8,7 @@ using UnityEngine;
 namespace Game.GameData
 {
     /// <summary>
-    /// Record type CompanionGameData.
+    /// A companion record; CompanionManager finds it by CompanionGuid.
     /// </summary>
     public class CompanionGameData : GameDataObject
     {
@@ -34,7 +34,26 @@ namespace Game.GameData
             }
         }
 
+        public CompanionComponent CompanionComponent { get; private set; }
 
+        public Guid CompanionGuid { get { return CompanionComponent.CompanionGuid; } }
+        public List<CharacterProgressionTableGameData> ProgressionTables { get { return CompanionComponent.ProgressionTables; } }
+        public CompanionTopic[] Topics { get { return CompanionComponent.Topics; } }
+
+        /// <summary>
+        /// The companion's entry for a topic, or null when it has no opinion on it.
+        /// </summary>
+        public CompanionTopic GetDataForTopic(TopicGameData topic)
+        {
+            for (int i = 0; i < Topics.Length; ++i)
+            {
+                if (Topics[i].Topic == topic)
+                {
+                    return Topics[i];
+                }
+            }
+            return null;
+        }
 
         /// <summary>
         /// A missing component is swapped for the shared empty one, so the accessors never see null.
@@ -42,6 +61,12 @@ namespace Game.GameData
         public override void AssignComponentLinks()
         {
             base.AssignComponentLinks();
+
+            CompanionComponent = GetComponent(typeof(CompanionComponent)) as CompanionComponent;
+            if (CompanionComponent == null)
+            {
+                CompanionComponent = Game.GameData.CompanionComponent.Empty;
+            }
         }
     }
 }

@@ -8,7 +8,7 @@ using UnityEngine;
 namespace Game.GameData
 {
     /// <summary>
-    /// Record type ConsumableGameData.
+    /// An item that is used up (potion, food, scroll ...); its use runs Ability.
     /// </summary>
     public class ConsumableGameData : EquippableGameData
     {
@@ -34,7 +34,16 @@ namespace Game.GameData
             }
         }
 
+        public ConsumableComponent ConsumableComponent { get; private set; }
 
+        public ConsumableType Type { get { return ConsumableComponent.Type; } }
+        public int UsageCount { get { return ConsumableComponent.UsageCount; } }
+        public ConsumableUsageType UsageType { get { return ConsumableComponent.UsageType; } }
+        public SkillValue SkillRequirement { get { return ConsumableComponent.SkillRequirement; } }
+        public int AnimationVariation { get { return ConsumableComponent.AnimationVariation; } }
+        public GenericAbilityGameData Ability { get { return ConsumableComponent.Ability; } }
+        public GenericAbilityGameData PickpocketAbility { get { return ConsumableComponent.PickpocketAbility; } }
+        public float Timer { get { return ConsumableComponent.Timer; } }
 
         /// <summary>
         /// A missing component is swapped for the shared empty one, so the accessors never see null.
@@ -42,6 +51,12 @@ namespace Game.GameData
         public override void AssignComponentLinks()
         {
             base.AssignComponentLinks();
+
+            ConsumableComponent = GetComponent(typeof(ConsumableComponent)) as ConsumableComponent;
+            if (ConsumableComponent == null)
+            {
+                ConsumableComponent = Game.GameData.ConsumableComponent.Empty;
+            }
         }
     }
 }

@@ -8,7 +8,7 @@ using UnityEngine;
 namespace Game.GameData
 {
     /// <summary>
-    /// Record type CoordinatedPositioningAbilityGameData.
+    /// An ability that moves its targets: whether they are taken to the abduction waypoint and whether range limits the abduction.
     /// </summary>
     public class CoordinatedPositioningAbilityGameData : GenericAbilityGameData
     {
@@ -34,7 +34,10 @@ namespace Game.GameData
             }
         }
 
+        public CoordinatedPositioningAbilityComponent CoordinatedPositioningAbilityComponent { get; private set; }
 
+        public bool TeleportToAbductionWaypoint { get { return CoordinatedPositioningAbilityComponent.TeleportToAbductionWaypoint; } }
+        public bool UnlimitedAbductionRange { get { return CoordinatedPositioningAbilityComponent.UnlimitedAbductionRange; } }
 
         /// <summary>
         /// A missing component is swapped for the shared empty one, so the accessors never see null.
@@ -42,6 +45,12 @@ namespace Game.GameData
         public override void AssignComponentLinks()
         {
             base.AssignComponentLinks();
+
+            CoordinatedPositioningAbilityComponent = GetComponent(typeof(CoordinatedPositioningAbilityComponent)) as CoordinatedPositioningAbilityComponent;
+            if (CoordinatedPositioningAbilityComponent == null)
+            {
+                CoordinatedPositioningAbilityComponent = Game.GameData.CoordinatedPositioningAbilityComponent.Empty;
+            }
         }
     }
 }

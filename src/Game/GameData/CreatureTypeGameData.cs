@@ -8,11 +8,11 @@ using UnityEngine;
 namespace Game.GameData
 {
     /// <summary>
-    /// Record type CreatureTypeGameData.
+    /// A kind of creature: its name and base stats.
     /// </summary>
-    public class CreatureTypeGameData : GameDataObject
+    public class CreatureTypeGameData : GameDataObject, IDisplayName
     {
-        public const string DataTypeID = "37870f5b-690b-465e-a617-c6cd91c27488";
+        public const string DataTypeID = "23fc56cf-7e96-4d6d-b666-678ea154eb96";
         public const string BundleName = "characters";
 
         public CreatureTypeGameData()
@@ -34,7 +34,17 @@ namespace Game.GameData
             }
         }
 
+        public CreatureTypeComponent CreatureTypeComponent { get; private set; }
 
+        public int DisplayName { get { return CreatureTypeComponent.DisplayName; } }
+        public string GetDisplayName() { return CreatureTypeComponent.GetDisplayName(); }
+        public string GetDisplayName(Gender gender) { return CreatureTypeComponent.GetDisplayName(gender); }
+        public BaseStatsGameData BaseStats { get { return CreatureTypeComponent.BaseStats; } }
+
+        public string GetName(Gender gender)
+        {
+            return GetDisplayName(gender);
+        }
 
         /// <summary>
         /// A missing component is swapped for the shared empty one, so the accessors never see null.
@@ -42,6 +52,12 @@ namespace Game.GameData
         public override void AssignComponentLinks()
         {
             base.AssignComponentLinks();
+
+            CreatureTypeComponent = GetComponent(typeof(CreatureTypeComponent)) as CreatureTypeComponent;
+            if (CreatureTypeComponent == null)
+            {
+                CreatureTypeComponent = Game.GameData.CreatureTypeComponent.Empty;
+            }
         }
     }
 }

@@ -8,7 +8,7 @@ using UnityEngine;
 namespace Game.GameData
 {
     /// <summary>
-    /// Record type CustomAIConditionalScriptSetGameData.
+    /// A named condition for custom AI: what it is used for and the script expression it evaluates.
     /// </summary>
     public class CustomAIConditionalScriptSetGameData : GameDataObject
     {
@@ -34,7 +34,13 @@ namespace Game.GameData
             }
         }
 
+        public CustomAIConditionalScriptSetComponent CustomAIConditionalScriptSetComponent { get; private set; }
 
+        public int DisplayName { get { return CustomAIConditionalScriptSetComponent.DisplayName; } }
+        public string GetDisplayName() { return CustomAIConditionalScriptSetComponent.GetDisplayName(); }
+        public string GetDisplayName(Gender gender) { return CustomAIConditionalScriptSetComponent.GetDisplayName(gender); }
+        public CustomAIConditionalScriptType AIConditionalType { get { return CustomAIConditionalScriptSetComponent.AIConditionalType; } }
+        public ConditionalExpression ConditionalScripts { get { return CustomAIConditionalScriptSetComponent.ConditionalScripts; } }
 
         /// <summary>
         /// A missing component is swapped for the shared empty one, so the accessors never see null.
@@ -42,6 +48,12 @@ namespace Game.GameData
         public override void AssignComponentLinks()
         {
             base.AssignComponentLinks();
+
+            CustomAIConditionalScriptSetComponent = GetComponent(typeof(CustomAIConditionalScriptSetComponent)) as CustomAIConditionalScriptSetComponent;
+            if (CustomAIConditionalScriptSetComponent == null)
+            {
+                CustomAIConditionalScriptSetComponent = Game.GameData.CustomAIConditionalScriptSetComponent.Empty;
+            }
         }
     }
 }

@@ -8,11 +8,11 @@ using UnityEngine;
 namespace Game.GameData
 {
     /// <summary>
-    /// Record type DispositionGameData.
+    /// A player disposition: its name and round icon.
     /// </summary>
-    public class DispositionGameData : GameDataObject
+    public class DispositionGameData : GameDataObject, IDisplayName
     {
-        public const string DataTypeID = "d5b5218a-c422-41aa-9598-7056693659c0";
+        public const string DataTypeID = "29083072-1d46-41ca-bff8-57857846fe81";
         public const string BundleName = "characters";
 
         public DispositionGameData()
@@ -34,7 +34,17 @@ namespace Game.GameData
             }
         }
 
+        public DispositionComponent DispositionComponent { get; private set; }
 
+        public int DisplayName { get { return DispositionComponent.DisplayName; } }
+        public string GetDisplayName() { return DispositionComponent.GetDisplayName(); }
+        public string GetDisplayName(Gender gender) { return DispositionComponent.GetDisplayName(gender); }
+        public string CircularIcon { get { return DispositionComponent.CircularIcon; } }
+
+        public string GetName(Gender gender)
+        {
+            return GetDisplayName(gender);
+        }
 
         /// <summary>
         /// A missing component is swapped for the shared empty one, so the accessors never see null.
@@ -42,6 +52,12 @@ namespace Game.GameData
         public override void AssignComponentLinks()
         {
             base.AssignComponentLinks();
+
+            DispositionComponent = GetComponent(typeof(DispositionComponent)) as DispositionComponent;
+            if (DispositionComponent == null)
+            {
+                DispositionComponent = Game.GameData.DispositionComponent.Empty;
+            }
         }
     }
 }

@@ -1,5 +1,104 @@
 namespace Game.GameData
 {
+    public enum AbilityModType
+    {
+        None,
+        [System.ComponentModel.Description("Additional Use")] AdditionalUse,
+        [System.ComponentModel.Description("Attack Speed Multiplier")] AttackSpeedMultiplier,
+        [System.ComponentModel.Description("Finishing Blow Damage Percent Adjustment")] FinishingBlowDamagePercentAdjustment,
+        [System.ComponentModel.Description("Negative Religious Trait Multiplier")] NegativeReligiousTraitMultiplier,
+        [System.ComponentModel.Description("Replace Particle FX")] ReplaceParticleFX,
+        [System.ComponentModel.Description("Add Ability Status Effects")] AddAbilityStatusEffects,
+        [System.ComponentModel.Description("Add Attack Status Effects")] AddAttackStatusEffects,
+    }
+    /// <summary>
+    /// Where a character got an ability. Ability is 0, the plain default.
+    /// </summary>
+    public enum AbilitySource
+    {
+        Ability,
+        Native,
+        Racial,
+        Talent,
+        Progression,
+        Attribute,
+        Grimoire,
+        [System.ComponentModel.Description("Weapon Or Shield")] WeaponOrShield,
+    }
+    /// <summary>
+    /// None is 0: the ability belongs to no set whose members replace one another.
+    /// </summary>
+    public enum AbilityUniqueSetType
+    {
+        None,
+        Walls,
+        Storms,
+    }
+    public enum AbilityUnlockStyle
+    {
+        Unlockable,
+        [System.ComponentModel.Description("Auto Granted")] AutoGranted,
+    }
+    /// <summary>
+    /// Primary is 0; FullAttack uses both hands.
+    /// </summary>
+    public enum AbilityWeaponType
+    {
+        Primary,
+        [System.ComponentModel.Description("On Hand")] OnHand,
+        [System.ComponentModel.Description("Full Attack")] FullAttack,
+    }
+    public enum AIBehaviorType
+    {
+        None,
+        Idle,
+        Move,
+        Attack,
+        Cast,
+        Patrol,
+        [System.ComponentModel.Description("Preparing To Act")] PreparingToAct,
+        [System.ComponentModel.Description("Queued Action")] QueuedAction,
+        [System.ComponentModel.Description("Pushed Back")] PushedBack,
+        Standup,
+        [System.ComponentModel.Description("Wait For Clear Path")] WaitForClearPath,
+        [System.ComponentModel.Description("Wait For Dialogue To End")] WaitForDialogueToEnd,
+    }
+    /// <summary>
+    /// RandomOrder is 0, so an unset progression table picks its decision trees in random order.
+    /// </summary>
+    public enum AIDecisionTreeSelectionType
+    {
+        [System.ComponentModel.Description("Random Order")] RandomOrder,
+        [System.ComponentModel.Description("In Order")] InOrder,
+    }
+    /// <summary>
+    /// None is 0: a character that nobody summoned.
+    /// </summary>
+    public enum AISummonType
+    {
+        None,
+        Summoned,
+        [System.ComponentModel.Description("Animal Companion")] AnimalCompanion,
+    }
+    public enum AllowedMovementToTargetType
+    {
+        [System.ComponentModel.Description("If Not Engaged")] IfNotEngaged,
+        [System.ComponentModel.Description("Break Engagement")] BreakEngagement,
+        [System.ComponentModel.Description("Must Stay In Engagement")] MustStayInEngagement,
+        [System.ComponentModel.Description("Will Not Move")] WillNotMove,
+    }
+    /// <summary>
+    /// Used as a dictionary key and named in audio data; None is 0.
+    /// </summary>
+    public enum AnimationAIAudioEventType
+    {
+        None,
+        Idle,
+        Combat,
+        Death,
+        Knockdown,
+        Stun,
+    }
     public enum AnimationEventFunctions
     {
         None = 0,
@@ -327,6 +426,19 @@ namespace Game.GameData
     {
         Skin = 0,
         Tattoo = 1,
+    }
+    /// <summary>
+    /// Which palette a colour picker offers: Major and Minor share the major palette, Hair and
+    /// Hair2 the subrace's hair colours, Skin and Skin2 the subrace's skin colours.
+    /// </summary>
+    public enum CharacterColorType
+    {
+        Major,
+        Minor,
+        Skin,
+        Skin2,
+        Hair,
+        Hair2,
     }
     /// <summary>
     /// Members after the first take no explicit value, so each one's number is its position in this
@@ -679,99 +791,14 @@ namespace Game.GameData
         None = 0,
         [System.ComponentModel.Description("Lle A Rhemen")] LleARhemen = 1,
     }
-    public enum AbilityModType
-    {
-        None,
-        [System.ComponentModel.Description("Additional Use")] AdditionalUse,
-        [System.ComponentModel.Description("Attack Speed Multiplier")] AttackSpeedMultiplier,
-        [System.ComponentModel.Description("Finishing Blow Damage Percent Adjustment")] FinishingBlowDamagePercentAdjustment,
-        [System.ComponentModel.Description("Negative Religious Trait Multiplier")] NegativeReligiousTraitMultiplier,
-        [System.ComponentModel.Description("Replace Particle FX")] ReplaceParticleFX,
-        [System.ComponentModel.Description("Add Ability Status Effects")] AddAbilityStatusEffects,
-        [System.ComponentModel.Description("Add Attack Status Effects")] AddAttackStatusEffects,
-    }
     /// <summary>
-    /// Where a character got an ability. Ability is 0, the plain default.
+    /// What a custom AI condition is for: Conditional sets decide whether an action runs,
+    /// Targeting sets filter its targets.
     /// </summary>
-    public enum AbilitySource
+    public enum CustomAIConditionalScriptType
     {
-        Ability,
-        Native,
-        Racial,
-        Talent,
-        Progression,
-        Attribute,
-        Grimoire,
-        [System.ComponentModel.Description("Weapon Or Shield")] WeaponOrShield,
-    }
-    /// <summary>
-    /// None is 0: the ability belongs to no set whose members replace one another.
-    /// </summary>
-    public enum AbilityUniqueSetType
-    {
-        None,
-        Walls,
-        Storms,
-    }
-    /// <summary>
-    /// Primary is 0; FullAttack uses both hands.
-    /// </summary>
-    public enum AbilityWeaponType
-    {
-        Primary,
-        [System.ComponentModel.Description("On Hand")] OnHand,
-        [System.ComponentModel.Description("Full Attack")] FullAttack,
-    }
-    public enum AIBehaviorType
-    {
-        None,
-        Idle,
-        Move,
-        Attack,
-        Cast,
-        Patrol,
-        [System.ComponentModel.Description("Preparing To Act")] PreparingToAct,
-        [System.ComponentModel.Description("Queued Action")] QueuedAction,
-        [System.ComponentModel.Description("Pushed Back")] PushedBack,
-        Standup,
-        [System.ComponentModel.Description("Wait For Clear Path")] WaitForClearPath,
-        [System.ComponentModel.Description("Wait For Dialogue To End")] WaitForDialogueToEnd,
-    }
-    /// <summary>
-    /// RandomOrder is 0, so an unset progression table picks its decision trees in random order.
-    /// </summary>
-    public enum AIDecisionTreeSelectionType
-    {
-        [System.ComponentModel.Description("Random Order")] RandomOrder,
-        [System.ComponentModel.Description("In Order")] InOrder,
-    }
-    /// <summary>
-    /// None is 0: a character that nobody summoned.
-    /// </summary>
-    public enum AISummonType
-    {
-        None,
-        Summoned,
-        [System.ComponentModel.Description("Animal Companion")] AnimalCompanion,
-    }
-    public enum AllowedMovementToTargetType
-    {
-        [System.ComponentModel.Description("If Not Engaged")] IfNotEngaged,
-        [System.ComponentModel.Description("Break Engagement")] BreakEngagement,
-        [System.ComponentModel.Description("Must Stay In Engagement")] MustStayInEngagement,
-        [System.ComponentModel.Description("Will Not Move")] WillNotMove,
-    }
-    /// <summary>
-    /// Used as a dictionary key and named in audio data; None is 0.
-    /// </summary>
-    public enum AnimationAIAudioEventType
-    {
-        None,
-        Idle,
-        Combat,
-        Death,
-        Knockdown,
-        Stun,
+        Conditional,
+        Targeting,
     }
     public enum DailyResourceType
     {
@@ -848,6 +875,11 @@ namespace Game.GameData
     public enum EffectMeshType
     {
         None,
+    }
+    public enum EnchantCategory
+    {
+        None,
+        Quality,
     }
     /// <summary>
     /// The standard slots run from Head (0) to GrimoireOrTrinket and end at NumStandardSlots, which
@@ -1001,6 +1033,22 @@ namespace Game.GameData
         [System.ComponentModel.Description("Ship Crew")] ShipCrew = 1 << 15,
     }
     /// <summary>
+    /// None is 0: an item with no particular kind.
+    /// </summary>
+    public enum ItemType
+    {
+        None,
+        Weapon,
+        Consumable,
+        Ingredient,
+        Food,
+        Drink,
+        Ship,
+        [System.ComponentModel.Description("Ship Crew")] ShipCrew,
+        [System.ComponentModel.Description("Ship Supply")] ShipSupply,
+        [System.ComponentModel.Description("Ship Upgrade")] ShipUpgrade,
+    }
+    /// <summary>
     /// Default is 0: the map decides whether jumping is allowed.
     /// </summary>
     public enum JumpType
@@ -1042,6 +1090,13 @@ namespace Game.GameData
         Primary,
         Summon,
     }
+    /// <summary>
+    /// None is 0: the character perceives as its stats say.
+    /// </summary>
+    public enum PerceptionAdjustment
+    {
+        None,
+    }
     public enum PointOfInterestType
     {
         None,
@@ -1073,6 +1128,18 @@ namespace Game.GameData
         LAXD = 1 << 9,
         Unused = 1 << 10,
         LAXE = 1 << 11,
+    }
+    /// <summary>
+    /// Bit flags: an ability unlock names the categories it counts against, and a category name is
+    /// found by testing its flag.
+    /// </summary>
+    [System.Flags]
+    public enum ProgressionCategoryFlag
+    {
+        None = 0,
+        General = 1 << 0,
+        Proficiency = 1 << 1,
+        Custom1 = 1 << 2,
     }
     public enum QueueType
     {
@@ -1113,6 +1180,11 @@ namespace Game.GameData
         Medium,
         Large,
     }
+    public enum ScriptedBehaviorType
+    {
+        None,
+        [System.ComponentModel.Description("Use Scripted Object")] UseScriptedObject,
+    }
     public enum ShareTargetTypes
     {
         None,
@@ -1130,6 +1202,10 @@ namespace Game.GameData
         Starboard,
         Aft,
         Port,
+    }
+    public enum ShipCrewAttribute
+    {
+        None,
     }
     /// <summary>
     /// Invalid (-1) is no job at all and None (0) an unassigned crew member. Captain to Deckhand are
@@ -1231,6 +1307,34 @@ namespace Game.GameData
         [System.ComponentModel.Description("Cannons Fore")] CannonsFore,
         [System.ComponentModel.Description("Cannons Aft")] CannonsAft,
         Flag,
+    }
+    /// <summary>
+    /// None is 0: a plain special ability. The others name the ability class that runs it.
+    /// </summary>
+    public enum SpecialGenericAbilityType
+    {
+        None,
+        Blast,
+        BorrowedInstinct,
+        ChanterTrait,
+        CripplingGuard,
+        CrucibleOfSuffering,
+        DeepWounds,
+        Frenzy,
+        GenericAbilityWithPositionSwap,
+        GrimoireSlam,
+        ImmediateReloadAbility,
+        Opportunist,
+        PartyAbility,
+        PsychicBacklashTrait,
+        RootingPain,
+        SoulMirror,
+        StunningShots,
+        SwornEnemy,
+        TacticalMeld,
+        TriggeredOnDeathAbility,
+        TriggeredOnKillAbility,
+        Wildstrike,
     }
     public enum StatusEffectApplyBehavior
     {

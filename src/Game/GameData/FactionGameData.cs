@@ -12,7 +12,7 @@ namespace Game.GameData
     /// </summary>
     public class FactionGameData : GameDataObject, IDisplayName
     {
-        public const string DataTypeID = "775f0e75-238d-4743-9442-b24d7e039052";
+        public const string DataTypeID = "e7b2bb2a-99a8-41cb-b0f2-6f1fb973d5ac";
         public const string BundleName = "factions";
 
         public FactionGameData()

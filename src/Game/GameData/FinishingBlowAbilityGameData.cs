@@ -8,7 +8,7 @@ using UnityEngine;
 namespace Game.GameData
 {
     /// <summary>
-    /// Record type FinishingBlowAbilityGameData.
+    /// A finishing blow: below which health ratio it applies, its base damage bonus and the bonus per percent of missing health.
     /// </summary>
     public class FinishingBlowAbilityGameData : GenericAbilityGameData
     {
@@ -34,7 +34,11 @@ namespace Game.GameData
             }
         }
 
+        public FinishingBlowAbilityComponent FinishingBlowAbilityComponent { get; private set; }
 
+        public float TargetHealthRatio { get { return FinishingBlowAbilityComponent.TargetHealthRatio; } }
+        public float BaseDamageMultiplier { get { return FinishingBlowAbilityComponent.BaseDamageMultiplier; } }
+        public float BonusDamageMultiplierPerPercent { get { return FinishingBlowAbilityComponent.BonusDamageMultiplierPerPercent; } }
 
         /// <summary>
         /// A missing component is swapped for the shared empty one, so the accessors never see null.
@@ -42,6 +46,12 @@ namespace Game.GameData
         public override void AssignComponentLinks()
         {
             base.AssignComponentLinks();
+
+            FinishingBlowAbilityComponent = GetComponent(typeof(FinishingBlowAbilityComponent)) as FinishingBlowAbilityComponent;
+            if (FinishingBlowAbilityComponent == null)
+            {
+                FinishingBlowAbilityComponent = Game.GameData.FinishingBlowAbilityComponent.Empty;
+            }
         }
     }
 }

@@ -5,7 +5,6 @@ using Onyx;
 using TorteNexCore;
 using TorteNexCore.Json;
 using Game.GameData;
-using Data.Properties;
 
 namespace Game.GameData
 {

@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Text;
 using Onyx;
-using Objectives;
 using Game.UI;
 using UnityEngine;
 using System.IO;

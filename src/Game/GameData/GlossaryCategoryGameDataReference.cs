@@ -5,6 +5,7 @@ using OEIFormats.Properties;
 using OEIFormats.RichText;
 using OEIFormats.StatusEffect;
 using UnityEngine;
+using Onyx;
 
 namespace Game.GameData
 {

@@ -812,7 +812,7 @@ namespace Game.UI
                 if (!DataObject.IsNullOrEmpty(old))
                 {
                     ClassSelections[index] = null;
-                    this.DecrementClassLevel((CharacterClass)old);
+                    IHasCharacterClassesUtility.DecrementClassLevel(this, (CharacterClass)old);
                     RemoveAllAbilitiesByClass(old);
                 }
 
@@ -824,7 +824,7 @@ namespace Game.UI
                     if (!DataObject.IsNullOrEmpty(old))
                     {
                         ClassSelections[1] = null;
-                        this.DecrementClassLevel((CharacterClass)old);
+                        IHasCharacterClassesUtility.DecrementClassLevel(this, (CharacterClass)old);
                         RemoveAllAbilitiesByClass(old);
                     }
                 }

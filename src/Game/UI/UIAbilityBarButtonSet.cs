@@ -7,7 +7,6 @@ using Onyx;
 
 using Game;
 using Game.GameData;
-using Game.Session;
 
 namespace Game.UI
 {

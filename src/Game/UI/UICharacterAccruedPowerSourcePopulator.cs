@@ -1,5 +1,4 @@
 using Game.GameData;
-using Game.SceneData;
 
 namespace Game.UI
 {

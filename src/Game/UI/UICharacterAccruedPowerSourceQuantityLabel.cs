@@ -3,7 +3,6 @@ using UnityEngine;
 using Onyx;
 
 using Game.GameData;
-using Game.SceneData;
 
 using TMPro;
 

@@ -4,7 +4,6 @@ using System.Linq;
 using Onyx;
 
 using Game.GameData;
-using Game.SceneData;
 
 namespace Game.UI
 {

@@ -159,7 +159,7 @@ namespace Game.UI
 
             m_character.ClassSelections[m_classIndex] = classData;
             m_character.LastClassSelection = classData;
-            m_character.IncrementClassLevel((CharacterClass)classData);
+            IHasCharacterClassesUtility.IncrementClassLevel(m_character, (CharacterClass)classData);
             // Set after the level increment, into this class's level data; classes that need no
             // subclass get NoneSubclass.
             m_character.AllClassLevelData[(CharacterClass)classData].CharacterSubClass =

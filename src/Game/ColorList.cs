@@ -2,7 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace Game.GameData
+namespace Game
 {
     /// <summary>
     /// A palette of engine colours made from a list of data colours (ColorListManager keeps one per
@@ -17,9 +17,9 @@ namespace Game.GameData
             Set(colors);
         }
 
-        public int Count
+        public int GetNumColors()
         {
-            get { return m_colors.Count; }
+            return m_colors.Count;
         }
 
         public Color this[int index]

@@ -1,0 +1,95 @@
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using OEIFormats.FlowCharts;
+using Onyx;
+using UnityEngine;
+
+namespace Game.GameData
+{
+    /// <summary>
+    /// A companion: the guid its character carries, the progression tables it may take and the topics it cares about.
+    /// </summary>
+    public class CompanionComponent : GameDataComponent
+    {
+        private static CompanionComponent s_empty;
+        public static CompanionComponent Empty
+        {
+            get
+            {
+                if (s_empty == null)
+                {
+                    s_empty = new CompanionComponent();
+                    s_empty.InitEmptyComponent();
+                }
+                return s_empty;
+            }
+        }
+
+        public CompanionComponent()
+        {
+        }
+
+        public Guid CompanionGuid { get; private set; }
+        public List<CharacterProgressionTableGameData> ProgressionTables { get; private set; }
+        public List<Guid> ProgressionTablesIDs { get; private set; }
+        public CompanionTopic[] Topics { get; private set; }
+
+        public override void UpdateReferences(IGameDataProvider gameDataManager)
+        {
+            ProgressionTables = new List<CharacterProgressionTableGameData>(ProgressionTablesIDs.Count);
+            for (int i = 0; i < ProgressionTablesIDs.Count; ++i)
+            {
+                CharacterProgressionTableGameData gameDataObject = gameDataManager.GetGameDataObject(ProgressionTablesIDs[i]) as CharacterProgressionTableGameData;
+                if (gameDataObject != null)
+                {
+                    ProgressionTables.Add(gameDataObject);
+                }
+            }
+            for (int i = 0; i < Topics.Length; ++i)
+            {
+                Topics[i].UpdateReferences(gameDataManager);
+            }
+        }
+
+        protected override void InitEmptyComponent()
+        {
+            ProgressionTablesIDs = new List<Guid>();
+            ProgressionTables = new List<CharacterProgressionTableGameData>();
+            Topics = new CompanionTopic[0];
+        }
+
+        public override void Parse(JsonTextReader jsonReader)
+        {
+            // Values the data leaves out read as the empty record's.
+            InitEmptyComponent();
+            while (jsonReader.Read())
+            {
+                if (jsonReader.TokenType == JsonToken.PropertyName)
+                {
+                    string propertyName = jsonReader.Value as string;
+                    if (propertyName.Equals("CompanionGuid"))
+                    {
+                        CompanionGuid = new Guid(jsonReader.ReadAsString());
+                    }
+                    else if (propertyName.Equals("ProgressionTablesIDs"))
+                    {
+                        ProgressionTablesIDs = GameDataObject.ParseGuidArray(jsonReader);
+                    }
+                    else if (propertyName.Equals("Topics"))
+                    {
+                        Topics = GameDataObject.ParseArray<CompanionTopic>(jsonReader);
+                    }
+                    else
+                    {
+                        JsonUtilities.DiscardNextBlock(jsonReader);
+                    }
+                }
+                else if (jsonReader.TokenType == JsonToken.EndObject)
+                {
+                    return;
+                }
+            }
+        }
+    }
+}

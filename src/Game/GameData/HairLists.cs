@@ -1,0 +1,37 @@
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using OEIFormats.FlowCharts;
+using Onyx;
+using UnityEngine;
+
+namespace Game.GameData
+{
+    /// <summary>
+    /// The hair model lists of one gender in NPC appearance options.
+    /// </summary>
+    public class HairLists : GameDataStructure
+    {
+        public HairLists()
+        {
+        }
+
+
+
+        public override void Parse(JsonTextReader jsonReader)
+        {
+            while (jsonReader.Read())
+            {
+                if (jsonReader.TokenType == JsonToken.PropertyName)
+                {
+                    string propertyName = jsonReader.Value as string;
+                    JsonUtilities.DiscardNextBlock(jsonReader);
+                }
+                else if (jsonReader.TokenType == JsonToken.EndObject)
+                {
+                    return;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,37 @@
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using OEIFormats.FlowCharts;
+using Onyx;
+using UnityEngine;
+
+namespace Game.GameData
+{
+    /// <summary>
+    /// The title of one two-class combination.
+    /// </summary>
+    public class HybridClassTitleData : GameDataStructure
+    {
+        public HybridClassTitleData()
+        {
+        }
+
+
+
+        public override void Parse(JsonTextReader jsonReader)
+        {
+            while (jsonReader.Read())
+            {
+                if (jsonReader.TokenType == JsonToken.PropertyName)
+                {
+                    string propertyName = jsonReader.Value as string;
+                    JsonUtilities.DiscardNextBlock(jsonReader);
+                }
+                else if (jsonReader.TokenType == JsonToken.EndObject)
+                {
+                    return;
+                }
+            }
+        }
+    }
+}

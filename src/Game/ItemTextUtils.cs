@@ -1,0 +1,25 @@
+using Onyx;
+using Game.GameData;
+
+namespace Game
+{
+	public static class ItemTextUtils
+	{
+		public static string GetText(int stringId)
+		{
+			// Every item lookup goes to the Items table.
+			return StringTableManager.GetText(StringTableType.Items, stringId);
+		}
+
+		public static string GetName(ItemGameData data)
+		{
+			// DisplayName and DescriptionText hold string IDs, not text.
+			return GetText(data.DisplayName);
+		}
+
+		public static string GetDescription(ItemGameData data)
+		{
+			return GetText(data.DescriptionText);
+		}
+	}
+}
