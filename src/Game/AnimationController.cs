@@ -19,6 +19,23 @@ namespace Game
 			CancelAction,
 		}
 
+		/// <summary>
+		/// What an ambient animation asks of the character while it plays.
+		/// </summary>
+		public class AmbientSettings
+		{
+			public WeaponHideType HideWeapons = WeaponHideType.None;
+		}
+
+		/// <summary>
+		/// An ambient (idle flavour) animation: its variation and its settings.
+		/// </summary>
+		public class AmbientAnimation
+		{
+			public int Variation = 0;
+			public AmbientSettings GameData = new AmbientSettings();
+		}
+
 		public event EventHandler OnEventAudio;
 		public event EventHandler OnEventFootstep;
 		public event EventHandler OnEventJostle;
@@ -39,6 +56,7 @@ namespace Game
 		private AnimationType m_currentAnimationType = AnimationType.None;
 		private int m_currentVariation = 0;
 		private ReactionType m_currentReaction = ReactionType.None;
+		private AmbientAnimation m_activeAmbient = null;
 
 		/// <summary>
 		/// The animator being driven. Setting it binds the player to it.
@@ -128,6 +146,14 @@ namespace Game
 		}
 
 		/// <summary>
+		/// The ambient animation playing, or null.
+		/// </summary>
+		public AmbientAnimation ActiveAmbient
+		{
+			get { return m_activeAmbient; }
+		}
+
+		/// <summary>
 		/// No action is playing.
 		/// </summary>
 		public bool IsPlayingIdle
@@ -189,6 +215,7 @@ namespace Game
 			m_currentAnimationType = animationType;
 			m_currentVariation = variation;
 			m_animationPending = true;
+			m_activeAmbient = null;
 			m_animPlayer.SetFloat("Variation", variation);
 			m_animPlayer.SetTrigger(animationType.ToString());
 		}
@@ -197,6 +224,12 @@ namespace Game
 		{
 			m_currentReaction = reaction;
 			m_animPlayer.SetFloat("Reaction", (float)(int)reaction);
+		}
+
+		public void PlayAmbient(AmbientAnimation ambient)
+		{
+			PlayAnimation(AnimationType.Ambient, ambient != null ? ambient.Variation : 0);
+			m_activeAmbient = ambient;
 		}
 
 		public bool IsAnimationPending()
@@ -214,6 +247,7 @@ namespace Game
 			m_currentAnimationType = AnimationType.None;
 			m_currentVariation = 0;
 			m_animationPending = false;
+			m_activeAmbient = null;
 		}
 
 		/// <summary>

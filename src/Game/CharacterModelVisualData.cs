@@ -42,6 +42,11 @@ namespace Game
 		public int OverrideLayer = -1;
 
 		/// <summary>
+		/// The picture character creation shows for this model.
+		/// </summary>
+		public Texture2D CharacterCreationThumbnail = null;
+
+		/// <summary>
 		/// The model for the gender; the gender-neutral model when there is none for it.
 		/// </summary>
 		public string GetModel(Gender gender)

@@ -188,10 +188,10 @@ namespace Game
         {
             if (formChange != null)
             {
-                HandleAlternateModelEnable((CharacterModelVisualData) ResourceManager.LoadAsset(formChange.NewFormAppearance, AssetBundleHint.Characters));
+                HandleAlternateModelEnable((CharacterModelVisualData) ResourceManager.LoadAsset(formChange.NewFormAppearance, AssetBundleHint.Characters, false));
                 // This assumes the cast asset is not null. The model overload returns early on
                 // null, leaving m_alternateAppearance unset or stale.
-                StatusEffectApplyClear.ChangeFormSetUpAnimator(gameObject, m_alternateAppearance.Model.GetComponent<Animator>(), gameObject.GetAnimator(), formChange);
+                StatusEffectApplyClear.ChangeFormSetUpAnimator(gameObject, m_alternateAppearance.Model.GetComponent<Animator>(), gameObject.GetAnimator(), formChange, null);
             }
         }
 
@@ -226,7 +226,7 @@ namespace Game
                 {
                     Debug.LogError("Unable to enable base skeleton. It is either null or destroyed!");
                 }
-                StatusEffectApplyClear.ChangeFormRestoreAnimator(GetComponent<AnimationController>(), gameObject.GetAnimator(), m_baseNPCAppearance);
+                StatusEffectApplyClear.ChangeFormRestoreAnimator(GetComponent<AnimationController>(), gameObject.GetAnimator(), m_baseNPCAppearance, true);
             }
 
             m_usingAlternateAppearance = false;

@@ -378,7 +378,7 @@ namespace Game
                 }
             }
 
-            GameObject obj = ResourceManager.LoadAsset(spawnString, AssetBundleHint.Characters) as GameObject;
+            GameObject obj = ResourceManager.LoadAsset(spawnString, AssetBundleHint.Characters, true) as GameObject;
             if (obj == null)
             {
                 Debug.Log("Unable to load creature \"" + creatureSpawn.SpawnPrefab + "\" for random encounter");

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Game.GameData;
 using Onyx;
+using UnityEngine;
 
 namespace Game
 {
@@ -9,7 +10,7 @@ namespace Game
 	/// the crew seated in its crew slots. The player's ships and the ships met at sea are
 	/// configurations; a duel works on ShipState copies of them.
 	/// </summary>
-	public class ShipConfiguration
+	public class ShipConfiguration : IGameDataInstance
 	{
 		public const int DefaultMaxHullHealth = 100;
 		public const int DefaultMaxSailHealth = 100;
@@ -35,6 +36,11 @@ namespace Game
 		public ShipGameData ShipData { get; set; }
 
 		public ShipType ShipType { get; set; }
+
+		/// <summary>
+		/// The captain's character object in the world, while one is spawned.
+		/// </summary>
+		public GameObject CaptainObject { get; set; }
 
 		public ShipCaptainGameData Captain { get; set; }
 
@@ -83,6 +89,57 @@ namespace Game
 		/// Seatings saved by PushCrewLayout, newest last.
 		/// </summary>
 		private List<Dictionary<ShipCrewSlotKey, ShipCrewMember>> m_crewLayoutStack = new List<Dictionary<ShipCrewSlotKey, ShipCrewMember>>();
+
+		/// <summary>
+		/// The upgrade in each filled upgrade slot.
+		/// </summary>
+		protected Dictionary<ShipUpgradeSlotKey, ShipUpgradeItem> m_upgrades = new Dictionary<ShipUpgradeSlotKey, ShipUpgradeItem>();
+
+		public GameDataObject GetGameData()
+		{
+			return ShipData;
+		}
+
+		public ShipUpgradeItem GetUpgradeInSlot(ShipUpgradeSlotKey slot)
+		{
+			ShipUpgradeItem upgrade;
+			m_upgrades.TryGetValue(slot, out upgrade);
+			return upgrade;
+		}
+
+		public ShipUpgradeItem GetUpgradeInSlot(ShipUpgradeSlotType slotType, int slotIndex)
+		{
+			return GetUpgradeInSlot(new ShipUpgradeSlotKey(slotType, slotIndex));
+		}
+
+		/// <summary>
+		/// Puts the upgrade in the slot (null empties it) and returns the one it replaces.
+		/// </summary>
+		public ShipUpgradeItem SetUpgradeInSlot(ShipUpgradeSlotKey slot, ShipUpgradeItem upgrade)
+		{
+			ShipUpgradeItem previous = GetUpgradeInSlot(slot);
+			if (upgrade != null)
+			{
+				m_upgrades[slot] = upgrade;
+			}
+			else
+			{
+				m_upgrades.Remove(slot);
+			}
+			return previous;
+		}
+
+		public bool HasActiveUpgrade(ShipUpgradeGameData upgradeData)
+		{
+			foreach (ShipUpgradeItem upgrade in m_upgrades.Values)
+			{
+				if (upgrade.ShipUpgradeData == upgradeData)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
 
 		public ShipCrewLayout CrewLayout
 		{
@@ -306,6 +363,8 @@ namespace Game
 			CurrentHullHealth = other.CurrentHullHealth;
 			CurrentSailHealth = other.CurrentSailHealth;
 			m_crew = new Dictionary<ShipCrewSlotKey, ShipCrewMember>(other.m_crew);
+			m_upgrades = new Dictionary<ShipUpgradeSlotKey, ShipUpgradeItem>(other.m_upgrades);
+			CaptainObject = other.CaptainObject;
 		}
 
 		public override string ToString()

@@ -82,7 +82,7 @@ namespace Game
 			GlobalShipSettingsGameData settings = GlobalShipSettingsGameData.Instance;
 			if (settings != null && settings.CrewTraitUnlockRequirements != null && settings.CrewTraitUnlockRequirements.Length > 0)
 			{
-				level.Rank = Math.Max(0, Math.Min(settings.GetCrewTraitLevel(GetSailorTales(jobType)), settings.GetMaxTraitLevel(jobType)));
+				level.Rank = System.Math.Max(0, System.Math.Min(settings.GetCrewTraitLevel(GetSailorTales(jobType)), settings.GetMaxTraitLevel(jobType)));
 			}
 			return level;
 		}
@@ -95,7 +95,7 @@ namespace Game
 			int best = 0;
 			foreach (ShipCrewJobType jobType in m_sailorTales.Keys)
 			{
-				best = Math.Max(best, GetJobLevel(jobType).Rank);
+				best = System.Math.Max(best, GetJobLevel(jobType).Rank);
 			}
 			return best;
 		}

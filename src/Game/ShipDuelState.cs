@@ -8,6 +8,7 @@ using OEIFormats.FlowCharts;
 using OEIFormats.StringTable;
 using StringBuilder = System.Text.StringBuilder;
 using Game.GameData;
+using Game.AI;
 
 namespace Game {
     /// <summary>
@@ -182,7 +183,7 @@ namespace Game {
             Opponent.Reset();
             // Setting Distance through the property also pushes the audio parameter unless the
             // state is simulating.
-            Distance = Game.GameData.ShipDuelSettingsGameData.Instance.RetreatDistance;
+            Distance = (int)Game.GameData.ShipDuelSettingsGameData.Instance.RetreatDistance;
             RoundNumber = 0;
         }
 

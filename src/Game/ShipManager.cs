@@ -105,7 +105,7 @@ namespace Game
 		/// </summary>
 		public void AdjustSupplyCount(ShipSupplyType supplyType, int amount)
 		{
-			m_supplies[supplyType] = Math.Max(0, GetCurrentSupplyCount(supplyType) + amount);
+			m_supplies[supplyType] = System.Math.Max(0, GetCurrentSupplyCount(supplyType) + amount);
 			OnSupplyCountChanged.Trigger(supplyType);
 		}
 

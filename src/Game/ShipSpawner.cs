@@ -127,7 +127,7 @@ namespace Game
 			// later call.
 			if (ship != null && !String.IsNullOrEmpty(ship.ShipData.ShipPrefab))
 			{
-				SpawnedShip = ResourceManager.LoadAsset(ship.ShipData.ShipPrefab, AssetBundleHint.Ships) as GameObject;
+				SpawnedShip = ResourceManager.LoadAsset(ship.ShipData.ShipPrefab, AssetBundleHint.Ships, true) as GameObject;
 				if (SpawnedShip != null)
 				{
 					m_spawned = true;

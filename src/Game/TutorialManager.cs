@@ -77,29 +77,29 @@ namespace Game
             // The count has to come first because LoadVersion2 reads it to know how many GUIDs
             // follow.
             var tutorialsSeenCount = m_persistentTutorialManager.m_tutorialsSeen.Count;
-            writer.WriteInt(tutorialsSeenCount);
+            PersistentUtils.WriteInt(writer, tutorialsSeenCount);
             for (var i = 0; i < m_persistentTutorialManager.m_tutorialsSeen.Count; i++)
             {
-                writer.WriteGuid(m_persistentTutorialManager.m_tutorialsSeen[i].ID);
+                PersistentUtils.WriteGuid(writer, m_persistentTutorialManager.m_tutorialsSeen[i].ID);
             }
         }
 
         public virtual void SaveJson(StringBuilder writer)
         {
-            writer.WriteJsonArrayBegin("m_tutorialsSeen");
+            PersistentUtils.WriteJsonArrayBegin(writer, "m_tutorialsSeen");
             for (var i = 0; i < m_persistentTutorialManager.m_tutorialsSeen.Count; i++)
             {
                 // Every element after the first gets a leading comma, so an empty list writes an
                 // empty array.
                 if (i != 0)
                 {
-                    writer.WriteJsonComma();
+                    PersistentUtils.WriteJsonComma(writer);
                 }
 
-                writer.WriteJsonArrayValue(m_persistentTutorialManager.m_tutorialsSeen[i].ID.ToString());
+                PersistentUtils.WriteJsonArrayValue(writer, m_persistentTutorialManager.m_tutorialsSeen[i].ID.ToString());
             }
 
-            writer.WriteJsonArrayEnd();
+            PersistentUtils.WriteJsonArrayEnd(writer);
         }
 
         public virtual void Load(BinaryReader reader, int version)
@@ -140,10 +140,10 @@ namespace Game
         private void LoadVersion2(BinaryReader reader)
         {
             m_tutorialsSeen.Clear();
-            var tutorialsSeenCount = reader.ReadInt();
+            var tutorialsSeenCount = PersistentUtils.ReadInt(reader);
             for (var i = 0; i < tutorialsSeenCount; i++)
             {
-                m_persistentTutorialManager.m_tutorialsSeen.Add(ResourceManager.GetGameDataObject(reader.ReadGuid()) as TutorialGameData);
+                m_persistentTutorialManager.m_tutorialsSeen.Add(ResourceManager.GetGameDataObject(PersistentUtils.ReadGuid(reader)) as TutorialGameData);
                 if (m_persistentTutorialManager.m_tutorialsSeen[i] == null)
                 {
                     m_persistentTutorialManager.m_tutorialsSeen[i] = TutorialGameData.Empty;
@@ -157,12 +157,12 @@ namespace Game
         /// </summary>
         private void LoadVersion1(BinaryReader reader)
         {
-            reader.ReadBool();
+            PersistentUtils.ReadBool(reader);
 
-            var tutorialCount = reader.ReadInt();
+            var tutorialCount = PersistentUtils.ReadInt(reader);
             for (var i = 0; i < tutorialCount; i++)
             {
-                reader.ReadBool();
+                PersistentUtils.ReadBool(reader);
             }
         }
 

@@ -7,8 +7,8 @@ namespace Game
 {
 	/// <summary>
 	/// Plays weapon sounds: switching, equipping and holstering a weapon set, parries and
-	/// projectiles in flight. Each weapon's sounds are looked up by its object's name (without the
-	/// clone suffix) in the manager's table; a weapon with no entry is silent. The banks of a
+	/// projectiles in flight. Each weapon's sounds are looked up by its item data's name in the
+	/// manager's table; a weapon with no entry is silent. The banks of a
 	/// character's weapons are loaded when its equipment starts.
 	/// </summary>
 	public class WeaponAudioManager : SingletonBehavior<WeaponAudioManager>
@@ -57,7 +57,7 @@ namespace Game
 				}
 			}
 			WeaponAudioEvents events;
-			return m_lookup.TryGetValue(GameUtilities.RemoveClone(weapon.gameObject.name), out events) ? events : null;
+			return weapon.ItemData != null && m_lookup.TryGetValue(weapon.ItemData.DebugName, out events) ? events : null;
 		}
 
 		/// <summary>

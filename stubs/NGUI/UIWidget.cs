@@ -4,7 +4,7 @@
 
 using UnityEngine;
 
-public class UIWidget : MonoBehaviour
+public class UIWidget : MonoBehaviour, IUIWidget
 {
 	public enum Pivot
 	{

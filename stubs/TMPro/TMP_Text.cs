@@ -8,7 +8,7 @@ using UnityEngine.UI;
 
 namespace TMPro
 {
-	public class TMP_Text : MaskableGraphic
+	public class TMP_Text : MaskableGraphic, IUIText
 	{
 		static readonly Regex s_tags = new Regex("<[^<>]*>");
 

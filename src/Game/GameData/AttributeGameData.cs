@@ -51,6 +51,14 @@ namespace Game.GameData
             return new SpriteKey(SingletonBehavior<Game.UI.UIAtlasManager>.Instance.GameSystemIcons, System.IO.Path.GetFileNameWithoutExtension(Icon));
         }
 
+        /// <summary>
+        /// The attribute an attribute record stands for.
+        /// </summary>
+        public static explicit operator AttributeType(AttributeGameData attributeGameData)
+        {
+            return attributeGameData.Type;
+        }
+
         public string GetName(Gender gender)
         {
             return GetDisplayName(gender);

@@ -136,7 +136,6 @@ namespace Game.GameData
             {
                 SkillsList[i].UpdateReferences(gameDataManager);
             }
-            PerceptionType.UpdateReferences(gameDataManager);
             StealthDetection = gameDataManager.GetGameDataObject(StealthDetectionID) as StealthDetectionGameData;
             if (StealthDetection == null)
             {
@@ -173,7 +172,6 @@ namespace Game.GameData
             KeywordsIDs = new List<Guid>();
             Keywords = new List<KeywordGameData>();
             SkillsList = new SkillValue[0];
-            PerceptionType = new PerceptionAdjustment();
             StealthDetection = Game.GameData.StealthDetectionGameData.Empty;
             StealingAdjustment = Game.GameData.ChangeStrengthGameData.Empty;
             Personality = Game.GameData.PersonalityGameData.Empty;
@@ -279,8 +277,7 @@ namespace Game.GameData
                     }
                     else if (propertyName.Equals("PerceptionType"))
                     {
-                        PerceptionType = new PerceptionAdjustment();
-                        GameDataStructure.Parse(jsonReader, PerceptionType);
+                        PerceptionType = (PerceptionAdjustment)Enum.Parse(typeof(PerceptionAdjustment), jsonReader.ReadAsString());
                     }
                     else if (propertyName.Equals("StealthDetectionID"))
                     {

@@ -1,4 +1,5 @@
 using System;
+using Game.GameData;
 using Onyx;
 using UnityEngine;
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Game.GameData;
 
 namespace Game.UI
 {

@@ -116,7 +116,7 @@ namespace Game.UI {
 					continue;
 				}
 
-				if(ability.UnlockStyle != m_loadedUnlockStyle) {
+				if((ProgressionUnlockStyle)ability.UnlockStyle != m_loadedUnlockStyle) {
 					continue;
 				}
 

@@ -29,7 +29,7 @@ namespace Game.UI
         {
             get
             {
-                return DependencyTypeFlag.None;
+                return DependencyTypeFlags.None;
             }
         }
 

@@ -1,5 +1,4 @@
 using System;
-using Logic.Runtime;
 
 namespace Game.UI
 {

@@ -15,6 +15,16 @@ namespace Game.UI
 		public Usable Owner { get; private set; }
 		public bool Hiding { get; private set; }
 
+		/// <summary>
+		/// Whether the mouse is over the icon (set by the icon's hover event).
+		/// </summary>
+		public bool IsHovered { get; private set; }
+
+		private void OnHover(bool over)
+		{
+			IsHovered = over;
+		}
+
 		public void Set(Vector3 worldPosition, string spriteName, string displayName, Usable owner, bool show)
 		{
 			WorldPosition = worldPosition;
@@ -28,6 +38,7 @@ namespace Game.UI
 		public void Hide()
 		{
 			Hiding = true;
+			IsHovered = false;
 			Owner = null;
 			gameObject.SetActive(false);
 		}
