@@ -15,6 +15,11 @@ namespace Game
 			get { return false; }
 		}
 
+		public string GetString()
+		{
+			return GetText();
+		}
+
 		public override StringTableType GetStringTable()
 		{
 			return StringTableType.Abilities;

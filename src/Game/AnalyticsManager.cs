@@ -375,15 +375,8 @@ namespace Game
 
         private string GetExternalIpAddress()
         {
-            using (WebClient client = new WebClient())
-            {
-                string externalIP;
-                externalIP = client.DownloadString("http://icanhazip.com");
-                // get rid of any [ \n \r ]
-                externalIP = Regex.Replace(externalIP, @"[\u000A\u000B\u000C\u000D\u2028\u2029\u0085]+", string.Empty);
-                return externalIP;
-            }
-
+            // Analytics never reach the network: the external address lookup is not made.
+            return string.Empty;
         }
 
         #region General Private Functions

@@ -3,7 +3,6 @@ using Game.GameData;
 using System;
 using UnityEngine;
 using System.Linq;
-using Game.GameData.Categories;
 
 namespace Game
 {

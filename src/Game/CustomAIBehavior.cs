@@ -366,7 +366,7 @@ namespace Game
 		public AIDecisionTreeData GenerateDecisionTree()
 		{			
 			AIDecisionTreeData data = new AIDecisionTreeData();
-			AIDecisionTreeDataComponent component = new AIDecisionTreeDataComponent();
+			GameData.AIDecisionTreeDataComponent component = new GameData.AIDecisionTreeDataComponent();
 			data.Component = component;
 			
 			List<FlowChartNode> aiNodes = new List<FlowChartNode>();		

@@ -15,6 +15,17 @@ namespace Game
 
 		public bool IsPlaying { get; private set; }
 
+		/// <summary>
+		/// The index of the shot playing; -1 when none is.
+		/// </summary>
+		public int ActiveShotIndex { get; private set; }
+
+		protected override void OnyxAwake()
+		{
+			base.OnyxAwake();
+			ActiveShotIndex = -1;
+		}
+
 		public void Play()
 		{
 			if (!IsPlaying)
@@ -31,6 +42,7 @@ namespace Game
 			{
 				for (int i = 0; i < Shots.Length; i++)
 				{
+					ActiveShotIndex = i;
 					if (Shots[i] != null)
 					{
 						yield return Shots[i].RunScript();
@@ -40,6 +52,7 @@ namespace Game
 			finally
 			{
 				IsPlaying = false;
+				ActiveShotIndex = -1;
 				CutsceneActive = false;
 			}
 		}

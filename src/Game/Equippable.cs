@@ -260,6 +260,11 @@ namespace Game
 			return ItemData.GetComponent<ArmorComponent>();
 		}
 
+		public ShieldComponent GetShieldComponent()
+		{
+			return ItemData.GetComponent<ShieldComponent>();
+		}
+
 		public bool NeverDropAsLoot
 		{
 			get { return m_persistentEquippable.NeverDropAsLoot; }

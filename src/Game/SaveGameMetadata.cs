@@ -557,7 +557,7 @@ namespace Game
 			// We actually use the formatted text rather than just the map name.
 			string theMapName = string.Empty;
 
-			PartyMember playerCharacter = GameState.PlayerCharacter;
+			Player playerCharacter = GameState.PlayerCharacter;
 
 			if( GameState.Instance.CurrentMap != null )
 			{

@@ -10,7 +10,7 @@ namespace Game
 	/// the crew seated in its crew slots. The player's ships and the ships met at sea are
 	/// configurations; a duel works on ShipState copies of them.
 	/// </summary>
-	public class ShipConfiguration : IGameDataInstance
+	public class ShipConfiguration : IGameDataInstance, IDisplayName
 	{
 		public const int DefaultMaxHullHealth = 100;
 		public const int DefaultMaxSailHealth = 100;
@@ -36,6 +36,11 @@ namespace Game
 		public ShipGameData ShipData { get; set; }
 
 		public ShipType ShipType { get; set; }
+
+		/// <summary>
+		/// The name the ship sails under (given by its owner); empty for a ship known by its kind only.
+		/// </summary>
+		public string Name { get; set; }
 
 		/// <summary>
 		/// The captain's character object in the world, while one is spawned.
@@ -95,6 +100,15 @@ namespace Game
 		/// </summary>
 		protected Dictionary<ShipUpgradeSlotKey, ShipUpgradeItem> m_upgrades = new Dictionary<ShipUpgradeSlotKey, ShipUpgradeItem>();
 
+		public string GetName(Gender gender)
+		{
+			if (!string.IsNullOrEmpty(Name))
+			{
+				return Name;
+			}
+			return ShipData != null ? ShipData.DebugName : string.Empty;
+		}
+
 		public GameDataObject GetGameData()
 		{
 			return ShipData;
@@ -127,6 +141,34 @@ namespace Game
 				m_upgrades.Remove(slot);
 			}
 			return previous;
+		}
+
+		public List<ShipUpgradeItem> GetUpgradesOfType(ShipUpgradeType upgradeType)
+		{
+			List<ShipUpgradeItem> upgrades = new List<ShipUpgradeItem>();
+			foreach (KeyValuePair<ShipUpgradeSlotKey, ShipUpgradeItem> pair in m_upgrades)
+			{
+				if (ShipUpgradeSlotTypeExtender.GetUpgradeType(pair.Key.SlotType) == upgradeType)
+				{
+					upgrades.Add(pair.Value);
+				}
+			}
+			return upgrades;
+		}
+
+		/// <summary>
+		/// The slot the upgrade is in; for an upgrade not on the ship, the first slot of its type.
+		/// </summary>
+		public ShipUpgradeSlotKey GetSlotForUpgrade(ShipUpgradeItem upgrade)
+		{
+			foreach (KeyValuePair<ShipUpgradeSlotKey, ShipUpgradeItem> pair in m_upgrades)
+			{
+				if (pair.Value == upgrade)
+				{
+					return pair.Key;
+				}
+			}
+			return new ShipUpgradeSlotKey(upgrade != null && upgrade.ShipUpgradeData != null ? upgrade.ShipUpgradeData.SlotType : ShipUpgradeSlotType.Hull);
 		}
 
 		public bool HasActiveUpgrade(ShipUpgradeGameData upgradeData)
@@ -191,10 +233,21 @@ namespace Game
 			if (crewMember != null)
 			{
 				UnassignCrew(crewMember);
+				ShipCrewMember previous = GetActiveCrewInSlot(slot);
+				if (previous != null)
+				{
+					previous.AssignedJob = ShipCrewJobType.Reserve;
+				}
 				m_crew[slot] = crewMember;
+				crewMember.AssignedJob = slot.JobType;
 			}
 			else
 			{
+				ShipCrewMember previous = GetActiveCrewInSlot(slot);
+				if (previous != null)
+				{
+					previous.AssignedJob = ShipCrewJobType.Reserve;
+				}
 				m_crew.Remove(slot);
 			}
 			return true;
@@ -207,6 +260,7 @@ namespace Game
 				if (pair.Value == crewMember)
 				{
 					m_crew.Remove(pair.Key);
+					crewMember.AssignedJob = ShipCrewJobType.Reserve;
 					return;
 				}
 			}
@@ -357,6 +411,7 @@ namespace Game
 		{
 			ShipData = other.ShipData;
 			ShipType = other.ShipType;
+			Name = other.Name;
 			Captain = other.Captain;
 			m_maxHullHealth = other.m_maxHullHealth;
 			m_maxSailHealth = other.m_maxSailHealth;

@@ -31,6 +31,16 @@ namespace Game
 			DockedLocation = state == ShipDockedState.AtSea ? null : location;
 		}
 
+		/// <summary>
+		/// The crew's mood by morale: each fifth of the 0 to 100 scale is one state, from mutinous
+		/// to lively.
+		/// </summary>
+		public MoraleStateType GetCurrentMoraleState()
+		{
+			int state = Mathf.Clamp(Morale / 20, 0, (int)MoraleStateType.Lively);
+			return (MoraleStateType)state;
+		}
+
 		public void AdjustMorale(int amount)
 		{
 			Morale = Mathf.Clamp(Morale + amount, 0, 100);

@@ -35,6 +35,38 @@ namespace Game
 		{
 		}
 
+		/// <summary>
+		/// The job of the crew slot the sailor is seated in; Reserve when not seated.
+		/// </summary>
+		public ShipCrewJobType AssignedJob = ShipCrewJobType.Reserve;
+
+		/// <summary>
+		/// The sailor's trait in each job, indexed by the job (null where the sailor has none).
+		/// </summary>
+		public ShipCrewTraitGameData[] JobTraits
+		{
+			get
+			{
+				if (m_jobTraits == null)
+				{
+					m_jobTraits = new ShipCrewTraitGameData[(int)ShipCrewJobType.Count];
+					if (CrewMemberData != null && CrewMemberData.ShipCrewMemberDataComponent.DefaultTraits != null)
+					{
+						foreach (ShipCrewJobTraitStructure trait in CrewMemberData.ShipCrewMemberDataComponent.DefaultTraits)
+						{
+							int job = (int)trait.JobType;
+							if (job >= 0 && job < m_jobTraits.Length)
+							{
+								m_jobTraits[job] = trait.CrewTrait;
+							}
+						}
+					}
+				}
+				return m_jobTraits;
+			}
+		}
+		private ShipCrewTraitGameData[] m_jobTraits;
+
 		public ShipCrewMemberData CrewMemberData
 		{
 			get { return ItemData as ShipCrewMemberData; }

@@ -25,6 +25,7 @@ namespace Game
 
 		private static Stack<ShipDuelState> s_statePool = new Stack<ShipDuelState>();
 		private static bool s_inCombatEncounter;
+		private static bool s_duelActive;
 		private static bool s_inDeckToDeckCombat;
 		private static ShipDuelActionType? s_lastAIAction;
 
@@ -43,12 +44,12 @@ namespace Game
 
 		public static bool IsWaitingForAI
 		{
-			get { return s_inCombatEncounter && Instance != null && Instance.CurrentState != null && Instance.CurrentState.WhoseTurn == ShipDuelParticipant.Opponent; }
+			get { return s_duelActive && Instance != null && Instance.CurrentState != null && Instance.CurrentState.WhoseTurn == ShipDuelParticipant.Opponent; }
 		}
 
 		public static bool IsWaitingForPlayer
 		{
-			get { return s_inCombatEncounter && Instance != null && Instance.CurrentState != null && Instance.CurrentState.WhoseTurn == ShipDuelParticipant.Player; }
+			get { return s_duelActive && Instance != null && Instance.CurrentState != null && Instance.CurrentState.WhoseTurn == ShipDuelParticipant.Player; }
 		}
 
 		/// <summary>
@@ -71,6 +72,10 @@ namespace Game
 			get { return CurrentState != null && CurrentState.Opponent.MaxHullHealth > CurrentState.Player.MaxHullHealth; }
 		}
 
+		/// <summary>
+		/// Whether a ship combat encounter is under way: the duel, and the deck-to-deck fight that
+		/// follows a boarding.
+		/// </summary>
 		public static bool IsInCombatEncounter()
 		{
 			return s_inCombatEncounter;
@@ -118,6 +123,7 @@ namespace Game
 			state.Opponent.Initialize(opponentShip);
 			CurrentState = state;
 			s_inCombatEncounter = true;
+			s_duelActive = true;
 			s_inDeckToDeckCombat = false;
 			s_lastAIAction = null;
 			state.NewRound(null);
@@ -160,6 +166,10 @@ namespace Game
 
 		private ShipDuelActionResult DoAction(ShipDuelParticipant participant, ShipDuelActionKey action)
 		{
+			if (!s_duelActive)
+			{
+				return null;
+			}
 			ShipDuelActionResult result = CurrentState.DoAction(participant, action);
 			LastResult[(int)participant] = result;
 			CurrentState.AdvanceTurn();
@@ -262,7 +272,8 @@ namespace Game
 				winner = state.WhoseTurn == ShipDuelParticipant.Player ? ShipDuelParticipant.Opponent : ShipDuelParticipant.Player;
 			}
 
-			s_inCombatEncounter = false;
+			s_duelActive = false;
+			s_inCombatEncounter = s_inDeckToDeckCombat;
 			state.AddConsoleMessage("Ship duel over: " + winner + " wins.");
 			OnDuelEnded.Trigger(winner);
 		}
@@ -273,6 +284,7 @@ namespace Game
 		public static void EndDeckToDeckCombat()
 		{
 			s_inDeckToDeckCombat = false;
+			s_inCombatEncounter = false;
 		}
 
 		public void PlayAudioEvent(ShipDuelParticipant participant, string eventName)
@@ -285,6 +297,7 @@ namespace Game
 
 		protected override void OnyxDestroy()
 		{
+			s_duelActive = false;
 			s_inCombatEncounter = false;
 			base.OnyxDestroy();
 		}

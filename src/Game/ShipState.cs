@@ -415,14 +415,78 @@ namespace Game
 			}
 			switch (action)
 			{
+				case ShipDuelActionType.Hold:
+					return true;
+				case ShipDuelActionType.FireCannons:
+					return GetMinimumCannonNotReadyReason() == CannonNotReadyReason.None;
+				default:
+					return GetWhyCannotMoveReason(action) == ShipCannotMoveReason.None;
+			}
+		}
+
+		/// <summary>
+		/// Why the battery facing the other ship cannot fire: it is reloading, no cannoneer is
+		/// seated (on a ship that has cannoneer slots), or the player's ship lacks the ammunition
+		/// for a volley.
+		/// </summary>
+		public CannonNotReadyReason GetMinimumCannonNotReadyReason()
+		{
+			if (!IsCannonLoaded(GetBatteryForBearing(BearingToOther), ParentState.CurrentTurn))
+			{
+				return CannonNotReadyReason.Reloading;
+			}
+			if (GetSlotCount(ShipCrewJobType.Cannoneer) > 0 && GetActiveCrewCount(ShipCrewJobType.Cannoneer) == 0)
+			{
+				return CannonNotReadyReason.NoCannoneer;
+			}
+			if (IsPlayer && ShipManager.Instance != null && ShipManager.Instance.GetCurrentSupplyCount(ShipSupplyType.Ammunition) < CannonsPerBattery)
+			{
+				return CannonNotReadyReason.InsufficientAmmo;
+			}
+			return CannonNotReadyReason.None;
+		}
+
+		/// <summary>
+		/// Why the ship cannot make the move: sailing needs sails and (on ships that have the
+		/// slots) a deckhand, turning needs a helmsman.
+		/// </summary>
+		public ShipCannotMoveReason GetWhyCannotMoveReason(ShipDuelActionType action)
+		{
+			switch (action)
+			{
 				case ShipDuelActionType.SailHalf:
 				case ShipDuelActionType.SailFull:
-					return CurrentSailHealth > 0;
-				case ShipDuelActionType.FireCannons:
-					return IsCannonReady(GetBatteryForBearing(BearingToOther), ParentState.CurrentTurn);
-				default:
-					return true;
+					if (CurrentSailHealth <= 0)
+					{
+						return ShipCannotMoveReason.SailsDestroyed;
+					}
+					if (GetSlotCount(ShipCrewJobType.Deckhand) > 0 && GetActiveCrewCount(ShipCrewJobType.Deckhand) == 0)
+					{
+						return ShipCannotMoveReason.NoDeckhand;
+					}
+					break;
+				case ShipDuelActionType.TurnPort:
+				case ShipDuelActionType.TurnStarboard:
+				case ShipDuelActionType.TurnReverse:
+					if (GetSlotCount(ShipCrewJobType.Helmsman) > 0 && GetActiveCrewCount(ShipCrewJobType.Helmsman) == 0)
+					{
+						return ShipCannotMoveReason.NoHelmsman;
+					}
+					break;
 			}
+			return ShipCannotMoveReason.None;
+		}
+
+		public bool IsCrewMemberAssignedToEvent(ShipCrewMember crewMember)
+		{
+			for (int i = 0; i < m_events.Count; i++)
+			{
+				if (m_events[i].IsCrewMemberAssigned(crewMember))
+				{
+					return true;
+				}
+			}
+			return false;
 		}
 
 		/// <summary>
@@ -489,15 +553,27 @@ namespace Game
 			}
 			else
 			{
+				ParentState.AddConsoleMessage(new ShipDuelLogMessage(ParticipantType + " fires a volley.", ShipDuelLogMessage.MessageType.Standard, 0, null));
 				for (int i = 0; i < CannonsPerBattery; i++)
 				{
 					bool hit = OEIRandom.Chance(hitChance);
-					result.DamageInfo.Add(new ShipDamageInfo(damageType, hit ? CannonDamage : 0, hit));
+					ShipDamageInfo shot = new ShipDamageInfo(damageType, hit ? CannonDamage : 0, hit);
+					result.DamageInfo.Add(shot);
+					ParentState.AddConsoleMessage(new ShipDuelLogMessage("Shot " + (i + 1), ShipDuelLogMessage.MessageType.CannonFire, 1, null));
 					if (hit)
 					{
 						target.DoDamage(damageType, CannonDamage);
+						ParentState.AddConsoleMessage(new ShipDuelLogMessage(damageType + " hit for " + CannonDamage, ShipDuelLogMessage.MessageType.Damage, 1, shot));
+					}
+					else
+					{
+						ParentState.AddConsoleMessage(new ShipDuelLogMessage("Miss", ShipDuelLogMessage.MessageType.CannonMiss, 1, null));
 					}
 				}
+			}
+			if (IsPlayer && !ParentState.IsSimulating && ShipManager.Instance != null)
+			{
+				ShipManager.Instance.AdjustSupplyCount(ShipSupplyType.Ammunition, -CannonsPerBattery);
 			}
 			m_cannonFiredTurn[battery] = ParentState.CurrentTurn;
 			ParentState.PlayAudioEvent(ParticipantType, "ship_fire_cannons");

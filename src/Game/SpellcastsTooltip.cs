@@ -2,7 +2,6 @@ namespace Game
 {
     using Game.GameData;
     using Onyx;
-    using TagStrings;
     using UnityEngine;
 
     /// <summary>

@@ -17,6 +17,14 @@ namespace Game
 		}
 
 		/// <summary>
+		/// True when the key names a sprite of an atlas.
+		/// </summary>
+		public bool IsValid
+		{
+			get { return Atlas != null && !string.IsNullOrEmpty(SpriteName); }
+		}
+
+		/// <summary>
 		/// Shows this sprite on the given widget.
 		/// </summary>
 		public void CopyDataToSprite(UISprite sprite)

@@ -28,5 +28,10 @@ namespace Game
 		{
 			get { return EquipmentType == WeaponType.Universal; }
 		}
+
+		public Stance Stance
+		{
+			get { return IsTwoHanded ? Stance.TwoHanded : Stance.OneHanded; }
+		}
 	}
 }

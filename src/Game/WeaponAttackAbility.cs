@@ -9,7 +9,6 @@ using Onyx;
 using UnityEngine;
 
 using System.Collections.Generic;
-using Inventory;
 
 
 namespace Game

@@ -5,6 +5,7 @@ using Game.GameData;
 using Game.UI;
 using Newtonsoft.Json;
 using Onyx;
+using TMPro;
 using UnityEngine;
 
 namespace Game
@@ -24,7 +25,7 @@ namespace Game
 		public float InteractionRadius = 2f;
 
 		[SerializeField]
-		protected UILabel m_label;
+		protected TextMeshPro m_label;
 
 		[SerializeField]
 		protected GameObject m_scroll;

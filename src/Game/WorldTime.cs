@@ -31,6 +31,14 @@ namespace Game
 		public float GameSecondsPerRealSecond = 24f;
 
 		/// <summary>
+		/// The same rate, as the ratio that converts game seconds to real seconds.
+		/// </summary>
+		public float GameToRealTimeRatio
+		{
+			get { return GameSecondsPerRealSecond; }
+		}
+
+		/// <summary>
 		/// Hours of the day (counted from 0) at which day starts and night starts.
 		/// </summary>
 		public int DayStartHour = 6;

@@ -48,6 +48,7 @@ namespace Onyx
 						{
 							Debug.LogException(e);
 							Debug.LogError("Failed to load game data bundle " + filename + ".");
+							bundle = new GameDataBundle();
 						}
 					}
 				}

@@ -57,6 +57,11 @@ namespace TMPro
 		public TMP_TextInfo textInfo { get { return m_textInfo; } }
 
 		/// <summary>
+		/// How many characters are drawn, from the start of the text.
+		/// </summary>
+		public int maxVisibleCharacters { get; set; } = 99999;
+
+		/// <summary>
 		/// Lays the text out again: textInfo then describes the present text.
 		/// </summary>
 		public void Reposition()

@@ -33,7 +33,7 @@ namespace Game.GameData
             {
                 if ( s_instance == null )
                 {
-                    s_instance = Onyx.ResourceManager.GetFirstGameDataObject< AICustomizationConditionalsGameData >();
+                    s_instance = Game.ResourceManager.GetFirstGameDataObject< AICustomizationConditionalsGameData >();
                 }
 
                 return s_instance;

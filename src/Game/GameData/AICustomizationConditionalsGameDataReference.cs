@@ -42,7 +42,7 @@ namespace Game.GameData
             base.AssignReference();
 
             // A record of another type fails the cast and is treated the same as a missing one.
-            m_data = Onyx.ResourceManager.GetGameDataObject( ID ) as AICustomizationConditionalsGameData;
+            m_data = Game.ResourceManager.GetGameDataObject( ID ) as AICustomizationConditionalsGameData;
             if ( m_data == null )
             {
                 m_data = AICustomizationConditionalsGameData.Empty;

@@ -8,7 +8,7 @@ using UnityEngine;
 namespace Game.GameData
 {
     /// <summary>
-    /// Names of an AI decision tree, shown when picking a script.
+    /// Names of an AI decision tree and the class it is for; the party groups trees by class and shows the names when picking a script.
     /// </summary>
     public class AIDecisionTreeDataComponent : GameDataComponent
     {
@@ -31,6 +31,7 @@ namespace Game.GameData
         }
 
         public string DebugName { get; private set; }
+        public CharacterClass CharacterClass { get; private set; }
         public int DisplayName { get; private set; }
         public StringTableType DisplayNameStringTable { get { return StringTableType.CustomAI; } }
         public string GetDisplayName() { return StringTableManager.GetText(DisplayNameStringTable, DisplayName); }
@@ -66,6 +67,10 @@ namespace Game.GameData
                     if (propertyName.Equals("DebugName"))
                     {
                         DebugName = jsonReader.ReadAsString();
+                    }
+                    else if (propertyName.Equals("CharacterClass"))
+                    {
+                        CharacterClass = (CharacterClass)Enum.Parse(typeof(CharacterClass), jsonReader.ReadAsString());
                     }
                     else if (propertyName.Equals("DisplayName"))
                     {

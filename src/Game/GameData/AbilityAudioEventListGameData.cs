@@ -8,7 +8,7 @@ using UnityEngine;
 namespace Game.GameData
 {
     /// <summary>
-    /// Record whose values are read through AbilityAudioEventListComponent.
+    /// The sounds of an ability at each of its moments, and the sound bank they come from.
     /// </summary>
     public class AbilityAudioEventListGameData : GameDataObject
     {
@@ -34,8 +34,10 @@ namespace Game.GameData
             }
         }
 
+        public AudioEventListComponent AudioEventListComponent { get; private set; }
         public AbilityAudioEventListComponent AbilityAudioEventListComponent { get; private set; }
 
+        public string SoundBank { get { return AudioEventListComponent.SoundBank; } }
         public DelayedSoundEvent[] BeginCastingAudioEvents { get { return AbilityAudioEventListComponent.BeginCastingAudioEvents; } }
         public LoopingSoundEvent[] CastingAudioEvents { get { return AbilityAudioEventListComponent.CastingAudioEvents; } }
         public DelayedSoundEvent[] ActivateCasterAudioEvents { get { return AbilityAudioEventListComponent.ActivateCasterAudioEvents; } }
@@ -55,6 +57,12 @@ namespace Game.GameData
         public override void AssignComponentLinks()
         {
             base.AssignComponentLinks();
+
+            AudioEventListComponent = GetComponent(typeof(AudioEventListComponent)) as AudioEventListComponent;
+            if (AudioEventListComponent == null)
+            {
+                AudioEventListComponent = Game.GameData.AudioEventListComponent.Empty;
+            }
 
             AbilityAudioEventListComponent = GetComponent(typeof(AbilityAudioEventListComponent)) as AbilityAudioEventListComponent;
             if (AbilityAudioEventListComponent == null)

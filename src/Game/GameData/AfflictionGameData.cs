@@ -8,12 +8,12 @@ using UnityEngine;
 namespace Game.GameData
 {
     /// <summary>
-    /// Record whose values are read through AfflictionComponent.
+    /// An affliction: a status effect with a name, icon and affliction type.
     /// </summary>
-    public class AfflictionGameData : GameDataObject
+    public class AfflictionGameData : StatusEffectGameData
     {
-        public const string DataTypeID = "97b05fe6-7232-43d5-8aa2-b1df0179fe98";
-        public const string BundleName = "statuseffects";
+        public new const string DataTypeID = "97b05fe6-7232-43d5-8aa2-b1df0179fe98";
+        public new const string BundleName = "statuseffects";
 
         public AfflictionGameData()
             : base()
@@ -21,7 +21,7 @@ namespace Game.GameData
         }
 
         private static AfflictionGameData s_empty;
-        public static AfflictionGameData Empty
+        public new static AfflictionGameData Empty
         {
             get
             {

@@ -8,7 +8,7 @@ using UnityEngine;
 namespace Game.GameData
 {
     /// <summary>
-    /// Record whose values are read through AnimationAudioComponent, AnimationAIAudioComponent, FootstepAudioComponent, FoleyAudioComponent.
+    /// The sounds a character's animations play (events, AI states, footsteps, foley), and the sound bank they come from.
     /// </summary>
     public class AnimationAudioEventListGameData : GameDataObject
     {
@@ -34,11 +34,13 @@ namespace Game.GameData
             }
         }
 
+        public AudioEventListComponent AudioEventListComponent { get; private set; }
         public AnimationAudioComponent AnimationAudioComponent { get; private set; }
         public AnimationAIAudioComponent AnimationAIAudioComponent { get; private set; }
         public FootstepAudioComponent FootstepAudioComponent { get; private set; }
         public FoleyAudioComponent FoleyAudioComponent { get; private set; }
 
+        public string SoundBank { get { return AudioEventListComponent.SoundBank; } }
         public AnimationAudioItem[] AnimationAudioEvents { get { return AnimationAudioComponent.AnimationAudioEvents; } }
         public AnimationAIAudioItem[] AnimationAIAudioEvents { get { return AnimationAIAudioComponent.AnimationAIAudioEvents; } }
         public FootstepAudioItem[] FootstepAudioEvents { get { return FootstepAudioComponent.FootstepAudioEvents; } }
@@ -50,6 +52,12 @@ namespace Game.GameData
         public override void AssignComponentLinks()
         {
             base.AssignComponentLinks();
+
+            AudioEventListComponent = GetComponent(typeof(AudioEventListComponent)) as AudioEventListComponent;
+            if (AudioEventListComponent == null)
+            {
+                AudioEventListComponent = Game.GameData.AudioEventListComponent.Empty;
+            }
 
             AnimationAudioComponent = GetComponent(typeof(AnimationAudioComponent)) as AnimationAudioComponent;
             if (AnimationAudioComponent == null)

@@ -48,7 +48,6 @@ namespace Game.GameData
             {
                 WeatherAudio = Game.GameData.WeatherAudioGameData.Empty;
             }
-            DefaultGroundMaterial.UpdateReferences(gameDataManager);
             for (int i = 0; i < AcousticEnvironments.Length; ++i)
             {
                 AcousticEnvironments[i].UpdateReferences(gameDataManager);
@@ -82,7 +81,6 @@ namespace Game.GameData
         protected override void InitEmptyComponent()
         {
             WeatherAudio = Game.GameData.WeatherAudioGameData.Empty;
-            DefaultGroundMaterial = new GroundMaterialType();
             AcousticEnvironments = new AcousticEnvironmentConditional[0];
             AmbientTracks = new SoundEventConditional[0];
             EnvironmentMusicTracks = new AmbientMusicTrackItem[0];
@@ -107,8 +105,7 @@ namespace Game.GameData
                     }
                     else if (propertyName.Equals("DefaultGroundMaterial"))
                     {
-                        DefaultGroundMaterial = new GroundMaterialType();
-                        GameDataStructure.Parse(jsonReader, DefaultGroundMaterial);
+                        DefaultGroundMaterial = (GroundMaterialType)Enum.Parse(typeof(GroundMaterialType), jsonReader.ReadAsString());
                     }
                     else if (propertyName.Equals("AcousticEnvironments"))
                     {

@@ -34,6 +34,11 @@ namespace Game.GameData
             }
         }
 
+        /// <summary>
+        /// The categories a player picks freely: the class's custom ones and the general ones.
+        /// </summary>
+        public const ProgressionCategoryFlag CustomOrGeneralFlags = ProgressionCategoryFlag.Custom1 | ProgressionCategoryFlag.General;
+
         public BaseProgressionTableComponent BaseProgressionTableComponent { get; private set; }
 
         public UnlockableAbility[] AbilityUnlocks { get { return BaseProgressionTableComponent.AbilityUnlocks; } }

@@ -109,7 +109,8 @@ namespace Game.GameData
                     GodTierAttributes.Add(gameDataObject);
                 }
             }
-            DefaultDecisionTree.UpdateReferences(gameDataManager);
+            // DefaultDecisionTree is left to resolve when first used: AI decision trees load
+            // after game data.
         }
 
         protected override void InitEmptyComponent()
@@ -226,8 +227,9 @@ namespace Game.GameData
                     }
                     else if (propertyName.Equals("DefaultDecisionTree"))
                     {
+                        // Held as a reference object: { "GuidString": "..." }.
                         DefaultDecisionTree = new AIDecisionTreeReference();
-                        GameDataStructure.Parse(jsonReader, DefaultDecisionTree);
+                        DefaultDecisionTree.ID = GameDataObject.ParseReference(jsonReader);
                     }
                     else
                     {

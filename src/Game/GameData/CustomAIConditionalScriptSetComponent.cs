@@ -37,15 +37,9 @@ namespace Game.GameData
         public CustomAIConditionalScriptType AIConditionalType { get; private set; }
         public ConditionalExpression ConditionalScripts { get; private set; }
 
-        public override void UpdateReferences(IGameDataProvider gameDataManager)
-        {
-            AIConditionalType.UpdateReferences(gameDataManager);
-        }
-
         protected override void InitEmptyComponent()
         {
             DisplayName = -1;
-            AIConditionalType = new CustomAIConditionalScriptType();
             ConditionalScripts = new ConditionalExpression();
         }
 
@@ -64,8 +58,7 @@ namespace Game.GameData
                     }
                     else if (propertyName.Equals("AIConditionalType"))
                     {
-                        AIConditionalType = new CustomAIConditionalScriptType();
-                        GameDataStructure.Parse(jsonReader, AIConditionalType);
+                        AIConditionalType = (CustomAIConditionalScriptType)Enum.Parse(typeof(CustomAIConditionalScriptType), jsonReader.ReadAsString());
                     }
                     else if (propertyName.Equals("ConditionalScripts"))
                     {

@@ -402,6 +402,13 @@ namespace Game.GameData
         /// Another name for None, which some checks use.
         /// </summary>
         NONE = None,
+        /// <summary>
+        /// Empty and Invalid name an unset class; Universal, in filters, matches any class. All
+        /// are the None value.
+        /// </summary>
+        Empty = None,
+        Invalid = None,
+        Universal = None,
         Fighter,
         Rogue,
         Priest,
@@ -418,6 +425,12 @@ namespace Game.GameData
         /// are added above it.
         /// </summary>
         Count,
+        /// <summary>
+        /// Other names for Count that loops over the classes use as their end.
+        /// </summary>
+        Total = Count,
+        LastClass = Count,
+        Num = Count,
     }
     /// <summary>
     /// Skin is 0, so a default channel is Skin.
@@ -1069,6 +1082,13 @@ namespace Game.GameData
         Walk,
         Run,
     }
+    /// <summary>
+    /// The movie a rest plays; None plays none.
+    /// </summary>
+    public enum MovieType
+    {
+        None,
+    }
     public enum OverrideAttackValue
     {
         None,
@@ -1172,6 +1192,14 @@ namespace Game.GameData
         Neutral,
         Positive,
         [System.ComponentModel.Description("Very Positive")] VeryPositive,
+    }
+    /// <summary>
+    /// Where the party rests: in camp (where the map allows it) or at an inn.
+    /// </summary>
+    public enum RestMode
+    {
+        Camp,
+        Inn,
     }
     public enum ScreenShakeType
     {
@@ -1643,6 +1671,19 @@ namespace Game.GameData
     {
         None,
     }
+    /// <summary>
+    /// None is 0: a tutorial listed under no category (the journal lists those last).
+    /// </summary>
+    public enum TutorialCategoryEnum
+    {
+        None,
+        Basic,
+        Combat,
+        [System.ComponentModel.Description("Game Systems")] GameSystems,
+        [System.ComponentModel.Description("Ship Management")] ShipManagement,
+        [System.ComponentModel.Description("Ship Combat")] ShipCombat,
+        UI,
+    }
     public enum VisualStateEffectEvent
     {
         [System.ComponentModel.Description("On Enter")] OnEnter,
@@ -1660,9 +1701,13 @@ namespace Game.GameData
         [System.ComponentModel.Description("War Bow")] WarBow,
         Universal,
     }
+    /// <summary>
+    /// The strength a weather preset is for; the presets of a setting are listed in this order,
+    /// which is the order of WeatherStrengthType (less Custom), so they are indexed by it.
+    /// </summary>
     public enum WeatherSettingsStrengthType
     {
-        None,
+        Inactive,
         Light,
         Moderate,
         Heavy,

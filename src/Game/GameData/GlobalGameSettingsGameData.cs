@@ -54,6 +54,7 @@ namespace Game.GameData
         public CombatSettingsComponent CombatSettingsComponent { get; private set; }
         public AISettingsComponent AISettingsComponent { get; private set; }
         public GlobalGameSettingsComponent GlobalGameSettingsComponent { get; private set; }
+        public GlobalWeatherSettingsComponent GlobalWeatherSettingsComponent { get; private set; }
 
         public int BasePlayerLevelCap { get { return CharacterStatsSettingsComponent.BasePlayerLevelCap; } }
         public int MaxCharacterLevel { get { return CharacterStatsSettingsComponent.MaxCharacterLevel; } }
@@ -135,6 +136,15 @@ namespace Game.GameData
         public float TwoHandedCostMultiplier { get { return GlobalGameSettingsComponent.TwoHandedCostMultiplier; } }
         public float AutomaticDoorCloseTime { get { return GlobalGameSettingsComponent.AutomaticDoorCloseTime; } }
 
+        public PrecipitationTypeSettingsStruct RainSettings { get { return GlobalWeatherSettingsComponent.RainSettings; } }
+        public PrecipitationTypeSettingsStruct SnowSettings { get { return GlobalWeatherSettingsComponent.SnowSettings; } }
+        public PrecipitationTypeSettingsStruct HailSettings { get { return GlobalWeatherSettingsComponent.HailSettings; } }
+        public AirConditionTypeSettingsStruct FogSettings { get { return GlobalWeatherSettingsComponent.FogSettings; } }
+        public AirConditionTypeSettingsStruct DustSettings { get { return GlobalWeatherSettingsComponent.DustSettings; } }
+        public GlobalWeatherSettingsComponent.CloudSettingsStruct CloudSettings { get { return GlobalWeatherSettingsComponent.CloudSettings; } }
+        public GlobalWeatherSettingsComponent.WindSettingsStruct WindSettings { get { return GlobalWeatherSettingsComponent.WindSettings; } }
+        public WeatherStrengthTransitionSettingsStruct ColorLevelSettings { get { return GlobalWeatherSettingsComponent.ColorLevelSettings; } }
+
         /// <summary>
         /// A missing component is swapped for the shared empty one, so the accessors never see null.
         /// </summary>
@@ -164,6 +174,12 @@ namespace Game.GameData
             if (GlobalGameSettingsComponent == null)
             {
                 GlobalGameSettingsComponent = Game.GameData.GlobalGameSettingsComponent.Empty;
+            }
+
+            GlobalWeatherSettingsComponent = GetComponent(typeof(GlobalWeatherSettingsComponent)) as GlobalWeatherSettingsComponent;
+            if (GlobalWeatherSettingsComponent == null)
+            {
+                GlobalWeatherSettingsComponent = Game.GameData.GlobalWeatherSettingsComponent.Empty;
             }
         }
     }

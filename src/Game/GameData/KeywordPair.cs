@@ -4,7 +4,6 @@ using Newtonsoft.Json;
 using Onyx;
 using TorteNexCore;
 using TorteNexCore.Json;
-using Data.Properties;
 using Game.GameData;
 
 namespace Game.GameData

@@ -26,6 +26,14 @@ namespace Game.GameData
 			return ValidTargetAny(targetType) || targetType == TargetType.AllyNotSelf;
 		}
 
+		/// <summary>
+		/// The name of the kind of target, for ability descriptions.
+		/// </summary>
+		public static string GetValidTargetString(TargetType targetType)
+		{
+			return GuiStringTable.GetPlayerStatString(targetType);
+		}
+
 		public static bool ValidTargetFriendly(TargetType targetType)
 		{
 			return ValidTargetAlly(targetType) || ValidTargetSelf(targetType);

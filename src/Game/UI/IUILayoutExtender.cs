@@ -48,10 +48,10 @@ namespace Game.UI
         }
 
         /// <summary>
-        /// Forwards to the layout data; recurseHierarchy defaults to true, and debugEdges is
-        /// optional.
+        /// Forwards to the layout data; without arguments it marks every type from depth 0,
+        /// recurseHierarchy defaults to true, and debugEdges is optional.
         /// </summary>
-        public static void SetDirty(this IUILayoutComponent self, Int32 layoutDepth, DependencyTypeFlags typeFlags, Boolean recurseHierarchy = true, HashSet<DependencyEdge> debugEdges = null)
+        public static void SetDirty(this IUILayoutComponent self, Int32 layoutDepth = 0, DependencyTypeFlags typeFlags = UILayoutData.DependencyAll, Boolean recurseHierarchy = true, HashSet<DependencyEdge> debugEdges = null)
         {
             self.GetUILayoutData().SetDirty(layoutDepth, typeFlags, recurseHierarchy, debugEdges);
         }

@@ -10,7 +10,7 @@ namespace Game.UI
 	/// stat checks ...): the first content's name and icon above the text of every content, as seen
 	/// by the owner. The most recently awakened instance is the shared one.
 	/// </summary>
-	public class UIAbilityTooltip : UIBaseTooltip
+	public class UIAbilityTooltip : UIBaseTooltip, IAdvancedModeCapable
 	{
 		public static UIAbilityTooltip Instance { get; private set; }
 
@@ -23,6 +23,11 @@ namespace Game.UI
 		/// Whether contents show their advanced (detailed) text.
 		/// </summary>
 		public static bool AdvancedMode { get; set; }
+
+		public bool IsAdvancedMode
+		{
+			get { return AdvancedMode; }
+		}
 
 		public TextMeshPro TitleLabel;
 

@@ -39,7 +39,7 @@ namespace Game.UI
         /// </summary>
         /// <param name="source">The action set item that wants to modify its ability</param>
         /// <param name="deleteActionSetOnCancel">Should the action set be deleted if the editor is cancel here?</param>
-        public void Show(UIBehaviorActionSetGridItem source, bool deleteActionSetOnCancel)
+        public void Show(UIBehaviorActionSetGridItem source, bool deleteActionSetOnCancel = false)
         {
             gameObject.SetActive(true);
             m_sourceActionSetItem = source;

@@ -38,7 +38,7 @@ namespace Game.UI
         /// </summary>
         /// <param name="source">The conditional set item that wants to use this window to select a script</param>
         /// <param name="deleteConditionalOnCancel">Should the conditional script be deleted if the editor is cancelled here?</param>
-        public void Show(UIBehaviorConditionalSetGridItem source, bool deleteConditionalOnCancel)
+        public void Show(UIBehaviorConditionalSetGridItem source, bool deleteConditionalOnCancel = false)
         {
             // The source and delete flag are replaced on every show; cancel acts on whichever
             // source opened the window last.

@@ -599,7 +599,7 @@ namespace Game.UI
 						break;
 
 					case ControllerType.Cre_Subrace:
-						this.DescriptionWindow.Set( this.SelectedObject.Subrace.GetSubraceGameDataObject() );
+						this.DescriptionWindow.Set( CustomGameDataLookup.GetSubraceGameDataObject( this.SelectedObject.Subrace ) );
 						break;
 
 					case ControllerType.Cre_SubClass1:

@@ -1,4 +1,5 @@
 using System;
+using Onyx;
 using UnityEngine;
 
 namespace Game.UI

@@ -54,6 +54,14 @@ namespace Game.UI
 		}
 
 		/// <summary>
+		/// The type of the page this element is on.
+		/// </summary>
+		protected UICharacterCreationController.ControllerType m_characterCreationStage
+		{
+			get { return Owner != null ? Owner.Type : UICharacterCreationController.ControllerType.None; }
+		}
+
+		/// <summary>
 		/// The character being created or levelled up.
 		/// </summary>
 		protected CharacterCreationCharacter m_character

@@ -124,8 +124,6 @@ namespace Game.UI
 		/// </summary>
 		public int EndingLevel { get; private set; }
 
-		public int Experience { get; private set; }
-
 		/// <summary>
 		/// The stage of the current page (see UICharacterCreationController.GetStageIndex).
 		/// </summary>
@@ -181,13 +179,13 @@ namespace Game.UI
 		/// <summary>
 		/// Opens the window for the character. For a level-up the character goes from its level
 		/// (or startingLevel, when above 0) to endingLevel; with retrain its classes and picks are
-		/// cleared first so they are made again from level 1.
+		/// cleared first so they are made again from level 1. The experience is the character's
+		/// own and is left as it is.
 		/// </summary>
 		public void OpenCharacterCreation(CharacterCreationType creationType, GameObject character, int startingLevel, int endingLevel, int experience, bool retrain)
 		{
 			CreationType = creationType;
 			TargetCharacter = character;
-			Experience = experience;
 
 			CharacterCreationCharacter creationCharacter = new CharacterCreationCharacter();
 			creationCharacter.GetFrom(character);
@@ -246,7 +244,9 @@ namespace Game.UI
 			{
 				return;
 			}
-			ActiveCharacter.ApplyTo(CreationType, TargetCharacter, true, true, true, UICharacterCreationElement.ValueType.All);
+			// A level-up keeps the character's body and gear; a new character gets them built.
+			bool rebuild = CreationType != CharacterCreationType.LevelUp;
+			ActiveCharacter.ApplyTo(CreationType, TargetCharacter, rebuild, rebuild, true, UICharacterCreationElement.ValueType.All);
 			OnCharacterCreationComplete.Trigger(TargetCharacter);
 			HideWindow(true);
 		}

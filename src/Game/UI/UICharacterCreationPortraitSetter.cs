@@ -27,7 +27,7 @@ namespace Game.UI
 			m_portraitIndex = index;
 			if (m_texture)
 			{
-				m_texture.mainTexture = ResourceManager.LoadAsset(portraitPath, AssetBundleHint.Items, false, RootObjectContainer.ContainerType.LocalScene) as Texture;
+				m_texture.mainTexture = Portrait.LoadTexture2DFromPath(portraitPath);
 			}
 		}
 

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Onyx;
+using Game.GameData;
 
 namespace Game.UI
 {

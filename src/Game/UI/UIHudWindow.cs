@@ -11,7 +11,7 @@ namespace Game.UI
 	/// </summary>
 	public class UIHudWindow : OnyxBehavior
 	{
-		[Tooltip("The content of the window: active while the window is shown. If not set, the window's own children are used.")]
+		[Tooltip("The content of the window: active while the window is shown.")]
 		public GameObject Window;
 
 		[Tooltip("The window type that buttons and scripts ask the window manager for.")]
@@ -26,6 +26,14 @@ namespace Game.UI
 		public bool Visible
 		{
 			get { return m_visible; }
+		}
+
+		/// <summary>
+		/// True while the window is open and not suspended, so it is on screen.
+		/// </summary>
+		public bool IsVisible
+		{
+			get { return m_visible && !m_suspended; }
 		}
 
 		public bool IsSuspended
@@ -184,13 +192,6 @@ namespace Game.UI
 			if (Window != null)
 			{
 				Window.SetActive(active);
-			}
-			else
-			{
-				foreach (Transform child in transform)
-				{
-					child.gameObject.SetActive(active);
-				}
 			}
 		}
 	}

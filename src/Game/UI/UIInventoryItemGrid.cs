@@ -55,7 +55,7 @@ namespace Game.UI
 			}
 			set
 			{
-				m_currentPage = Math.Max(0, Math.Min(value, m_pageCount - 1));
+				m_currentPage = System.Math.Max(0, System.Math.Min(value, m_pageCount - 1));
 				Reload();
 			}
 		}
@@ -146,8 +146,8 @@ namespace Game.UI
 			}
 
 			int slotsPerPage = m_children.Count;
-			m_pageCount = (slotsPerPage == 0) ? 1 : Math.Max(1, (m_shownItems.Count + slotsPerPage - 1) / slotsPerPage);
-			m_currentPage = Math.Min(m_currentPage, m_pageCount - 1);
+			m_pageCount = (slotsPerPage == 0) ? 1 : System.Math.Max(1, (m_shownItems.Count + slotsPerPage - 1) / slotsPerPage);
+			m_currentPage = System.Math.Min(m_currentPage, m_pageCount - 1);
 
 			int first = m_currentPage * slotsPerPage;
 			for (int i = 0; i < m_children.Count; i++)

@@ -1,11 +1,9 @@
 using UnityEngine;
-using CustomLog;
 using System;
 using Steamworks;
 using Game;
 using Game.GameData;
 using Onyx;
-using Game.Common;
 
 
 namespace Game.UI

@@ -96,12 +96,32 @@ namespace Game.UI
 		}
 
 		/// <summary>
+		/// Activates the clone after the active ones and returns it.
+		/// </summary>
+		public GameObject ActivateClone()
+		{
+			GameObject clone = ActivateClone(ActiveChildCount);
+			Reposition();
+			return clone;
+		}
+
+		/// <summary>
 		/// Activates the clone after the active ones and returns its component of type T (a class
 		/// or an interface).
 		/// </summary>
 		public T ActivateClone<T>()
 		{
 			GameObject clone = ActivateClone(ActiveChildCount);
+			Reposition();
+			return clone.GetComponent<T>();
+		}
+
+		/// <summary>
+		/// Activates the clone at index and returns its component of type T.
+		/// </summary>
+		public T ActivateClone<T>(int index)
+		{
+			GameObject clone = ActivateClone(index);
 			Reposition();
 			return clone.GetComponent<T>();
 		}

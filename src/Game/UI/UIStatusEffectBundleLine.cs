@@ -1,10 +1,5 @@
 using Game;
 using Game.GameData;
-using Game.GamepadHelp;
-using Game.UIControllers;
-using Game.UIControllers.InGameHUDControllers;
-using Game.Views;
-using Game.Views.InGameHUDHandlers;
 using Onyx;
 using System.Linq;
 using UnityEngine;

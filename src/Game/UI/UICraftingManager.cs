@@ -1,0 +1,131 @@
+using System.Collections.Generic;
+using Game.GameData;
+using UnityEngine;
+
+namespace Game.UI
+{
+	/// <summary>
+	/// The crafting window. In crafting mode it lists the recipes that make items; in enchanting
+	/// mode those that change an item (EnchantTarget). Only recipes visible at the window's
+	/// crafting location are listed; a recipe that cannot be made now is drawn disabled.
+	/// </summary>
+	public class UICraftingManager : UISingletonHudWindow<UICraftingManager>
+	{
+		public UICraftingRecipeList RecipeList;
+
+		public Color ColorSelected = Color.yellow;
+
+		public Color ColorDisabled = Color.gray;
+
+		[Tooltip("Where this crafting happens; recipes bound to another location are hidden.")]
+		public CraftingLocation Location = CraftingLocation.None;
+
+		private bool m_enchantMode;
+
+		private static readonly List<RecipeData> s_recipeBuffer = new List<RecipeData>();
+
+		/// <summary>
+		/// The item being enchanted.
+		/// </summary>
+		public Item EnchantTarget { get; set; }
+
+		/// <summary>
+		/// The item a recipe tooltip describes while it is hovered.
+		/// </summary>
+		public Item EnchantTooltipTarget { get; set; }
+
+		public bool EnchantMode
+		{
+			get
+			{
+				return m_enchantMode;
+			}
+			set
+			{
+				m_enchantMode = value;
+				if (WindowActive())
+				{
+					Reload();
+				}
+			}
+		}
+
+		/// <summary>
+		/// The recipes listed in the mode: visible here, and changing an item exactly when
+		/// enchanting.
+		/// </summary>
+		public List<RecipeData> GetRecipes(bool enchanting)
+		{
+			List<RecipeData> recipes = new List<RecipeData>();
+			s_recipeBuffer.Clear();
+			ResourceManager.GetGameDataObjects(s_recipeBuffer);
+			for (int i = 0; i < s_recipeBuffer.Count; i++)
+			{
+				RecipeData recipe = s_recipeBuffer[i];
+				if (recipe.DoesModifyItem() == enchanting && recipe.IsVisible(Location))
+				{
+					recipes.Add(recipe);
+				}
+			}
+			return recipes;
+		}
+
+		/// <summary>
+		/// How many crafting recipes can be made now.
+		/// </summary>
+		public int GetCraftableCount()
+		{
+			int count = 0;
+			foreach (RecipeData recipe in GetRecipes(false))
+			{
+				if (recipe.CanCreate())
+				{
+					count++;
+				}
+			}
+			return count;
+		}
+
+		/// <summary>
+		/// How many enchanting recipes can be applied to the item being enchanted (all the
+		/// visible ones while no item is picked).
+		/// </summary>
+		public int GetEnchantingCount()
+		{
+			List<RecipeData> recipes = GetRecipes(true);
+			if (EnchantTarget == null)
+			{
+				return recipes.Count;
+			}
+			int count = 0;
+			foreach (RecipeData recipe in recipes)
+			{
+				if (recipe.CanCreate(EnchantTarget))
+				{
+					count++;
+				}
+			}
+			return count;
+		}
+
+		public void Reload()
+		{
+			if (RecipeList != null)
+			{
+				RecipeList.Load(GetRecipes(m_enchantMode));
+			}
+		}
+
+		protected override void Show()
+		{
+			base.Show();
+			Reload();
+		}
+
+		protected override bool Hide(bool forced)
+		{
+			EnchantTooltipTarget = null;
+			return base.Hide(forced);
+		}
+	}
+}

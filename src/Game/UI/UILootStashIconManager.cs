@@ -1,0 +1,57 @@
+using System.Collections.Generic;
+using Onyx;
+using UnityEngine;
+
+namespace Game.UI
+{
+	/// <summary>
+	/// Shows a fading icon for each item that goes to the stash as it is looted. Icons are clones
+	/// of a template kept below this object and are reused once their fade ends.
+	/// </summary>
+	public class UILootStashIconManager : SingletonBehavior<UILootStashIconManager>
+	{
+		[Tooltip("The icon cloned for each item; it stays hidden itself.")]
+		public UILootStashIcon Template;
+
+		private readonly Stack<UILootStashIcon> m_freeIcons = new Stack<UILootStashIcon>();
+
+		protected override void OnyxAwake()
+		{
+			base.OnyxAwake();
+			if (Template != null)
+			{
+				Template.gameObject.SetActive(false);
+			}
+		}
+
+		/// <summary>
+		/// Starts an icon for the item.
+		/// </summary>
+		public UILootStashIcon ShowIcon(Item item)
+		{
+			if (Template == null)
+			{
+				return null;
+			}
+			UILootStashIcon icon = (m_freeIcons.Count > 0) ? m_freeIcons.Pop() : null;
+			if (icon == null)
+			{
+				GameObject clone = Object.Instantiate(Template.gameObject, Template.transform.parent);
+				icon = clone.GetComponent<UILootStashIcon>();
+			}
+			icon.Begin(item);
+			return icon;
+		}
+
+		/// <summary>
+		/// Takes back an icon whose fade has ended.
+		/// </summary>
+		public void RecycleIcon(UILootStashIcon icon)
+		{
+			if (icon != null && !m_freeIcons.Contains(icon))
+			{
+				m_freeIcons.Push(icon);
+			}
+		}
+	}
+}

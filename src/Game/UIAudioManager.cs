@@ -1,0 +1,34 @@
+using Onyx;
+using UnityEngine;
+
+namespace Game
+{
+	/// <summary>
+	/// Plays the interface sounds: each sound type plays the audio event named after it (with
+	/// EventPrefix in front) through the GlobalAudioManager.
+	/// </summary>
+	public class UIAudioManager : SingletonBehavior<UIAudioManager>
+	{
+		[Tooltip("Put before the sound type's name to make the audio event name.")]
+		public string EventPrefix = "Play_UI_";
+
+		public void Play(UIAudioEventType eventType)
+		{
+			PlayEvent(eventType.ToString());
+		}
+
+		public void Play(ScriptedInteractionAudioEventType eventType)
+		{
+			PlayEvent(eventType.ToString());
+		}
+
+		private void PlayEvent(string name)
+		{
+			GlobalAudioManager audio = SingletonBehavior<GlobalAudioManager>.Instance;
+			if (audio != null)
+			{
+				audio.PlayEvent(EventPrefix + name);
+			}
+		}
+	}
+}
