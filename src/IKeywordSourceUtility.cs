@@ -6,7 +6,7 @@ public static class IKeywordSourceUtility
 	/// <summary>
 	/// True when the source carries any of the keywords.
 	/// </summary>
-	public static bool HasKeyword(IKeywordSource source, IEnumerable<KeywordGameData> keywords)
+	public static bool HasKeyword(this IKeywordSource source, IEnumerable<KeywordGameData> keywords)
 	{
 		if (source == null || keywords == null)
 		{

@@ -428,9 +428,9 @@ public static partial class StatusEffectUtility
 				}
 			}
 			
-			// A Melee filter needs melee attack data. Any other range that is not Universal needs
+			// A Melee filter needs melee attack data. Any other range that is not None needs
 			// data that is not melee.
-			if ( attackFilter.Range != AttackRangeCategory.Universal && ( attackFilter.Range == AttackRangeCategory.Melee ) != ( StatusEffectUtility.FilterAttackData is AttackMeleeGameData ) )
+			if ( attackFilter.Range != AttackRangeCategory.None && ( attackFilter.Range == AttackRangeCategory.Melee ) != ( StatusEffectUtility.FilterAttackData is AttackMeleeGameData ) )
 			{
 				return false;
 			}
@@ -691,7 +691,7 @@ public static partial class StatusEffectUtility
 					{
 						// A mark counts only if it came from the attacker itself or from the
 						// attacker's master.
-						using ( List<StatusEffectInstance>.Enumerator enumerator = component4.StatusEffectManager.FindStatusEffectsByType( StatusEffectType.MarkedPrey ).GetEnumerator() )
+						using ( IEnumerator<StatusEffectInstance> enumerator = component4.StatusEffectManager.FindStatusEffectsByType( StatusEffectType.MarkedPrey ).GetEnumerator() )
 						{
 							while ( enumerator.MoveNext() )
 							{

@@ -17,7 +17,7 @@ namespace Game
 	{
 		#region Events
 
-		public delegate void AttackingSameTargetAsAllyEvent( AIController controller, bool isAttackingSameTargetAsAlly );
+		public delegate void AttackingSameTargetAsAllyEvent( GameObject sender, bool isAttackingSameTargetAsAlly );
 		public event AttackingSameTargetAsAllyEvent OnAttackingSameTargetAsAllyStateChange;
 
 		#endregion
@@ -974,7 +974,7 @@ namespace Game
 			{
 				m_isAttackingSameTargetAsAlly = sameTarget;
 				if ( OnAttackingSameTargetAsAllyStateChange != null )
-					OnAttackingSameTargetAsAllyStateChange( this, sameTarget );
+					OnAttackingSameTargetAsAllyStateChange( gameObject, sameTarget );
 			}
 		}
 

@@ -15,11 +15,6 @@ namespace Game
 			get { return false; }
 		}
 
-		public string GetString()
-		{
-			return GetText();
-		}
-
 		public override StringTableType GetStringTable()
 		{
 			return StringTableType.Abilities;

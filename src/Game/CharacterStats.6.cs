@@ -437,9 +437,9 @@ namespace Game
 			{
 				// This damage supports an alternate damage type. If converting the type yields more damage, or equal damage and a higher armor
 				// rating, convert the damage type to the alternate
-				float primaryDamage = AdjustDamageForArmorHelper(damage.DamageAmount, dmgType, damage, true);
+				float primaryDamage = AdjustDamageForArmorHelper(damage.DamageAmount, dmgType, damage, true, false);
 				float alternateDamage =
-					AdjustDamageForArmorHelper(damage.DamageAmount, damage.Damage.AlternateDamageType, damage, true);
+					AdjustDamageForArmorHelper(damage.DamageAmount, damage.Damage.AlternateDamageType, damage, true, false);
 				if (primaryDamage < alternateDamage)
 				{
 					// Using this damage type yields more points that through the originally specified type
@@ -461,7 +461,7 @@ namespace Game
 				}
 			}
 
-			return AdjustDamageForArmorHelper(damage.DamageAmount, dmgType, damage, false, breakdown: breakdown);
+			return AdjustDamageForArmorHelper(damage.DamageAmount, dmgType, damage, false, false, breakdown);
 		}
 
 		/// <summary>

@@ -584,7 +584,7 @@ namespace Game
 		{
 			// Only perform starting progression on monsters that are not part of the party.
 			// This can cause issues with pet creatures or power levels
-			if (Onyx.SingletonBehavior<PartyManager>.Instance == null || Onyx.SingletonBehavior<PartyManager>.Instance.GetPartyMemberStatus(this.gameObject) == PartyStatus.Inactive)
+			if (Onyx.SingletonBehavior<PartyManager>.Instance == null || Onyx.SingletonBehavior<PartyManager>.Instance.GetPartyMemberStatus(this.gameObject) == PartyMemberStatus.NotInParty)
 			{
 				CharacterProgression.HandleCharacterProgressionNPC(this, this.ProgressionTable);
 
@@ -634,7 +634,7 @@ namespace Game
 		/// </summary>
 		public virtual void HandleLoadGameProgression()
 		{
-			if (Onyx.SingletonBehavior<PartyManager>.Instance == null || Onyx.SingletonBehavior<PartyManager>.Instance.GetPartyMemberStatus(this.gameObject) == PartyStatus.Inactive)
+			if (Onyx.SingletonBehavior<PartyManager>.Instance == null || Onyx.SingletonBehavior<PartyManager>.Instance.GetPartyMemberStatus(this.gameObject) == PartyMemberStatus.NotInParty)
 			{
 				CharacterProgression.HandleCharacterProgressionNPC(this, ProgressionTable);
 			}

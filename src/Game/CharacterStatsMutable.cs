@@ -899,7 +899,7 @@ namespace Game
                 }
                 else
                 {
-                    SetCharacterFoleyAudio((Race)CharacterStatsData.Race);
+                    SetCharacterFoleyAudio(CharacterStatsData.Race.Type);
                 }                
 
                 // Attributes are copied from the base values. After this point, changes go only to

@@ -10,7 +10,18 @@ namespace Game
 	public class ConsoleMessage
 	{
 		public string Message;
+
+		/// <summary>
+		/// The text shown instead of Message in the verbose log, if set.
+		/// </summary>
+		public string VerboseMessage;
+
 		public Color Color = Color.white;
+
+		/// <summary>
+		/// Which log view shows the message.
+		/// </summary>
+		public ConsoleState State = ConsoleState.Both;
 
 		/// <summary>
 		/// The data the message tells about, for the windows that show it in their own way.
@@ -37,6 +48,13 @@ namespace Game
 			: this(message, color)
 		{
 			UserData = userData;
+		}
+
+		public ConsoleMessage(string message, string verboseMessage, ConsoleState state, Color color)
+			: this(message, color)
+		{
+			VerboseMessage = verboseMessage;
+			State = state;
 		}
 	}
 }

@@ -366,7 +366,7 @@ namespace Game
 			{
 				// Stacked items share one usage counter, so stacking is allowed only for
 				// single-use, per-item consumables; anything else is forced to a stack of 1.
-				if (UsageCount > 1 || UsageType != ConsumableUsageType.PerItem)
+				if (UsageCount > 1 || UsageType != ConsumableUsageType.Fixed)
 				{
 					Debug.LogError("Stacks of multi-use, per encounter or per rest consumables are not allowed. Stack size set to 1 for '" + ItemData.DebugName + "'.");
 					StackSize = 1;
@@ -629,7 +629,7 @@ namespace Game
 		{
 			// On the last per-item use the item itself is removed. Otherwise one instance is split
 			// off, its counter is increased, and it is restacked.
-			if (UsageType == ConsumableUsageType.PerItem
+			if (UsageType == ConsumableUsageType.Fixed
 			&& UsageCounter + 1 >= UsageCount)
 			{
 				// A dragged item sits in no inventory, so it is destroyed through the global

@@ -57,6 +57,11 @@ namespace Game
             return StringTableManager.GetText(GetStringTable(), StringID, gender);
         }
 
+        public string GetString()
+        {
+            return GetText();
+        }
+
         public override string ToString()
         {
             return GetText();

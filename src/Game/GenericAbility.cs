@@ -2382,8 +2382,8 @@ namespace Game
                         {
                             foreach (ReplacedVisualEffect replacedFXPair in abilityMod.AbilityModData.ReplacedVisualEffects)
                             {
-                                GameObject originalFXPrefab = ResourceManager.LoadAsset(replacedFXPair.ExistingVisualEffect, AssetBundleHint.VFX) as GameObject;
-                                GameObject newFXPrefab = ResourceManager.LoadAsset(replacedFXPair.NewVisualEffect, AssetBundleHint.VFX) as GameObject;
+                                GameObject originalFXPrefab = ResourceManager.LoadAsset(replacedFXPair.ExistingVisualEffect, AssetBundleHint.VFX, false) as GameObject;
+                                GameObject newFXPrefab = ResourceManager.LoadAsset(replacedFXPair.NewVisualEffect, AssetBundleHint.VFX, false) as GameObject;
                                 
                                 if (originalFXPrefab.name == existing.name)
                                 {
@@ -2400,7 +2400,7 @@ namespace Game
 
         public void PlayVocalization()
         {
-            if (Vocalization != ChatterAbilityVocalization.None)
+            if (Vocalization != ChatterAbilityVocalization.NoVocalization)
             {
                 ChatterManager.Instance.StartSoundSetChatter(ChatterManager.GetEventFromAbility(Vocalization), Owner);
             }

@@ -90,6 +90,11 @@ namespace Game
 			return StringUtility.Format(GetText(id), args);
 		}
 
+		public static string Format(Gender gender, int id, params object[] args)
+		{
+			return StringUtility.Format(GetText(id, gender), args);
+		}
+
 		public static string Format(Index index, params object[] args)
 		{
 			return Format((int)index, args);

@@ -12,9 +12,19 @@ namespace Game
 			return value.ToString(CultureInfo.CurrentCulture);
 		}
 
+		public static string ToStringLocal(this int value, string format)
+		{
+			return value.ToString(format, CultureInfo.CurrentCulture);
+		}
+
 		public static string ToStringInvariant(this int value)
 		{
 			return value.ToString(CultureInfo.InvariantCulture);
+		}
+
+		public static string ToStringInvariant(this int value, string format)
+		{
+			return value.ToString(format, CultureInfo.InvariantCulture);
 		}
 
 		public static int ParseInvariant(string text)

@@ -412,10 +412,10 @@ namespace Game
 			Item removedItem = base.RemoveItems(itemData, quantity);
 			// Whatever the carried inventory could not supply is taken from the stash, so removal
 			// draws on carried items first.
-			quantity -= removedItem == null ? 0 : removedItem.StackSize;
+			quantity -= removedItem == null ? 0 : (int)removedItem.StackSize;
 
 			Item stashItem = StashInventory.RemoveItems(itemData, quantity);
-			quantity -= stashItem == null ? 0 : stashItem.StackSize;
+			quantity -= stashItem == null ? 0 : (int)stashItem.StackSize;
 
 			bool mergesSuccessful = Item.MergeStacks(ref removedItem, stashItem);
 			if (!mergesSuccessful)
@@ -446,10 +446,10 @@ namespace Game
 			
 
 			Item removedItem = base.RemoveItem(item, quantity);
-			quantity -= removedItem == null ? 0 : removedItem.StackSize;
+			quantity -= removedItem == null ? 0 : (int)removedItem.StackSize;
 
 			Item stashItem = StashInventory.RemoveItem(item, quantity);
-			quantity -= stashItem == null ? 0 : stashItem.StackSize;
+			quantity -= stashItem == null ? 0 : (int)stashItem.StackSize;
 
 			bool mergesSuccessful = Item.MergeStacks(ref removedItem, stashItem);
 			if (!mergesSuccessful)

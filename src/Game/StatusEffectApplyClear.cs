@@ -627,7 +627,7 @@ namespace Game
                 StatusEffectInstance targetStatusEffect = instance.Target.StatusEffectManager.StatusEffects[i];
 
                 // Skip ones that don't have a fixed duration.
-                if (targetStatusEffect.DurationType != DurationType.FixedTurns)
+                if (targetStatusEffect.DurationType != StatusEffectDurationType.UseDurationTime)
                 {
                     continue;
                 }
@@ -1314,7 +1314,7 @@ namespace Game
                 // applied either way.
                 if (!string.IsNullOrEmpty(gameData.NewFormAppearance))
                 {
-                    data.ModelVisualData = (ResourceManager.LoadAsset(gameData.NewFormAppearance, AssetBundleHint.Characters) as CharacterModelVisualData);
+                    data.ModelVisualData = (ResourceManager.LoadAsset(gameData.NewFormAppearance, AssetBundleHint.Characters, false) as CharacterModelVisualData);
                     SwitchForm(target, gameData, data);
                 }
 
@@ -1545,7 +1545,7 @@ namespace Game
                         }
                     }
 
-                    data.Model.SetLayerRecursiveIfDefault(LayerMask.NameToLayer("Dynamics"));
+                    LayerUtility.SetLayerRecursiveIfDefault(data.Model, LayerMask.NameToLayer("Dynamics"));
                     data.ModelVisualData.SetOverrideLayers(data.Model, Gender.Neuter, isPaperDoll);
 
                     {
@@ -1599,7 +1599,7 @@ namespace Game
 
                     if (!string.IsNullOrEmpty(gameData.AnimationController))
                     {
-                        animController.Avatar.runtimeAnimatorController = ResourceManager.LoadAsset(gameData.AnimationController, AssetBundleHint.Animation) as RuntimeAnimatorController;
+                        animController.Avatar.runtimeAnimatorController = ResourceManager.LoadAsset(gameData.AnimationController, AssetBundleHint.Animation, false) as RuntimeAnimatorController;
 
                         animController.ResetBinding();
 

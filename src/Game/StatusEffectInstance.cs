@@ -1135,8 +1135,8 @@ namespace Game
             if (AfflictionComponent != null && skipResistance == false)
             {
                 // Get resistances.
-                List<StatusEffectInstance> resistances = target.StatusEffectManager.FindStatusEffects(StatusEffectType.AfflictionResistance, 
-                    StatusEffectUtility.GetStatusEffectAfflictionTypePredicate(AfflictionComponent.AfflictionType));
+                List<StatusEffectInstance> resistances = new List<StatusEffectInstance>(target.StatusEffectManager.FindStatusEffects(StatusEffectType.AfflictionResistance, 
+                    StatusEffectUtility.GetStatusEffectAfflictionTypePredicate(AfflictionComponent.AfflictionType)));
 
                 // Each resistance lowers the strength by its value rounded to the nearest whole
                 // number. A value of 1.6 lowers it by 2. The adjustment can remove this instance,

@@ -5,7 +5,7 @@ namespace Game
 		/// <summary>
 		/// The breakdown's total, linked to the text of its breakdown.
 		/// </summary>
-		public static string FormatBase(StatBreakdown breakdown)
+		public static string FormatBase(this StatBreakdown breakdown)
 		{
 			return StatBlockUtils.FormatBase(breakdown.FormatValue(breakdown.TotalRange), breakdown.GetString(GuiStringTable.Comma(), false), breakdown.GetAdjustedValueLinkProtocol());
 		}

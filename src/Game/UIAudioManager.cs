@@ -1,3 +1,4 @@
+using Game.GameData;
 using Onyx;
 using UnityEngine;
 

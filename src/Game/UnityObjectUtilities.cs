@@ -22,6 +22,14 @@ namespace Game
 		}
 
 		/// <summary>
+		/// False for a missing or destroyed engine object.
+		/// </summary>
+		public static bool IsNotNull(this UnityEngine.Object obj)
+		{
+			return obj != null;
+		}
+
+		/// <summary>
 		/// True for an object made while the game runs (the engine gives those negative instance
 		/// IDs), false for one loaded from a scene or asset.
 		/// </summary>

@@ -33,5 +33,21 @@ namespace Game
 		{
 			get { return IsTwoHanded ? Stance.TwoHanded : Stance.OneHanded; }
 		}
+
+		/// <summary>
+		/// The animator stance the weapon is held in (an int of Game.AnimationStance): bows are
+		/// ranged, the rest one- or two-handed.
+		/// </summary>
+		public int AnimationStance
+		{
+			get
+			{
+				if (EquipmentType == WeaponType.HuntingBow || EquipmentType == WeaponType.WarBow)
+				{
+					return (int)Game.AnimationStance.ranged;
+				}
+				return (int)(IsTwoHanded ? Game.AnimationStance.two_handed : Game.AnimationStance.one_handed);
+			}
+		}
 	}
 }

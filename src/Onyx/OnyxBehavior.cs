@@ -109,7 +109,7 @@ namespace Onyx
 			}
 		}
 
-		protected void OnValidate()
+		public void OnValidate()
 		{
 			OnyxValidate();
 		}

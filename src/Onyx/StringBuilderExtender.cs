@@ -29,5 +29,19 @@ namespace Onyx
 		{
 			return builder.Remove(startIndex, builder.Length - startIndex);
 		}
+
+		/// <summary>
+		/// Drops trailing white space, line breaks included.
+		/// </summary>
+		public static StringBuilder TrimEnd(this StringBuilder builder)
+		{
+			int length = builder.Length;
+			while (length > 0 && char.IsWhiteSpace(builder[length - 1]))
+			{
+				length--;
+			}
+			builder.Length = length;
+			return builder;
+		}
 	}
 }

@@ -41,6 +41,15 @@ namespace Game.GameData
         public List<StatusEffectGameData> StatusEffects { get { return AbilityModComponent.StatusEffects; } }
         public ReplacedVisualEffect[] ReplacedVisualEffects { get { return AbilityModComponent.ReplacedVisualEffects; } }
 
+
+        /// <summary>
+        /// A line for tooltips: the kind of change and its value.
+        /// </summary>
+        public string GetString(GameObject owner)
+        {
+            return Type.ToString() + ": " + Value.ToString("0.##");
+        }
+
         /// <summary>
         /// A missing component is swapped for the shared empty one, so the accessors never see null.
         /// </summary>

@@ -10,7 +10,7 @@ namespace Game.GameData
     /// <summary>
     /// Parsed part of a Affliction record: the values its record and references read.
     /// </summary>
-    public class AfflictionComponent : GameDataComponent
+    public class AfflictionComponent : GameDataComponent, IDisplayName
     {
         private static AfflictionComponent s_empty;
         public static AfflictionComponent Empty
@@ -34,7 +34,16 @@ namespace Game.GameData
         public StringTableType DisplayNameStringTable { get { return StringTableType.StatusEffects; } }
         public string GetDisplayName() { return StringTableManager.GetText(DisplayNameStringTable, DisplayName); }
         public string GetDisplayName(Gender gender) { return StringTableManager.GetText(DisplayNameStringTable, DisplayName, gender); }
+        public string GetName(Gender gender) { return GetDisplayName(gender); }
         public string Icon { get; private set; }
+
+        /// <summary>
+        /// The icon's bare file name is the sprite key in the ability icon atlas.
+        /// </summary>
+        public SpriteKey GetSpriteIcon()
+        {
+            return new SpriteKey(SingletonBehavior<Game.UI.UIAtlasManager>.Instance.AbilityIcons, System.IO.Path.GetFileNameWithoutExtension(Icon));
+        }
         public AfflictionTypeGameData AfflictionType { get; private set; }
         public Guid AfflictionTypeID { get; private set; }
         public bool IsThinUI { get; private set; }

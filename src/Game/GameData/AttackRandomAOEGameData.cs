@@ -107,7 +107,7 @@ namespace Game.GameData
 			var randomAttack = instance as AttackRandomAOE;
 			// The instance may be null or of another type; the random attack's effects are then
 			// listed with a null instance.
-			RandomAttack.AddEffects( randomAttack == null ? null : randomAttack.RandomAttack, RandomAttack.GetMainTargetString(), character, 1.0f, stringEffects );
+			RandomAttack.AddEffects( randomAttack == null ? null : randomAttack.RandomAttack, RandomAttack.GetMainTargetString( randomAttack == null ? null : randomAttack.RandomAttack ), character, 1.0f, stringEffects, TargetType.None, null );
 		}
 
 		/// <summary>

@@ -46,6 +46,27 @@ namespace Game.GameData
         public int MaxHealth { get { return BaseStatsComponent.MaxHealth; } }
         public int HealthPerLevel { get { return BaseStatsComponent.HealthPerLevel; } }
 
+
+        /// <summary>
+        /// The base value of one defense; types without a base value give 0.
+        /// </summary>
+        public int GetBaseDefense(DefenseType defenseType)
+        {
+            switch (defenseType)
+            {
+                case DefenseType.Deflect:
+                    return BaseDeflection;
+                case DefenseType.Fortitude:
+                    return BaseFortitude;
+                case DefenseType.Reflex:
+                    return BaseReflexes;
+                case DefenseType.Will:
+                    return BaseWill;
+                default:
+                    return 0;
+            }
+        }
+
         /// <summary>
         /// A missing component is swapped for the shared empty one, so the accessors never see null.
         /// </summary>

@@ -39,6 +39,7 @@ namespace Game.GameData
         public string GetDescription() { return StringTableManager.GetText(DescriptionStringTable, Description); }
         public string GetDescription(Gender gender) { return StringTableManager.GetText(DescriptionStringTable, Description, gender); }
         public string Icon { get; private set; }
+        public int NewGameBonusPoints { get; private set; }
 
         protected override void InitEmptyComponent()
         {
@@ -66,6 +67,10 @@ namespace Game.GameData
                     else if (propertyName.Equals("Icon"))
                     {
                         Icon = jsonReader.ReadAsString();
+                    }
+                    else if (propertyName.Equals("NewGameBonusPoints"))
+                    {
+                        NewGameBonusPoints = jsonReader.ReadAsInt32().Value;
                     }
                     else
                     {

@@ -43,6 +43,7 @@ namespace Game.GameData
         public string GetDescription() { return ChallengeComponent.GetDescription(); }
         public string GetDescription(Gender gender) { return ChallengeComponent.GetDescription(gender); }
         public string Icon { get { return ChallengeComponent.Icon; } }
+        public int NewGameBonusPoints { get { return ChallengeComponent.NewGameBonusPoints; } }
 
         public string GetDisplayDescription()
         {

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using Onyx;
 
 namespace Game.GameData
@@ -41,6 +42,34 @@ namespace Game.GameData
                 return m_data;
             }
         }
+
+        public int DisplayName { get { return Data.DisplayName; } }
+        public Gender Gender { get { return Data.Gender; } }
+        public RaceGameData Race { get { return Data.Race; } }
+        public SubraceGameData Subrace { get { return Data.Subrace; } }
+        public CultureGameData Culture { get { return Data.Culture; } }
+        public CharacterProgressionTableGameData CharacterProgressionTable { get { return Data.CharacterProgressionTable; } }
+        public SpeakerGameData Speaker { get { return Data.Speaker; } }
+        public Guid SpeakerID { get { return Data.SpeakerID; } }
+        public CreatureTypeGameData CreatureTypeGD { get { return Data.CreatureTypeGD; } }
+        public BestiaryEntryGameData BestiaryEntry { get { return Data.BestiaryEntry; } }
+        public BackgroundGameData Background { get { return Data.Background; } }
+        public List<KeywordGameData> Keywords { get { return Data.Keywords; } }
+        public int BaseMight { get { return Data.BaseMight; } }
+        public int BaseConstitution { get { return Data.BaseConstitution; } }
+        public int BaseDexterity { get { return Data.BaseDexterity; } }
+        public int BasePerception { get { return Data.BasePerception; } }
+        public int BaseIntellect { get { return Data.BaseIntellect; } }
+        public int BaseResolve { get { return Data.BaseResolve; } }
+        public SkillValue[] SkillsList { get { return Data.SkillsList; } }
+        public bool ImmuneToEngagement { get { return Data.ImmuneToEngagement; } }
+        public bool ImmuneToAttacks { get { return Data.ImmuneToAttacks; } }
+        public StealthDetectionGameData StealthDetection { get { return Data.StealthDetection; } }
+        public int StartingMaxEngageableEnemyCount { get { return Data.StartingMaxEngageableEnemyCount; } }
+        public float StartingAttackSpeedMultiplier { get { return Data.StartingAttackSpeedMultiplier; } }
+        public PersonalityGameData Personality { get { return Data.Personality; } }
+        public AnimationAudioEventListGameData AnimationAudioEventList { get { return Data.AnimationAudioEventList; } }
+        public Guid AnimationAudioEventListID { get { return Data.AnimationAudioEventListID; } }
 
         /// <summary>
         /// On a miss Empty is used; clearing the ID only in play keeps editor links intact.

@@ -36,6 +36,8 @@ namespace Game.GameData
         public string GetDisplayName(Gender gender) { return StringTableManager.GetText(DisplayNameStringTable, DisplayName, gender); }
         public BaseStatsGameData BaseStats { get; private set; }
         public Guid BaseStatsID { get; private set; }
+        public BloodGameData BloodData { get; private set; }
+        public Guid BloodDataID { get; private set; }
 
         public override void UpdateReferences(IGameDataProvider gameDataManager)
         {
@@ -44,12 +46,18 @@ namespace Game.GameData
             {
                 BaseStats = Game.GameData.BaseStatsGameData.Empty;
             }
+            BloodData = gameDataManager.GetGameDataObject(BloodDataID) as BloodGameData;
+            if (BloodData == null)
+            {
+                BloodData = Game.GameData.BloodGameData.Empty;
+            }
         }
 
         protected override void InitEmptyComponent()
         {
             DisplayName = -1;
             BaseStats = Game.GameData.BaseStatsGameData.Empty;
+            BloodData = Game.GameData.BloodGameData.Empty;
         }
 
         public override void Parse(JsonTextReader jsonReader)
@@ -68,6 +76,10 @@ namespace Game.GameData
                     else if (propertyName.Equals("BaseStatsID"))
                     {
                         BaseStatsID = new Guid(jsonReader.ReadAsString());
+                    }
+                    else if (propertyName.Equals("BloodDataID"))
+                    {
+                        BloodDataID = new Guid(jsonReader.ReadAsString());
                     }
                     else
                     {

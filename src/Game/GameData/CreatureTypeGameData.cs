@@ -40,6 +40,7 @@ namespace Game.GameData
         public string GetDisplayName() { return CreatureTypeComponent.GetDisplayName(); }
         public string GetDisplayName(Gender gender) { return CreatureTypeComponent.GetDisplayName(gender); }
         public BaseStatsGameData BaseStats { get { return CreatureTypeComponent.BaseStats; } }
+        public BloodGameData BloodData { get { return CreatureTypeComponent.BloodData; } }
 
         public string GetName(Gender gender)
         {

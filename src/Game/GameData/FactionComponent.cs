@@ -40,6 +40,8 @@ namespace Game.GameData
         public string GetDescription(Gender gender) { return StringTableManager.GetText(DescriptionStringTable, Description, gender); }
         public string Icon { get; private set; }
         public string IconRound { get; private set; }
+        public int Positive { get; private set; }
+        public int Negative { get; private set; }
 
         protected override void InitEmptyComponent()
         {
@@ -71,6 +73,14 @@ namespace Game.GameData
                     else if (propertyName.Equals("IconRound"))
                     {
                         IconRound = jsonReader.ReadAsString();
+                    }
+                    else if (propertyName.Equals("Positive"))
+                    {
+                        Positive = jsonReader.ReadAsInt32().Value;
+                    }
+                    else if (propertyName.Equals("Negative"))
+                    {
+                        Negative = jsonReader.ReadAsInt32().Value;
                     }
                     else
                     {

@@ -44,6 +44,8 @@ namespace Game.GameData
         public string GetDescription(Gender gender) { return FactionComponent.GetDescription(gender); }
         public string Icon { get { return FactionComponent.Icon; } }
         public string IconRound { get { return FactionComponent.IconRound; } }
+        public int Positive { get { return FactionComponent.Positive; } }
+        public int Negative { get { return FactionComponent.Negative; } }
 
         public string GetName(Gender gender)
         {

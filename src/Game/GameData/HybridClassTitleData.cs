@@ -8,7 +8,7 @@ using UnityEngine;
 namespace Game.GameData
 {
     /// <summary>
-    /// The title of one two-class combination.
+    /// The title (a string ID) of one two-class combination, in either order.
     /// </summary>
     public class HybridClassTitleData : GameDataStructure
     {
@@ -16,7 +16,9 @@ namespace Game.GameData
         {
         }
 
-
+        public CharacterClass Class1 { get; private set; }
+        public CharacterClass Class2 { get; private set; }
+        public int Title { get; private set; }
 
         public override void Parse(JsonTextReader jsonReader)
         {
@@ -25,7 +27,22 @@ namespace Game.GameData
                 if (jsonReader.TokenType == JsonToken.PropertyName)
                 {
                     string propertyName = jsonReader.Value as string;
-                    JsonUtilities.DiscardNextBlock(jsonReader);
+                    if (propertyName.Equals("Class1"))
+                    {
+                        Class1 = (CharacterClass)Enum.Parse(typeof(CharacterClass), jsonReader.ReadAsString());
+                    }
+                    else if (propertyName.Equals("Class2"))
+                    {
+                        Class2 = (CharacterClass)Enum.Parse(typeof(CharacterClass), jsonReader.ReadAsString());
+                    }
+                    else if (propertyName.Equals("Title"))
+                    {
+                        Title = jsonReader.ReadAsInt32().Value;
+                    }
+                    else
+                    {
+                        JsonUtilities.DiscardNextBlock(jsonReader);
+                    }
                 }
                 else if (jsonReader.TokenType == JsonToken.EndObject)
                 {

@@ -26,6 +26,15 @@ namespace Game.GameData
 		}
 
 		public float Radius { get; private set; }
+		public int DisplayName { get; private set; }
+		public StringTableType DisplayNameStringTable { get { return StringTableType.Gui; } }
+		public string GetDisplayName() { return StringTableManager.GetText(DisplayNameStringTable, DisplayName); }
+		public string GetDisplayName(Gender gender) { return StringTableManager.GetText(DisplayNameStringTable, DisplayName, gender); }
+
+		protected override void InitEmptyComponent()
+		{
+			DisplayName = -1;
+		}
 
 		public override void Parse(JsonTextReader jsonReader)
 		{
@@ -37,6 +46,10 @@ namespace Game.GameData
 					if (propertyName.Equals("Radius"))
 					{
 						Radius = (float)jsonReader.ReadAsDecimal().Value;
+					}
+					else if (propertyName.Equals("DisplayName"))
+					{
+						DisplayName = jsonReader.ReadAsInt32().Value;
 					}
 					else
 					{

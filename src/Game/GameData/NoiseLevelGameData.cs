@@ -7,7 +7,7 @@ namespace Game.GameData
 	/// <summary>
 	/// A noise level and the radius in which it is heard.
 	/// </summary>
-	public class NoiseLevelGameData : GameDataObject
+	public class NoiseLevelGameData : GameDataObject, IDisplayName
 	{
 		public const string DataTypeID = "951f27c2-5d04-4b7e-bcd3-df61fcd8adb3";
 		public const string BundleName = "global";
@@ -30,6 +30,13 @@ namespace Game.GameData
 		public NoiseLevelComponent NoiseLevelComponent { get; private set; }
 
 		public float Radius { get { return NoiseLevelComponent.Radius; } }
+		public int DisplayName { get { return NoiseLevelComponent.DisplayName; } }
+		public string GetDisplayName() { return NoiseLevelComponent.GetDisplayName(); }
+
+		public string GetName(Gender gender)
+		{
+			return NoiseLevelComponent.GetDisplayName(gender);
+		}
 
 		/// <summary>
 		/// A missing component falls back to its Empty, so the pass-throughs never read null.

@@ -16,6 +16,7 @@ namespace Game.GameData
 		public StatusEffectAttackFilter()
 		{
 			ChanceToApply = 1f;
+			DefendedBy = DefenseType.None;
 		}
 
 		public List<KeywordGameData> Keywords { get; private set; }
@@ -24,6 +25,15 @@ namespace Game.GameData
 		public AttackRangeCategory Range { get; private set; }
 		public AttackOriginCategory Source { get; private set; }
 		public float ChanceToApply { get; private set; }
+		public CharacterClass ClassType { get; private set; }
+		public bool Empowered { get; private set; }
+		public bool Disengagement { get; private set; }
+		public bool Stealthed { get; private set; }
+		public bool UseStealthLinger { get; private set; }
+		public int PowerLevel { get; private set; }
+		public Operator PowerLevelOperator { get; private set; }
+		public DefenseType DefendedBy { get; private set; }
+		public HostilityType AttackHostility { get; private set; }
 
 		public override void UpdateReferences(IGameDataProvider gameDataManager)
 		{
@@ -74,6 +84,42 @@ namespace Game.GameData
 					else if (propertyName.Equals("ChanceToApply"))
 					{
 						ChanceToApply = (float)jsonReader.ReadAsDecimal().Value;
+					}
+					else if (propertyName.Equals("ClassType"))
+					{
+						ClassType = (CharacterClass)Enum.Parse(typeof(CharacterClass), jsonReader.ReadAsString());
+					}
+					else if (propertyName.Equals("Empowered"))
+					{
+						Empowered = jsonReader.ReadAsBoolean().Value;
+					}
+					else if (propertyName.Equals("Disengagement"))
+					{
+						Disengagement = jsonReader.ReadAsBoolean().Value;
+					}
+					else if (propertyName.Equals("Stealthed"))
+					{
+						Stealthed = jsonReader.ReadAsBoolean().Value;
+					}
+					else if (propertyName.Equals("UseStealthLinger"))
+					{
+						UseStealthLinger = jsonReader.ReadAsBoolean().Value;
+					}
+					else if (propertyName.Equals("PowerLevel"))
+					{
+						PowerLevel = jsonReader.ReadAsInt32().Value;
+					}
+					else if (propertyName.Equals("PowerLevelOperator"))
+					{
+						PowerLevelOperator = (Operator)Enum.Parse(typeof(Operator), jsonReader.ReadAsString());
+					}
+					else if (propertyName.Equals("DefendedBy"))
+					{
+						DefendedBy = (DefenseType)Enum.Parse(typeof(DefenseType), jsonReader.ReadAsString());
+					}
+					else if (propertyName.Equals("AttackHostility"))
+					{
+						AttackHostility = (HostilityType)Enum.Parse(typeof(HostilityType), jsonReader.ReadAsString());
 					}
 					else
 					{

@@ -22,6 +22,9 @@ namespace Game.GameData
 		public Operator HealthOperator { get; private set; }
 		public float Distance { get; private set; }
 		public Operator DistanceOperator { get; private set; }
+		public bool HasDOT { get; private set; }
+		public bool IsMarked { get; private set; }
+		public HostilityType TargetHostility { get; private set; }
 
 		public override void UpdateReferences(IGameDataProvider gameDataManager)
 		{
@@ -80,6 +83,18 @@ namespace Game.GameData
 					else if (propertyName.Equals("DistanceOperator"))
 					{
 						DistanceOperator = (Operator)Enum.Parse(typeof(Operator), jsonReader.ReadAsString());
+					}
+					else if (propertyName.Equals("HasDOT"))
+					{
+						HasDOT = jsonReader.ReadAsBoolean().Value;
+					}
+					else if (propertyName.Equals("IsMarked"))
+					{
+						IsMarked = jsonReader.ReadAsBoolean().Value;
+					}
+					else if (propertyName.Equals("TargetHostility"))
+					{
+						TargetHostility = (HostilityType)Enum.Parse(typeof(HostilityType), jsonReader.ReadAsString());
 					}
 					else
 					{

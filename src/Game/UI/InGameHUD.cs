@@ -4,13 +4,68 @@ using UnityEngine;
 namespace Game.UI
 {
 	/// <summary>
-	/// The in-game HUD's shared pieces: the effects it launches (the level-up effect) and the
-	/// helpers that put icons on widgets.
+	/// The in-game HUD's shared pieces: the effects it launches (the level-up effect), which of its
+	/// parts are hidden, whether usable objects are highlighted, and the helpers that put icons on
+	/// widgets.
 	/// </summary>
 	public class InGameHUD : SingletonBehavior<InGameHUD>
 	{
 		[Tooltip("Effect launched on a character that levels up.")]
 		public GameObject LevelUpVfx;
+
+		private HUDVisibleFlags m_hiddenFlags = HUDVisibleFlags.None;
+
+		private bool m_highlightActive;
+
+		/// <summary>
+		/// Called with the new state when the highlight of usable objects is switched.
+		/// </summary>
+		public event System.Action<bool> OnHighlightChanged;
+
+		/// <summary>
+		/// Triggered when a part of the HUD is shown or hidden.
+		/// </summary>
+		public readonly OnyxEvent OnHudVisibilityChanged = new OnyxEvent();
+
+		/// <summary>
+		/// While set, every usable object shows its icon (the highlight key is held).
+		/// </summary>
+		public bool HighlightActive
+		{
+			get
+			{
+				return m_highlightActive;
+			}
+			set
+			{
+				if (m_highlightActive != value)
+				{
+					m_highlightActive = value;
+					if (OnHighlightChanged != null)
+					{
+						OnHighlightChanged(value);
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// True while none of the parts in the flags is hidden.
+		/// </summary>
+		public bool GetHudFlagVisible(HUDVisibleFlags flags)
+		{
+			return (m_hiddenFlags & flags) == 0;
+		}
+
+		public void SetHudFlagVisible(HUDVisibleFlags flags, bool visible)
+		{
+			HUDVisibleFlags hidden = visible ? (m_hiddenFlags & ~flags) : (m_hiddenFlags | flags);
+			if (hidden != m_hiddenFlags)
+			{
+				m_hiddenFlags = hidden;
+				OnHudVisibilityChanged.Trigger();
+			}
+		}
 
 		/// <summary>
 		/// Shows an icon (anything with GetSpriteIcon: an IIcon or tooltip content) on the sprite,

@@ -22,12 +22,35 @@ namespace Game.UI
 
 		private bool m_enchantMode;
 
+		private Item m_enchantTarget;
+
+		private int m_craftableCount = -1;
+
+		private int m_enchantingCount = -1;
+
+		/// <summary>
+		/// Set when the party's items change, so the counts of makeable recipes are worked out
+		/// again the next time they are asked for.
+		/// </summary>
+		public bool NeedsRecache { get; set; }
+
 		private static readonly List<RecipeData> s_recipeBuffer = new List<RecipeData>();
 
 		/// <summary>
 		/// The item being enchanted.
 		/// </summary>
-		public Item EnchantTarget { get; set; }
+		public Item EnchantTarget
+		{
+			get
+			{
+				return m_enchantTarget;
+			}
+			set
+			{
+				m_enchantTarget = value;
+				m_enchantingCount = -1;
+			}
+		}
 
 		/// <summary>
 		/// The item a recipe tooltip describes while it is hovered.
@@ -75,6 +98,16 @@ namespace Game.UI
 		/// </summary>
 		public int GetCraftableCount()
 		{
+			Recache();
+			if (m_craftableCount < 0)
+			{
+				m_craftableCount = CountCraftable();
+			}
+			return m_craftableCount;
+		}
+
+		private int CountCraftable()
+		{
 			int count = 0;
 			foreach (RecipeData recipe in GetRecipes(false))
 			{
@@ -91,6 +124,26 @@ namespace Game.UI
 		/// visible ones while no item is picked).
 		/// </summary>
 		public int GetEnchantingCount()
+		{
+			Recache();
+			if (m_enchantingCount < 0)
+			{
+				m_enchantingCount = CountEnchanting();
+			}
+			return m_enchantingCount;
+		}
+
+		private void Recache()
+		{
+			if (NeedsRecache)
+			{
+				NeedsRecache = false;
+				m_craftableCount = -1;
+				m_enchantingCount = -1;
+			}
+		}
+
+		private int CountEnchanting()
 		{
 			List<RecipeData> recipes = GetRecipes(true);
 			if (EnchantTarget == null)
@@ -119,6 +172,7 @@ namespace Game.UI
 		protected override void Show()
 		{
 			base.Show();
+			NeedsRecache = true;
 			Reload();
 		}
 

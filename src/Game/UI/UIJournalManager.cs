@@ -98,6 +98,17 @@ namespace Game.UI
 			}
 		}
 
+		/// <summary>
+		/// Opens the journal on the bestiary entry (of a beaten creature, for instance). Anything
+		/// that is not a bestiary entry opens the bestiary page without a selection.
+		/// </summary>
+		public void ShowBestiaryReference(Onyx.GameDataObject entry)
+		{
+			ShowWindow();
+			ChangeScreen(JournalScreen.Bestiary);
+			CyclopediaCurrentBestiary = entry as BestiaryEntryGameData;
+		}
+
 		public void SetTitle(string title)
 		{
 			if (TitleLabel != null)

@@ -5,8 +5,8 @@ using UnityEngine;
 namespace Game.UI
 {
 	/// <summary>
-	/// Keeps a pool of clones of RootPopulatedObject, placed beside it under the same parent. The
-	/// template itself stays hidden. Populate(n) leaves the first n clones active and deactivates
+	/// Keeps a pool of clones of RootPopulatedObject, placed under ParentObject (or beside the
+	/// template). The template itself stays hidden. Populate(n) leaves the first n clones active and deactivates
 	/// the rest; ActivateClone turns on the next one, making a new clone when the pool is used up.
 	/// Unused clones are kept for reuse; ClearClones and RemoveClone destroy them.
 	/// </summary>
@@ -14,6 +14,9 @@ namespace Game.UI
 	{
 		[Tooltip("The object that is cloned for each entry. It is hidden itself.")]
 		public GameObject RootPopulatedObject;
+
+		[Tooltip("The object to parent clones to. If not set, the clones go beside RootPopulatedObject.")]
+		public GameObject ParentObject;
 
 		/// <summary>
 		/// Slot i holds the i-th clone, in display order.
@@ -206,7 +209,8 @@ namespace Game.UI
 
 		private GameObject AddClone(int index)
 		{
-			Transform parent = RootPopulatedObject.transform.parent != null ? RootPopulatedObject.transform.parent : transform;
+			Transform parent = ParentObject != null ? ParentObject.transform
+				: RootPopulatedObject.transform.parent != null ? RootPopulatedObject.transform.parent : transform;
 			GameObject clone = Object.Instantiate(RootPopulatedObject, parent);
 			clone.layer = parent.gameObject.layer;
 			// Suffixes the index with three digits, e.g. index 7 adds "007".

@@ -1,4 +1,4 @@
-namespace Game
+namespace Game.GameData
 {
 	/// <summary>
 	/// The sounds the interface plays; each plays the audio event of the same name.

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+namespace Game
+{
+	public partial class CharacterStats
+	{
+		/// <summary>
+		/// The character's object.
+		/// </summary>
+		public GameObject GameObject
+		{
+			get { return gameObject; }
+		}
+	}
+}
