@@ -2502,7 +2502,7 @@ namespace Game
             // calc party value
             OnyxInt partyValue = (OnyxInt)0;
             // TotalPartyWorth is the sum of buy values for all party items.
-            List<Item> partyItems = PartyManager.Instance.GetAllPartyItems(true);
+            IEnumerable<Item> partyItems = PartyManager.Instance.GetAllPartyItems(true);
             foreach (Item item in partyItems)
             {
                 partyValue += item.GetBuyValue();

@@ -242,6 +242,14 @@ namespace Game
 			return m_currentAnimationType == animationType && m_currentVariation == variation;
 		}
 
+		/// <summary>
+		/// An attack variation is played under its index.
+		/// </summary>
+		public bool IsPlayingAnimation(AnimationType animationType, AttackVariationGameData variation)
+		{
+			return IsPlayingAnimation(animationType, variation.Index);
+		}
+
 		public void ClearCurrentAnimation()
 		{
 			m_currentAnimationType = AnimationType.None;

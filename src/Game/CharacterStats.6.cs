@@ -557,7 +557,7 @@ namespace Game
 			if (maxLevel > Level && maxLevel > m_notifiedLevel)
 			{
 				m_notifiedLevel = maxLevel;
-				if ((m_aiController != null && m_aiController.SummonType != SummonMonsterType.None) || !IsPartyMember)
+				if ((m_aiController != null && m_aiController.SummonType != AISummonType.None) || !IsPartyMember)
 				{
 					return;
 				}

@@ -1,6 +1,7 @@
 using Game.GameData;
 using Game.UI;
 using UnityEngine;
+using Onyx;
 using static Game.Scripts;
 
 namespace Game

@@ -1,5 +1,6 @@
 using System;
 using Game.GameData;
+using Game.UI;
 using UnityEngine;
 
 namespace Game
@@ -45,6 +46,11 @@ namespace Game
 		public int FrameRateMax = 60;
 		public int UILayout;
 		public DisplayModeType DisplayMode = DisplayModeType.Fullscreen;
+
+		/// <summary>
+		/// The chosen screen resolution; null until the player picks one.
+		/// </summary>
+		public UIDropdownResolution.MyResolution Resolution;
 		public string LanguageName = "english";
 
 		public int MultiSamples

@@ -7,8 +7,8 @@ namespace Game
 	/// <summary>
 	/// An object that opens, closes and locks (a chest, a cabinet). Using it opens it when closed
 	/// and closes it when open; a locked one is unlocked by a user whose mechanics skill meets its
-	/// lock difficulty; a sealed one cannot be opened at all. An owned one belongs to someone, so
-	/// taking from it is stealing; one forbidden to friendly characters turns them hostile.
+	/// lock difficulty; a sealed one cannot be opened at all. It also tells whether it belongs to
+	/// someone and whether friendly characters may use it.
 	/// </summary>
 	public class OCL : UsableWithExposedRadius
 	{
@@ -23,7 +23,7 @@ namespace Game
 		[Tooltip("It belongs to someone: taking from it is stealing.")]
 		public bool IsOwned;
 
-		[Tooltip("Friendly characters turn hostile when it is used.")]
+		[Tooltip("Friendly characters may not use it.")]
 		public bool ForbiddenToFriendly;
 
 		[NonSerialized]

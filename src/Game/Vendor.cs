@@ -23,6 +23,9 @@ namespace Game
 		[Tooltip("The ID of the price rates this vendor trades at.")]
 		public string RatesID = string.Empty;
 
+		[Tooltip("The ID of the vendor record: how the vendor shows in the store window.")]
+		public string GameDataID = string.Empty;
+
 		[NonSerialized]
 		private OnyxInt m_money;
 
@@ -49,6 +52,31 @@ namespace Game
 				rates = ResourceManager.GetGameDataObject<VendorRatesGameData>(new Guid(RatesID));
 			}
 			return rates ?? VendorRatesGameData.Empty;
+		}
+
+		/// <summary>
+		/// The vendor's record; the empty record when none is set.
+		/// </summary>
+		public VendorGameData GameData
+		{
+			get
+			{
+				VendorGameData data = null;
+				if (!string.IsNullOrEmpty(GameDataID))
+				{
+					data = ResourceManager.GetGameDataObject<VendorGameData>(new Guid(GameDataID));
+				}
+				return data ?? VendorGameData.Empty;
+			}
+		}
+
+		/// <summary>
+		/// The line shown on the items this vendor keeps locked; empty when the record has none.
+		/// </summary>
+		public string GetLockedDescriptionText()
+		{
+			VendorGameData data = GameData;
+			return data.LockedDescription < 0 ? string.Empty : data.GetLockedDescription();
 		}
 
 		public string GetName(Gender gender)

@@ -36,7 +36,7 @@ namespace Game.GameData
                     }
                     else if (propertyName.Equals("EnvironmentCondition")) {
                         // Left null if the entry has no condition.
-                        EnvironmentCondition = ParseConditional(jsonReader);
+                        EnvironmentCondition = Onyx.GameDataObject.ParseConditional(jsonReader);
                     }
                 }
                 else if (jsonReader.TokenType == JsonToken.EndObject) {

@@ -53,7 +53,7 @@ namespace Game.GameData
                         DynamicTrackID = new Guid(jsonReader.ReadAsString());
                     }
                     else if (propertyName.Equals("TrackCondition")) {
-                        TrackCondition = ParseConditional(jsonReader);
+                        TrackCondition = Onyx.GameDataObject.ParseConditional(jsonReader);
                     }
                 }
                 else if (jsonReader.TokenType == JsonToken.EndObject) {

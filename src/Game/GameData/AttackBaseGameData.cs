@@ -667,7 +667,7 @@ namespace Game.GameData
             // Order matters: ability and triggering-ability adjustments apply first, then flat
             // status bonuses are added, and the multiplier is applied last. For example, base 5,
             // +2 from the ability, +1 from a status and ×1.5 give 12.
-            var result = StatBreakdown.SetBaseValue(breakdown, PenetrationRating);
+            AdjustedValue result = StatBreakdown.SetBaseValue(breakdown, PenetrationRating);
 			if (attack != null)
 			{
 				if (attack.AbilityOrigin != null)

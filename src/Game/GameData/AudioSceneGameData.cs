@@ -38,7 +38,7 @@ namespace Game.GameData
                         StateID = jsonReader.ReadAsString();
                     }
                     else if (propertyName.Equals("StateCondition")) {
-                        StateCondition = ParseConditional(jsonReader);
+                        StateCondition = Onyx.GameDataObject.ParseConditional(jsonReader);
                     }
                 }
                 else if (jsonReader.TokenType == JsonToken.EndObject) {

@@ -90,7 +90,7 @@ namespace Game.GameData
                         else if (propertyName.Equals("HealthRechargeDelay")){HealthRechargeDelay = (float)jsonReader.ReadAsDecimal().Value;}
                         else if (propertyName.Equals("ModalRecoveryTime")){ModalRecoveryTime = (float)jsonReader.ReadAsDecimal().Value;}
                         else if (propertyName.Equals("HitMultiplier")){HitMultiplier = (float)jsonReader.ReadAsDecimal().Value;}
-                        else if (propertyName.Equals("GlobalRaceScale")){GlobalRaceScale = ParseArray<RaceScaleData>(jsonReader);}
+                        else if (propertyName.Equals("GlobalRaceScale")){GlobalRaceScale = GameDataObject.ParseArray<RaceScaleData>(jsonReader);}
                         else if (propertyName.Equals("DefaultEnemiesToFlank")){DefaultEnemiesToFlank = jsonReader.ReadAsInt32().Value;}
                         else if (propertyName.Equals("AttributeHealthMultiplier")){AttributeHealthMultiplier = (float)jsonReader.ReadAsDecimal().Value;}
                         else if (propertyName.Equals("AttributeDefenseAdjustment")){AttributeDefenseAdjustment = jsonReader.ReadAsInt32().Value;}

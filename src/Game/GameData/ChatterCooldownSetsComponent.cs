@@ -38,7 +38,7 @@ namespace Game.GameData
 					string propertyName = jsonReader.Value as string;
 					
 					// CooldownSets stays null when the property is absent from the JSON.
-					if(propertyName.Equals("CooldownSets")){	CooldownSets = ParseArray<ChatterCooldownSet>(jsonReader);}		
+					if(propertyName.Equals("CooldownSets")){	CooldownSets = GameDataObject.ParseArray<ChatterCooldownSet>(jsonReader);}		
 				}
 				else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject)
 				{
@@ -74,7 +74,7 @@ namespace Game.GameData
                     // A missing or null name leaves DisplayName null.
                     if (propertyName.Equals("DisplayName")) { DisplayName = jsonReader.ReadAsString(); }
                     else if (propertyName.Equals("MaxSimultaneousVOInGroup")) { MaxSimultaneousVOInGroup = jsonReader.ReadAsInt32().Value; }
-                    else if (propertyName.Equals("ChatterEvents")) { ChatterEvents = ParseArray<ChatterCooldownSettings>(jsonReader); }
+                    else if (propertyName.Equals("ChatterEvents")) { ChatterEvents = GameDataObject.ParseArray<ChatterCooldownSettings>(jsonReader); }
                 }
                 else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject)
                 {

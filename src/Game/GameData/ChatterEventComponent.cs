@@ -38,7 +38,7 @@ namespace Game.GameData
 					string propertyName = jsonReader.Value as string;
 					
 					// ChatterEvents stays null when the JSON has no such property.
-					if(propertyName.Equals("ChatterEvents")){	ChatterEvents = ParseArray<ChatterEvent>(jsonReader);}		
+					if(propertyName.Equals("ChatterEvents")){	ChatterEvents = GameDataObject.ParseArray<ChatterEvent>(jsonReader);}		
 				}
 				else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject)
 				{

@@ -8,7 +8,7 @@ using UnityEngine;
 namespace Game.GameData
 {
     /// <summary>
-    /// A companion: the guid its character carries, the progression tables it may take and the topics it cares about.
+    /// A companion: the guid its character carries, the progression tables it may take, the topics it cares about, and what it does at each relationship threshold with the player (indexed by threshold) and with other companions.
     /// </summary>
     public class CompanionComponent : GameDataComponent
     {
@@ -34,6 +34,8 @@ namespace Game.GameData
         public List<CharacterProgressionTableGameData> ProgressionTables { get; private set; }
         public List<Guid> ProgressionTablesIDs { get; private set; }
         public CompanionTopic[] Topics { get; private set; }
+        public ThresholdInfo[] PlayerRelationship { get; private set; }
+        public CompanionThresholdInfo[] CompanionRelationships { get; private set; }
 
         public override void UpdateReferences(IGameDataProvider gameDataManager)
         {
@@ -50,6 +52,14 @@ namespace Game.GameData
             {
                 Topics[i].UpdateReferences(gameDataManager);
             }
+            for (int i = 0; i < PlayerRelationship.Length; ++i)
+            {
+                PlayerRelationship[i].UpdateReferences(gameDataManager);
+            }
+            for (int i = 0; i < CompanionRelationships.Length; ++i)
+            {
+                CompanionRelationships[i].UpdateReferences(gameDataManager);
+            }
         }
 
         protected override void InitEmptyComponent()
@@ -57,6 +67,8 @@ namespace Game.GameData
             ProgressionTablesIDs = new List<Guid>();
             ProgressionTables = new List<CharacterProgressionTableGameData>();
             Topics = new CompanionTopic[0];
+            PlayerRelationship = new ThresholdInfo[0];
+            CompanionRelationships = new CompanionThresholdInfo[0];
         }
 
         public override void Parse(JsonTextReader jsonReader)
@@ -79,6 +91,14 @@ namespace Game.GameData
                     else if (propertyName.Equals("Topics"))
                     {
                         Topics = GameDataObject.ParseArray<CompanionTopic>(jsonReader);
+                    }
+                    else if (propertyName.Equals("PlayerRelationship"))
+                    {
+                        PlayerRelationship = GameDataObject.ParseArray<ThresholdInfo>(jsonReader);
+                    }
+                    else if (propertyName.Equals("CompanionRelationships"))
+                    {
+                        CompanionRelationships = GameDataObject.ParseArray<CompanionThresholdInfo>(jsonReader);
                     }
                     else
                     {

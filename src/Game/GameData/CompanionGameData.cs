@@ -39,6 +39,8 @@ namespace Game.GameData
         public Guid CompanionGuid { get { return CompanionComponent.CompanionGuid; } }
         public List<CharacterProgressionTableGameData> ProgressionTables { get { return CompanionComponent.ProgressionTables; } }
         public CompanionTopic[] Topics { get { return CompanionComponent.Topics; } }
+        public ThresholdInfo[] PlayerRelationship { get { return CompanionComponent.PlayerRelationship; } }
+        public CompanionThresholdInfo[] CompanionRelationships { get { return CompanionComponent.CompanionRelationships; } }
 
         /// <summary>
         /// The companion's entry for a topic, or null when it has no opinion on it.

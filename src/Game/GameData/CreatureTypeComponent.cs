@@ -38,6 +38,8 @@ namespace Game.GameData
         public Guid BaseStatsID { get; private set; }
         public BloodGameData BloodData { get; private set; }
         public Guid BloodDataID { get; private set; }
+        public AnimationAudioEventListGameData AnimationAudioEventList { get; private set; }
+        public Guid AnimationAudioEventListID { get; private set; }
 
         public override void UpdateReferences(IGameDataProvider gameDataManager)
         {
@@ -51,6 +53,11 @@ namespace Game.GameData
             {
                 BloodData = Game.GameData.BloodGameData.Empty;
             }
+            AnimationAudioEventList = gameDataManager.GetGameDataObject(AnimationAudioEventListID) as AnimationAudioEventListGameData;
+            if (AnimationAudioEventList == null)
+            {
+                AnimationAudioEventList = Game.GameData.AnimationAudioEventListGameData.Empty;
+            }
         }
 
         protected override void InitEmptyComponent()
@@ -58,6 +65,7 @@ namespace Game.GameData
             DisplayName = -1;
             BaseStats = Game.GameData.BaseStatsGameData.Empty;
             BloodData = Game.GameData.BloodGameData.Empty;
+            AnimationAudioEventList = Game.GameData.AnimationAudioEventListGameData.Empty;
         }
 
         public override void Parse(JsonTextReader jsonReader)
@@ -80,6 +88,10 @@ namespace Game.GameData
                     else if (propertyName.Equals("BloodDataID"))
                     {
                         BloodDataID = new Guid(jsonReader.ReadAsString());
+                    }
+                    else if (propertyName.Equals("AnimationAudioEventListID"))
+                    {
+                        AnimationAudioEventListID = new Guid(jsonReader.ReadAsString());
                     }
                     else
                     {

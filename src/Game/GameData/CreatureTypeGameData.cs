@@ -41,6 +41,7 @@ namespace Game.GameData
         public string GetDisplayName(Gender gender) { return CreatureTypeComponent.GetDisplayName(gender); }
         public BaseStatsGameData BaseStats { get { return CreatureTypeComponent.BaseStats; } }
         public BloodGameData BloodData { get { return CreatureTypeComponent.BloodData; } }
+        public AnimationAudioEventListGameData AnimationAudioEventList { get { return CreatureTypeComponent.AnimationAudioEventList; } }
 
         public string GetName(Gender gender)
         {

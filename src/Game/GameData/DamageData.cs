@@ -24,7 +24,7 @@ namespace Game.GameData {
          return GetMinimum(null, null, attack, breakdown);
       }
 
-      public float GetMinimum(CharacterStats owner, AttackBase attack, StatBreakdown breakdown = null) {
+      public float GetMinimum(CharacterStats owner, AttackBase attack = null, StatBreakdown breakdown = null) {
          if (owner && owner.StatusEffectManager) {
             return GetMinimum(owner.gameObject, owner.StatusEffectManager.Context, attack, breakdown);
          }
@@ -64,7 +64,7 @@ namespace Game.GameData {
       /// <summary>
       /// Gets the value that the given character caps damage roll quality at.
       /// </summary>
-      public float GetMaximum(CharacterStats owner, AttackBase attack, StatBreakdown breakdown = null) {
+      public float GetMaximum(CharacterStats owner, AttackBase attack = null, StatBreakdown breakdown = null) {
          if (owner && owner.StatusEffectManager) {
             return GetMaximum(owner.gameObject, owner.StatusEffectManager.Context, attack, breakdown);
          }
@@ -172,7 +172,7 @@ namespace Game.GameData {
 
       public Range1D Range { get { return new Range1D(Minimum, Maximum); } }
 
-      public string GetString(CharacterStats attackerStats, StatusEffectContext context, AttackBaseGameData attackData, AttackBase attack, float bounceDamageMult) {
+      public string GetString(CharacterStats attackerStats = null, StatusEffectContext context = null, AttackBaseGameData attackData = null, AttackBase attack = null, float bounceDamageMult = 1f) {
          // Falls back to the attacker's own status effects when no context is passed in. This
          // assumes the attacker has a StatusEffectManager.
          if (context == null && attackerStats != null) {

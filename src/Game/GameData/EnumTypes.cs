@@ -805,6 +805,21 @@ namespace Game.GameData
         [System.ComponentModel.Description("Lle A Rhemen")] LleARhemen = 1,
     }
     /// <summary>
+    /// The crafting screen's sounds: a crafted item of each kind, and an enchantment.
+    /// </summary>
+    public enum CraftingUIAudioEventType
+    {
+        [System.ComponentModel.Description("Item Crafted")] ItemCrafted,
+        [System.ComponentModel.Description("Item Crafted Potion")] ItemCraftedPotion,
+        [System.ComponentModel.Description("Item Crafted Scroll")] ItemCraftedScroll,
+        [System.ComponentModel.Description("Item Crafted Drug")] ItemCraftedDrug,
+        [System.ComponentModel.Description("Item Crafted Antidote")] ItemCraftedAntidote,
+        [System.ComponentModel.Description("Item Crafted Explosive")] ItemCraftedExplosive,
+        [System.ComponentModel.Description("Item Crafted Food")] ItemCraftedFood,
+        [System.ComponentModel.Description("Item Crafted Poison")] ItemCraftedPoison,
+        [System.ComponentModel.Description("Item Enchanted")] ItemEnchanted,
+    }
+    /// <summary>
     /// What a custom AI condition is for: Conditional sets decide whether an action runs,
     /// Targeting sets filter its targets.
     /// </summary>

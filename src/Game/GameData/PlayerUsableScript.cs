@@ -100,7 +100,7 @@ namespace Game.GameData
                     else if (propertyName.Equals("ConditionalScript"))
                     {
                         // Stays null when the object has no ConditionalScript property.
-                        ConditionalScript = ParseConditional(jsonReader);
+                        ConditionalScript = Onyx.GameDataObject.ParseConditional(jsonReader);
                     }
                     
                 }

@@ -35,7 +35,7 @@ namespace Game.GameData
                     }
                     else if (propertyName.Equals("SoundEventCondition")) {
                         // The condition stays null when the property is absent.
-                        SoundEventCondition = ParseConditional(jsonReader);
+                        SoundEventCondition = Onyx.GameDataObject.ParseConditional(jsonReader);
                     }
                 }
                 else if (jsonReader.TokenType == JsonToken.EndObject) {

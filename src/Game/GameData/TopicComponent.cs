@@ -38,6 +38,7 @@ namespace Game.GameData
 		public string GetNegativeDescription() { return StringTableManager.GetText(NegativeDescriptionStringTable, NegativeDescription); }
 		public string GetNegativeDescription(Gender gender) { return StringTableManager.GetText(NegativeDescriptionStringTable, NegativeDescription, gender); }
 		public string CircularIcon { get; private set; }
+		public int Value { get; private set; }
 
 		protected override void InitEmptyComponent()
 		{
@@ -68,6 +69,10 @@ namespace Game.GameData
 					else if (propertyName.Equals("CircularIcon"))
 					{
 						CircularIcon = jsonReader.ReadAsString();
+					}
+					else if (propertyName.Equals("Value"))
+					{
+						Value = jsonReader.ReadAsInt32().Value;
 					}
 					else
 					{

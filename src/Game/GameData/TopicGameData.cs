@@ -30,6 +30,7 @@ namespace Game.GameData
 		public TopicComponent TopicComponent { get; private set; }
 
 		public string CircularIcon { get { return TopicComponent.CircularIcon; } }
+		public int Value { get { return TopicComponent.Value; } }
 		public int DisplayName { get { return TopicComponent.DisplayName; } }
 		public string GetDisplayName() { return TopicComponent.GetDisplayName(); }
 		public string GetDisplayName(Gender gender) { return TopicComponent.GetDisplayName(gender); }

@@ -189,7 +189,7 @@ namespace Game.GameData
             {
                 // A bonus of exactly 0 is left out, so only abilities that change accuracy show
                 // this line.
-                stringBuilder.AppendLine(StatBlockUtils.FormatPropertyWC(GuiStringTable.GetText(4325), color, BonusAccuracy));
+                stringBuilder.AppendLine(StatBlockUtils.FormatPropertyWC(GuiStringTable.GetText(4325), color, TextUtils.NumberBonus(BonusAccuracy)));
             }
 
             // Add damage output number string
@@ -204,7 +204,7 @@ namespace Game.GameData
             if (BonusPenetration != 0)
             {
                 // A penetration bonus of exactly 0 adds no line.
-                stringBuilder.AppendLine(StatBlockUtils.FormatPropertyWC(GuiStringTable.GetText(4324), color, BonusPenetration));
+                stringBuilder.AppendLine(StatBlockUtils.FormatPropertyWC(GuiStringTable.GetText(4324), color, TextUtils.NumberBonus(BonusPenetration)));
             }
 
             // Show  hit type that triggers an interrupt

@@ -1,0 +1,47 @@
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using OEIFormats.FlowCharts;
+using Onyx;
+using UnityEngine;
+
+namespace Game.GameData
+{
+    /// <summary>
+    /// Ability record for an aura: an ability that affects those around its owner; AbilityManager picks the runtime ability class by this record type. Its values are the generic ability's.
+    /// </summary>
+    public class AuraAbilityGameData : GenericAbilityGameData
+    {
+        public new const string DataTypeID = "9fc16f05-72ef-4c56-a880-37527e557fc4";
+        public new const string BundleName = "abilities";
+
+        public AuraAbilityGameData()
+            : base()
+        {
+        }
+
+        private static AuraAbilityGameData s_empty;
+        public new static AuraAbilityGameData Empty
+        {
+            get
+            {
+                if (s_empty == null)
+                {
+                    s_empty = new AuraAbilityGameData();
+                    s_empty.InitEmptyGameDataObject();
+                }
+                return s_empty;
+            }
+        }
+
+
+
+        /// <summary>
+        /// A missing component is swapped for the shared empty one, so the accessors never see null.
+        /// </summary>
+        public override void AssignComponentLinks()
+        {
+            base.AssignComponentLinks();
+        }
+    }
+}

@@ -1,0 +1,47 @@
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using OEIFormats.FlowCharts;
+using Onyx;
+using UnityEngine;
+
+namespace Game.GameData
+{
+    /// <summary>
+    /// Ability record for backstab; AbilityManager picks the runtime ability class by this record type. Its values are the generic ability's.
+    /// </summary>
+    public class BackStabAbilityGameData : GenericAbilityGameData
+    {
+        public new const string DataTypeID = "84551fc2-f569-48e8-9936-e3923153c1c0";
+        public new const string BundleName = "abilities";
+
+        public BackStabAbilityGameData()
+            : base()
+        {
+        }
+
+        private static BackStabAbilityGameData s_empty;
+        public new static BackStabAbilityGameData Empty
+        {
+            get
+            {
+                if (s_empty == null)
+                {
+                    s_empty = new BackStabAbilityGameData();
+                    s_empty.InitEmptyGameDataObject();
+                }
+                return s_empty;
+            }
+        }
+
+
+
+        /// <summary>
+        /// A missing component is swapped for the shared empty one, so the accessors never see null.
+        /// </summary>
+        public override void AssignComponentLinks()
+        {
+            base.AssignComponentLinks();
+        }
+    }
+}

@@ -1,0 +1,47 @@
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using OEIFormats.FlowCharts;
+using Onyx;
+using UnityEngine;
+
+namespace Game.GameData
+{
+    /// <summary>
+    /// Ability record for deathblows; AbilityManager picks the runtime ability class by this record type. Its values are the generic ability's.
+    /// </summary>
+    public class DeathblowsGameData : GenericAbilityGameData
+    {
+        public new const string DataTypeID = "613437d5-a9b6-4eb8-870e-b033708ab5da";
+        public new const string BundleName = "abilities";
+
+        public DeathblowsGameData()
+            : base()
+        {
+        }
+
+        private static DeathblowsGameData s_empty;
+        public new static DeathblowsGameData Empty
+        {
+            get
+            {
+                if (s_empty == null)
+                {
+                    s_empty = new DeathblowsGameData();
+                    s_empty.InitEmptyGameDataObject();
+                }
+                return s_empty;
+            }
+        }
+
+
+
+        /// <summary>
+        /// A missing component is swapped for the shared empty one, so the accessors never see null.
+        /// </summary>
+        public override void AssignComponentLinks()
+        {
+            base.AssignComponentLinks();
+        }
+    }
+}

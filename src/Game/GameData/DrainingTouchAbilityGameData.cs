@@ -1,0 +1,47 @@
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using OEIFormats.FlowCharts;
+using Onyx;
+using UnityEngine;
+
+namespace Game.GameData
+{
+    /// <summary>
+    /// Ability record for draining touch; AbilityManager picks the runtime ability class by this record type. Its values are the generic ability's.
+    /// </summary>
+    public class DrainingTouchAbilityGameData : GenericAbilityGameData
+    {
+        public new const string DataTypeID = "499a4fa8-481d-4635-8852-2d8eb35f98a6";
+        public new const string BundleName = "abilities";
+
+        public DrainingTouchAbilityGameData()
+            : base()
+        {
+        }
+
+        private static DrainingTouchAbilityGameData s_empty;
+        public new static DrainingTouchAbilityGameData Empty
+        {
+            get
+            {
+                if (s_empty == null)
+                {
+                    s_empty = new DrainingTouchAbilityGameData();
+                    s_empty.InitEmptyGameDataObject();
+                }
+                return s_empty;
+            }
+        }
+
+
+
+        /// <summary>
+        /// A missing component is swapped for the shared empty one, so the accessors never see null.
+        /// </summary>
+        public override void AssignComponentLinks()
+        {
+            base.AssignComponentLinks();
+        }
+    }
+}

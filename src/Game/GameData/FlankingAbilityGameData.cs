@@ -1,0 +1,47 @@
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using OEIFormats.FlowCharts;
+using Onyx;
+using UnityEngine;
+
+namespace Game.GameData
+{
+    /// <summary>
+    /// Ability record for the flanking ability; AbilityManager picks the runtime ability class by this record type. Its values are the generic ability's.
+    /// </summary>
+    public class FlankingAbilityGameData : GenericAbilityGameData
+    {
+        public new const string DataTypeID = "1d807c17-26c9-4a1c-bb1c-a222a327200a";
+        public new const string BundleName = "abilities";
+
+        public FlankingAbilityGameData()
+            : base()
+        {
+        }
+
+        private static FlankingAbilityGameData s_empty;
+        public new static FlankingAbilityGameData Empty
+        {
+            get
+            {
+                if (s_empty == null)
+                {
+                    s_empty = new FlankingAbilityGameData();
+                    s_empty.InitEmptyGameDataObject();
+                }
+                return s_empty;
+            }
+        }
+
+
+
+        /// <summary>
+        /// A missing component is swapped for the shared empty one, so the accessors never see null.
+        /// </summary>
+        public override void AssignComponentLinks()
+        {
+            base.AssignComponentLinks();
+        }
+    }
+}

@@ -1,0 +1,47 @@
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using OEIFormats.FlowCharts;
+using Onyx;
+using UnityEngine;
+
+namespace Game.GameData
+{
+    /// <summary>
+    /// Ability record for the focus trait; AbilityManager picks the runtime ability class by this record type. Its values are the generic ability's.
+    /// </summary>
+    public class FocusTraitGameData : GenericAbilityGameData
+    {
+        public new const string DataTypeID = "ca73b434-9551-4623-9a9e-ffe53f7491a5";
+        public new const string BundleName = "abilities";
+
+        public FocusTraitGameData()
+            : base()
+        {
+        }
+
+        private static FocusTraitGameData s_empty;
+        public new static FocusTraitGameData Empty
+        {
+            get
+            {
+                if (s_empty == null)
+                {
+                    s_empty = new FocusTraitGameData();
+                    s_empty.InitEmptyGameDataObject();
+                }
+                return s_empty;
+            }
+        }
+
+
+
+        /// <summary>
+        /// A missing component is swapped for the shared empty one, so the accessors never see null.
+        /// </summary>
+        public override void AssignComponentLinks()
+        {
+            base.AssignComponentLinks();
+        }
+    }
+}

@@ -1,0 +1,47 @@
+using System;
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using OEIFormats.FlowCharts;
+using Onyx;
+using UnityEngine;
+
+namespace Game.GameData
+{
+    /// <summary>
+    /// Ability record for an ability that overrides values of the primary attack; AbilityManager picks the runtime ability class by this record type. Its values are the generic ability's.
+    /// </summary>
+    public class GenericAbilityWithPrimaryAttackOverridesGameData : GenericAbilityGameData
+    {
+        public new const string DataTypeID = "ac88dffa-5e36-47a5-99ae-96ccbe76733e";
+        public new const string BundleName = "abilities";
+
+        public GenericAbilityWithPrimaryAttackOverridesGameData()
+            : base()
+        {
+        }
+
+        private static GenericAbilityWithPrimaryAttackOverridesGameData s_empty;
+        public new static GenericAbilityWithPrimaryAttackOverridesGameData Empty
+        {
+            get
+            {
+                if (s_empty == null)
+                {
+                    s_empty = new GenericAbilityWithPrimaryAttackOverridesGameData();
+                    s_empty.InitEmptyGameDataObject();
+                }
+                return s_empty;
+            }
+        }
+
+
+
+        /// <summary>
+        /// A missing component is swapped for the shared empty one, so the accessors never see null.
+        /// </summary>
+        public override void AssignComponentLinks()
+        {
+            base.AssignComponentLinks();
+        }
+    }
+}
