@@ -12,4 +12,14 @@ public static class IDisplayNameUtilities
 	{
 		return obj.GetName(Game.GameData.Gender.Neuter);
 	}
+
+	/// <summary>
+	/// The name of inspectable content that has one; empty for content without a name. (Generic,
+	/// so that content that is both named and inspectable does not make the call ambiguous.)
+	/// </summary>
+	public static string GetName<T>(T obj) where T : IInspectable
+	{
+		IDisplayName displayName = obj as IDisplayName;
+		return displayName != null ? GetName(displayName) : string.Empty;
+	}
 }

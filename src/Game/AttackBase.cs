@@ -16,7 +16,7 @@ namespace Game
 	/// CompleteImpl and CleanUp.
 	/// </summary>
 	[Serializable]
-	public class AttackBase : OnyxObject, IStatusEffectOrigin, IDisplayName
+	public class AttackBase : OnyxObject, IStatusEffectOrigin, IDisplayName, IStatusEffectOriginLite
 	{
 		public static readonly new Guid TypeID = new Guid( "0b0f3c1e-5a64-4f35-9d8e-2c6b1f4a7d20" );
 		public new const int SaveVersion = 1;

@@ -485,7 +485,7 @@ namespace Game
 		/// <param name="attackData">The attack data that the damage type came from, if it came from an ability</param>
 		/// <param name="breakdown">A reference to a StatBreakdown object, if the caller wishes to generate one.</param>
 		/// <returns>The total armor rating, after status effects have been computed</returns>
-		public float CalculateArmorRating(DamageType dmgType, AttackBase attack, AttackBaseGameData attackData, StatBreakdown breakdown = null)
+		public float CalculateArmorRating(DamageType dmgType, AttackBase attack = null, AttackBaseGameData attackData = null, StatBreakdown breakdown = null)
 		{
 			// The Equipment lookup is cached lazily. Characters without Equipment start from zero
 			// armor and use status effects only.

@@ -7,9 +7,9 @@ namespace Game
 		/// <summary>
 		/// The character's object.
 		/// </summary>
-		public GameObject GameObject
+		public GameObject GameObject()
 		{
-			get { return gameObject; }
+			return gameObject;
 		}
 	}
 }

@@ -26,5 +26,13 @@ namespace Game
 				list[j + 1] = item;
 			}
 		}
+
+		/// <summary>
+		/// True when index is a valid position in the list.
+		/// </summary>
+		public static bool IsInBounds<T>(this List<T> list, int index)
+		{
+			return index >= 0 && index < list.Count;
+		}
 	}
 }

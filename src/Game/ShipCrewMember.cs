@@ -27,6 +27,14 @@ namespace Game
 			{
 				get { return 1f + 0.25f * Rank; }
 			}
+
+			/// <summary>
+			/// The icon of the rank trait that this rank stands for.
+			/// </summary>
+			public SpriteKey GetSpriteIcon()
+			{
+				return ShipCrewTraitGameData.GetRankByIndex(Rank).GetSpriteIcon();
+			}
 		}
 
 		private Dictionary<ShipCrewJobType, int> m_sailorTales = new Dictionary<ShipCrewJobType, int>();

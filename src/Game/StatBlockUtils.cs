@@ -52,6 +52,14 @@ namespace Game
 		}
 
 		/// <summary>
+		/// A "Property: value" line whose value is made of the given parts, in order.
+		/// </summary>
+		public static string FormatPropertyWC(string property, StringKeyColors color, params object[] values)
+		{
+			return FormatWC(property, color, string.Join(" ", values));
+		}
+
+		/// <summary>
 		/// The value, linked to a tooltip that shows how it was reached; a value without a
 		/// breakdown is shown as it is.
 		/// </summary>

@@ -16,7 +16,7 @@ namespace Game
 			this.m_nameObject = displayName;
 		}
 
-		public StatBreakdown(StringTableType statNameTable, int statNameId) : this(statNameTable, statNameId, StringTableType.Gui, -1, string.Empty)
+		public StatBreakdown(StringTableType statNameTable = StringTableType.Gui, int statNameId = -1) : this(statNameTable, statNameId, StringTableType.Gui, -1, string.Empty)
 		{
 		}
 

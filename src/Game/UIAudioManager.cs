@@ -23,6 +23,11 @@ namespace Game
 			PlayEvent(eventType.ToString());
 		}
 
+		public void Play(CraftingUIAudioEventType eventType)
+		{
+			PlayEvent(eventType.ToString());
+		}
+
 		private void PlayEvent(string name)
 		{
 			GlobalAudioManager audio = SingletonBehavior<GlobalAudioManager>.Instance;

@@ -24,6 +24,14 @@ namespace Onyx
 		}
 
 		/// <summary>
+		/// The item's index in the array; -1 if absent or the array is null.
+		/// </summary>
+		public static int IndexOf<T>(this T[] array, T item)
+		{
+			return array != null ? System.Array.IndexOf(array, item) : -1;
+		}
+
+		/// <summary>
 		/// The index clamped to the array's bounds (0 for an empty array).
 		/// </summary>
 		public static int ClampInBounds<T>(this T[] array, int index)

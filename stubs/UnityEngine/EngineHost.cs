@@ -39,26 +39,34 @@ namespace UnityEngine
 			s_initializersRan = true;
 			List<MethodInfo> before = new List<MethodInfo>();
 			List<MethodInfo> after = new List<MethodInfo>();
-			Assembly entry = Assembly.GetEntryAssembly();
-			if (entry != null)
+			// The engine loads every script assembly up front: load what the running program references.
+			Queue<Assembly> toScan = new Queue<Assembly>(AppDomain.CurrentDomain.GetAssemblies());
+			HashSet<string> seen = new HashSet<string>();
+			List<Assembly> scripts = new List<Assembly>();
+			while (toScan.Count > 0)
 			{
-				foreach (AssemblyName reference in entry.GetReferencedAssemblies())
-				{
-					try
-					{
-						Assembly.Load(reference);
-					}
-					catch (Exception)
-					{
-					}
-				}
-			}
-			foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				if (assembly.IsDynamic || assembly.FullName.StartsWith("System", StringComparison.Ordinal) || assembly.FullName.StartsWith("Microsoft", StringComparison.Ordinal))
+				Assembly assembly = toScan.Dequeue();
+				if (assembly.IsDynamic || !seen.Add(assembly.FullName) || IsFrameworkAssembly(assembly.GetName()))
 				{
 					continue;
 				}
+				scripts.Add(assembly);
+				foreach (AssemblyName reference in assembly.GetReferencedAssemblies())
+				{
+					if (!seen.Contains(reference.FullName) && !IsFrameworkAssembly(reference))
+					{
+						try
+						{
+							toScan.Enqueue(Assembly.Load(reference));
+						}
+						catch (Exception)
+						{
+						}
+					}
+				}
+			}
+			foreach (Assembly assembly in scripts)
+			{
 				Type[] types;
 				try
 				{
@@ -74,13 +82,20 @@ namespace UnityEngine
 					{
 						continue;
 					}
-					foreach (MethodInfo method in type.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					try
 					{
-						RuntimeInitializeOnLoadMethodAttribute attribute = method.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>();
-						if (attribute != null && method.GetParameters().Length == 0 && !method.ContainsGenericParameters)
+						foreach (MethodInfo method in type.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 						{
-							(attribute.loadType == RuntimeInitializeLoadType.BeforeSceneLoad ? before : after).Add(method);
+							RuntimeInitializeOnLoadMethodAttribute attribute = method.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>();
+							if (attribute != null && method.GetParameters().Length == 0 && !method.ContainsGenericParameters)
+							{
+								(attribute.loadType == RuntimeInitializeLoadType.BeforeSceneLoad ? before : after).Add(method);
+							}
 						}
+					}
+					catch (Exception)
+					{
+						// A type that cannot load holds no initializer the program can run.
 					}
 				}
 			}
@@ -92,6 +107,12 @@ namespace UnityEngine
 			{
 				InvokeStatic(method);
 			}
+		}
+
+		private static bool IsFrameworkAssembly(AssemblyName name)
+		{
+			string n = name.Name ?? string.Empty;
+			return n == "mscorlib" || n == "netstandard" || n.StartsWith("System", StringComparison.Ordinal) || n.StartsWith("Microsoft", StringComparison.Ordinal);
 		}
 
 		private static void InvokeStatic(MethodInfo method)

@@ -47,6 +47,14 @@ namespace Game.GameData
         public FoleyAudioItem[] FoleyAudioEvents { get { return FoleyAudioComponent.FoleyAudioEvents; } }
 
         /// <summary>
+        /// Loads the list's sound bank for the owner.
+        /// </summary>
+        public void LoadBank(GameObject owner)
+        {
+            AudioEventListGameData.LoadBank(owner, SoundBank);
+        }
+
+        /// <summary>
         /// A missing component is swapped for the shared empty one, so the accessors never see null.
         /// </summary>
         public override void AssignComponentLinks()

@@ -40,11 +40,23 @@ namespace Game.GameData
         public string GetDescription() { return StringTableManager.GetText(DescriptionStringTable, Description); }
         public string GetDescription(Gender gender) { return StringTableManager.GetText(DescriptionStringTable, Description, gender); }
         public string Icon { get; private set; }
+        public GlossaryEntryGameData GlossaryEntry { get; private set; }
+        public Guid GlossaryEntryID { get; private set; }
+
+        public override void UpdateReferences(IGameDataProvider gameDataManager)
+        {
+            GlossaryEntry = gameDataManager.GetGameDataObject(GlossaryEntryID) as GlossaryEntryGameData;
+            if (GlossaryEntry == null)
+            {
+                GlossaryEntry = GlossaryEntryGameData.Empty;
+            }
+        }
 
         protected override void InitEmptyComponent()
         {
             DisplayName = -1;
             Description = -1;
+            GlossaryEntry = GlossaryEntryGameData.Empty;
         }
 
         public override void Parse(JsonTextReader jsonReader)
@@ -71,6 +83,10 @@ namespace Game.GameData
                     else if (propertyName.Equals("Icon"))
                     {
                         Icon = jsonReader.ReadAsString();
+                    }
+                    else if (propertyName.Equals("GlossaryEntryID"))
+                    {
+                        GlossaryEntryID = new Guid(jsonReader.ReadAsString());
                     }
                     else
                     {

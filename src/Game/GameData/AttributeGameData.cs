@@ -44,6 +44,7 @@ namespace Game.GameData
         public string GetDescription() { return AttributeComponent.GetDescription(); }
         public string GetDescription(Gender gender) { return AttributeComponent.GetDescription(gender); }
         public string Icon { get { return AttributeComponent.Icon; } }
+        public GlossaryEntryGameData GlossaryEntry { get { return AttributeComponent.GlossaryEntry; } }
 
         public SpriteKey GetSpriteIcon()
         {

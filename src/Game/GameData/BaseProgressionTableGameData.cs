@@ -119,7 +119,7 @@ namespace Game.GameData
         }
 
         /// <summary>
-        /// Gives the character the unlock's ability or talent.
+        /// Gives the character the unlock's ability, talent or chanter phrase.
         /// </summary>
         public static void AddAbilityToCharacter(UnlockableAbility unlock, CharacterStats character, AbilitySource source)
         {
@@ -133,6 +133,13 @@ namespace Game.GameData
             if (talentData != null)
             {
                 character.AddTalent(talentData);
+                return;
+            }
+            PhraseGameData phraseData = unlock.AddAbility as PhraseGameData;
+            ChanterTrait chanterTrait = character.AbilityList.FindAbilityByType<ChanterTrait>();
+            if (phraseData != null && chanterTrait != null)
+            {
+                chanterTrait.AddKnownPhrase(phraseData);
             }
         }
 

@@ -39,6 +39,8 @@ namespace Game.GameData
         public List<Guid> TempAbilitiesIDs { get; private set; }
         public List<EquippableGameData> TempEquipment { get; private set; }
         public List<Guid> TempEquipmentIDs { get; private set; }
+        public FormVariationGameData FormVariation { get; private set; }
+        public Guid FormVariationID { get; private set; }
 
         public override void UpdateReferences(IGameDataProvider gameDataManager)
         {
@@ -46,6 +48,11 @@ namespace Game.GameData
             if (AnimationAudio == null)
             {
                 AnimationAudio = Game.GameData.AnimationAudioEventListGameData.Empty;
+            }
+            FormVariation = gameDataManager.GetGameDataObject(FormVariationID) as FormVariationGameData;
+            if (FormVariation == null)
+            {
+                FormVariation = Game.GameData.FormVariationGameData.Empty;
             }
             TempAbilities = new List<GenericAbilityGameData>(TempAbilitiesIDs.Count);
             for (int i = 0; i < TempAbilitiesIDs.Count; ++i)
@@ -74,6 +81,7 @@ namespace Game.GameData
             TempAbilities = new List<GenericAbilityGameData>();
             TempEquipmentIDs = new List<Guid>();
             TempEquipment = new List<EquippableGameData>();
+            FormVariation = Game.GameData.FormVariationGameData.Empty;
         }
 
         public override void Parse(JsonTextReader jsonReader)
@@ -108,6 +116,10 @@ namespace Game.GameData
                     else if (propertyName.Equals("TempEquipmentIDs"))
                     {
                         TempEquipmentIDs = GameDataObject.ParseGuidArray(jsonReader);
+                    }
+                    else if (propertyName.Equals("FormVariationID"))
+                    {
+                        FormVariationID = new Guid(jsonReader.ReadAsString());
                     }
                     else
                     {

@@ -42,6 +42,7 @@ namespace Game.GameData
         public string StateName { get { return ChangeFormEffectComponent.StateName; } }
         public List<GenericAbilityGameData> TempAbilities { get { return ChangeFormEffectComponent.TempAbilities; } }
         public List<EquippableGameData> TempEquipment { get { return ChangeFormEffectComponent.TempEquipment; } }
+        public FormVariationGameData FormVariation { get { return ChangeFormEffectComponent.FormVariation; } }
 
         /// <summary>
         /// A missing component is swapped for the shared empty one, so the accessors never see null.

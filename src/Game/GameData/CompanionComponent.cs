@@ -8,7 +8,7 @@ using UnityEngine;
 namespace Game.GameData
 {
     /// <summary>
-    /// A companion: the guid its character carries, the progression tables it may take, the topics it cares about, and what it does at each relationship threshold with the player (indexed by threshold) and with other companions.
+    /// A companion: the guid its character carries, whether it is a sidekick, the progression tables it may take, the topics it cares about, and what it does at each relationship threshold with the player (indexed by threshold) and with other companions.
     /// </summary>
     public class CompanionComponent : GameDataComponent
     {
@@ -31,6 +31,7 @@ namespace Game.GameData
         }
 
         public Guid CompanionGuid { get; private set; }
+        public bool IsSidekick { get; private set; }
         public List<CharacterProgressionTableGameData> ProgressionTables { get; private set; }
         public List<Guid> ProgressionTablesIDs { get; private set; }
         public CompanionTopic[] Topics { get; private set; }
@@ -83,6 +84,10 @@ namespace Game.GameData
                     if (propertyName.Equals("CompanionGuid"))
                     {
                         CompanionGuid = new Guid(jsonReader.ReadAsString());
+                    }
+                    else if (propertyName.Equals("IsSidekick"))
+                    {
+                        IsSidekick = bool.Parse(jsonReader.ReadAsString());
                     }
                     else if (propertyName.Equals("ProgressionTablesIDs"))
                     {

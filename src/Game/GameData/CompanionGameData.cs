@@ -37,6 +37,7 @@ namespace Game.GameData
         public CompanionComponent CompanionComponent { get; private set; }
 
         public Guid CompanionGuid { get { return CompanionComponent.CompanionGuid; } }
+        public bool IsSidekick { get { return CompanionComponent.IsSidekick; } }
         public List<CharacterProgressionTableGameData> ProgressionTables { get { return CompanionComponent.ProgressionTables; } }
         public CompanionTopic[] Topics { get { return CompanionComponent.Topics; } }
         public ThresholdInfo[] PlayerRelationship { get { return CompanionComponent.PlayerRelationship; } }

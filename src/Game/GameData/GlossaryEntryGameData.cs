@@ -8,9 +8,10 @@ using UnityEngine;
 namespace Game.GameData
 {
     /// <summary>
-    /// Record whose values are read through GlossaryEntryComponent.
+    /// Record whose values are read through GlossaryEntryComponent. As tooltip content it shows its
+    /// term as the title and its description as the text.
     /// </summary>
-    public class GlossaryEntryGameData : GameDataObject
+    public class GlossaryEntryGameData : GameDataObject, IAbilityTooltipContent
     {
         public const string DataTypeID = "4d094e60-e122-401c-8651-70c588e12f1b";
         public const string BundleName = "global";
@@ -54,6 +55,24 @@ namespace Game.GameData
         public bool AutomaticallyAddLinks { get { return GlossaryEntryComponent.AutomaticallyAddLinks; } }
         public List<GlossaryEntryGameData> LinkedEntries { get { return GlossaryEntryComponent.LinkedEntries; } }
         public GlossaryEntryGameData ParentObject { get { return GlossaryEntryComponent.ParentObject; } }
+
+        public string GetName(Gender gender)
+        {
+            return GetTermGui(gender);
+        }
+
+        public string GetTooltipContent(GameObject owner, bool advancedMode)
+        {
+            return GetDescriptionGui();
+        }
+
+        /// <summary>
+        /// A glossary entry shows no icon.
+        /// </summary>
+        public SpriteKey GetSpriteIcon()
+        {
+            return SpriteKey.Empty;
+        }
 
         /// <summary>
         /// A missing component is swapped for the shared empty one, so the accessors never see null.

@@ -8,7 +8,7 @@ using UnityEngine;
 namespace Game.GameData
 {
     /// <summary>
-    /// Marks an item as a grimoire (tutorials and equipment look for it).
+    /// Grimoire data of an item: whether an NPC who learns a spell has it written into the grimoire.
     /// </summary>
     public class GrimoireComponent : GameDataComponent
     {
@@ -30,7 +30,7 @@ namespace Game.GameData
         {
         }
 
-
+        public bool NPCsAutomaticallyFill { get; private set; }
 
         public override void Parse(JsonTextReader jsonReader)
         {
@@ -39,7 +39,14 @@ namespace Game.GameData
                 if (jsonReader.TokenType == JsonToken.PropertyName)
                 {
                     string propertyName = jsonReader.Value as string;
-                    JsonUtilities.DiscardNextBlock(jsonReader);
+                    if (propertyName.Equals("NPCsAutomaticallyFill"))
+                    {
+                        NPCsAutomaticallyFill = bool.Parse(jsonReader.ReadAsString());
+                    }
+                    else
+                    {
+                        JsonUtilities.DiscardNextBlock(jsonReader);
+                    }
                 }
                 else if (jsonReader.TokenType == JsonToken.EndObject)
                 {

@@ -471,7 +471,7 @@ namespace Game.GameData
                         if (consumableProduct.Type == ConsumableType.Explosive)
                             recipeMadeExplosive = true;
 
-                        if (consumableProduct.Type == ConsumableType.Consumable)
+                        if (consumableProduct.Type == ConsumableType.Food)
                             recipeMadeFood = true;
 
                         if (consumableProduct.Type == ConsumableType.Trap)

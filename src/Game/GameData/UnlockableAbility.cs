@@ -25,6 +25,16 @@ namespace Game.GameData
 			public CharacterSubClassGameData RequiresSubClass { get; private set; }
 			public Guid RequiresSubClassID { get; private set; }
 			public ConditionalExpression VisibilityConditional { get; private set; }
+			public ProgressionPowerLevelRequirement PowerLevelRequirement { get; private set; }
+			/// <summary>
+			/// Only one of the upgrades of an ability that set this may be picked.
+			/// </summary>
+			public bool IsMutuallyExclusiveUpgrade { get; private set; }
+
+			public UnlockPrerequisites()
+			{
+				PowerLevelRequirement = new ProgressionPowerLevelRequirement();
+			}
 
 			public override void UpdateReferences( IGameDataProvider gameDataManager )
 			{
@@ -68,6 +78,15 @@ namespace Game.GameData
 						{
 							VisibilityConditional = Onyx.GameDataObject.ParseConditional( jsonReader );
 						}
+						else if ( propertyName.Equals( "PowerLevelRequirement" ) )
+						{
+							PowerLevelRequirement = new ProgressionPowerLevelRequirement();
+							Parse( jsonReader, PowerLevelRequirement );
+						}
+						else if ( propertyName.Equals( "IsMutuallyExclusiveUpgrade" ) )
+						{
+							IsMutuallyExclusiveUpgrade = jsonReader.ReadAsBoolean().Value;
+						}
 					}
 					else if ( jsonReader.TokenType == JsonToken.EndObject )
 					{
@@ -77,7 +96,7 @@ namespace Game.GameData
 			}
 		}
 
-		public GameDataObject AddAbility { get; private set; }
+		public ProgressionUnlockableGameData AddAbility { get; private set; }
 		public Guid AddAbilityID { get; private set; }
 		public ProgressionCategoryFlag Category { get; private set; }
 		public AbilityUnlockStyle UnlockStyle { get; private set; }
@@ -91,7 +110,7 @@ namespace Game.GameData
 
 		public override void UpdateReferences( IGameDataProvider gameDataManager )
 		{
-			AddAbility = gameDataManager.GetGameDataObject( AddAbilityID ) as GameDataObject;
+			AddAbility = gameDataManager.GetGameDataObject( AddAbilityID ) as ProgressionUnlockableGameData;
 			Prerequisites.UpdateReferences( gameDataManager );
 		}
 
@@ -134,6 +153,15 @@ namespace Game.GameData
 		{
 			GenericAbilityGameData ability = AddAbility as GenericAbilityGameData;
 			return ( ability != null && ability.AbilityClass == characterClass ) || Prerequisites.RequiresClass == characterClass;
+		}
+
+		/// <summary>
+		/// The granted ability is one that is kept out of the interface.
+		/// </summary>
+		public bool HideFromUI()
+		{
+			GenericAbilityGameData ability = AddAbility as GenericAbilityGameData;
+			return ability != null && ability.HideFromUI;
 		}
 
 		public bool IsSubclassAbility

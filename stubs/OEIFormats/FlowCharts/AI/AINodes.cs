@@ -20,6 +20,14 @@ namespace OEIFormats.FlowCharts.AI
 	[Serializable]
 	public class AIConditionalNode : FlowChartNode
 	{
+		/// <summary>How the node picks among its children.</summary>
+		public DecisionTreePlayType PlayType { get; set; }
+	}
+
+	/// <summary>How a decision tree node picks among its children.</summary>
+	public enum DecisionTreePlayType
+	{
+		Random,
 	}
 
 	/// <summary>A decision tree node that names an action to take.</summary>
