@@ -503,6 +503,14 @@ namespace Game
 		}
 
 		/// <summary>
+		/// True when some item held passes the test.
+		/// </summary>
+		public bool Contains(Predicate<Item> match)
+		{
+			return ItemList.Exists(match);
+		}
+
+		/// <summary>
 		/// The items, taken as a list first so they can be moved out while the caller walks them.
 		/// </summary>
 		public IEnumerator<Item> GetEnumerator()

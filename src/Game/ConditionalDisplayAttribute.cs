@@ -1,6 +1,5 @@
 using System;
 using OEIFormats.FlowCharts;
-using OEIFormats.Stats;
 using UnityEngine;
 
 namespace Game

@@ -9,28 +9,16 @@ namespace Game
 	public static class Console
 	{
 		/// <summary>
-		/// Tells which attack a batched message belongs to: the messages of one attack in a frame
-		/// are shown as one.
+		/// Tells which attack (or which damage of an attack) a batched message belongs to: the
+		/// messages of one batch in a frame are shown as one.
 		/// </summary>
 		public class BatchedAttackData
 		{
-			public AttackBase Attack;
-			public DamageInfo DamageInfo;
+			public object BatchKey { get; private set; }
 
-			public BatchedAttackData(AttackBase attack)
+			public BatchedAttackData(object attackOrDamage)
 			{
-				Attack = attack;
-			}
-
-			public BatchedAttackData(DamageInfo damageInfo)
-			{
-				DamageInfo = damageInfo;
-				Attack = damageInfo != null ? damageInfo.Attack : null;
-			}
-
-			public object BatchKey
-			{
-				get { return Attack != null ? (object)Attack : DamageInfo; }
+				BatchKey = attackOrDamage;
 			}
 		}
 
@@ -76,9 +64,13 @@ namespace Game
 			return consoleMessage;
 		}
 
-		public static ConsoleMessage AddBatchedMessage(string message, GameObject about, Color color, AttackBase attack)
+		/// <summary>
+		/// A message batched with the others of the attack (or of the batch data) in this frame.
+		/// </summary>
+		public static ConsoleMessage AddBatchedMessage(string message, GameObject about, Color color, object attack)
 		{
-			return AddBatchedMessage(message, about, color, new BatchedAttackData(attack));
+			BatchedAttackData batch = attack as BatchedAttackData;
+			return AddBatchedMessage(message, about, color, batch ?? new BatchedAttackData(attack));
 		}
 
 		public static ConsoleMessage AddBatchedMessage(string message, GameObject about, Color color, BatchedAttackData batch)

@@ -3,8 +3,11 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Text;
+using Game.GameData;
+using Newtonsoft.Json;
 using OEIFormats.FlowCharts;
 using OEIFormats.FlowCharts.Conversations;
+using UnityEngine;
 
 namespace Game
 {
@@ -33,6 +36,11 @@ namespace Game
         /// When set, every response counts as passing so that all text can be checked.
         /// </summary>
         public static bool LocalizationDebuggingEnabled = false;
+
+        /// <summary>
+        /// The conversation's lines by node ID, read the first time a line is asked for.
+        /// </summary>
+        private Dictionary<int, StringTableManager.StringTableEntry> m_text;
 
         public ConversationData ConversationData
         {
@@ -65,6 +73,160 @@ namespace Game
                 ResourceManager.ConversationDataManager.FreeConversationData(ID);
                 Data = null;
             }
+            m_text = null;
+        }
+
+        /// <summary>
+        /// The path of the conversation's lines: StreamingAssets/text/&lt;language&gt;/conversations/
+        /// &lt;conversation name&gt;.stringtable.json, in the string table format.
+        /// </summary>
+        public string GetTextTablePath()
+        {
+            string folder = Path.Combine(Path.Combine(Path.Combine(Application.streamingAssetsPath, "text"), StringTableManager.LanguageFolder), "conversations");
+            return Path.Combine(folder, Path.GetFileNameWithoutExtension(Filename) + ".stringtable.json");
+        }
+
+        private Dictionary<int, StringTableManager.StringTableEntry> GetTextTable()
+        {
+            if (m_text == null)
+            {
+                m_text = new Dictionary<int, StringTableManager.StringTableEntry>();
+                string path = GetTextTablePath();
+                if (File.Exists(path))
+                {
+                    StringTableManager.StringTableFile file = JsonConvert.DeserializeObject<StringTableManager.StringTableFile>(File.ReadAllText(path));
+                    if (file != null && file.Entries != null)
+                    {
+                        for (int i = 0; i < file.Entries.Count; ++i)
+                        {
+                            m_text[file.Entries[i].ID] = file.Entries[i];
+                        }
+                    }
+                }
+            }
+            return m_text;
+        }
+
+        /// <summary>
+        /// The node's line, in the female form when the player's character is female and one is
+        /// given, with the node's qualifier tags at the beginning or end as tagStyle asks. passing
+        /// says whether the node's conditions passed: a failing node shows only the tags that show
+        /// when unqualified. A line that is missing reads "*conversation node*".
+        /// </summary>
+        public string GetNodeText(FlowChartPlayer player, FlowChartNode node, TextTagStyle tagStyle, bool passing = false)
+        {
+            string text;
+            StringTableManager.StringTableEntry entry;
+            if (GetTextTable().TryGetValue(node.NodeID, out entry))
+            {
+                Gender gender = CharacterStatsUtility.GetGender(GameState.PlayerCharacter);
+                text = (gender == Gender.Female && !string.IsNullOrEmpty(entry.FemaleText)) ? entry.FemaleText : (entry.DefaultText ?? string.Empty);
+            }
+            else
+            {
+                text = "*" + DebugName + " " + node.NodeID + "*";
+            }
+
+            if (tagStyle == TextTagStyle.None)
+            {
+                return text;
+            }
+            ConditionalExpressionTagFormat format = new ConditionalExpressionTagFormat(false, passing);
+            format.OwnerFlowChart = this;
+            format.OwnerFlowChartPlayer = player;
+            string tag = GetConditionalExpressionTag(node.Conditionals, format);
+            if (string.IsNullOrEmpty(tag))
+            {
+                return text;
+            }
+            return tagStyle == TextTagStyle.Beginning ? "[" + tag + "] " + text : text + " [" + tag + "]";
+        }
+
+        /// <summary>
+        /// The object speaking the player's current line: the live object that stands for the
+        /// line's speaker. With useOwner, the object the conversation runs for stands in when no
+        /// such object is found.
+        /// </summary>
+        public static GameObject GetSpeaker(FlowChartPlayer player, bool useOwner)
+        {
+            if (player == null)
+            {
+                return null;
+            }
+            TalkNode node = player.CurrentNode as TalkNode;
+            GameObject speaker = node != null ? ConversationManager.GetActiveSpeakerObject(node.SpeakerGuid) : null;
+            if (speaker == null && useOwner)
+            {
+                speaker = player.OwnerObject;
+            }
+            return speaker;
+        }
+
+        public bool IsSpeakerNameOfActiveNodeHidden(FlowChartPlayer player)
+        {
+            TalkNode node = player != null ? player.CurrentNode as TalkNode : null;
+            return node != null && node.HideSpeaker;
+        }
+
+        /// <summary>
+        /// Steps back to the played node that leads to the current one; nothing happens when there
+        /// is none.
+        /// </summary>
+        public void MoveToPreviousNode(FlowChartPlayer player)
+        {
+            if (Data == null)
+            {
+                return;
+            }
+            for (int i = 0; i < Data.Nodes.Count; ++i)
+            {
+                FlowChartNode node = Data.Nodes[i];
+                if (node == null || !ConversationManager.Instance.HasConversationNodeBeenPlayed(ID, node.NodeID))
+                {
+                    continue;
+                }
+                for (int j = 0; j < node.Links.Count; ++j)
+                {
+                    if (node.Links[j].ToNodeID == player.CurrentNodeID)
+                    {
+                        ConversationManager.Instance.MoveToNode(player, node.NodeID);
+                        return;
+                    }
+                }
+            }
+        }
+
+        /// <summary>
+        /// The character whose stat the nodes after the response check: the object named by the
+        /// first stat requirement, among the conditions of the nodes the response links to, that
+        /// names one. Guid.Empty when none does.
+        /// </summary>
+        public Guid GetFutureStatCheckPrimaryTarget(FlowChartNode responseNode, FlowChartPlayer player)
+        {
+            Guid target = Guid.Empty;
+            for (int i = 0; i < responseNode.Links.Count && target == Guid.Empty; ++i)
+            {
+                FlowChartNode next = GetNode(responseNode.Links[i].ToNodeID);
+                if (next == null)
+                {
+                    continue;
+                }
+                ForEachDisplayAttribute(next.Conditionals, delegate (ConditionalCall call, ConditionalDisplayAttribute attribute)
+                {
+                    StatRequirementAttribute statRequirement = attribute as StatRequirementAttribute;
+                    if (target != Guid.Empty || statRequirement == null || string.IsNullOrEmpty(statRequirement.ParamObjectName))
+                    {
+                        return;
+                    }
+                    int index = ScriptManager.GetIndexOfParameter(call, statRequirement.ParamObjectName);
+                    object value = index < 0 ? null : ScriptManager.GetParameterValue(call, index);
+                    if (value is Guid)
+                    {
+                        target = (Guid)value;
+                    }
+                });
+            }
+            return target;
         }
 
         public bool PassesConditionalsEx(FlowChartNode node, FlowChartPlayer player)

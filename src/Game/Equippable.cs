@@ -153,6 +153,36 @@ namespace Game
 		}
 
 		/// <summary>
+		/// The item's soulbind, made the first time it is asked for; null when the item's data
+		/// has no soulbind component.
+		/// </summary>
+		public Goals.Soulbind Soulbind
+		{
+			get
+			{
+				if (m_soulbind == null && ItemData != null)
+				{
+					SoulbindComponent soulbindData = ItemData.GetComponent(typeof(SoulbindComponent)) as SoulbindComponent;
+					if (soulbindData != null)
+					{
+						m_soulbind = new Goals.Soulbind(this, soulbindData);
+					}
+				}
+				return m_soulbind;
+			}
+		}
+		[NonSerialized]
+		private Goals.Soulbind m_soulbind;
+
+		/// <summary>
+		/// Whether only the player character may bind the item (see Soulbind).
+		/// </summary>
+		public bool RestrictedToPlayer
+		{
+			get { return Soulbind != null && Soulbind.GameData.RestrictedToPlayer; }
+		}
+
+		/// <summary>
 		/// The slot this item sits in while equipped; None while it is not.
 		/// </summary>
 		public EquipmentSlot EquippedSlot { get; set; }

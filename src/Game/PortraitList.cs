@@ -1,7 +1,6 @@
 using UnityEngine;
 using Game;
 
-using MsgPack.Serialization;
 using Newtonsoft.Json;
 using Polenter.Serialization;
 

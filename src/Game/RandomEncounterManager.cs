@@ -7,8 +7,8 @@ namespace Game
 	/// <summary>
 	/// Holds the random encounter under way: the encounter that the world map fired, how the party
 	/// meets it (the scenario), and the ship the encounter brings for a duel at sea. Starting an
-	/// encounter loads the encounter map of its biome; the map's RandomEncounterSpawner then reads
-	/// the encounter from here.
+	/// encounter loads the encounter map; the map's RandomEncounterSpawner then reads the
+	/// encounter from here.
 	/// </summary>
 	public class RandomEncounterManager : SingletonBehavior<RandomEncounterManager>
 	{
@@ -27,12 +27,13 @@ namespace Game
 		public EncounterScenarioType Scenario { get; private set; }
 
 		/// <summary>
-		/// Makes the encounter the active one and picks how the party meets it.
+		/// Makes the encounter the active one, met in the given way (by default, the standard way),
+		/// and loads the encounter map.
 		/// </summary>
-		public void StartEncounter(WorldMapEncounterGameData encounterData)
+		public void StartEncounter(WorldMapEncounterGameData encounterData, EncounterScenarioType scenario = EncounterScenarioType.Standard)
 		{
 			ActiveEncounter = encounterData;
-			Scenario = (EncounterScenarioType)OEIRandom.Index(System.Enum.GetValues(typeof(EncounterScenarioType)).Length);
+			Scenario = scenario;
 			if (!DataReference.IsNullOrEmpty(DefaultEncounterMap) && SceneLoadManager.Instance != null)
 			{
 				GameState.ChangeLevel(DefaultEncounterMap.Data);

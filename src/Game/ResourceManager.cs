@@ -12,7 +12,6 @@ using Game.GameData;
 using OEIFormats.FlowCharts;
 using OEIFormats.FlowCharts.Conversations;
 using OEIFormats.Tools;
-using OEICommon;
 
 namespace Game
 {

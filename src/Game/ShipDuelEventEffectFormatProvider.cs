@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.Globalization;
 using Onyx;
-using OEIFormats.StringTable;
-using OEIFormats.StringTable.MadLib;
 using Game.GameData;
 
 namespace Game

@@ -5,7 +5,6 @@ using System.Text;
 using UnityEngine;
 using Onyx;
 using OEIFormats.FlowCharts;
-using OEIFormats.StringTable;
 using StringBuilder = System.Text.StringBuilder;
 using Game.GameData;
 using Game.AI;

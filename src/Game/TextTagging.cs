@@ -60,6 +60,11 @@ namespace Game
 			return "<sprite name=\"" + spriteName + "\" tint=1>";
 		}
 
+		public static string CreateTintedSpriteTag(SpriteKey spriteKey)
+		{
+			return CreateTintedSpriteTag(spriteKey.SpriteName);
+		}
+
 		public static string CreateEmsIndentTag(float ems)
 		{
 			return "<indent=" + ems.ToString(CultureInfo.InvariantCulture) + "em>";

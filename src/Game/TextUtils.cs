@@ -111,8 +111,9 @@ namespace Game
 		/// <summary>
 		/// An icon that opens the record's tooltip.
 		/// </summary>
-		public static string GetTooltippedIcon(string spriteName, DataObject dataObject)
+		public static string GetTooltippedIcon(string spriteName, IAbilityTooltipContent content)
 		{
+			DataObject dataObject = (DataObject)content;
 			return TextTagging.CreateLinkText(TextTagging.LinkProtocol.GameData, dataObject.ID.ToString(), TextTagging.CreateSpriteTag(spriteName));
 		}
 	}

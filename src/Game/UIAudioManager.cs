@@ -28,6 +28,15 @@ namespace Game
 			PlayEvent(eventType.ToString());
 		}
 
+		/// <summary>
+		/// The sound of a scripted interaction's roll: the event named after the result of the
+		/// checks (ScriptedInteractionCheck_Success ...); the sound depends only on the result.
+		/// </summary>
+		public void PlayScriptedInteractionCheck(UI.ScriptedInteractionSuccessType successType, System.Collections.Generic.List<UI.InteractionStatCheck> checks)
+		{
+			PlayEvent("ScriptedInteractionCheck_" + successType);
+		}
+
 		private void PlayEvent(string name)
 		{
 			GlobalAudioManager audio = SingletonBehavior<GlobalAudioManager>.Instance;

@@ -3,7 +3,6 @@ using System.IO;
 using System.Text;
 using Game.GameData;
 using Game.UI;
-using MsgPack.Serialization;
 using Newtonsoft.Json;
 using Onyx;
 using UnityEngine;

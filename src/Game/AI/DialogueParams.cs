@@ -1,4 +1,3 @@
-using FlowCanvas;
 
 namespace Game.AI
 {

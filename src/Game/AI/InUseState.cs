@@ -1,5 +1,3 @@
-using OEIFormats.Blocks;
-using OEIFormats.BehaviorTrees;
 using OEIFormats.FlowCharts;
 using UnityEngine;
 using Onyx;

@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using Newtonsoft.Json;
 using Onyx;
-using TorteNexCore;
-using TorteNexCore.Json;
 using Game.GameData;
 
 namespace Game.GameData

@@ -1,6 +1,4 @@
 using System;
-using TorteNexCore;
-using TorteNexCore.Json;
 using Game.GameData;
 using Newtonsoft.Json;
 using Onyx;

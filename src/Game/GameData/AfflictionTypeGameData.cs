@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using TorteNexCore;
 using Onyx;
 
 namespace Game.GameData

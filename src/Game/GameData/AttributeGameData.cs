@@ -55,7 +55,7 @@ namespace Game.GameData
         /// <summary>
         /// The attribute an attribute record stands for.
         /// </summary>
-        public static explicit operator AttributeType(AttributeGameData attributeGameData)
+        public static implicit operator AttributeType(AttributeGameData attributeGameData)
         {
             return attributeGameData.Type;
         }

@@ -5,13 +5,7 @@ using System.Linq;
 using System.Text;
 
 using OEIFormats;
-using OEIFormats.DataContracts;
-using OEIFormats.DataContracts.BaseObjects;
-using OEIFormats.DataContracts.Character;
-using OEIFormats.DataContracts.Compendium;
-using OEIFormats.RTStreams;
 
-using OEIInternalCore;
 using Onyx;
 
 using Game.UI;

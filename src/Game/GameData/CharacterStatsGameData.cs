@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using OEIFormats;
-using OEIFormats.DataContracts;
-using OEIFormats.DataContracts.Character;
 using Onyx;
 
 namespace Game.GameData

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Collections.Generic;
 using Onyx;
 using Newtonsoft.Json;
 using Game.GameData;
@@ -50,6 +51,18 @@ namespace Game.GameData
         public bool HideInCharacterCreation { get; private set; }
         public CharacterSubClassEnum Subclass { get; private set; }
 
+        /// <summary>
+        /// Subclasses of other classes that a multiclass character may not combine with this one.
+        /// </summary>
+        public List<CharacterSubClassGameData> BannedSubclasses { get; private set; }
+        public List<Guid> BannedSubclassesIDs { get; private set; }
+
+        public CharacterSubClassComponent()
+        {
+            BannedSubclassesIDs = new List<Guid>();
+            BannedSubclasses = new List<CharacterSubClassGameData>();
+        }
+
         #region GameDataObject Overrides
         /// <summary>
         /// Resolves the parsed class id after all data is loaded; an unknown id or wrong type falls
@@ -61,6 +74,15 @@ namespace Game.GameData
             if (ForClass == null)
             {
                 ForClass = Game.GameData.CharacterClassGameData.Empty;
+            }
+            BannedSubclasses = new List<CharacterSubClassGameData>(BannedSubclassesIDs.Count);
+            for (int i = 0; i < BannedSubclassesIDs.Count; ++i)
+            {
+                CharacterSubClassGameData gameDataObject = gameDataManager.GetGameDataObject(BannedSubclassesIDs[i]) as CharacterSubClassGameData;
+                if (gameDataObject != null)
+                {
+                    BannedSubclasses.Add(gameDataObject);
+                }
             }
         }
 
@@ -93,6 +115,7 @@ namespace Game.GameData
                     else if(propertyName.Equals("ForClassID")){ForClassID = new Guid(jsonReader.ReadAsString());}
                     else if(propertyName.Equals("HideInCharacterCreation")){HideInCharacterCreation = bool.Parse(jsonReader.ReadAsString());}
                     else if(propertyName.Equals("Subclass")){Subclass = (CharacterSubClassEnum)Enum.Parse(typeof(CharacterSubClassEnum), jsonReader.ReadAsString());}
+                    else if(propertyName.Equals("BannedSubclassesIDs")){BannedSubclassesIDs = GameDataObject.ParseGuidArray(jsonReader);}
                 }
                 else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject)
                 {

@@ -10,7 +10,7 @@ namespace Game.GameData
     /// <summary>
     /// Subclass record; its values are read through CharacterSubClassComponent. Paladin and priest subclasses derive from it.
     /// </summary>
-    public class CharacterSubClassGameData : GameDataObject
+    public class CharacterSubClassGameData : GameDataObject, IInspectable, IDisplayName
     {
         public const string DataTypeID = "d69bc336-5696-4b7d-8f09-02df82cf9164";
         public const string BundleName = "characters";
@@ -48,6 +48,66 @@ namespace Game.GameData
         public CharacterClassGameData ForClass { get { return CharacterSubClassComponent.ForClass; } }
         public bool HideInCharacterCreation { get { return CharacterSubClassComponent.HideInCharacterCreation; } }
         public CharacterSubClassEnum Subclass { get { return CharacterSubClassComponent.Subclass; } }
+        public List<CharacterSubClassGameData> BannedSubclasses { get { return CharacterSubClassComponent.BannedSubclasses; } }
+
+        public string GetName(Gender gender)
+        {
+            return GetDisplayName(gender);
+        }
+
+        /// <summary>
+        /// The subclasses a character who took this one may not take for another class; none for
+        /// no subclass.
+        /// </summary>
+        public static List<CharacterSubClassGameData> GetBannedSubclasses(CharacterSubClassGameData subclass)
+        {
+            if (IsNullOrEmpty(subclass))
+            {
+                return new List<CharacterSubClassGameData>();
+            }
+            return subclass.BannedSubclasses;
+        }
+
+        /// <summary>
+        /// Two subclasses may be combined unless either bans the other.
+        /// </summary>
+        public static bool SubclassesAreCompatible(CharacterSubClassGameData a, CharacterSubClassGameData b)
+        {
+            return !GetBannedSubclasses(a).Contains(b) && !GetBannedSubclasses(b).Contains(a);
+        }
+
+        #region IInspectable interface
+        public string GetStatBlock(GameObject owner)
+        {
+            return string.Empty;
+        }
+
+        /// <summary>
+        /// The type line names the class the subclass belongs to.
+        /// </summary>
+        public string GetTypeBlock()
+        {
+            return ForClass.GetDisplayName();
+        }
+
+        /// <summary>
+        /// A subclass without a description shows its summary.
+        /// </summary>
+        public string GetFlavorText()
+        {
+            return DescriptionText < 0 ? GetSummaryText() : GetDescriptionText();
+        }
+
+        public StringEffects GetStatBlockEffects(StringEffects stringEffects, GameObject owner)
+        {
+            return stringEffects;
+        }
+
+        public InspectWindowType GetInspectWindowType()
+        {
+            return InspectWindowType.Small;
+        }
+        #endregion
 
         /// <summary>
         /// A missing component is swapped for the shared empty one, so the accessors never see null.

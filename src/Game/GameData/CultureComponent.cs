@@ -28,6 +28,8 @@ namespace Game.GameData
 
         public CultureComponent()
         {
+            CharacterCreationBackgrounds = new List<BackgroundGameData>();
+            CharacterCreationBackgroundsIDs = new List<Guid>();
         }
 
         public int DisplayName { get; private set; }
@@ -45,6 +47,24 @@ namespace Game.GameData
         public int Perception { get; private set; }
         public int Intellect { get; private set; }
         public int Resolve { get; private set; }
+        /// <summary>
+        /// The backgrounds offered for this culture when a character is created.
+        /// </summary>
+        public List<BackgroundGameData> CharacterCreationBackgrounds { get; private set; }
+        public List<Guid> CharacterCreationBackgroundsIDs { get; private set; }
+
+        public override void UpdateReferences(IGameDataProvider gameDataManager)
+        {
+            CharacterCreationBackgrounds = new List<BackgroundGameData>(CharacterCreationBackgroundsIDs.Count);
+            for (int i = 0; i < CharacterCreationBackgroundsIDs.Count; ++i)
+            {
+                BackgroundGameData gameDataObject = gameDataManager.GetGameDataObject(CharacterCreationBackgroundsIDs[i]) as BackgroundGameData;
+                if (gameDataObject != null)
+                {
+                    CharacterCreationBackgrounds.Add(gameDataObject);
+                }
+            }
+        }
 
         protected override void InitEmptyComponent()
         {
@@ -96,6 +116,10 @@ namespace Game.GameData
                     else if (propertyName.Equals("Resolve"))
                     {
                         Resolve = jsonReader.ReadAsInt32().Value;
+                    }
+                    else if (propertyName.Equals("CharacterCreationBackgroundsIDs"))
+                    {
+                        CharacterCreationBackgroundsIDs = GameDataObject.ParseGuidArray(jsonReader);
                     }
                     else
                     {

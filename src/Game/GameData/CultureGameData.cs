@@ -10,7 +10,7 @@ namespace Game.GameData
     /// <summary>
     /// A character culture: names, icon and the attribute bonuses it gives.
     /// </summary>
-    public class CultureGameData : GameDataObject, IDisplayName, IIcon
+    public class CultureGameData : GameDataObject, IDisplayName, IIcon, IAbilityTooltipContent, IInspectable
     {
         public const string DataTypeID = "86f9c15b-44a1-478c-810b-7ed3686b12e3";
         public const string BundleName = "characters";
@@ -49,6 +49,7 @@ namespace Game.GameData
         public int Perception { get { return CultureComponent.Perception; } }
         public int Intellect { get { return CultureComponent.Intellect; } }
         public int Resolve { get { return CultureComponent.Resolve; } }
+        public List<BackgroundGameData> CharacterCreationBackgrounds { get { return CultureComponent.CharacterCreationBackgrounds; } }
 
         public SpriteKey GetSpriteIcon()
         {
@@ -60,6 +61,38 @@ namespace Game.GameData
         {
             return GetDisplayName(gender);
         }
+
+        public string GetTooltipContent(GameObject owner, bool advancedMode)
+        {
+            return GetDescription();
+        }
+
+        #region IInspectable interface
+        public string GetStatBlock(GameObject owner)
+        {
+            return string.Empty;
+        }
+
+        public string GetTypeBlock()
+        {
+            return string.Empty;
+        }
+
+        public string GetFlavorText()
+        {
+            return GetDescription();
+        }
+
+        public StringEffects GetStatBlockEffects(StringEffects stringEffects, GameObject owner)
+        {
+            return stringEffects;
+        }
+
+        public InspectWindowType GetInspectWindowType()
+        {
+            return InspectWindowType.Small;
+        }
+        #endregion
 
         /// <summary>
         /// The bonus (or, when negative, penalty) this record gives to one attribute.

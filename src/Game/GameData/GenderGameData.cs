@@ -10,7 +10,7 @@ namespace Game.GameData
     /// <summary>
     /// A character gender choice; converts to its Gender value.
     /// </summary>
-    public class GenderGameData : GameDataObject, IDisplayName
+    public class GenderGameData : GameDataObject, IDisplayName, IInspectable
     {
         public const string DataTypeID = "558629bd-5c50-43f3-a875-9599cbeb13a4";
         public const string BundleName = "characters";
@@ -45,6 +45,33 @@ namespace Game.GameData
         {
             return GetDisplayName(gender);
         }
+
+        #region IInspectable interface
+        public string GetStatBlock(GameObject owner)
+        {
+            return string.Empty;
+        }
+
+        public string GetTypeBlock()
+        {
+            return string.Empty;
+        }
+
+        public string GetFlavorText()
+        {
+            return string.Empty;
+        }
+
+        public StringEffects GetStatBlockEffects(StringEffects stringEffects, GameObject owner)
+        {
+            return stringEffects;
+        }
+
+        public InspectWindowType GetInspectWindowType()
+        {
+            return InspectWindowType.Small;
+        }
+        #endregion
 
         /// <summary>
         /// The gender a gender record stands for.

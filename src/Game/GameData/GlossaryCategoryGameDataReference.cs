@@ -1,9 +1,4 @@
-using OEIFormats.Affliction;
 using OEIFormats.FlowCharts;
-using OEIFormats.Kismet;
-using OEIFormats.Properties;
-using OEIFormats.RichText;
-using OEIFormats.StatusEffect;
 using UnityEngine;
 using Onyx;
 

@@ -40,6 +40,32 @@ namespace Game.GameData
 		public int Perception { get; private set; }
 		public int Intellect { get; private set; }
 		public int Resolve { get; private set; }
+		public string Icon { get; private set; }
+		/// <summary>
+		/// The subraces offered for this race when a character is created.
+		/// </summary>
+		public List<SubraceGameData> CharacterCreationSubraces { get; private set; }
+		public List<Guid> CharacterCreationSubracesIDs { get; private set; }
+
+		public RaceComponent()
+		{
+			Icon = string.Empty;
+			CharacterCreationSubraces = new List<SubraceGameData>();
+			CharacterCreationSubracesIDs = new List<Guid>();
+		}
+
+		public override void UpdateReferences(IGameDataProvider gameDataManager)
+		{
+			CharacterCreationSubraces = new List<SubraceGameData>(CharacterCreationSubracesIDs.Count);
+			for (int i = 0; i < CharacterCreationSubracesIDs.Count; ++i)
+			{
+				SubraceGameData gameDataObject = gameDataManager.GetGameDataObject(CharacterCreationSubracesIDs[i]) as SubraceGameData;
+				if (gameDataObject != null)
+				{
+					CharacterCreationSubraces.Add(gameDataObject);
+				}
+			}
+		}
 
 		protected override void InitEmptyComponent()
 		{
@@ -89,6 +115,14 @@ namespace Game.GameData
 					else if (propertyName.Equals("Resolve"))
 					{
 						Resolve = jsonReader.ReadAsInt32().Value;
+					}
+					else if (propertyName.Equals("Icon"))
+					{
+						Icon = jsonReader.ReadAsString();
+					}
+					else if (propertyName.Equals("CharacterCreationSubracesIDs"))
+					{
+						CharacterCreationSubracesIDs = GameDataObject.ParseGuidArray(jsonReader);
 					}
 					else
 					{

@@ -1,13 +1,14 @@
 using System;
 using System.Collections.Generic;
 using Onyx;
+using UnityEngine;
 
 namespace Game.GameData
 {
 	/// <summary>
 	/// A race and the attribute adjustments it gives.
 	/// </summary>
-	public class RaceGameData : GameDataObject, IDisplayName
+	public class RaceGameData : GameDataObject, IDisplayName, IAbilityTooltipContent, IInspectable
 	{
 		public const string DataTypeID = "00fef633-262a-46a3-91bd-b4a0d0b84bc3";
 		public const string BundleName = "characters";
@@ -42,6 +43,17 @@ namespace Game.GameData
 		public int Description { get { return RaceComponent.Description; } }
 		public string GetDescription() { return RaceComponent.GetDescription(); }
 		public string GetDescription(Gender gender) { return RaceComponent.GetDescription(gender); }
+		public string Icon { get { return RaceComponent.Icon; } }
+		public List<SubraceGameData> CharacterCreationSubraces { get { return RaceComponent.CharacterCreationSubraces; } }
+
+		/// <summary>
+		/// A race record stands for its Race value where code compares or casts it; no record reads
+		/// as Race.None.
+		/// </summary>
+		public static implicit operator Race(RaceGameData raceGameData)
+		{
+			return raceGameData == null ? Race.None : raceGameData.Type;
+		}
 
 		/// <summary>
 		/// The race's adjustment to one attribute; attributes a race does not adjust give 0.
@@ -70,6 +82,44 @@ namespace Game.GameData
 		{
 			return GetDisplayName(gender);
 		}
+
+		public SpriteKey GetSpriteIcon()
+		{
+			// Only the file name without extension is the sprite key in the system icon atlas.
+			return new SpriteKey(SingletonBehavior<Game.UI.UIAtlasManager>.Instance.GameSystemIcons, System.IO.Path.GetFileNameWithoutExtension(Icon));
+		}
+
+		public string GetTooltipContent(GameObject owner, bool advancedMode)
+		{
+			return GetDescription();
+		}
+
+		#region IInspectable interface
+		public string GetStatBlock(GameObject owner)
+		{
+			return string.Empty;
+		}
+
+		public string GetTypeBlock()
+		{
+			return string.Empty;
+		}
+
+		public string GetFlavorText()
+		{
+			return GetDescription();
+		}
+
+		public StringEffects GetStatBlockEffects(StringEffects stringEffects, GameObject owner)
+		{
+			return stringEffects;
+		}
+
+		public InspectWindowType GetInspectWindowType()
+		{
+			return InspectWindowType.Small;
+		}
+		#endregion
 
 		/// <summary>
 		/// A missing component falls back to its Empty, so the pass-throughs never read null.

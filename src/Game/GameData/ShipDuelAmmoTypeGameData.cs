@@ -39,6 +39,7 @@ namespace Game.GameData
 		public int Description { get { return ShipDuelAmmoTypeComponent.Description; } }
 		public string GetDescription() { return ShipDuelAmmoTypeComponent.GetDescription(); }
 		public string GetDescription(Gender gender) { return ShipDuelAmmoTypeComponent.GetDescription(gender); }
+		public SpriteKey GetSpriteIcon() { return new SpriteKey(UI.UIAtlasManager.Instance.GameSystemIcons, System.IO.Path.GetFileNameWithoutExtension(Icon)); }
 
 		public string GetName(Gender gender)
 		{

@@ -1,13 +1,14 @@
 using System;
 using System.Collections.Generic;
 using Onyx;
+using UnityEngine;
 
 namespace Game.GameData
 {
 	/// <summary>
 	/// A skill: its name, icon and glossary entry, and whether it is an active or a passive skill.
 	/// </summary>
-	public class SkillGameData : GameDataObject, IDisplayName, IIcon
+	public class SkillGameData : GameDataObject, IDisplayName, IIcon, IInspectable
 	{
 		public const string DataTypeID = "90b913bb-960f-4f6c-8394-d01796148367";
 		public const string BundleName = "global";
@@ -49,6 +50,33 @@ namespace Game.GameData
 		{
 			return GetDisplayName(gender);
 		}
+
+		#region IInspectable interface
+		public string GetStatBlock(GameObject owner)
+		{
+			return string.Empty;
+		}
+
+		public string GetTypeBlock()
+		{
+			return string.Empty;
+		}
+
+		public string GetFlavorText()
+		{
+			return GetDescription();
+		}
+
+		public StringEffects GetStatBlockEffects(StringEffects stringEffects, GameObject owner)
+		{
+			return stringEffects;
+		}
+
+		public InspectWindowType GetInspectWindowType()
+		{
+			return InspectWindowType.Small;
+		}
+		#endregion
 
 		/// <summary>
 		/// A missing component falls back to its Empty, so the pass-throughs never read null.

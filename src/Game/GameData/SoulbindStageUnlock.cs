@@ -2,7 +2,6 @@ using System;
 using Onyx;
 using Newtonsoft.Json;
 using OEIFormats.FlowCharts;
-using OEIFormats.StringTable;
 
 namespace Game.GameData {
     public class SoulbindStageUnlock : GameDataStructure {

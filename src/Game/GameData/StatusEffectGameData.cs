@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using System;
-using MsgPack.Serialization;
 using Onyx;
 
 namespace Game.GameData

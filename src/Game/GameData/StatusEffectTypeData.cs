@@ -1,7 +1,6 @@
 using System;
 using Onyx;
 using Newtonsoft.Json;
-using OEIFormats.StringTable;
 
 namespace Game.GameData
 {

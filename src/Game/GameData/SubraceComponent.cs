@@ -33,6 +33,12 @@ namespace Game.GameData
 		public string GetDisplayName() { return StringTableManager.GetText(DisplayNameStringTable, DisplayName); }
 		public string GetDisplayName(Gender gender) { return StringTableManager.GetText(DisplayNameStringTable, DisplayName, gender); }
 		public int Description { get; private set; }
+		/// <summary>
+		/// Text naming what the subrace gives; -1 when it gives nothing to list.
+		/// </summary>
+		public int EffectsText { get; private set; }
+		public StringTableType EffectsTextStringTable { get { return StringTableType.Gui; } }
+		public string GetEffectsText() { return StringTableManager.GetText(EffectsTextStringTable, EffectsText); }
 		public StringTableType DescriptionStringTable { get { return StringTableType.Gui; } }
 		public string GetDescription() { return StringTableManager.GetText(DescriptionStringTable, Description); }
 		public string GetDescription(Gender gender) { return StringTableManager.GetText(DescriptionStringTable, Description, gender); }
@@ -51,6 +57,7 @@ namespace Game.GameData
 			Race = RaceGameData.Empty;
 			DisplayName = -1;
 			Description = -1;
+			EffectsText = -1;
 		}
 
 		public override void Parse(JsonTextReader jsonReader)
@@ -75,6 +82,10 @@ namespace Game.GameData
 					else if (propertyName.Equals("Description"))
 					{
 						Description = jsonReader.ReadAsInt32().Value;
+					}
+					else if (propertyName.Equals("EffectsText"))
+					{
+						EffectsText = jsonReader.ReadAsInt32().Value;
 					}
 					else
 					{

@@ -1,13 +1,14 @@
 using System;
 using System.Collections.Generic;
 using Onyx;
+using UnityEngine;
 
 namespace Game.GameData
 {
 	/// <summary>
 	/// A subrace of a race.
 	/// </summary>
-	public class SubraceGameData : GameDataObject, IDisplayName
+	public class SubraceGameData : GameDataObject, IDisplayName, IInspectable
 	{
 		public const string DataTypeID = "5b0c3e2d-7f1a-4c6e-9d8b-2a4f6e8c0d11";
 		public const string BundleName = "characters";
@@ -43,6 +44,49 @@ namespace Game.GameData
 		{
 			return GetDisplayName(gender);
 		}
+
+		public string GetDescriptionText()
+		{
+			return GetDescription();
+		}
+
+		/// <summary>
+		/// What the subrace gives, or an empty string when it lists nothing.
+		/// </summary>
+		public string GetSubraceEffects()
+		{
+			return SubraceComponent.EffectsText < 0 ? string.Empty : SubraceComponent.GetEffectsText();
+		}
+
+		#region IInspectable interface
+		public string GetStatBlock(GameObject owner)
+		{
+			return string.Empty;
+		}
+
+		/// <summary>
+		/// The type line names the subrace's race.
+		/// </summary>
+		public string GetTypeBlock()
+		{
+			return Race.GetDisplayName();
+		}
+
+		public string GetFlavorText()
+		{
+			return GetDescription();
+		}
+
+		public StringEffects GetStatBlockEffects(StringEffects stringEffects, GameObject owner)
+		{
+			return stringEffects;
+		}
+
+		public InspectWindowType GetInspectWindowType()
+		{
+			return InspectWindowType.Small;
+		}
+		#endregion
 
 		/// <summary>
 		/// A missing component falls back to its Empty, so the pass-throughs never read null.

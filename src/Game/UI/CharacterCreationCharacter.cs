@@ -533,7 +533,7 @@ namespace Game.UI
                 if (recreateSkeleton)
                 {
                     // Nuke the old skeleton
-                    Transform oldSkeleton = character.FindSkeletonTransform();
+                    Transform oldSkeleton = GameUtilities.FindSkeletonTransform(character);
                     if (oldSkeleton != null)
                     {
                         // Renamed before destruction so lookups by skeleton name do not find it

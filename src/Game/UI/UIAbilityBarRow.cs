@@ -556,7 +556,7 @@ namespace Game.UI
 		{
 			AbilityList abilityList = ParentSelector.SelectedObject.AbilityList;
 			classSpellText = string.Empty;
-			List<CharacterClass> classList = ParentSelector.SelectedObject.GetClassesByLevelDescending ();
+			IEnumerable<CharacterClass> classList = ParentSelector.SelectedObject.GetClassesByLevelDescending ();
 			foreach (CharacterClass cClass in classList)
 			{
 				// Get the current spellbook as a string.

@@ -148,8 +148,8 @@ namespace Game.UI
 
 			// Accuracy is computed with no target and no extra context, giving the plain value for
 			// each hand.
-			m_mainHandAccuracyLabel.text = SelectedObject.CalculateAccuracyForUi( m_characterEquipment.PrimaryAttack, null, null ).ToString();
-			m_offHandAccuracyLabel.text =  SelectedObject.CalculateAccuracyForUi( m_characterEquipment.SecondaryAttack, null, null ).ToString();
+			m_mainHandAccuracyLabel.text = SelectedObject.CalculateAccuracyForUi( m_characterEquipment.PrimaryAttack, (GenericAbility)null, null ).ToString();
+			m_offHandAccuracyLabel.text =  SelectedObject.CalculateAccuracyForUi( m_characterEquipment.SecondaryAttack, (GenericAbility)null, null ).ToString();
 
 			m_deflectionLabel.text = UICharacterStatIconGetter.GetDefenseTypeSpriteTag( DefenseType.Deflect ) + " " + GuiStringTable.GetDefenseTypeDatabaseString( DefenseType.Deflect );
 			m_deflectionValueLabel.text = SelectedObject.CalculateDefense( DefenseType.Deflect ).ToString();

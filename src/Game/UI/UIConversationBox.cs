@@ -100,14 +100,14 @@ namespace Game.UI
 
 					// The gradient is tinted from the speaker's colour override with its alpha
 					// scaled down. The branch with no portrait does the same for its own gradient.
-					BackgroundGradient.color = m_speakerObject.GetColorOverrideAlpha(0.0f, GradientColorAlphaRatio);
+					BackgroundGradient.color = ConversationUtilities.GetColorOverrideAlpha(m_speakerObject, 0.0f, GradientColorAlphaRatio);
 					Label.text = m_text;
 				}
 				else
 				{
 					TextPanel.SetActive(false);
 					NoPortraitTextPanel.SetActive(true);
-					NoPortraitGradient.color = m_speakerObject.GetColorOverrideAlpha(0.0f, GradientColorAlphaRatio);
+					NoPortraitGradient.color = ConversationUtilities.GetColorOverrideAlpha(m_speakerObject, 0.0f, GradientColorAlphaRatio);
 					NoPortraitLabel.text = m_text;
 				}
 			}

@@ -63,9 +63,9 @@ namespace Game.UI {
                 // Multiclass characters list both class names; the text picked also depends on
                 // whether power level rises at this level.
                 IHasCharacterClassesUtility.GetPrimarySecondaryClasses(m_character, out primaryClass, out secondaryClass);
-                primaryClassName = Game.GameData.CustomGameDataLookup.GetCharacterClassGameDataObject(primaryClass).GetDisplayName();
+                primaryClassName = Game.CustomGameDataLookup.GetCharacterClassGameDataObject(primaryClass).GetDisplayName();
                 if (m_character.IsMulticlassCharacter) {
-                    secondaryClassName = Game.GameData.CustomGameDataLookup.GetCharacterClassGameDataObject(secondaryClass).GetDisplayName();
+                    secondaryClassName = Game.CustomGameDataLookup.GetCharacterClassGameDataObject(secondaryClass).GetDisplayName();
 
                     if (powerLevelIncreased) {
                         m_abilitiesLabel.text = " • " + GuiStringTable.Format(4284, new object[]

@@ -45,6 +45,14 @@ namespace Game.UI
 		}
 
 		/// <summary>
+		/// True when no clone is active.
+		/// </summary>
+		public bool IsEmpty
+		{
+			get { return ActiveChildCount == 0; }
+		}
+
+		/// <summary>
 		/// The active clones, in order.
 		/// </summary>
 		public IEnumerable<GameObject> ActiveChildren

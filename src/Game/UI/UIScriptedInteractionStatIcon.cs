@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using TMPro;
 using Game.GameData;
-using MsgPack.Serialization;
 
 namespace Game.UI
 {

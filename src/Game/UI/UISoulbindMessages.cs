@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Game.GameData;
+using Game.Goals;
 using UnityEngine;
 
 namespace Game.UI
