@@ -32,5 +32,14 @@ namespace Game
 		public AppearancePiece()
 		{
 		}
+
+		/// <summary>
+		/// The piece an item puts on its wearer, its model loaded from the item's data.
+		/// </summary>
+		public AppearancePiece(GameData.AppearancePiece data, AppearancePieceType pieceType)
+		{
+			bodyPiece = pieceType;
+			modelVisualData = string.IsNullOrEmpty(data.ModelVisualDataPath) ? null : ResourceManager.LoadAsset(data.ModelVisualDataPath, AssetBundleHint.Items, false) as CharacterModelVisualData;
+		}
 	}
 }

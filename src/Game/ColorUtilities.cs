@@ -7,7 +7,7 @@ namespace Game
 		/// <summary>
 		/// The engine color of a color read from the data files.
 		/// </summary>
-		public static UnityEngine.Color Color(OEIColor color)
+		public static UnityEngine.Color Color(this OEIColor color)
 		{
 			return new UnityEngine.Color(color.R, color.G, color.B, color.A);
 		}

@@ -48,14 +48,10 @@ namespace Game
         private static float s_hasCastingDurationAtLeastTime;
 
         /// <summary>
-        /// Matches factions carrying the ability's status effect only when they originated it
-        /// themselves, so the ability being cast on them by someone else does not count.
+        /// Matches allies casting or attacking with the ability (IsAllyCastingAbility, which the
+        /// static constructor also assigns).
         /// </summary>
-        private static Predicate<Faction> s_isAllyCastingAbilityPredicate = delegate (Faction faction)
-        {
-            StatusEffectInstance statusEffect = faction.StatusEffects.GetStatusEffect(Conditionals.s_isAllyCastingAbilityAbility.StatusEffectData);
-            return statusEffect != null && (UnityEngine.Object)statusEffect.Originator == (UnityEngine.Object)faction.gameObject;
-        };
+        private static Predicate<Faction> s_isAllyCastingAbilityPredicate = IsAllyCastingAbility;
         private static GenericAbilityGameData s_isAllyCastingAbilityAbility;
 
         public static CharacterStats.CoreData ProgressionTableThis;
@@ -488,7 +484,7 @@ namespace Game
         {
             AIController aiController = Scripts.TryGetComponentByGuid<AIController>(objectGuid);
             // This only applies when no scripted behavior overrides the schedule.
-            if (aiController && aiController.ScriptedBehavior == AIBehaviorType.None)
+            if (aiController && aiController.ScriptedBehavior == ScriptedBehaviorType.None)
             {
                 // A schedule with no desired destination never matches, even when the time slice
                 // entry also holds an empty guid. timeSliceIndex has to be a valid index into

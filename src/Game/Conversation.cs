@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Text;
-using Game.GameData;
 using Newtonsoft.Json;
 using OEIFormats.FlowCharts;
 using OEIFormats.FlowCharts.Conversations;
@@ -119,8 +118,8 @@ namespace Game
             StringTableManager.StringTableEntry entry;
             if (GetTextTable().TryGetValue(node.NodeID, out entry))
             {
-                Gender gender = CharacterStatsUtility.GetGender(GameState.PlayerCharacter);
-                text = (gender == Gender.Female && !string.IsNullOrEmpty(entry.FemaleText)) ? entry.FemaleText : (entry.DefaultText ?? string.Empty);
+                GameData.Gender gender = CharacterStatsUtility.GetGender(GameState.PlayerCharacter);
+                text = (gender == GameData.Gender.Female && !string.IsNullOrEmpty(entry.FemaleText)) ? entry.FemaleText : (entry.DefaultText ?? string.Empty);
             }
             else
             {

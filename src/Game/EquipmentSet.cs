@@ -273,6 +273,31 @@ namespace Game
 		}
 		#endregion
 
+		#region Appearance
+		/// <summary>
+		/// The body slots whose items show on the wearer, and the piece each one makes.
+		/// </summary>
+		private static readonly EquipmentSlot[] s_appearanceSlots = { EquipmentSlot.Armor, EquipmentSlot.Head, EquipmentSlot.Feet, EquipmentSlot.Hands, EquipmentSlot.Cape };
+		private static readonly AppearancePieceType[] s_appearancePieceTypes = { AppearancePieceType.Body, AppearancePieceType.Helm, AppearancePieceType.Boots, AppearancePieceType.Gloves, AppearancePieceType.Cape };
+
+		/// <summary>
+		/// The appearance pieces of the equipped body items; items without one add nothing.
+		/// </summary>
+		public List<AppearancePiece> GetAppearancePieces()
+		{
+			List<AppearancePiece> pieces = new List<AppearancePiece>();
+			for (int i = 0; i < s_appearanceSlots.Length; ++i)
+			{
+				Equippable item = m_slots[(int)s_appearanceSlots[i]];
+				if (item != null && item.EquippableGameData.AppearancePiece != null)
+				{
+					pieces.Add(new AppearancePiece(item.EquippableGameData.AppearancePiece, s_appearancePieceTypes[i]));
+				}
+			}
+			return pieces;
+		}
+		#endregion
+
 		#region Changes
 		/// <summary>
 		/// Fills the standard slots for a new character: each slot with a starting item reference

@@ -28,6 +28,27 @@ namespace Game
         }
 
         private Dictionary<Guid, QuestProgress> m_quests = new Dictionary<Guid, QuestProgress>();
+        private Dictionary<Guid, Quest> m_loadedQuests = new Dictionary<Guid, Quest>();
+
+        /// <summary>
+        /// The quests the manager keeps progress for, each loaded once as a quest asset.
+        /// </summary>
+        public List<Quest> GetLoadedQuestList()
+        {
+            List<Quest> quests = new List<Quest>(m_quests.Count);
+            foreach (Guid questID in m_quests.Keys)
+            {
+                Quest quest;
+                if (!m_loadedQuests.TryGetValue(questID, out quest))
+                {
+                    quest = UnityEngine.ScriptableObject.CreateInstance<Quest>();
+                    quest.Load(questID);
+                    m_loadedQuests.Add(questID, quest);
+                }
+                quests.Add(quest);
+            }
+            return quests;
+        }
 
         public QuestState GetQuestState(Guid questID)
         {

@@ -36,6 +36,25 @@ namespace Game.GameData
         public float Cooldown { get; private set; }
 
         /// <summary>
+        /// The setters below fill an action built in code (custom AI) rather than parsed.
+        /// </summary>
+        public void OverrideSetAbility(GenericAbilityGameData ability)
+        {
+            Ability = ability;
+            AbilityID = ability == null ? Guid.Empty : ability.ID;
+        }
+
+        public void OverrideSetCooldown(float cooldown)
+        {
+            Cooldown = cooldown;
+        }
+
+        public void OverrideSetAllowedMovementType(AllowedMovementToTargetType allowedMovementType)
+        {
+            AllowedMovementType = allowedMovementType;
+        }
+
+        /// <summary>
         /// Logs the action when its data names an ability that is not loaded.
         /// </summary>
         public void CheckInvalidGuids()

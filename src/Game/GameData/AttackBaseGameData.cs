@@ -280,7 +280,7 @@ namespace Game.GameData
 
 		public virtual bool IsRangeUsed { get { return ForcedTarget != AttackForcedTarget.Self; } }
 
-		public virtual AdjustedValue GetTotalAttackDistance(GameObject attacker, AttackBase instance, StatBreakdown breakdown = null)
+		public virtual AdjustedValue GetTotalAttackDistance(GameObject attacker = null, AttackBase instance = null, StatBreakdown breakdown = null)
 		{
 			return new AdjustedValue(StatBreakdown.SetBaseValue(breakdown, AttackDistance));
 		}
@@ -296,7 +296,7 @@ namespace Game.GameData
 			                     breakdown);
 		}
 
-        public int GetMaxBounces(GameObject caster, AttackBase instance, GenericAbilityGameData ability, bool empowered, StatBreakdown breakdown = null)
+        public int GetMaxBounces(GameObject caster, AttackBase instance, GenericAbilityGameData ability, bool empowered = false, StatBreakdown breakdown = null)
         {
             // Missing bounce data means zero bounces. The ability adjusts the base count using the
             // caster's power level, then status bonuses are added only for attacks that need a hit
@@ -583,7 +583,7 @@ namespace Game.GameData
 			return variation.GetPreHitDuration(owner, DebugName);
 		}
 		
-		public AdjustedValue GetBaseAnimationHitDuration(AttackBase instance, GameObject owner, StatBreakdown breakdown = null)
+		public AdjustedValue GetBaseAnimationHitDuration(AttackBase instance = null, GameObject owner = null, StatBreakdown breakdown = null)
 		{
 			AttackVariationGameData variation = instance == null ? AttackVariation : instance.AttackVariation;
 			// Looping animations last as long as the cast speed when it is above zero; otherwise

@@ -40,6 +40,10 @@ namespace Game.GameData
         public string GetDescription(Gender gender) { return StringTableManager.GetText(DescriptionStringTable, Description, gender); }
         public string Icon { get; private set; }
         public int NewGameBonusPoints { get; private set; }
+        /// <summary>
+        /// A hidden challenge is not listed until it is unlocked.
+        /// </summary>
+        public bool Hidden { get; private set; }
 
         protected override void InitEmptyComponent()
         {
@@ -71,6 +75,10 @@ namespace Game.GameData
                     else if (propertyName.Equals("NewGameBonusPoints"))
                     {
                         NewGameBonusPoints = jsonReader.ReadAsInt32().Value;
+                    }
+                    else if (propertyName.Equals("Hidden"))
+                    {
+                        Hidden = jsonReader.ReadAsBoolean().Value;
                     }
                     else
                     {

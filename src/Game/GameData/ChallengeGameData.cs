@@ -44,6 +44,7 @@ namespace Game.GameData
         public string GetDescription(Gender gender) { return ChallengeComponent.GetDescription(gender); }
         public string Icon { get { return ChallengeComponent.Icon; } }
         public int NewGameBonusPoints { get { return ChallengeComponent.NewGameBonusPoints; } }
+        public bool Hidden { get { return ChallengeComponent.Hidden; } }
 
         public string GetDisplayDescription()
         {

@@ -36,6 +36,10 @@ namespace Game.GameData
         public AttackSummonGameData AttackSummon { get; private set; }
         public Guid AttackSummonID { get; private set; }
         public bool CannotSheathe { get; private set; }
+        /// <summary>
+        /// The model the item puts on its wearer; null for an item that shows none.
+        /// </summary>
+        public AppearancePiece AppearancePiece { get; private set; }
 
         public override void UpdateReferences(IGameDataProvider gameDataManager)
         {
@@ -81,6 +85,11 @@ namespace Game.GameData
                     else if (propertyName.Equals("CannotSheathe"))
                     {
                         CannotSheathe = bool.Parse(jsonReader.ReadAsString());
+                    }
+                    else if (propertyName.Equals("AppearancePiece"))
+                    {
+                        AppearancePiece = new AppearancePiece();
+                        GameDataStructure.Parse(jsonReader, AppearancePiece);
                     }
                     else
                     {

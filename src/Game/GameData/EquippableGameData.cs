@@ -40,6 +40,7 @@ namespace Game.GameData
         public GenericAbilityGameData ProficientAbility { get { return EquippableComponent.ProficientAbility; } }
         public AttackSummonGameData AttackSummon { get { return EquippableComponent.AttackSummon; } }
         public bool CannotSheathe { get { return EquippableComponent.CannotSheathe; } }
+        public AppearancePiece AppearancePiece { get { return EquippableComponent.AppearancePiece; } }
 
         /// <summary>
         /// A missing component is swapped for the shared empty one, so the accessors never see null.

@@ -42,6 +42,8 @@ namespace Game.GameData
             }
         }
 
+        public AppearancePiece AppearancePiece { get { return Data.AppearancePiece; } }
+
         /// <summary>
         /// On a miss Empty is used; clearing the ID only in play keeps editor links intact.
         /// </summary>

@@ -30,6 +30,18 @@ namespace Game.GameData
 		public Guid BiomeID { get; private set; }
 		public WorldMapEncounterSpawn[] CreatureSpawns { get; private set; }
 		public int DeadCount { get; private set; }
+		public int DisplayName { get; private set; }
+		public StringTableType DisplayNameStringTable { get { return StringTableType.Gui; } }
+		public string GetDisplayName() { return StringTableManager.GetText(DisplayNameStringTable, DisplayName); }
+		public string GetDisplayName(Gender gender) { return StringTableManager.GetText(DisplayNameStringTable, DisplayName, gender); }
+		public int Description { get; private set; }
+		public string GetDescription(Gender gender) { return StringTableManager.GetText(DisplayNameStringTable, Description, gender); }
+		public bool IsHostile { get; private set; }
+
+		/// <summary>
+		/// The level of the encounter's creatures; 0 when it has none to compare with the party's.
+		/// </summary>
+		public int Level { get; private set; }
 
 		public override void UpdateReferences(IGameDataProvider gameDataManager)
 		{
@@ -51,6 +63,8 @@ namespace Game.GameData
 
 		protected override void InitEmptyComponent()
 		{
+			DisplayName = -1;
+			Description = -1;
 			Biome = EncounterBiomeGameData.Empty;
 			CreatureSpawns = new WorldMapEncounterSpawn[0];
 		}
@@ -77,6 +91,22 @@ namespace Game.GameData
 					else if (propertyName.Equals("DeadCount"))
 					{
 						DeadCount = jsonReader.ReadAsInt32().Value;
+					}
+					else if (propertyName.Equals("DisplayName"))
+					{
+						DisplayName = jsonReader.ReadAsInt32().Value;
+					}
+					else if (propertyName.Equals("Description"))
+					{
+						Description = jsonReader.ReadAsInt32().Value;
+					}
+					else if (propertyName.Equals("IsHostile"))
+					{
+						IsHostile = jsonReader.ReadAsBoolean().Value;
+					}
+					else if (propertyName.Equals("Level"))
+					{
+						Level = jsonReader.ReadAsInt32().Value;
 					}
 					else
 					{

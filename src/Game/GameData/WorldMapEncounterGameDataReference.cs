@@ -46,6 +46,24 @@ namespace Game.GameData
 			}
 		}
 
+		/// <summary>
+		/// The encounter's name for its icon on the map.
+		/// </summary>
+		public string GetMapIconName()
+		{
+			return GetMapIconName(Gender.Neuter);
+		}
+
+		public string GetMapIconName(Gender gender)
+		{
+			return Data.GetName(gender);
+		}
+
+		public bool IsHostile
+		{
+			get { return Data.IsHostile; }
+		}
+
 		public WorldMapEncounterGameData Data
 		{
 			get

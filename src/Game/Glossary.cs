@@ -1,0 +1,54 @@
+using System;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+using Game.GameData;
+using Onyx;
+
+namespace Game
+{
+	/// <summary>
+	/// The game's glossary: the terms of the glossary entries, and links from text to them.
+	/// </summary>
+	public static class Glossary
+	{
+		private static List<GlossaryEntryGameData> s_entries;
+
+		public static List<GlossaryEntryGameData> Entries
+		{
+			get
+			{
+				if (s_entries == null)
+				{
+					s_entries = new List<GlossaryEntryGameData>();
+					ResourceManager.GetGameDataObjects(s_entries);
+				}
+				return s_entries;
+			}
+		}
+
+		/// <summary>
+		/// Turns the first whole-word mention of each glossary term in the text into a link to its
+		/// entry; text already inside a link is left alone.
+		/// </summary>
+		public static string AddUrlTags(string text)
+		{
+			if (string.IsNullOrEmpty(text))
+			{
+				return text;
+			}
+			List<GlossaryEntryGameData> entries = Entries;
+			for (int i = 0; i < entries.Count; i++)
+			{
+				string term = entries[i].GetTermGui();
+				if (string.IsNullOrEmpty(term) || text.IndexOf(term, StringComparison.OrdinalIgnoreCase) < 0)
+				{
+					continue;
+				}
+				Regex pattern = new Regex(@"(?<!<link[^>]*>[^<]*)\b" + Regex.Escape(term) + @"\b", RegexOptions.IgnoreCase);
+				string id = entries[i].ID.ToString();
+				text = pattern.Replace(text, match => TextTagging.CreateLinkText(TextTagging.LinkProtocol.GameData, id, match.Value), 1);
+			}
+			return text;
+		}
+	}
+}
