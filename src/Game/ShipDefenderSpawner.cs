@@ -110,7 +110,7 @@ namespace Game
             if (ai)
             {
                 var preferredTarget = Game.GameUtilities.NearestEnemy(m_spawnedObject, ai, 30.0f);
-                var pactb = AIBehaviorManager.AllocatePreparingToActBehaviorWithPreferredTarget(preferredTarget);
+                var pactb = AIBehaviorManager.AllocatePreparingToActBehaviorWithPreferredTarget(ComponentUtils.GetComponent<Faction>(preferredTarget));
                 ai.BehaviorStack.PushBehavior(pactb, true);
             }
         }

@@ -121,6 +121,20 @@ namespace Game.Goals
 		}
 
 		/// <summary>
+		/// The progress made on the next unlock to reach, when it counts the given stat type;
+		/// 0 otherwise, or when every unlock is reached.
+		/// </summary>
+		public int GetStageProgress(SoulbindUnlockType type)
+		{
+			int stage = Stage;
+			if (stage >= m_progress.Length || m_gameData.Unlocks[stage].StatType != type)
+			{
+				return 0;
+			}
+			return Mathf.FloorToInt(m_progress[stage]);
+		}
+
+		/// <summary>
 		/// The unlock action's progress as "(done/needed)".
 		/// </summary>
 		public string GetProgressString(int action)
