@@ -20,7 +20,7 @@ public class PartyDecisionTreeManager
 		for (int i = 0; i < characterClasses.Length; ++i)
 		{
 			Game.GameData.CharacterClass characterClass = (Game.GameData.CharacterClass) characterClasses.GetValue(i);
-			m_decisionTreeLookup.Add(characterClass, new List<AIDecisionTreeData>());
+			m_decisionTreeLookup[characterClass] = new List<AIDecisionTreeData>();
 		}
 	}
 
