@@ -35,7 +35,12 @@ namespace Game
 		protected override void ImpactImpl()
 		{
 			ApplyEffectsInArea( TargetLocation, AttackAOEData.ExcludePrimaryTarget ? TargetObject : null );
-			BounceOrDie();
+			// A pulse of a lingering projectile only hits: the projectile ends the attack when its
+			// pulses run out.
+			if ( CurrentProjectile == null || !CurrentProjectile.IsPulsing )
+			{
+				BounceOrDie();
+			}
 		}
 
 		public virtual void ApplyEffectsInArea( Vector3 position, GameObject excludedObject )

@@ -210,6 +210,11 @@ namespace Game
 				newItem.Destroy();
 				return null;
 			}
+			// An item restacked into the inventory that holds it (a used consumable) stays in its slot.
+			if (ItemList.Contains(newItem))
+			{
+				return null;
+			}
 
 			if (stackBehavior == StackBehavior.Stack)
 			{

@@ -903,6 +903,15 @@ namespace Game
                 // tolerates existing keys.
                 m_classAbilityPoolPointsUsed.Add(characterClass, 0);
             }
+            // The character starts with the classes and levels of its data, once it has data.
+            if (!DataReference.IsNullOrEmpty(CharacterStatsData))
+            {
+                foreach (KeyValuePair<CharacterClass, CharacterClassLevelData> pair in CharacterStatsData.Data.GetAllClassLevelData())
+                {
+                    m_allClassLevelData[pair.Key] = pair.Value.Copy();
+                }
+                Level = IHasCharacterClassesUtility.GetCharacterLevel(this);
+            }
         }
 
         protected override void Preactivate()

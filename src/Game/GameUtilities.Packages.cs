@@ -41,20 +41,14 @@ namespace Game
 		}
 
 		/// <summary>
-		/// Rebuilds the active packages: the base game and the packages that are free for every
-		/// player. A paid package becomes active only when the store reports it owned; no store
-		/// reports any here, so none is added.
+		/// Rebuilds the active packages: the base game, and a package (paid or free) only when a store
+		/// reports it owned and installed. A free package is offered to every player but still has
+		/// to be unlocked (ProductConfiguration.IsPackageFree); no store reports any here, so none is
+		/// added.
 		/// </summary>
 		public static void RefreshActivePackges()
 		{
 			ProductPackage active = ProductPackage.BaseGame;
-			foreach (ProductPackage package in ProductConfiguration.PackageDataPairs.Values)
-			{
-				if (ProductConfiguration.IsPackageFree(package))
-				{
-					active |= package;
-				}
-			}
 			ProductConfiguration.ActivePackage = active;
 			ProductConfiguration.OnAvailablePackagesChanged.Trigger();
 		}

@@ -794,9 +794,8 @@ namespace Game
         }
 
         /// <summary>
-        /// Returns this when the stack is 1. Otherwise it returns a new single-unit clone while
-        /// this stack keeps its full size. It returns null when there is no container or the stack
-        /// is 0.
+        /// Returns this when the stack is 1. Otherwise it returns a new single-unit clone taken
+        /// out of this stack. It returns null when there is no container or the stack is 0.
         /// </summary>
         public Item UnstackInstance()
         {
@@ -815,6 +814,7 @@ namespace Game
             }
 
             Item clone = Clone();
+            --StackSize;
             return clone;
         }
 

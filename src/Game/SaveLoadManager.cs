@@ -96,7 +96,8 @@ namespace Game
 		}
 
 		/// <summary>
-		/// Calls PostLoad on every object read since the last call.
+		/// Calls PostLoad on every object read since the last call, except components destroyed
+		/// since they were read.
 		/// </summary>
 		private static void FinishLoad()
 		{
@@ -104,6 +105,11 @@ namespace Game
 			s_loadedObjects.Clear();
 			for (int i = 0; i < loadedObjects.Count; ++i)
 			{
+				UnityEngine.Object unityObject = loadedObjects[i] as UnityEngine.Object;
+				if (!ReferenceEquals(unityObject, null) && unityObject == null)
+				{
+					continue;
+				}
 				loadedObjects[i].PostLoad();
 			}
 		}

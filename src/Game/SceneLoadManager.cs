@@ -908,7 +908,7 @@ namespace Game
 
         public void HaltSceneStreaming(bool halt)
         {
-            m_haltSceneStreaming = false;
+            m_haltSceneStreaming = halt;
         }
 
         public string GetSceneLoadDebugString()

@@ -2634,6 +2634,8 @@ namespace Game
 
         public void NotifyOnPostCalculateDamageTaken(GameObject sender, CombatEventArgs args)
         {
+            // Shields, transfers and conversions change the calculated damage before it is taken.
+            NotifyEvent(StatusEffectEventType.OnBeforeDamageCalculate, args.Damage);
             NotifyEvent(StatusEffectEventType.OnPostDamageCalculated, args.Damage);
             // The miss event is filtered here as well. The hit kinds are filtered only inside
             // NotifyEvent.

@@ -253,6 +253,9 @@ namespace Onyx
 					return false;
 				}
 				
+				// The root runs as the state type registered for its data, like every other state.
+				AIState state = AIManager.Instance.AllocateAIState( rootState );
+				if ( state != null ) m_rootState = state;
 				m_rootState.Init( rootState, m_owner, this, AIParams );
 			}
 			

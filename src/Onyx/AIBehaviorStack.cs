@@ -230,9 +230,11 @@ namespace Onyx
 
 		private void Free( AIBehavior behavior )
 		{
+			// The removal hook frees the behaviour's actions and returns it to the manager; without
+			// a hook it goes back to the manager here.
 			if ( OnBehaviorRemoved != null )
 				OnBehaviorRemoved( behavior );
-			if ( AIManager.Instance != null )
+			else if ( AIManager.Instance != null )
 				AIManager.Instance.FreeAIBehavior( behavior );
 		}
 	}

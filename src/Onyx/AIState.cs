@@ -68,8 +68,12 @@ namespace Onyx
 			return (m_aiStateData != null) ? m_aiStateData.NodeID : -1;
 		}
 
+		/// <summary>
+		/// A state entered again (the root, which is kept) starts unfinished.
+		/// </summary>
 		public virtual void OnEnter()
 		{
+			m_isStateFinished = false;
 		}
 
 		public virtual void OnFirstUpdate()

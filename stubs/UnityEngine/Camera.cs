@@ -262,9 +262,16 @@ namespace UnityEngine
 
 	public static class Screen
 	{
-		public static int width { get; } = 1920;
+		public static int width { get; private set; } = 1920;
 
-		public static int height { get; } = 1080;
+		public static int height { get; private set; } = 1080;
+
+		// The window is resized; nothing is shown either way.
+		public static void SetResolution(int width, int height, bool fullscreen)
+		{
+			Screen.width = width;
+			Screen.height = height;
+		}
 	}
 
 	// The engine's key codes (the values are the engine's, so saved key bindings keep their meaning).

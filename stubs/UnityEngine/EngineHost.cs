@@ -127,7 +127,7 @@ namespace UnityEngine
 			}
 		}
 
-		// Runs one frame: Start, Update, coroutines, Invokes, LateUpdate, end-of-frame coroutines, destroys.
+		// Runs one frame: Start, Update, coroutines, Invokes, LateUpdate, camera renders, end-of-frame coroutines, destroys.
 		public static void Step(float deltaTime = 1f / 60f)
 		{
 			Time.Advance(deltaTime);
@@ -175,6 +175,13 @@ namespace UnityEngine
 					EngineMessages.Call(mb, "LateUpdate");
 				}
 			}
+			// The enabled cameras render, lowest depth first (their scripts get the render calls).
+			List<Camera> cameras = new List<Camera>(Camera.allCameras);
+			cameras.Sort((a, b) => a.depth.CompareTo(b.depth));
+			foreach (Camera camera in cameras)
+			{
+				camera.Render();
+			}
 			foreach (MonoBehaviour mb in s_behaviours.ToArray())
 			{
 				if (mb.m_started && Runs(mb))
@@ -220,6 +227,7 @@ namespace UnityEngine
 			s_delayedDestroys.Clear();
 			ExceptionCount = 0;
 			Time.ResetClock();
+			Screen.SetResolution(1920, 1080, true);
 			SceneManager.ResetScenes();
 		}
 

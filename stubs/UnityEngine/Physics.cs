@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine: colliders, rigidbodies, cloth, wind zones and physics queries. No physics world runs:
-// casts hit nothing, bodies keep what is set on them, shapes answer from their boxes.
+// casts hit nothing, bodies keep what is set on them (a force changes the velocity over one step), shapes answer
+// from their boxes.
 using System;
 using System.Collections.Generic;
 
@@ -76,13 +77,25 @@ namespace UnityEngine
 			set { transform.rotation = value; }
 		}
 
-		// No simulation step runs: forces are not integrated.
+		public Vector3 angularVelocity { get; set; }
+
+		// A force acts over one physics step: it changes the velocity by force / mass * step (no
+		// simulation moves the body). Torque does the same to the angular velocity, with the mass
+		// standing for the inertia, kept under maxAngularVelocity.
 		public void AddForce(Vector3 force)
 		{
+			if (mass > 0f)
+			{
+				velocity += force * (Time.fixedDeltaTime / mass);
+			}
 		}
 
 		public void AddTorque(Vector3 torque)
 		{
+			if (mass > 0f)
+			{
+				angularVelocity = Vector3.ClampMagnitude(angularVelocity + torque * (Time.fixedDeltaTime / mass), maxAngularVelocity);
+			}
 		}
 	}
 

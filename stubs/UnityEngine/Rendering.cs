@@ -443,6 +443,14 @@ namespace UnityEngine
 		public static void SetGlobalVectorArray(string name, Vector4[] values) { s_globals[PropertyToID(name)] = values; }
 		public static void SetGlobalVectorArray(int nameID, Vector4[] values) { s_globals[nameID] = values; }
 
+		// What was set can be read back, as the engine's GetGlobal* do.
+		public static float GetGlobalFloat(string name) { return s_globals.TryGetValue(PropertyToID(name), out object v) && v is float f ? f : 0f; }
+		public static Vector4 GetGlobalVector(string name) { return s_globals.TryGetValue(PropertyToID(name), out object v) && v is Vector4 f ? f : Vector4.zero; }
+		public static Color GetGlobalColor(string name) { return s_globals.TryGetValue(PropertyToID(name), out object v) && v is Color f ? f : Color.clear; }
+		public static Matrix4x4 GetGlobalMatrix(string name) { return s_globals.TryGetValue(PropertyToID(name), out object v) && v is Matrix4x4 f ? f : Matrix4x4.identity; }
+		public static Texture GetGlobalTexture(string name) { return s_globals.TryGetValue(PropertyToID(name), out object v) ? v as Texture : null; }
+		public static Vector4[] GetGlobalVectorArray(string name) { return s_globals.TryGetValue(PropertyToID(name), out object v) ? v as Vector4[] : null; }
+
 		public static void EnableKeyword(string keyword)
 		{
 		}

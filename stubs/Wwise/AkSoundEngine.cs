@@ -1,6 +1,7 @@
 // Stand-in for the Wwise audio middleware: AkSoundEngine. It accepts events, banks, states, switches
 // and game parameters and keeps what was set, but plays nothing: a posted event gets a new playing id
 // and, if its caller asked for AK_EndOfEvent, ends at once (delivered by AkCallbackManager.PostCallbacks).
+// The posted events are kept in PostedEvents.
 
 using System;
 using System.Collections.Generic;
@@ -18,6 +19,27 @@ public static class AkSoundEngine
 	static readonly HashSet<GameObject> s_registered = new HashSet<GameObject>();
 
 	/// <summary>
+	/// One event handed to the sound engine: its name (null when posted by id), id, object and playing id.
+	/// </summary>
+	public struct PostedEvent
+	{
+		public string EventName;
+		public uint EventID;
+		public GameObject GameObject;
+		public uint PlayingID;
+	}
+
+	static readonly List<PostedEvent> s_posted = new List<PostedEvent>();
+
+	/// <summary>
+	/// The events posted so far, oldest first.
+	/// </summary>
+	public static IList<PostedEvent> PostedEvents
+	{
+		get { return s_posted.AsReadOnly(); }
+	}
+
+	/// <summary>
 	/// The sound engine's id of a name: the 32-bit FNV-1 hash of its lower-case form.
 	/// </summary>
 	public static uint GetIDFromString(string in_pszString)
@@ -33,13 +55,13 @@ public static class AkSoundEngine
 
 	public static uint PostEvent(string in_pszEventName, GameObject in_gameObjectID)
 	{
-		return PostEvent(GetIDFromString(in_pszEventName), in_gameObjectID, 0, null, null);
+		return PostEvent(in_pszEventName, in_gameObjectID, 0, null, null);
 	}
 
 	public static uint PostEvent(string in_pszEventName, GameObject in_gameObjectID, uint in_uFlags, AkCallbackManager.EventCallback in_pfnCallback, object in_pCookie)
 	{
 		if (string.IsNullOrEmpty(in_pszEventName)) return AK_INVALID_PLAYING_ID;
-		return PostEvent(GetIDFromString(in_pszEventName), in_gameObjectID, in_uFlags, in_pfnCallback, in_pCookie);
+		return Post(in_pszEventName, GetIDFromString(in_pszEventName), in_gameObjectID, in_uFlags, in_pfnCallback, in_pCookie);
 	}
 
 	public static uint PostEvent(uint in_eventID, GameObject in_gameObjectID)
@@ -49,9 +71,15 @@ public static class AkSoundEngine
 
 	public static uint PostEvent(uint in_eventID, GameObject in_gameObjectID, uint in_uFlags, AkCallbackManager.EventCallback in_pfnCallback, object in_pCookie)
 	{
+		return Post(null, in_eventID, in_gameObjectID, in_uFlags, in_pfnCallback, in_pCookie);
+	}
+
+	static uint Post(string in_pszEventName, uint in_eventID, GameObject in_gameObjectID, uint in_uFlags, AkCallbackManager.EventCallback in_pfnCallback, object in_pCookie)
+	{
 		if (in_eventID == AK_INVALID_UNIQUE_ID) return AK_INVALID_PLAYING_ID;
 
 		uint playingID = s_nextPlayingID++;
+		s_posted.Add(new PostedEvent { EventName = in_pszEventName, EventID = in_eventID, GameObject = in_gameObjectID, PlayingID = playingID });
 		if (in_pfnCallback != null && (in_uFlags & (uint)AkCallbackType.AK_EndOfEvent) != 0)
 		{
 			ulong gameObjID = (in_gameObjectID != null) ? (ulong)in_gameObjectID.GetInstanceID() : 0;

@@ -27,6 +27,7 @@ namespace Game.AI
         /// </summary>
         public override void Reset()
         {
+            base.Reset();
             TargetObject = null;
             MovementType = GameData.MovementType.Run;
             ShowDestinationCircle = false;

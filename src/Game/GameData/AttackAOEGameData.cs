@@ -10,7 +10,7 @@ namespace Game.GameData
     /// <summary>
     /// An attack that hits everything valid in an area around its impact point.
     /// </summary>
-    public class AttackAOEGameData : AttackBaseGameData
+    public class AttackAOEGameData : AttackRangedGameData
     {
         public new const string DataTypeID = "69ecc07b-f70e-4efa-a4bc-c972baeaee2c";
         public new const string BundleName = "abilities";

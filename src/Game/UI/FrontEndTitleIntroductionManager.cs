@@ -18,13 +18,5 @@ namespace Game.UI
 		{
 			return Instance != null && Instance.m_started;
 		}
-
-		/// <summary>
-		/// Called by the front end's new game button once the camera is in place.
-		/// </summary>
-		public void StartNewGame()
-		{
-			m_started = true;
-		}
 	}
 }

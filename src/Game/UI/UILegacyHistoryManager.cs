@@ -15,21 +15,5 @@ namespace Game.UI
 		{
 			return m_importedLegacyHistory;
 		}
-
-		/// <summary>
-		/// Reads the history values of the legacy save and copies them into the current game.
-		/// Returns whether the save gave valid values.
-		/// </summary>
-		public bool ImportLegacySave(SaveGameInfo legacySave)
-		{
-			LegacySaveGameImporter.ExtractValuesFromLegacySaveGame(legacySave);
-			if (!LegacySaveGameImporter.LegacyValuesValid)
-			{
-				return false;
-			}
-			LegacySaveGameImporter.CopyImportedValuesToCurrentGame();
-			m_importedLegacyHistory = true;
-			return true;
-		}
 	}
 }

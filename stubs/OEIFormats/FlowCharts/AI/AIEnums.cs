@@ -44,5 +44,6 @@ namespace OEIFormats.FlowCharts.AI
 		UseObject,
 		WaitDuration,
 		WaitForClearPath,
+		Patrol,
 	}
 }

@@ -1,0 +1,216 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using Game.AI;
+using Game.GameData;
+using Onyx;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class AITests
+	{
+		private static float Distance2D(Vector3 a, Vector3 b)
+		{
+			return new Vector2(a.x - b.x, a.z - b.z).magnitude;
+		}
+
+		[Fact]
+		public void NpcPatrolsBetweenWaypointsEachFrame()
+		{
+			TestScene.Boot();
+			AIController ai = Host.Start.Npc.GetComponent<AIController>();
+			TestScene.Frames(30);
+			// It stands on the first waypoint: the move state finished and the use-waypoint state runs.
+			Assert.Equal(AIBehaviorType.Patrol, ai.GetCurrentBehaviorType());
+			Assert.IsType<UseWaypointState>(ai.BehaviorStack.CurrentBehavior.CurrentState);
+			TestScene.Frames(120);
+			Assert.IsType<MoveToWaypointState>(ai.BehaviorStack.CurrentBehavior.CurrentState);
+			Assert.True(Host.Start.Npc.transform.position.z > 1f);
+			for (int i = 0; i < 400 && !(ai.BehaviorStack.CurrentBehavior.CurrentState is UseWaypointState); i++)
+			{
+				TestScene.Frames(1);
+			}
+			Assert.True(Distance2D(Host.Start.Npc.transform.position, Host.Start.NpcDestination) < 0.6f);
+		}
+
+		[Fact]
+		public void BehaviourParamsArePooledAndReset()
+		{
+			TestScene.Boot();
+			AIBehavior move = AIBehaviorManager.AllocateBehavior(AIBehaviorType.Move);
+			MoveParams moveParams = Assert.IsType<MoveParams>(move.AIParams);
+			moveParams.SetPosition(new Vector3(1f, 0f, 2f));
+			moveParams.SetRadius(3f);
+			moveParams.MovementType = MovementType.Walk;
+			AIManager.Instance.FreeAIBehavior(move);
+
+			AIBehavior again = AIBehaviorManager.AllocateBehavior(AIBehaviorType.Move);
+			Assert.Same(moveParams, again.AIParams);
+			Assert.Equal(Vector3.zero, moveParams.GetPosition());
+			Assert.Equal(0f, moveParams.GetRadius());
+			Assert.Equal(MovementType.Run, moveParams.MovementType);
+		}
+
+		[Fact]
+		public void PushedMoveBehaviourRunsAndPopsBackToDefault()
+		{
+			Host.Start.Report report = TestScene.Boot();
+			AIController ai = report.Player.GetComponent<AIController>();
+			TestScene.Frames(2);
+			AIBehavior move = AIBehaviorManager.AllocateBehavior(AIBehaviorType.Move);
+			move.AIParams.SetPosition(new Vector3(0f, 0f, -3f));
+			move.AIParams.SetRadius(0.2f);
+			ai.BehaviorStack.PushBehavior(move);
+			TestScene.Frames(2);
+			Assert.Equal(AIBehaviorType.Move, ai.GetCurrentBehaviorType());
+			Assert.True(ai.IsInMovingState());
+			TestScene.Frames(150);
+			Assert.True(Distance2D(report.Player.transform.position, new Vector3(0f, 0f, -3f)) < 0.5f);
+			Assert.NotEqual(AIBehaviorType.Move, ai.GetCurrentBehaviorType());
+		}
+
+		[Fact]
+		public void MoverPathsStopsAndIsPushed()
+		{
+			Host.Start.Report report = TestScene.Boot();
+			Mover mover = report.Player.GetComponent<Mover>();
+			TestScene.Frames(2);
+			Assert.True(mover.PathToDestination(new Vector3(-4f, 0f, 0f), 0.1f, false));
+			Assert.True(mover.HasGoal);
+			TestScene.Frames(30);
+			float x = report.Player.transform.position.x;
+			Assert.True(x < -0.5f);
+			mover.Stop();
+			TestScene.Frames(10);
+			Assert.Equal(x, report.Player.transform.position.x, 3);
+
+			Vector3 start = report.Player.transform.position;
+			mover.Push(null, Vector3.forward, 2f, 10f, true, false);
+			TestScene.Frames(30);
+			Assert.Equal(start.z + 2f, report.Player.transform.position.z, 2);
+			Assert.NotEqual(AIBehaviorType.PushedBack, report.Player.GetComponent<AIController>().GetCurrentBehaviorType());
+		}
+
+		[Fact]
+		public void DistancePreferencePicksNearestAndFarthest()
+		{
+			Host.Start.Report report = TestScene.Boot();
+			TestScene.Frames(1);
+			Faction near = report.Player.GetComponent<Faction>();
+			Faction far = Host.Start.Npc.GetComponent<Faction>();
+			Preferences.AttackingAIController = Host.Start.Npc.GetComponent<AIController>();
+			Host.Start.Npc.transform.position = new Vector3(1f, 0f, 0f);
+			GameObject other = Host.Start.SpawnCharacter("Far", Host.Start.PlayerCharacterID, false);
+			other.transform.position = new Vector3(20f, 0f, 0f);
+			far = other.GetComponent<Faction>();
+			Preferences.PotentialTargets = new List<Faction> { far, near };
+			Preferences.PreferredTargetsContainer = new List<Faction>();
+
+			Preferences.FindTargetWhereDistanceIs(Targeting.FindType.Lowest);
+			Assert.Equal(new List<Faction> { near }, Preferences.PreferredTargetsContainer);
+			Preferences.PreferredTargetsContainer.Clear();
+			Preferences.FindTargetWhereDistanceIs(Targeting.FindType.Highest);
+			Assert.Equal(new List<Faction> { far }, Preferences.PreferredTargetsContainer);
+		}
+
+		[Fact]
+		public void FormationsGivePositions()
+		{
+			TestScene.Boot();
+			FormationManager formations = FormationManager.Instance;
+			Assert.Equal(FormationManager.StandardFormationCount + 2, formations.GetFormationCount());
+			FormationManager.Formation line = formations.GetCurrentFormation();
+			Assert.Equal(Vector3.zero, line.GetPositionByIndex(0));
+			Vector3 left = line.GetPositionByIndex(1);
+			Vector3 right = line.GetPositionByIndex(2);
+			Assert.Equal(-left.x, right.x);
+			Assert.True(left.z < 0f);
+		}
+
+		[Fact]
+		public void CustomAIPresetsAndUserFilesLoadDuplicateGenerateAndSave()
+		{
+			TestScene.Boot();
+			if (Directory.Exists(CustomAIBehaviorManager.AISaveFolder))
+			{
+				Directory.Delete(CustomAIBehaviorManager.AISaveFolder, true);
+			}
+			CustomAIBehaviorManager.CustomAIBehaviors.Clear();
+			CustomAIBehaviorManager.AllPreDefinedAbilityPackages.Clear();
+			CustomAIBehaviorManager.LoadAllCustomBehaviors();
+
+			CustomAIBehavior preset = CustomAIBehaviorManager.GetBehavior(new Guid("00000000-0000-4000-8000-000000008205"));
+			Assert.False(preset.CanEdit);
+			Assert.Equal(new List<CharacterClass> { CharacterClass.Fighter }, preset.SupportedClasses);
+			// Root, the rule's conditional node, its action node and the action's targeting node.
+			AIDecisionTreeData tree = preset.GeneratedDecisionTree;
+			Assert.Equal(preset.Guid, tree.ID);
+			Assert.Equal(4, tree.Nodes.Count);
+			Assert.IsType<AIActionData>(tree.Nodes[2]);
+			Assert.Equal(2, tree.Nodes[1].Links[0].ToNodeID);
+
+			CustomAIBehavior copy = preset.Duplicate();
+			Assert.True(copy.CanEdit);
+			Assert.NotEqual(preset.Guid, copy.Guid);
+			CustomAIBehaviorManager.CustomAIBehaviors.Add(copy);
+			CustomAIBehaviorManager.SaveAllCustomBehaviors();
+			Assert.Single(Directory.GetFiles(CustomAIBehaviorManager.AISaveFolder, "*" + CustomAIBehaviorManager.CustomBehaviorFileExtention));
+
+			CustomAIBehaviorManager.CustomAIBehaviors.Clear();
+			CustomAIBehaviorManager.LoadAllCustomBehaviors();
+			CustomAIBehavior loaded = CustomAIBehaviorManager.GetBehavior(copy.Guid);
+			Assert.Equal(copy.Name, loaded.Name);
+			Assert.Equal(preset.ConditionalActionSets[0].ActionSets[0].AbilityReference, loaded.ConditionalActionSets[0].ActionSets[0].AbilityReference);
+			Assert.Equal(4, loaded.GeneratedDecisionTree.Nodes.Count);
+			Assert.Equal(2, CustomAIBehaviorManager.CustomAIBehaviors.Count);
+			Directory.Delete(CustomAIBehaviorManager.AISaveFolder, true);
+		}
+
+		[Fact]
+		public void PreparingToActRunsDecisionTreeAndPicksHostileTarget()
+		{
+			Host.Start.Report report = TestScene.Boot();
+			TestScene.Frames(2);
+			AIController npc = Host.Start.Npc.GetComponent<AIController>();
+			CustomAIBehavior preset = CustomAIBehaviorManager.GetBehavior(new Guid("00000000-0000-4000-8000-000000008205"));
+			npc.SetDecisionTrees(new[] { preset.GeneratedDecisionTree });
+			npc.BehaviorStack.PushBehavior(AIBehaviorManager.AllocateBehavior(AIBehaviorType.PreparingToAct));
+			TestScene.Frames(1);
+			// Not hostile yet: the tree's hostile filter finds nobody.
+			PreparingToActParams combat = Assert.IsType<PreparingToActParams>(npc.BehaviorStack.CurrentBehavior.AIParams);
+			Assert.True(combat.WaitingToSelectAnAction);
+			Assert.Null(npc.CurrentTarget);
+
+			TeamManager.Instance.SetRelationship(report.Player.GetComponent<Faction>().CurrentTeam, npc.Faction.CurrentTeam, Relationship.Hostile);
+			npc.BehaviorStack.PopCurrentBehavior();
+			npc.BehaviorStack.PushBehavior(AIBehaviorManager.AllocateBehavior(AIBehaviorType.PreparingToAct));
+			TestScene.Frames(1);
+			Assert.True(npc.IsFighting);
+			Assert.Same(report.Player, npc.CurrentTarget);
+			CastAction action = Assert.IsType<CastAction>(npc.GetCurrentAction());
+			Assert.Equal(new Guid("00000000-0000-4000-8000-000000000051"), action.Ability.GenericAbilityData.ID);
+			Assert.Equal(2, action.NodeID);
+		}
+
+		[Fact]
+		public void MoveFollowsAMovingTarget()
+		{
+			Host.Start.Report report = TestScene.Boot();
+			AIController ai = report.Player.GetComponent<AIController>();
+			GameObject marker = new GameObject("Marker");
+			marker.transform.position = new Vector3(0f, 0f, 3f);
+			TestScene.Frames(2);
+			AIBehavior move = AIBehaviorManager.AllocateBehavior(AIBehaviorType.Move);
+			move.AIParams.SetTargetObject(marker);
+			move.AIParams.SetRadius(0.3f);
+			ai.BehaviorStack.PushBehavior(move);
+			TestScene.Frames(20);
+			marker.transform.position = new Vector3(-3f, 0f, 3f);
+			TestScene.Frames(150);
+			Assert.True(Distance2D(report.Player.transform.position, marker.transform.position) < 0.6f);
+			Assert.NotEqual(AIBehaviorType.Move, ai.GetCurrentBehaviorType());
+		}
+	}
+}

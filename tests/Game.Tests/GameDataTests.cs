@@ -1,0 +1,189 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Game.GameData;
+using Newtonsoft.Json.Linq;
+using Onyx;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class GameDataTests
+	{
+		static Guid ID(string tail) { return new Guid("00000000-0000-4000-8000-" + tail.PadLeft(12, '0')); }
+
+		[Fact]
+		public void BundlesLoadWithRecordsFoundByIDAndTypeAndReferencesResolved()
+		{
+			TestScene.Boot();
+			CharacterStatsGameData player = ResourceManager.GetGameDataObject<CharacterStatsGameData>(ID("90"));
+			Assert.Equal("Player", player.DebugName);
+			Assert.Same(ResourceManager.GetGameDataObject(ID("30")), player.Race);
+			Assert.Null(ResourceManager.GetGameDataObject<RaceGameData>(ID("90")));
+			List<AttributeGameData> attributes = new List<AttributeGameData>();
+			ResourceManager.GetGameDataObjects(attributes);
+			Assert.Equal(6, attributes.Count);
+
+			// Settings records are reached through their Instance holders.
+			Assert.Same(ResourceManager.GetGameDataObject(ID("1")), GlobalGameSettingsGameData.Instance);
+			Assert.Same(ResourceManager.GetGameDataObject(ID("2")), GlobalReferencesGameData.Instance);
+			Assert.NotNull(StatusEffectManagerGameData.Instance);
+			Assert.NotNull(NPCAppearanceOptionsGameData.Instance);
+
+			// A reference to a record that is not loaded resolves to the empty record; a typed
+			// reference with such an ID is cleared.
+			BestiaryEntryGameData humans = ResourceManager.GetGameDataObject<BestiaryEntryGameData>(ID("5001"));
+			Assert.True(DataObject.IsNullOrEmpty(humans.CharacterStats));
+			CharacterStatsGameDataReference dangling = new CharacterStatsGameDataReference();
+			dangling.ID = ID("5999");
+			Assert.Same(CharacterStatsGameData.Empty, dangling.Data);
+			Assert.Equal(Guid.Empty, dangling.ID);
+		}
+
+		[Fact]
+		public void InstantiatedObjectsGoUnderTheContainerTheirCallerNames()
+		{
+			TestScene.Boot();
+			GameObject prefab = new GameObject("Prefab");
+			prefab.transform.position = new Vector3(1f, 2f, 3f);
+			GameObject copy = ResourceManager.InstantiateObject<GameObject>(prefab);
+			Assert.Same(RootObjectContainer.GetRootObjectContainer(RootObjectContainer.ContainerType.LocalScene), RootObjectContainer.GetParentRootObjectContainer(copy));
+			Assert.Equal(prefab.transform.position, copy.transform.position);
+			GameObject ui = ResourceManager.InstantiateObject<GameObject>(prefab, RootObjectContainer.ContainerType.UI);
+			Assert.Equal(RootObjectContainer.ContainerType.UI, RootObjectContainer.GetParentRootObjectContainer(ui).Type);
+			Assert.Equal(RootObjectContainer.ContainerType.LocalScene, RootObjectContainer.GetParentRootObjectContainer(ResourceManager.CreateEmptyGameObject()).Type);
+		}
+
+		[Fact]
+		public void EveryShippedKindParsesIntoItsTypeWithItsComponents()
+		{
+			TestScene.Boot();
+			HashSet<string> kinds = new HashSet<string>();
+			foreach (string file in Directory.GetFiles(Path.Combine(Application.dataPath, "exported", "design", "gamedata"), "*.gamedatabundle"))
+			{
+				foreach (JObject record in (JArray)JObject.Parse(File.ReadAllText(file))["GameDataObjects"])
+				{
+					string kind = (string)record["$type"];
+					if (!kinds.Add(kind))
+					{
+						continue;
+					}
+					GameDataObject loaded = ResourceManager.GetGameDataObject(Guid.Parse((string)record["ID"]));
+					Assert.True(loaded != null, kind + " " + record["ID"]);
+					Assert.Equal(kind, loaded.GetType().FullName);
+					foreach (JObject component in (JArray)record["Components"])
+					{
+						Type type = loaded.GetType().Assembly.GetType((string)component["$type"]);
+						Assert.True(loaded.GetComponent(type) != null, kind + " lacks " + type);
+					}
+				}
+			}
+			Assert.True(kinds.Count > 20);
+
+			// Typed values come through: numbers, enums, nested structures and ID lists.
+			AttackBaseGameData sword = ResourceManager.GetGameDataObject<AttackBaseGameData>(ID("53"));
+			Assert.Equal(2f, sword.AttackDistance);
+			Assert.Equal(DamageType.Slash, sword.DamageData.DamageType);
+			Assert.Equal(16f, sword.DamageData.Maximum);
+			GenericAbilityGameData strength = ResourceManager.GetGameDataObject<GenericAbilityGameData>(ID("51"));
+			Assert.Same(ResourceManager.GetGameDataObject(ID("50")), strength.StatusEffects.Single());
+			StatusEffectGameData might = strength.StatusEffects[0];
+			Assert.Equal(StatusEffectType.Might, might.StatusEffectType);
+			Assert.Equal(StatusEffectApplyBehavior.DontApplyIfAlreadyApplied, might.ApplicationBehavior);
+		}
+
+		[Fact]
+		public void AttackAndStatusEffectRulesAnswerTheirCallers()
+		{
+			TestScene.Boot();
+			AttackBaseGameData sword = ResourceManager.GetGameDataObject<AttackBaseGameData>(ID("53"));
+			float low = float.MaxValue, high = float.MinValue;
+			for (int i = 0; i < 200; i++)
+			{
+				float roll = sword.DamageData.RollDamage(null, null);
+				low = Mathf.Min(low, roll);
+				high = Mathf.Max(high, roll);
+				Assert.InRange(sword.DamageData.RollDamage(null, null, 0.5f), 13f, 16f);
+			}
+			Assert.InRange(low, 10f, 11f);
+			Assert.InRange(high, 15f, 16f);
+
+			// Range runs on the ground plane: height does not count.
+			GameObject attacker = new GameObject("Attacker");
+			GameObject target = new GameObject("Target");
+			target.transform.position = new Vector3(1.9f, 5f, 0f);
+			Assert.True(sword.IsInRange(attacker, target, null));
+			Assert.False(sword.IsInRange(attacker, new Vector3(2.1f, 0f, 0f), null));
+			Assert.False(sword.IsInRange(null, target, null));
+
+			StatusEffectGameData might = ResourceManager.GetGameDataObject<StatusEffectGameData>(ID("50"));
+			string reason = null;
+			Assert.False(might.CanApply(null, null, null, false, ref reason));
+			Assert.NotNull(reason);
+			CharacterStats npc = Host.Start.SpawnCharacter("Target", Host.Start.PlayerCharacterID, false).GetComponent<CharacterStats>();
+			reason = null;
+			Assert.True(might.CanApply(npc, null, null, false, ref reason));
+			Assert.Null(reason);
+			// The effect does not stack on itself.
+			npc.StatusEffectManager.AddNewEffect(might, null);
+			Assert.False(might.CanApply(npc, null, null, false, ref reason));
+			Assert.NotNull(reason);
+		}
+
+		[Fact]
+		public void CyclopediaBestiaryAndGlossaryLookups()
+		{
+			TestScene.Boot();
+			GlossaryEntryGameData deflection = ResourceManager.GetGameDataObject<GlossaryEntryGameData>(ID("101"));
+			Assert.Same(ResourceManager.GetGameDataObject(ID("100")), deflection.Category);
+			Assert.Equal(new[] { ID("5003") }, CyclopediaManager.Instance.GetChildren(deflection).Select(e => e.ID));
+			Assert.Contains(deflection, Glossary.Entries);
+
+			BestiaryManager bestiary = BestiaryManager.Instance;
+			BestiaryEntryGameData humans = ResourceManager.GetGameDataObject<BestiaryEntryGameData>(ID("5001"));
+			BestiaryEntryGameData guard = ResourceManager.GetGameDataObject<BestiaryEntryGameData>(ID("5002"));
+			Assert.Equal(new[] { guard }, bestiary.GetChildren(humans));
+			Assert.False(bestiary.GetEntryVisible(guard));
+			Assert.False(bestiary.CanSeeStat(guard, IndexableStat.Name));
+			bestiary.RecordKill(guard);
+			bestiary.RecordKill(guard);
+			Assert.True(bestiary.CanSeeStat(guard, IndexableStat.Name));
+			Assert.True(bestiary.CanSeeStat(guard, IndexableStat.Health));
+			Assert.False(bestiary.CanSeeStat(guard, IndexableStat.Abilities));
+			Assert.Equal(2, bestiary.GetKillCount(humans));
+		}
+
+		[Fact]
+		public void ColourPalettesPerSubrace()
+		{
+			TestScene.Boot();
+			ColorListManager.Load();
+			ColorList hair = ColorListManager.GetColorList(CharacterColorType.Hair, Subrace.Meadow_Human);
+			Assert.Equal(2, hair.GetNumColors());
+			Assert.Equal(0.2f, hair[0].r, 3);
+			Assert.Same(ColorListManager.GetColorList(CharacterColorType.Skin, Subrace.Wood_Elf), ColorListManager.GetColorList(CharacterColorType.Skin2, Subrace.Wood_Elf));
+			Assert.Same(ColorListManager.GetMajorColorList(), ColorListManager.GetMinorColorList());
+			Assert.Equal(3, ColorListManager.GetMajorColorList().GetNumColors());
+			Assert.Null(ColorListManager.GetColorList(CharacterColorType.Hair, Subrace.None));
+		}
+
+		[Fact]
+		public void OnlyTheBaseGameIsOwnedAndTheVersionIsReported()
+		{
+			TestScene.Boot();
+			ProductConfiguration.EnsurePackagesInitialized();
+			GameUtilities.RefreshActivePackges();
+			Assert.Equal(ProductPackage.BaseGame, ProductConfiguration.ActivePackage);
+			Assert.True(ProductConfiguration.HasPackage(ProductPackage.BaseGame));
+			Assert.False(ProductConfiguration.HasPackage(ProductPackage.LAX1));
+			Assert.False(GameUtilities.HasAnyLAX());
+			// A free package is offered but still has to be unlocked.
+			Assert.True(ProductConfiguration.IsPackageFree(ProductPackage.LAXE));
+			Assert.False(ProductConfiguration.HasPackage(ProductPackage.LAXE));
+			Assert.NotNull(ProductConfiguration.GetAvailablePackageData(ProductPackage.LAXE));
+			Assert.StartsWith("v1.0.1.0000", ProductConfiguration.GetVersion());
+		}
+	}
+}

@@ -1,0 +1,526 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using Game.GameData;
+using Game.UI;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class WorldTests
+	{
+		static readonly Guid TownID = new Guid("00000000-0000-4000-8000-000000000080");
+		static readonly Guid HarborID = new Guid("00000000-0000-4000-8000-000000010001");
+		static readonly Guid TutorialLevelUpID = new Guid("00000000-0000-4000-8000-000000010003");
+		static readonly Guid TutorialEngagedID = new Guid("00000000-0000-4000-8000-000000010004");
+		static readonly Guid SloopID = new Guid("00000000-0000-4000-8000-000000010006");
+
+		static T Data<T>(Guid id) where T : Onyx.GameDataObject
+		{
+			return ResourceManager.GetGameDataObject<T>(id);
+		}
+
+		static T Ensure<T>() where T : Component
+		{
+			T found = UnityEngine.Object.FindObjectOfType<T>();
+			return found != null ? found : Host.Start.CreateManager<T>(typeof(T).Name);
+		}
+
+		static object Field(object target, string name)
+		{
+			return target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
+		}
+
+		[Fact]
+		public void FirstMapLoadsFromTheStartAndSwitchRunsTheStagesInOrder()
+		{
+			TestScene.Boot();
+			List<string> loaded = new List<string>();
+			Action<string> onLoaded = name => loaded.Add(name);
+			GameState.OnLevelLoaded += onLoaded;
+			try
+			{
+				TestScene.Frames(3);
+				MapGameData town = Data<MapGameData>(TownID);
+				Assert.True(SceneLoadManager.Instance.IsSceneLoaded(town));
+				Assert.Equal("Town", SceneManager.GetActiveScene().name);
+				Assert.Equal(new[] { "Town" }, loaded.ToArray());
+				Assert.False(GameState.IsLoading);
+
+				// The game's global objects outlive the levels; the levels' own scenes are unloaded on a switch.
+				foreach (GameObject root in UnityEngine.Object.FindObjectsOfType<GameObject>(true))
+				{
+					if (root.transform.parent == null && root.scene.name == "Main")
+					{
+						UnityEngine.Object.DontDestroyOnLoad(root);
+					}
+				}
+				MapGameData harbor = Data<MapGameData>(HarborID);
+				int preactivated = 0;
+				SceneLoadManager.Instance.OnScenesPreactivated.Subscribe(() => preactivated++);
+				SceneLoadManager.Instance.AsyncLoadAndSwitchToScene(harbor, false);
+				IList scenes = (IList)Field(SceneLoadManager.Instance, "m_loadedScenes");
+				List<SceneLoadManager.SceneLoadState> states = new List<SceneLoadManager.SceneLoadState>();
+				for (int i = 0; i < 200 && SceneLoadManager.Instance.IsSwitchingScenes(); i++)
+				{
+					TestScene.Frames(1);
+					foreach (SceneLoadManager.LoadedScene scene in scenes)
+					{
+						if (scene.SceneMapData == harbor && (states.Count == 0 || states[states.Count - 1] != scene.CurrentLoadState))
+						{
+							states.Add(scene.CurrentLoadState);
+						}
+					}
+				}
+				Assert.False(SceneLoadManager.Instance.IsSwitchingScenes());
+				Assert.Equal(SceneLoadManager.SceneLoadState.LoadingSceneFile, states[0]);
+				Assert.Equal(SceneLoadManager.SceneLoadState.Active, states[states.Count - 1]);
+				for (int i = 1; i < states.Count; i++)
+				{
+					Assert.True(states[i - 1] < states[i], string.Join(",", states));
+				}
+				Assert.Equal(1, preactivated);
+				Assert.Equal(new[] { "Town", "Harbor" }, loaded.ToArray());
+				Assert.Equal("Harbor", SceneManager.GetActiveScene().name);
+				Assert.True(SceneLoadManager.Instance.IsSceneLoaded(harbor));
+				Assert.False(SceneLoadManager.Instance.IsSceneLoaded(town));
+				Assert.False(SceneManager.GetSceneByName("Town").IsValid());
+			}
+			finally
+			{
+				GameState.OnLevelLoaded -= onLoaded;
+				Time.timeScale = 1f;
+			}
+		}
+
+		[Fact]
+		public void ZoneGraphRoutesThroughTheSolvedPathsAndFallsBackWhenUnreachable()
+		{
+			ZoneGraph graph = new ZoneGraph();
+			List<ZoneGraph.Node> nodes = (List<ZoneGraph.Node>)Field(graph, "m_graphNodes");
+			List<ZoneGraph.ShortPathToNode> solved = (List<ZoneGraph.ShortPathToNode>)Field(graph, "m_solvedPathsGraph");
+			Guid[] ids = { Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid(), Guid.NewGuid() };
+			for (int i = 0; i < ids.Length; i++)
+			{
+				ZoneGraph.Node node = new ZoneGraph.Node();
+				node.NodeZoneObject = new ZoneManager.ReferencedZoneObject { InstanceIDGuidString = ids[i].ToString(), MapLocation = MapType.Map, CachedDebugName = "N" + i, Position = new Vector3(i * 10, 0, 0) };
+				nodes.Add(node);
+			}
+			// A - B - C in a line, D unlinked; the paths solved from A.
+			nodes[0].CreateNodeLink(nodes[1], 10f);
+			nodes[1].CreateNodeLink(nodes[0], 10f);
+			nodes[1].CreateNodeLink(nodes[2], 12f);
+			Assert.Null(nodes[0].CreateNodeLink(nodes[1], 99f));
+			ZoneGraph.ShortPathToNode fromA = new ZoneGraph.ShortPathToNode();
+			ZoneGraph.Node[] predecessors = { nodes[0], nodes[0], nodes[1], nodes[3] };
+			foreach (ZoneGraph.Node predecessor in predecessors)
+			{
+				fromA.shortestPaths.Add(new ZoneGraph.SolvedGraphNode { FromNode = predecessor });
+			}
+			solved.Add(fromA);
+
+			List<ZoneGraph.Node> path = graph.GetNodePath(ids[0], ids[2]);
+			Assert.Equal(new[] { nodes[0], nodes[1], nodes[2] }, path.ToArray());
+			Assert.Equal(ids[1], graph.GetNextPathObject(ids[0], ids[2]));
+			Assert.Equal(10f, graph.GetDistanceBetweenPathObjects(ids[0], ids[2]));
+			Assert.Equal(ids[3], graph.GetNextPathObject(ids[0], ids[3]));
+			Assert.Null(graph.GetNodePath(ids[0], Guid.NewGuid()));
+			Assert.Equal(Guid.Empty, graph.GetNextPathObject(ids[0], Guid.NewGuid()));
+			Assert.Equal(ids[2], graph.GetClosestPathObject(MapType.Map, new Vector3(21, 0, 0)));
+			Assert.Equal(Guid.Empty, graph.GetClosestPathObject(MapType.WorldMap, Vector3.zero));
+		}
+
+		[Fact]
+		public void ShipDuelRunsTurnsAndRoundsToATerminalState()
+		{
+			TestScene.Boot();
+			Ensure<Onyx.Console>();
+			Ensure<Onyx.GlobalAudioManager>();
+			TestScene.Frames(2);
+			ShipDuelManager manager = ShipDuelManager.Instance;
+			List<ShipDuelParticipant> winners = new List<ShipDuelParticipant>();
+			manager.OnDuelEnded.Subscribe(w => winners.Add(w));
+			ShipGameData sloop = Data<ShipGameData>(SloopID);
+			manager.StartDuel(new ShipConfiguration(sloop), new ShipConfiguration(sloop));
+			ShipDuelState state = manager.CurrentState;
+			Assert.False(state.IsTerminalState());
+			Assert.Equal(1, state.RoundNumber);
+
+			// The search from the opening state picks an action the mover may take.
+			ShipDuelState probe = state.Clone(true);
+			ShipDuelActionKey best;
+			ShipDuelManager.Minimax(probe, 2, out best);
+			Assert.True(probe.IsActionValid(probe.WhoseTurn, best.ActionType));
+
+			int turns = 0;
+			while (winners.Count == 0 && turns < 200)
+			{
+				if (ShipDuelManager.IsWaitingForPlayer)
+				{
+					ShipDuelActionType action = state.IsActionValid(ShipDuelParticipant.Player, ShipDuelActionType.SailFull) ? ShipDuelActionType.SailFull : ShipDuelActionType.Hold;
+					manager.DoPlayerAction(new ShipDuelActionKey(action));
+				}
+				TestScene.Frames(1);
+				turns++;
+			}
+			Assert.Single(winners);
+			Assert.True(state.IsTerminalState());
+			Assert.True(state.RoundNumber > 1);
+			Assert.False(ShipDuelManager.IsWaitingForPlayer);
+		}
+
+		class TestUsable : UsableWithExposedRadius
+		{
+			public override float UsableRadius { get { return UseRadius; } }
+			public override float ArrivalRadius { get { return ArrivalDistance; } }
+		}
+
+		[Fact]
+		public void UsableUseCountsAndMovesItsVisualState()
+		{
+			TestScene.Boot();
+			GameObject go = new GameObject("Chest");
+			go.SetActive(false);
+			TestUsable usable = go.AddComponent<TestUsable>();
+			OVS ovs = go.AddComponent<OVS>();
+			GameObject closed = new GameObject("Closed");
+			GameObject open = new GameObject("Open");
+			closed.transform.SetParent(go.transform, false);
+			open.transform.SetParent(go.transform, false);
+			VisualStateNameGameData closedName = new VisualStateNameGameData { ID = Guid.NewGuid() };
+			VisualStateNameGameData openName = new VisualStateNameGameData { ID = Guid.NewGuid() };
+			ovs.States.Add(new OVS.VisualState { Name = closedName, ShownObjects = new[] { closed } });
+			ovs.States.Add(new OVS.VisualState { Name = openName, ShownObjects = new[] { open } });
+			ovs.Transitions.Add(new OVS.StateTransition { Event = OVSEvent.OnUse, From = closedName, To = openName });
+			go.SetActive(true);
+			TestScene.Frames(2);
+			Assert.Same(closedName, ovs.CurrentStateName);
+
+			Assert.True(usable.Use(null));
+			Assert.True(usable.Use(null));
+			Assert.Equal(2, usable.OnUsedCount);
+			Assert.Same(openName, ovs.CurrentStateName);
+			Assert.True(open.activeSelf);
+			Assert.False(closed.activeSelf);
+
+			MemoryStream stream = new MemoryStream();
+			usable.Save(new BinaryWriter(stream));
+			TestUsable copy = new GameObject("Copy").AddComponent<TestUsable>();
+			stream.Position = 0;
+			copy.Load(new BinaryReader(stream), usable.GetSaveVersion());
+			Assert.Equal(2, copy.OnUsedCount);
+		}
+
+		[Fact]
+		public void TutorialsTriggerOnceHoldBackSpamAndSaveTheSeenList()
+		{
+			TestScene.Boot();
+			Ensure<UITutorialBox>();
+			Ensure<UITutorialNotificationManager>();
+			bool showTutorials = GameState.Option.GetOption(GameOption.BoolOption.SHOW_TUTORIALS);
+			GameState.Option.SetOption(GameOption.BoolOption.SHOW_TUTORIALS, true);
+			try
+			{
+				TestScene.Frames(3);
+				TutorialManager manager = TutorialManager.Instance;
+				TutorialGameData levelUp = Data<TutorialGameData>(TutorialLevelUpID);
+				TutorialGameData engaged = Data<TutorialGameData>(TutorialEngagedID);
+
+				manager.TriggerTutorialsOfType(TutorialEventType.LevelUpAvailable);
+				Assert.True(manager.HasTutorialBeenSeen(levelUp));
+				// Just shown: the next one is held back by the anti-spam timer, unless forced.
+				Assert.False(manager.TriggerTutorial(engaged));
+				Assert.False(manager.HasTutorialBeenSeen(engaged));
+				Assert.True(manager.TriggerTutorial(engaged, true));
+				// Seen ones are not shown again.
+				Assert.False(manager.TriggerTutorial(levelUp, true));
+
+				MemoryStream stream = new MemoryStream();
+				manager.Save(new BinaryWriter(stream));
+				TutorialManager loaded = Host.Start.CreateManager<TutorialManager>("LoadedTutorials");
+				stream.Position = 0;
+				loaded.Load(new BinaryReader(stream), manager.GetSaveVersion());
+				Assert.True(loaded.HasTutorialBeenSeen(levelUp));
+				Assert.True(loaded.HasTutorialBeenSeen(engaged));
+			}
+			finally
+			{
+				GameState.Option.SetOption(GameOption.BoolOption.SHOW_TUTORIALS, showTutorials);
+			}
+		}
+
+		[Fact]
+		public void AnalyticsSendNothingWithoutConsentAndReachTheTransportWithIt()
+		{
+			TestScene.Boot();
+			AnalyticsManager analytics = AnalyticsManager.Instance;
+			analytics.IpAddress = "localhost";
+			analytics.port = 24224;
+			analytics.certificatePath = "analytics/telemetry.pem";
+			analytics.tableTagLive = "game.live";
+			bool enabled = GameState.Option.GetOption(GameOption.BoolOption.ANALYTICS_ENABLED);
+			PlayerPrefs.DeleteKey("AskedToEnableAnalytics");
+			try
+			{
+				TestScene.Frames(2);
+				FluentdNetIO.FluentdConnector connection = (FluentdNetIO.FluentdConnector)Field(analytics, "mConnection");
+				Assert.NotNull(connection);
+				analytics.ApplicationSessionBegin();
+				Assert.Empty(connection.Records);
+
+				PlayerPrefs.SetInt("AskedToEnableAnalytics", 1);
+				GameState.Option.SetOption(GameOption.BoolOption.ANALYTICS_ENABLED, true);
+				analytics.ApplicationSessionEnd(AnalyticsManager.EApplicationEndType.EndTelemetryDisabled);
+				analytics.ApplicationSessionBegin();
+				Assert.Contains(connection.Records, r => r.Tag == "game.live" && r.Json.Contains("\"Name\":\"ApplicationSessionBegin\""));
+				Assert.DoesNotContain(connection.Records, r => r.Json.Contains("localhost"));
+			}
+			finally
+			{
+				PlayerPrefs.DeleteKey("AskedToEnableAnalytics");
+				GameState.Option.SetOption(GameOption.BoolOption.ANALYTICS_ENABLED, enabled);
+			}
+		}
+
+		[Fact]
+		public void SaveHeaderIsWrittenAndReadWithItsImagesAndKeepsThePackageCheck()
+		{
+			TestScene.Boot();
+			if (Camera.main == null)
+			{
+				GameObject cameraObject = new GameObject("Main Camera");
+				cameraObject.tag = "MainCamera";
+				cameraObject.AddComponent<Camera>();
+			}
+			TestScene.Frames(3);
+			string directory = SaveLoadUtils.WorkingSaveGamePath;
+			Directory.CreateDirectory(directory);
+			File.Delete(Path.Combine(directory, SaveGameMetadata.SaveHeaderFilename));
+
+			SaveGameMetadata made = SaveGameMetadata.CreateSaveGameMetadata("Town quicksave.savegame", "Before the harbor", directory);
+			Assert.True(File.Exists(Path.Combine(directory, "screenshot.png")));
+			SaveGameMetadata read = SaveGameMetadata.ReadSaveGameMetadata(directory, SaveGameMetadata.SizeStyle.Full);
+			Assert.Equal(made.SaveGameID, read.SaveGameID);
+			Assert.Equal("Town", read.MapName);
+			Assert.Equal("Before the harbor", read.UserSaveGameName);
+			Assert.Equal(SaveGameMetadata.CurrentSaveVersion, read.SaveGameVersion);
+			Assert.True(read.IsQuickSave());
+			Assert.NotNull(read.Screenshot);
+			Assert.Null(SaveGameMetadata.ReadSaveGameMetadata(Path.Combine(directory, "none"), SaveGameMetadata.SizeStyle.DataOnly));
+
+			// Only the base game is owned: a save that needs another package is refused.
+			Assert.True(read.IsSaveValidForCurrentPackage());
+			read.ProductPackage = ProductPackage.BaseGame | ProductPackage.LAX1;
+			Assert.False(read.IsSaveValidForCurrentPackage());
+			Assert.True(read.IsSaveValidForPackage(ProductPackage.BaseGame | ProductPackage.LAX1 | ProductPackage.LAX2));
+		}
+
+		[Fact]
+		public void WorldMapFogIsRevealedQueriedSavedAndLoaded()
+		{
+			TestScene.Boot();
+			GameObject map = new GameObject("WorldMap");
+			map.SetActive(false);
+			WorldMapController controller = map.AddComponent<WorldMapController>();
+			controller.Bounds = new Rect(-50f, -50f, 100f, 100f);
+			WorldMapFogOfWar fog = map.AddComponent<WorldMapFogOfWar>();
+			map.SetActive(true);
+			Texture2D mask = new Texture2D(8, 8);
+			Color[] white = new Color[64];
+			for (int i = 0; i < white.Length; i++)
+			{
+				white[i] = Color.white;
+			}
+			mask.SetPixels(white);
+			mask.Apply();
+			Vector3 near = new Vector3(10f, 0f, 10f);
+			Vector3 far = new Vector3(-30f, 0f, -30f);
+
+			Assert.False(fog.IsFogRevealed(near));
+			fog.RevealFog(near.x, near.z, 5f, mask, false);
+			Assert.True(fog.IsFogRevealed(near));
+			Assert.False(fog.IsFogRevealed(far));
+			Assert.False(fog.IsFogRevealed(new Vector3(500f, 0f, 0f)));
+			Assert.True(fog.RevealedBounds.Contains(new Vector2(near.x, near.z)));
+
+			fog.SaveFog("WorldMapTest");
+			fog.RevealAllFog();
+			Assert.True(fog.IsFogRevealed(far));
+			fog.LoadFog("WorldMapTest");
+			Assert.True(fog.IsFogRevealed(near));
+			Assert.False(fog.IsFogRevealed(far));
+		}
+
+		[Fact]
+		public void LegacySaveValuesAreImportedIntoTheGlobals()
+		{
+			TestScene.Boot();
+			GlobalVariables globals = Ensure<GlobalVariables>();
+			string[] names = { "n_Pillars1_Gold_Test", "n_Pillars1_Absent_Test", "b_Legacy_Marksman" };
+			foreach (string name in names)
+			{
+				GlobalVariables.Metadata[name] = 0;
+			}
+			try
+			{
+				string directory = Path.Combine(Application.persistentDataPath, "LegacySaves");
+				Directory.CreateDirectory(directory);
+				string savePath = Path.Combine(directory, "finished.savegame");
+				File.Delete(savePath);
+				using (System.IO.Compression.ZipArchive zip = System.IO.Compression.ZipFile.Open(savePath, System.IO.Compression.ZipArchiveMode.Create))
+				{
+					using (StreamWriter writer = new StreamWriter(zip.CreateEntry("MobileObjects.save").Open()))
+					{
+						writer.Write("header n_Pillars1_Gold_Test\u0001\u0002\u0003\u0004\u0005\u0006\u0007\u0000\u0000\u0000 Talent_Legacy_Marksman end");
+					}
+					using (StreamWriter writer = new StreamWriter(zip.CreateEntry("saveinfo.xml").Open()))
+					{
+						writer.Write("<SaveGameInfo/>");
+					}
+				}
+
+				LegacySaveGameImporter.ExtractValuesFromLegacySaveGame(new SaveGameInfo { FileName = "finished.savegame", FullPath = savePath });
+				Assert.True(LegacySaveGameImporter.LegacyValuesValid);
+				LegacySaveGameImporter.CopyImportedValuesToCurrentGame();
+				Assert.Equal(7, globals.GetVariable("n_Pillars1_Gold_Test"));
+				Assert.Equal(1, globals.GetVariable("b_Legacy_Marksman"));
+				Assert.Equal(0, globals.GetVariable("n_Pillars1_Absent_Test"));
+				Assert.False(LegacySaveGameImporter.LegacyValuesValid);
+			}
+			finally
+			{
+				foreach (string name in names)
+				{
+					GlobalVariables.Metadata.Remove(name);
+				}
+			}
+		}
+
+		[Fact]
+		public void WorldMapEncounterTriggerFiresAWeightedValidEncounterWhileThePlayerSailsInIt()
+		{
+			TestScene.Boot();
+			Ensure<WorldMapGlobal>();
+			Ensure<MultiZoneEncounterManager>();
+			RandomEncounterManager encounters = Ensure<RandomEncounterManager>();
+			GameObject map = new GameObject("WorldMap");
+			map.AddComponent<WorldMapController>();
+			GameObject ship = new GameObject("WorldMapPlayer");
+			ship.transform.SetParent(map.transform, false);
+			WorldMapPlayer player = ship.AddComponent<WorldMapPlayer>();
+			BoxCollider shipCollider = ship.AddComponent<BoxCollider>();
+			player.CurrentTransitMode = WorldMapTransitMode.Sailing;
+
+			WorldMapEncounterTrigger trigger = new GameObject("Waters").AddComponent<WorldMapEncounterTrigger>();
+			RandomEncounterData never = new RandomEncounterData { Weight = 0f };
+			never.GameData.ID = new Guid("00000000-0000-4000-8000-000000010007");
+			RandomEncounterData storm = new RandomEncounterData { Weight = 2f };
+			storm.GameData.ID = new Guid("00000000-0000-4000-8000-000000010008");
+			trigger.Encounters = new[] { never, storm };
+			trigger.MinTimeToEncounter = 0f;
+			trigger.MaxTimeToEncounter = 0f;
+			TestScene.Frames(2);
+			Assert.Null(encounters.ActiveEncounter);
+
+			MethodInfo enter = typeof(WorldMapEncounterTrigger).GetMethod("OnTriggerEnter", BindingFlags.NonPublic | BindingFlags.Instance);
+			enter.Invoke(trigger, new object[] { shipCollider });
+			TestScene.Frames(2);
+			Assert.Equal(storm.GameData.ID, encounters.ActiveEncounter.ID);
+
+			// Out of the trigger, no more encounters fire.
+			encounters.EndEncounter();
+			typeof(WorldMapEncounterTrigger).GetMethod("OnTriggerExit", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(trigger, new object[] { shipCollider });
+			TestScene.Frames(3);
+			Assert.Null(encounters.ActiveEncounter);
+		}
+
+		[Fact]
+		public void ShipsSpawnOnTheirSpawnPointsByTheirAnchors()
+		{
+			TestScene.Boot();
+			TestScene.Frames(3);
+			// The ship's prefab, as its asset bundle holds it: its anchor 5 m ahead of its origin.
+			GameObject prefab = new GameObject("Sloop");
+			prefab.SetActive(false);
+			GameObject bow = new GameObject("Bow");
+			bow.transform.SetParent(prefab.transform, false);
+			bow.transform.localPosition = new Vector3(0f, 0f, 5f);
+			bow.AddComponent<ShipSpawnAnchor>().AnchorType = ShipSpawnAnchorType.Anchored;
+			FieldInfo assets = typeof(ResourceManager).GetField("s_loadedAssets", BindingFlags.NonPublic | BindingFlags.Static);
+			((Dictionary<string, WeakReference>)assets.GetValue(null))["sloop"] = new WeakReference(prefab);
+
+			GameObject spawnerObject = new GameObject("Ships");
+			spawnerObject.SetActive(false);
+			RootObjectContainer.GetRootObjectContainer(RootObjectContainer.ContainerType.LocalScene).ParentGameObjectToRootContainer(spawnerObject);
+			ShipSpawner spawner = spawnerObject.AddComponent<ShipSpawner>();
+			Transform dock = new GameObject("Dock").transform;
+			dock.position = new Vector3(10f, 0f, 20f);
+			ShipSpawnPoint point = new ShipSpawnPoint { SpawnPoint = dock, SpawnType = ShipSpawnType.Override, AnchorType = ShipSpawnAnchorType.Anchored };
+			point.OverrideSpawn = new ShipGameDataReference();
+			point.OverrideSpawn.ID = SloopID;
+			spawner.ShipSpawns.Add(point);
+			spawnerObject.SetActive(true);
+			TestScene.Frames(2);
+
+			GameObject ship = point.SpawnedShip;
+			Assert.NotNull(ship);
+			Assert.NotSame(prefab, ship);
+			Assert.Equal(new Vector3(10f, 0f, 15f), ship.transform.position);
+			Assert.Same(spawner.transform, ship.transform.parent);
+			// Spawned once: a second call keeps the ship.
+			Assert.Same(ship, point.SpawnShip());
+			GC.KeepAlive(prefab);
+		}
+
+		[Fact]
+		public void RandomEncounterOnAMapSpawnsItsCreaturesAtTheScenarioPointsAndForcesTheAttack()
+		{
+			TestScene.Boot();
+			TestScene.Frames(3);
+			GameObject pirate = Host.Start.SpawnCharacter("Pirate", Host.Start.PlayerCharacterID, false);
+			pirate.SetActive(false);
+			FieldInfo assets = typeof(ResourceManager).GetField("s_loadedAssets", BindingFlags.NonPublic | BindingFlags.Static);
+			((Dictionary<string, WeakReference>)assets.GetValue(null))["pirate"] = new WeakReference(pirate);
+			RootObjectContainer level = RootObjectContainer.GetRootObjectContainer(RootObjectContainer.ContainerType.LocalScene);
+
+			GameObject encounterObject = new GameObject("Encounter");
+			level.ParentGameObjectToRootContainer(encounterObject);
+			encounterObject.AddComponent<RandomEncounter>().OverrideEncounter = new WorldMapEncounterGameDataReference();
+			RandomEncounterScenario ambush = new GameObject("Ambush").AddComponent<RandomEncounterScenario>();
+			ambush.ScenarioType = EncounterScenarioType.Ambush;
+			ambush.EncounterSpawns = new EncounterSpawnPoint[0];
+			RandomEncounterScenario standard = new GameObject("Standard").AddComponent<RandomEncounterScenario>();
+			Waypoint spot = new GameObject("Spot").AddComponent<Waypoint>();
+			spot.transform.position = new Vector3(3f, 0f, 4f);
+			standard.EncounterSpawns = new[] { new EncounterSpawnPoint { SpawnPoint = spot, SpawnType = EncounterSpawnType.ANY } };
+			ambush.transform.SetParent(encounterObject.transform, false);
+			standard.transform.SetParent(encounterObject.transform, false);
+
+			Ensure<RandomEncounterManager>().StartEncounter(Data<WorldMapEncounterGameData>(new Guid("00000000-0000-4000-8000-000000010009")));
+			GameObject spawnerObject = new GameObject("EncounterSpawner");
+			spawnerObject.SetActive(false);
+			level.ParentGameObjectToRootContainer(spawnerObject);
+			RandomEncounterSpawner spawner = spawnerObject.AddComponent<RandomEncounterSpawner>();
+			spawnerObject.SetActive(true);
+			TestScene.Frames(2);
+
+			// One creature: the second is not for this difficulty; the other scenario is hidden.
+			List<AIController> spawned = (List<AIController>)Field(spawner, "m_spawnedEnemies");
+			Assert.Single(spawned);
+			Assert.NotSame(pirate, spawned[0].gameObject);
+			Assert.Equal(spot.transform.position, spawned[0].transform.position);
+			Assert.True(standard.EncounterSpawns[0].Reserved);
+			Assert.False(ambush.gameObject.activeSelf);
+
+			object before = spawned[0].BehaviorStack.CurrentBehavior;
+			spawner.ForceAttack();
+			Assert.NotNull(spawned[0].BehaviorStack.CurrentBehavior);
+			Assert.NotSame(before, spawned[0].BehaviorStack.CurrentBehavior);
+			GC.KeepAlive(pirate);
+		}
+	}
+}
