@@ -1,6 +1,7 @@
 // The characters-and-status-effects part's scene objects.
 using System.IO;
 using Game;
+using Game.GameData;
 using UnityEngine;
 
 namespace Host
@@ -11,6 +12,13 @@ namespace Host
 		{
 			character.AddComponent<Health>();
 			character.AddComponent<StatusEffectManager>();
+		}
+
+		static partial void AfterPlayerStats(Report report, TextWriter log)
+		{
+			CharacterStats stats = report.Player.GetComponent<CharacterStats>();
+			log.WriteLine("stats: player level " + stats.Level + ", might " + stats.CalculateAttribute(AttributeType.Might)
+				+ ", max health " + stats.GetMaxHealth() + ", " + report.Player.GetComponent<StatusEffectManager>().CountStatusEffects(effect => true) + " status effect(s)");
 		}
 	}
 }

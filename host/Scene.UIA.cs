@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using Game;
+using Game.GameData;
 using Game.UI;
 using UnityEngine;
 
@@ -21,21 +22,99 @@ namespace Host
 			// The root is built inactive and woken once every window is wired, as a loaded scene is.
 			UIARoot = new GameObject("UIRootA");
 			UIARoot.SetActive(false);
+			// The UI root's camera: the NGUI event camera that draws the UI and places its widgets on screen.
+			GameObject uiCamera = new GameObject("UICamera");
+			uiCamera.transform.SetParent(UIARoot.transform, false);
+			uiCamera.AddComponent<Camera>();
+			uiCamera.AddComponent<UICamera>();
 			if (UIWindowManager.Instance == null)
 			{
 				AddWired<UIWindowManager>(UIARoot, "UIWindowManager");
 			}
-			if (UIGlobalSelectAPartyMember.Instance == null)
+			// The game scene's utilities object: the party windows open only while the game scene is up.
+			if (!GameUtilities.InstanceExists)
 			{
-				AddWired<UIGlobalSelectAPartyMember>(UIARoot, "UIGlobalSelectAPartyMember");
+				CreateManager<GameUtilities>("GameUtilities");
 			}
-			AddWired<UICharacterSheetManager>(UIARoot, "UICharacterSheetManager");
+			UIGlobalSelectAPartyMember globalSelection = UIGlobalSelectAPartyMember.Instance;
+			if (globalSelection == null)
+			{
+				globalSelection = AddWired<UIGlobalSelectAPartyMember>(UIARoot, "UIGlobalSelectAPartyMember");
+			}
+			UICharacterSheetManager sheet = AddWired<UICharacterSheetManager>(UIARoot, "UICharacterSheetManager");
+			// The sheet's labels: the selected character's class and level, and its name and attributes.
+			Label<UICharacterClassNameGetter>(sheet.Window, "ClassLabel");
+			Label<UICharacterStringGetter>(sheet.Window, "StatsLabel").HardFormatString = "{0:Name}, level {0:Level}";
 			AddWired<UIAiCustomizerManager>(UIARoot, "UIAiCustomizerManager");
 			UIAIBehaviorEditor editor = AddWired<UIAIBehaviorEditor>(UIARoot, "UIAIBehaviorEditor");
 			// The behaviour grid's and the conditional action set grid's item templates.
 			editor.CustomBehaviorsGrid.RootPopulatedObject = Template<UIBehaviorGridItem>(editor.CustomBehaviorsGrid.gameObject, "BehaviorItem");
-			editor.ConditionalActionSetGrid.RootPopulatedObject = Template<UIBehaviorConditionalActionSetGridItem>(editor.ConditionalActionSetGrid.gameObject, "ConditionalActionSetItem");
+			UIBehaviorConditionalActionSetGridItem setItem = AddWired<UIBehaviorConditionalActionSetGridItem>(editor.ConditionalActionSetGrid.gameObject, "ConditionalActionSetItem");
+			editor.ConditionalActionSetGrid.RootPopulatedObject = setItem.gameObject;
+			setItem.ConditionalSetItemGrid.RootPopulatedObject = Template<UIBehaviorConditionalSetGridItem>(setItem.ConditionalSetItemGrid.gameObject, "ConditionalItem");
+			setItem.ActionSetItemGrid.RootPopulatedObject = Template<UIBehaviorActionSetGridItem>(setItem.ActionSetItemGrid.gameObject, "ActionItem");
+			// The character creation window: its pages in flow order, creation pages then level-up pages.
+			UICharacterCreationManager creation = AddWired<UICharacterCreationManager>(UIARoot, "UICharacterCreationManager");
+			UICharacterCreationController.ControllerType[] pageTypes = new UICharacterCreationController.ControllerType[]
+			{
+				UICharacterCreationController.ControllerType.Cre_Sex, UICharacterCreationController.ControllerType.Cre_Race,
+				UICharacterCreationController.ControllerType.Cre_BaseClass1, UICharacterCreationController.ControllerType.Cre_Attributes,
+				UICharacterCreationController.ControllerType.Cre_Customization, UICharacterCreationController.ControllerType.Cre_AbilitiesClass1,
+				UICharacterCreationController.ControllerType.LUp_Abilities, UICharacterCreationController.ControllerType.LUp_Skills,
+				UICharacterCreationController.ControllerType.Cre_Name, UICharacterCreationController.ControllerType.Summary,
+			};
+			UICharacterCreationController previous = null;
+			for (int i = 0; i < pageTypes.Length; i++)
+			{
+				GameObject pageObject = new GameObject(pageTypes[i].ToString());
+				pageObject.transform.SetParent(creation.Window.transform, false);
+				UICharacterCreationController page = pageObject.AddComponent<UICharacterCreationController>();
+				page.Type = pageTypes[i];
+				page.CreationStage = i;
+				page.LevelUpStage = i;
+				page.AlsoShow = new GameObject[0];
+				page.AlsoHide = new GameObject[0];
+				if (previous == null)
+				{
+					creation.FirstController = page;
+				}
+				else
+				{
+					previous.SucceededBy = page;
+				}
+				previous = page;
+				if (page.Type == UICharacterCreationController.ControllerType.Cre_Customization)
+				{
+					// The page's clothing colour grid: one colour button a colour of the list.
+					UICharacterCreationColorGrid grid = AddWired<UICharacterCreationColorGrid>(pageObject, "MajorColorGrid");
+					grid.m_pickerType = CharacterColorType.Major;
+					UIColorListPopulator colors = (UIColorListPopulator)typeof(UICharacterCreationColorGrid).GetField("m_colorPopulator", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(grid);
+					colors.RootPopulatedObject = Template<UIColorButton>(colors.gameObject, "ColorButton");
+				}
+			}
+
+			// The conversation window: the speaker's box shows the line, the player's box lists the responses.
 			UIConversationManager conversation = AddWired<UIConversationManager>(UIARoot, "UIConversationManager");
+			UnityEngine.Object.DestroyImmediate(conversation.SpeakerBox.Responses.gameObject);
+			conversation.SpeakerBox.Responses = null;
+			UIConversationResponses responses = conversation.PlayerBox.Responses;
+			UIConversationResponse response = AddWired<UIConversationResponse>(responses.gameObject, "Response");
+			response.Label.gameObject.AddComponent<UIImageButtonRevised>();
+			response.Label.gameObject.AddComponent<UIGlossaryEnabledLabel>();
+			responses.RootPopulatedObject = response.gameObject;
+			// The action bar follows the party member selected in the party windows: it sits under that selector,
+			// with a main row and one submenu row, each filled with button sets from its template.
+			if (TalkingItemManager.Instance == null)
+			{
+				CreateManager<TalkingItemManager>("TalkingItemManager");
+			}
+			UIAbilityBar bar = AddWired<UIAbilityBar>(globalSelection.gameObject, "UIAbilityBar");
+			bar.Rows = new UIAbilityBarRow[] { AbilityBarRow(bar, "MainRow"), AbilityBarRow(bar, "Subrow") };
+			foreach (UIAbilityBarButton prefab in new UIAbilityBarButton[] { bar.ButtonPrefab, bar.SubmenuButtonPrefab, bar.SpellSubmenuButtonPrefab, bar.EmpowerButtonPrefab })
+			{
+				prefab.gameObject.AddComponent<UIMultiSpriteImageButton>();
+				prefab.gameObject.SetActive(false);
+			}
 			UIARoot.SetActive(true);
 			log.WriteLine("ui-a: window manager and " + UIARoot.GetComponentsInChildren<UIHudWindow>(true).Length + " window(s)");
 		}
@@ -50,6 +129,27 @@ namespace Host
 			T component = go.AddComponent<T>();
 			Wire(component, 3);
 			return component;
+		}
+
+		/// <summary>
+		/// A row of the action bar with its button set template.
+		/// </summary>
+		static UIAbilityBarRow AbilityBarRow(UIAbilityBar bar, string name)
+		{
+			UIAbilityBarRow row = AddWired<UIAbilityBarRow>(bar.gameObject, name);
+			row.RootPopulatedObject = Template<UIAbilityBarButtonSet>(row.gameObject, "ButtonSet");
+			return row;
+		}
+
+		/// <summary>
+		/// A label widget: a text object with the widget that fills it.
+		/// </summary>
+		static T Label<T>(GameObject parent, string name) where T : Component
+		{
+			GameObject go = new GameObject(name);
+			go.transform.SetParent(parent.transform, false);
+			go.AddComponent<TMPro.TextMeshPro>();
+			return go.AddComponent<T>();
 		}
 
 		/// <summary>

@@ -29,6 +29,8 @@ namespace Host
 			AnalyticsManager analytics = CreateManager<AnalyticsManager>("AnalyticsManager");
 			analytics.certificatePath = string.Empty;
 			analytics.tableTagLive = string.Empty;
+			// The address service is asked on this machine, never at the address the code names.
+			analytics.ExternalIpAddressUrl = "http://127.0.0.1/";
 			CreateManager<SceneLoadManager>("SceneLoadManager");
 		}
 

@@ -1415,10 +1415,6 @@ public class GameRender : BaseRender
     public static void UpdateHairTransparencyLOD(bool IsGameView)
     {
         Shader hairShader = ResourceManager.LoadShader("Game/Internal/HairTransparent");
-        if (hairShader == null)
-        {
-            return;
-        }
 
         if (IsGameView && m_disableHairTransparencyInGameView)
         {

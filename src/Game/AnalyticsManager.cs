@@ -373,10 +373,22 @@ namespace Game
             return "error mac address";
         }
 
+        /// <summary>
+        /// The service that answers this machine's external address.
+        /// </summary>
+        public string ExternalIpAddressUrl = "http://icanhazip.com";
+
         private string GetExternalIpAddress()
         {
-            // Analytics never reach the network: the external address lookup is not made.
-            return string.Empty;
+            using (WebClient client = new WebClient())
+            {
+                string externalIP;
+                externalIP = client.DownloadString(ExternalIpAddressUrl);
+                // get rid of any [ \n \r ]
+                externalIP = Regex.Replace(externalIP, @"[\u000A\u000B\u000C\u000D\u2028\u2029\u0085]+", string.Empty);
+                return externalIP;
+            }
+
         }
 
         #region General Private Functions

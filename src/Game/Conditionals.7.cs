@@ -20,7 +20,7 @@ namespace Game
 			// The base value is built from the crew's summed ranks and the returned value becomes
 			// the total, so the breakdown passed to the notification carries the same number used
 			// in the comparison.
-			jobRanks.Total			= jobRanks.SetBaseValue(ShipManager.Instance.GetActivePlayerShip().GetTotalJobRanks(jobType));
+			jobRanks.Total			= StatBreakdown.SetBaseValue(jobRanks, ShipManager.Instance.GetActivePlayerShip().GetTotalJobRanks(jobType));
 			// The comparison runs before the report so the returned result is fixed even if the
 			// notification touches the breakdown. Example: 3 ranks against count 2 with
 			// GreaterThan gives true.

@@ -44,16 +44,16 @@ namespace Game
             {
                 item = new Weapon();
             }
+            else if( itemGameData is GameData.EquippableGameData )
+            {
+                item = new Equippable();
+            }
             else if( itemGameData is GameData.ConsumableGameData )
             {
                 item = new Consumable();
                 // Only consumables are tracked, so only they receive rest, combat-end and
                 // per-frame updates.
                 TrackConsumable( item );
-            }
-            else if( itemGameData is GameData.EquippableGameData )
-            {
-                item = new Equippable();
             }
             else if( itemGameData is GameData.ShipUpgradeGameData )
             {

@@ -476,15 +476,6 @@ namespace Game
 			return value;
 		}
 
-		/// <summary>
-		/// Sets this breakdown's base value and returns it.
-		/// </summary>
-		public float SetBaseValue(float value)
-		{
-			BaseValue = value;
-			return value;
-		}
-
 		public static float SetTotalValue(StatBreakdown breakdown, float value)
 		{
 			if (breakdown != null)

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: assets (ScriptableObject, TextAsset, AudioClip), Resources and asset bundles. No art or bundles ship: loads give null.
+// Stand-in for the Unity engine: assets (ScriptableObject, TextAsset, AudioClip), Resources and asset bundles. No art ships: loads give null, except that a shader a bundle file names loads as a blank shader.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -137,8 +137,18 @@ namespace UnityEngine
 			return new string[0];
 		}
 
+		// A bundle file's lines "Type<TAB>name" name its assets. No art ships: a shader it names
+		// loads as the blank shader of that name, every other asset as null.
 		public Object LoadAsset(string name)
 		{
+			foreach (string line in File.ReadAllLines(m_path))
+			{
+				string[] parts = line.Split('\t');
+				if (parts.Length == 2 && parts[0] == "Shader" && string.Equals(parts[1], name, StringComparison.OrdinalIgnoreCase))
+				{
+					return Shader.Find(parts[1]);
+				}
+			}
 			return null;
 		}
 

@@ -291,6 +291,35 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void SavedAbilityAndAttackComeBackWithTheirState()
+		{
+			GameObject player = Player();
+			GenericAbilityGameData data = Data<GenericAbilityGameData>("000000007003");
+			GenericAbility cry = player.GetComponent<AbilityList>().AddAbility(data, AbilitySource.Native);
+			cry.Activate(player);
+			AttackBase step = AttackManager.AllocateAttack(Data<AttackBaseGameData>("000000007015"), player);
+			step.Empowered = true;
+			System.IO.MemoryStream stream = new System.IO.MemoryStream();
+			System.IO.BinaryWriter writer = new System.IO.BinaryWriter(stream);
+			cry.Save(writer);
+			step.Save(writer);
+			stream.Position = 0;
+			System.IO.BinaryReader reader = new System.IO.BinaryReader(stream);
+
+			GenericAbility restored = new GenericAbility();
+			restored.Load(reader, cry.GetSaveVersion());
+			Assert.Same(data, restored.GenericAbilityData);
+			restored.Owner = player;
+			Assert.True(restored.IsActive);
+			Assert.Equal(0, (int)restored.UsesLeft());
+			BeamTeleportAttack restoredStep = new BeamTeleportAttack();
+			restoredStep.Load(reader, step.GetSaveVersion());
+			Assert.Same(step.AttackData, restoredStep.AttackData);
+			Assert.True(restoredStep.Empowered);
+			Assert.Equal(stream.Length, stream.Position);
+		}
+
+		[Fact]
 		public void AbilityTextComesFromTheStringTable()
 		{
 			GameObject player = Player();

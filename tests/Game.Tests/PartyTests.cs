@@ -74,8 +74,12 @@ namespace Game.Tests
 			Assert.Equal(2, party.GetNumActivePrimaryPartyMembers());
 			Assert.Equal(1, party.GetAbsoluteFormationIndex(companion.GetComponent<PartyMember>()));
 			Assert.Equal(2, party.GetPartyMemberStatusCount(PartyMemberStatus.Active));
+			PartyMember player = GameState.PlayerCharacter.GetComponent<PartyMember>();
+			party.SwapPartyMembersAtTokens(party.GetTokenMatchingPartyMember(player), party.GetTokenMatchingPartyMember(companion));
+			Assert.Equal(0, party.GetAbsoluteFormationIndex(companion.GetComponent<PartyMember>()));
+			Assert.Equal(1, party.GetAbsoluteFormationIndex(player));
 			Vector3 destination = new Vector3(10f, 0f, 10f);
-			Assert.NotEqual(party.CalculateFormationPosition(GameState.PlayerCharacter.GetComponent<PartyMember>(), destination, true),
+			Assert.NotEqual(party.CalculateFormationPosition(player, destination, true),
 				party.CalculateFormationPosition(companion.GetComponent<PartyMember>(), destination, true));
 
 			PartyMemberData data = party.GetPartyMemberData(id);

@@ -41,6 +41,7 @@ namespace Game.Tests
 			StatBreakdown deflection = new StatBreakdown();
 			int deflect = stats.CalculateDefense(DefenseType.Deflect, null, null, false, false, deflection);
 			Assert.True(deflect >= 25);
+			Assert.False(deflection.IsEmpty);
 			Assert.Equal(stats.GetComponent<Health>().MaxHealth, stats.GetMaxHealth(), 3);
 		}
 
@@ -122,6 +123,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void LethalDamageKnocksOutPartyMemberButKillsOthers()
+		{
+			CharacterStats stats = Player();
+			GameObject other = Host.Start.SpawnCharacter("Other", Host.Start.PlayerCharacterID, false);
+			TestScene.Frames(1);
+			Health playerHealth = stats.GetComponent<Health>();
+			Health otherHealth = other.GetComponent<Health>();
+			playerHealth.DoDamage(new DamageInfo(stats.gameObject, 1000f, null));
+			otherHealth.DoDamage(new DamageInfo(other, 1000f, null));
+			Assert.True(playerHealth.IsUnconsciousButNotDead);
+			Assert.True(otherHealth.IsDead);
+		}
+
+		[Fact]
 		public void DamagedEventAppliesEffect()
 		{
 			CharacterStats stats = Player();
@@ -162,11 +177,28 @@ namespace Game.Tests
 			TestScene.Frames(1);
 			CharacterStats enemyStats = enemy.GetComponent<CharacterStats>();
 			Health enemyHealth = enemy.GetComponent<Health>();
-			stats.AttackerToHitRollOverride = 200;
-			enemyStats.AttackerToHitRollOverride = 200;
+			stats.AttackerToHitRollOverride = 1000;
+			enemyStats.AttackerToHitRollOverride = 1000;
 			DamageInfo hit = enemy.GetComponent<Equipment>().PrimaryAttack.HitTarget(stats.gameObject);
 			Assert.True(hit.FinalAdjustedDamage > 0f);
 			Assert.True(enemyHealth.CurrentHealth < enemyHealth.MaxHealth);
+		}
+
+		[Fact]
+		public void HitProcAppliesEffectToEnemy()
+		{
+			CharacterStats stats = Player();
+			GenericAbility ability = stats.AddAbility(Data<GenericAbilityGameData>(6011), AbilitySource.Progression);
+			Effects(stats).AddNewEffect(Data<StatusEffectGameData>(6014), ability);
+			GameObject enemy = Host.Start.SpawnCharacter("Enemy", Host.Start.PlayerCharacterID, false);
+			TestScene.Frames(1);
+			StatusEffectManager enemyEffects = enemy.GetComponent<StatusEffectManager>();
+			stats.AttackerToHitRollOverride = -1000;
+			Assert.Equal(HitType.Miss, stats.GetComponent<Equipment>().PrimaryAttack.HitTarget(enemy).HitType);
+			Assert.False(enemyEffects.HasStatusEffect(Data<StatusEffectGameData>(6003)));
+			stats.AttackerToHitRollOverride = 1000;
+			stats.GetComponent<Equipment>().PrimaryAttack.HitTarget(enemy);
+			Assert.True(enemyEffects.HasStatusEffect(Data<StatusEffectGameData>(6003)));
 		}
 
 		[Fact]

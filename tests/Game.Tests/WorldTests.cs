@@ -262,6 +262,32 @@ namespace Game.Tests
 			analytics.port = 24224;
 			analytics.certificatePath = "analytics/telemetry.pem";
 			analytics.tableTagLive = "game.live";
+			System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			System.Net.HttpListener addressService = new System.Net.HttpListener();
+			addressService.Prefixes.Add("http://127.0.0.1:" + port + "/");
+			addressService.Start();
+			System.Threading.Tasks.Task.Run(() =>
+			{
+				while (addressService.IsListening)
+				{
+					System.Net.HttpListenerContext context;
+					try
+					{
+						context = addressService.GetContext();
+					}
+					catch (System.Net.HttpListenerException)
+					{
+						return;
+					}
+					byte[] body = System.Text.Encoding.ASCII.GetBytes("127.0.0.9\n");
+					context.Response.OutputStream.Write(body, 0, body.Length);
+					context.Response.Close();
+				}
+			});
+			analytics.ExternalIpAddressUrl = "http://127.0.0.1:" + port + "/";
 			bool enabled = GameState.Option.GetOption(GameOption.BoolOption.ANALYTICS_ENABLED);
 			PlayerPrefs.DeleteKey("AskedToEnableAnalytics");
 			try
@@ -278,9 +304,11 @@ namespace Game.Tests
 				analytics.ApplicationSessionBegin();
 				Assert.Contains(connection.Records, r => r.Tag == "game.live" && r.Json.Contains("\"Name\":\"ApplicationSessionBegin\""));
 				Assert.DoesNotContain(connection.Records, r => r.Json.Contains("localhost"));
+				Assert.Contains(connection.Records, r => r.Json.Contains("127.0.0.9"));
 			}
 			finally
 			{
+				addressService.Stop();
 				PlayerPrefs.DeleteKey("AskedToEnableAnalytics");
 				GameState.Option.SetOption(GameOption.BoolOption.ANALYTICS_ENABLED, enabled);
 			}
@@ -521,6 +549,40 @@ namespace Game.Tests
 			Assert.NotNull(spawned[0].BehaviorStack.CurrentBehavior);
 			Assert.NotSame(before, spawned[0].BehaviorStack.CurrentBehavior);
 			GC.KeepAlive(pirate);
+		}
+
+		[Fact]
+		public void ShipDuelEventAppliesItsEffectOnceARoundOnItsShipsTurn()
+		{
+			TestScene.Boot();
+			Ensure<Onyx.Console>();
+			Ensure<Onyx.GlobalAudioManager>();
+			TestScene.Frames(2);
+			ShipGameData sloop = Data<ShipGameData>(SloopID);
+			ShipDuelManager.Instance.StartDuel(new ShipConfiguration(sloop), new ShipConfiguration(sloop));
+			ShipDuelState state = ShipDuelManager.Instance.CurrentState;
+			state.Player.AddEvent(Data<ShipDuelEventGameData>(new Guid("00000000-0000-4000-8000-000000010010")));
+			int hull = state.Player.CurrentHullHealth;
+			int round = state.RoundNumber;
+
+			// Both ships hold: nothing happens this round; the fire burns when the player's turn comes round.
+			while (state.RoundNumber < round + 2)
+			{
+				if (state.RoundNumber == round + 1 && state.WhoseTurn == ShipDuelParticipant.Player)
+				{
+					Assert.Equal(hull - 7, state.Player.CurrentHullHealth);
+				}
+				else
+				{
+					Assert.True(state.Player.CurrentHullHealth >= hull - 7);
+				}
+				state.DoAction(state.WhoseTurn, new ShipDuelActionKey(ShipDuelActionType.Hold));
+				state.AdvanceTurn();
+			}
+			Assert.Equal(hull - 14, state.Player.CurrentHullHealth);
+			Assert.Equal(hull, state.Opponent.CurrentHullHealth);
+			Assert.True(state.Player.GetTotalEventRoundsRemaining() > 0f);
+			ShipDuelManager.Instance.EndDuel();
 		}
 	}
 }

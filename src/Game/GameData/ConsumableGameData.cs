@@ -10,7 +10,7 @@ namespace Game.GameData
     /// <summary>
     /// An item that is used up (potion, food, scroll ...); its use runs Ability.
     /// </summary>
-    public class ConsumableGameData : EquippableGameData
+    public class ConsumableGameData : ItemGameData
     {
         public new const string DataTypeID = "5364fbc9-5438-40df-9e30-391382259cdb";
         public new const string BundleName = "items";

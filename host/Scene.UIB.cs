@@ -1,0 +1,108 @@
+// The UI part B's scene objects: the layout manager that repositions dirty layouts, the in-game HUD, the shared
+// inventory state and the windows of this part (inventory, journal, tutorial box and notifications, package news
+// popup), each with the child widgets that the UI scene wires into its fields.
+// The UI root and window manager are part A's (Scene.UIA.cs); these windows go under it when it is there.
+using System;
+using System.IO;
+using Game;
+using Game.UI;
+using Onyx;
+using UnityEngine;
+
+namespace Host
+{
+	public static partial class Start
+	{
+		/// <summary>The UI root of part B's windows.</summary>
+		public static GameObject UIBRoot;
+
+		static partial void BuildUIB(Report report, TextWriter log)
+		{
+			UIBRoot = new GameObject("UIRootB");
+			UIBRoot.SetActive(false);
+			if (UIARoot != null)
+			{
+				UIBRoot.transform.SetParent(UIARoot.transform, false);
+			}
+			if (UILayoutManager.Instance == null)
+			{
+				AddWired<UILayoutManager>(UIBRoot, "UILayoutManager");
+			}
+			// The world map's state, which the world map's icons read; the scene holds one if no other part brought it.
+			if (SingletonBehavior<WorldMap>.Instance == null)
+			{
+				CreateManager<WorldMap>("WorldMap");
+			}
+			// The in-game HUD and its manager.
+			if (SingletonBehavior<InGameHUD>.Instance == null)
+			{
+				TryWire<InGameHUD>(log, "InGameHUD");
+			}
+			TryWire<InGameUIManager>(log, "InGameUIManager");
+			TryWire<UIGlobalInventory>(log, "UIGlobalInventory");
+			UIInventoryManager inventory = TryWire<UIInventoryManager>(log, "UIInventoryManager");
+			if (inventory != null)
+			{
+				// The paperdoll's equipment panel and weapon-set panel, which the window finds among its children.
+				AddWired<UIInventoryEquipment>(inventory.gameObject, "Equipment");
+				AddWired<UIInventoryWeaponSetManager>(inventory.gameObject, "WeaponSets");
+			}
+			UIJournalManager journal = TryWire<UIJournalManager>(log, "UIJournalManager");
+			if (journal != null)
+			{
+				// The tutorial pages of the journal, cloned from their page template.
+				UIJournalTutorial tutorial = AddWired<UIJournalTutorial>(journal.gameObject, "Tutorial");
+				tutorial.RootPage.gameObject.SetActive(false);
+			}
+			// The tutorial box and the list of tutorial notifications waiting to be read.
+			TryWire<UITutorialBox>(log, "UITutorialBox");
+			UITutorialNotificationManager notifications = TryWire<UITutorialNotificationManager>(log, "UITutorialNotificationManager");
+			if (notifications != null)
+			{
+				notifications.NotificationGrid.RootPopulatedObject = Template<UITutorialNotificationGridItem>(notifications.NotificationGrid.gameObject, "NotificationItem");
+			}
+			// The new-game bonus picking (the picked bonuses, the bonus grid and its description).
+			if (SingletonBehavior<NewGameBonusManager>.Instance == null)
+			{
+				CreateManager<NewGameBonusManager>("NewGameBonusManager");
+			}
+			UINewGameBonusManager bonuses = TryWire<UINewGameBonusManager>(log, "UINewGameBonusManager");
+			if (bonuses != null)
+			{
+				GameObject grid = new GameObject("BonusGrid");
+				grid.transform.SetParent(bonuses.transform, false);
+				GameObject item = Template<UINewGameBonusGridItem>(grid, "BonusItem");
+				// The frame's background sprite, which shows whether the bonus is affordable or picked.
+				GameObject background = new GameObject("Background");
+				background.transform.SetParent(item.GetComponent<UINewGameBonusGridItem>().FrameButton.transform, false);
+				background.AddComponent<UISprite>();
+				grid.AddComponent<UINewGameBonusItemGrid>().RootPopulatedObject = item;
+			}
+			// The news of the packages for sale, shown in the package popup (which starts closed).
+			TryWire<UINewsManager>(log, "UINewsManager");
+			UIPackagePopup popup = TryWire<UIPackagePopup>(log, "UIPackagePopup");
+			if (popup != null)
+			{
+				popup.Root.SetActive(false);
+			}
+			UIBRoot.SetActive(true);
+			log.WriteLine("ui-b: layout manager and " + UIBRoot.GetComponentsInChildren<UIHudWindow>(true).Length + " window(s)");
+		}
+
+		/// <summary>
+		/// A wired window; one that fails to wake is told and left out, so the rest of the scene still builds.
+		/// </summary>
+		static T TryWire<T>(TextWriter log, string name) where T : Component
+		{
+			try
+			{
+				return AddWired<T>(UIBRoot, name);
+			}
+			catch (Exception e)
+			{
+				log.WriteLine("ui-b: " + name + " failed: " + e.GetType().Name + ": " + e.Message);
+				return null;
+			}
+		}
+	}
+}
