@@ -85,6 +85,8 @@ namespace Host
 			{
 				popup.Root.SetActive(false);
 			}
+			// The ship status window, which takes the ship duel orders (cannons, ammo type, accept).
+			TryWire<UIShipStatusManager>(log, "UIShipStatusManager");
 			UIBRoot.SetActive(true);
 			log.WriteLine("ui-b: layout manager and " + UIBRoot.GetComponentsInChildren<UIHudWindow>(true).Length + " window(s)");
 		}

@@ -566,6 +566,11 @@ namespace Game
 			{
 				enemyStats.AdjustHitTypeOfIncomingAttack( damage );
 			}
+			// Hit rolled but not yet applied: a reflect on the target can turn it into a miss here.
+			if ( enemyStats != null && !damage.IsMiss )
+			{
+				enemyStats.NotifyPreIncomingAttackRollCalculated( new CombatEventArgs( damage, damage.Attacker, enemy ) );
+			}
 
 			if ( damage.IsCriticalHit && m_ownerStats != null )
 			{

@@ -352,18 +352,18 @@ namespace Game
 		}
 
 		/// <summary>
-		/// The chance of one shot from the battery to hit, 0 to 1: it falls with distance, and the
-		/// cannoneers' ranks add a tenth each.
+		/// The chance of one shot from the battery to hit, in percent (it may pass 100): it falls
+		/// with distance, and the cannoneers' ranks add ten each.
 		/// </summary>
 		public float CalculateCannonHitModifier(ShipUpgradeSlotKey slot, StatBreakdown breakdown)
 		{
 			float retreatDistance = ShipDuelSettingsGameData.Instance.RetreatDistance;
 			float distanceRatio = retreatDistance > 0f ? Mathf.Clamp01(ParentState.Distance / retreatDistance) : 0f;
-			float chance = BaseCannonHitChance * (1f - 0.5f * distanceRatio);
+			float chance = 100f * BaseCannonHitChance * (1f - 0.5f * distanceRatio);
 			StatBreakdown.SetBaseValue(breakdown, chance);
-			float cannoneers = 0.1f * GetTotalJobRanks(ShipCrewJobType.Cannoneer);
+			float cannoneers = 10f * GetTotalJobRanks(ShipCrewJobType.Cannoneer);
 			StatBreakdown.AddAdditiveBonus(breakdown, cannoneers, "Cannoneer");
-			return Mathf.Clamp01(chance + cannoneers);
+			return chance + cannoneers;
 		}
 		#endregion
 
@@ -542,7 +542,7 @@ namespace Game
 		{
 			ShipUpgradeSlotKey battery = GetBatteryForBearing(BearingToOther);
 			ShipState target = ParentState.GetOtherShip(ParticipantType);
-			float hitChance = CalculateCannonHitModifier(battery, null);
+			float hitChance = Mathf.Clamp01(CalculateCannonHitModifier(battery, null) / 100f);
 			ShipDuelDamageType damageType = ShipDuelDamageType.Hull;
 
 			if (expectedOutcome)

@@ -2768,6 +2768,11 @@ namespace Game
             NotifyEvent(StatusEffectEventType.OnEngageOtherBroken, e.Damage);
         }
 
+        public void NotifyOnPreIncomingAttackRoll(CombatEventArgs e)
+        {
+            NotifyEvent(StatusEffectEventType.OnPreDetermineHit, e.Damage);
+        }
+
         public void NotifyOnPostIncomingAttackRoll(object sender, CombatEventArgs e)
         {
             NotifyEvent(StatusEffectEventType.OnPostIncomingAttackRoll, e.Damage);

@@ -260,6 +260,7 @@ namespace Game
                 stats.OnEngagementByOtherBroken += HandleOnEngagementByOtherBroken;
                 stats.OnWoundAdded += HandleOnWoundAdded;
                 stats.OnPostIncomingAttackRollCalculated += HandlePostIncomingAttackRoll;
+                stats.OnPreIncomingAttackRollCalculated += HandlePreIncomingAttackRoll;
             }
 
             Equipment equipment = GetComponent<Equipment>();
@@ -514,6 +515,7 @@ namespace Game
                 stats.OnEngagementByOtherBroken -= HandleOnEngagementByOtherBroken;
                 stats.OnWoundAdded -= HandleOnWoundAdded;
                 stats.OnPostIncomingAttackRollCalculated -= HandlePostIncomingAttackRoll;
+                stats.OnPreIncomingAttackRollCalculated -= HandlePreIncomingAttackRoll;
             }
 
             Equipment equipment = GetComponent<Equipment>();
@@ -2325,6 +2327,14 @@ namespace Game
             {
                 var se = m_statusEffects[i];
                 se.NotifyOnEngageOtherBroken(sender, e);
+            }
+        }
+
+        void HandlePreIncomingAttackRoll(CombatEventArgs e)
+        {
+            for (int i = m_statusEffects.Count - 1; i >= 0; i--)
+            {
+                m_statusEffects[i].NotifyOnPreIncomingAttackRoll(e);
             }
         }
 

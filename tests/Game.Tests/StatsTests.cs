@@ -185,6 +185,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void ReflectTurnsAttackBack()
+		{
+			CharacterStats stats = Player();
+			Effects(stats).AddNewEffect(Data<StatusEffectGameData>(6015), null);
+			GameObject enemy = Host.Start.SpawnCharacter("Enemy", Host.Start.PlayerCharacterID, false);
+			TestScene.Frames(1);
+			Health enemyHealth = enemy.GetComponent<Health>();
+			DamageInfo hit = AttackManager.AllocateAttack(Data<AttackBaseGameData>(7010), enemy).HitTarget(stats.gameObject);
+			Assert.True(hit.IsMiss && hit.IsReflected);
+			Assert.Equal(stats.GetComponent<Health>().MaxHealth, stats.GetComponent<Health>().CurrentHealth);
+			Assert.True(enemyHealth.CurrentHealth < enemyHealth.MaxHealth);
+		}
+
+		[Fact]
 		public void HitProcAppliesEffectToEnemy()
 		{
 			CharacterStats stats = Player();

@@ -1,5 +1,7 @@
 using System.Reflection;
+using Game.GameData;
 using Game.UI;
+using Onyx;
 using UnityEngine;
 using Xunit;
 
@@ -273,5 +275,46 @@ namespace Game.Tests
 			Assert.Single(NewGameBonusManager.Instance.SelectedBonuses);
 			Assert.False(NewGameBonusManager.Instance.AddBonus(ResourceManager.GetGameDataObject<Game.GameData.NewGameBonusGroupGameData>(new System.Guid("00000000-0000-4000-8000-000000014004"))));
 		}
-	}
+	
+		[Fact]
+		public void ShipDuelOrdersShowCannonsAmmoAndHitChance()
+		{
+			TestScene.Boot();
+			if (Object.FindObjectOfType<Onyx.Console>() == null) Host.Start.CreateManager<Onyx.Console>("Console");
+			if (Object.FindObjectOfType<Onyx.GlobalAudioManager>() == null) Host.Start.CreateManager<Onyx.GlobalAudioManager>("GlobalAudioManager");
+			TestScene.Frames(2);
+			ShipGameData sloop = ResourceManager.GetGameDataObject<ShipGameData>(new System.Guid("00000000-0000-4000-8000-000000010006"));
+			ShipDuelManager.Instance.StartDuel(new ShipConfiguration(sloop), new ShipConfiguration(sloop));
+			UIShipStatusManager orders = UIShipStatusManager.Instance;
+			Assert.NotNull(orders);
+			ShipUpgradeSlotKey key = new ShipUpgradeSlotKey(ShipUpgradeSlotType.CannonsPort, 0);
+			orders.SetCannonEnabled(key, false);
+			Assert.False(orders.GetCannonEnabled(key));
+			orders.SetCannonEnabled(key, true);
+			Assert.True(orders.GetCannonEnabled(key));
+			ShipDuelAmmoTypeGameData seen = null;
+			orders.OnAmmoTypeChanged.Subscribe(a => seen = a);
+			ShipDuelAmmoTypeGameData ammo = new ShipDuelAmmoTypeGameData();
+			orders.SetAmmoType(ammo);
+			Assert.Same(ammo, orders.GetAmmoType());
+			Assert.Same(ammo, seen);
+
+			// The hit chance label of the cannon's grid item, as a percent with its breakdown in the tooltip.
+			GameObject cannon = new GameObject("Cannon");
+			UIInventoryGridItem item = cannon.AddComponent<UIInventoryGridItem>();
+			item.ShipUpgradeSlot = ShipUpgradeSlotType.CannonsPort;
+			GameObject labelObject = Child(cannon, "HitChance");
+			TMPro.TextMeshPro text = labelObject.AddComponent<TMPro.TextMeshPro>();
+			labelObject.AddComponent<UIShipFireCannonHitChanceLabel>();
+			float chance = ShipDuelManager.Instance.CurrentState.Player.CalculateCannonHitModifier(key, null);
+			Assert.Equal(Mathf.Clamp(chance, 0f, 100f).ToString("#0") + "%", text.text);
+			Assert.NotNull(labelObject.GetComponent<UITooltipContentTrigger>());
+
+			bool accepted = false;
+			orders.OnAccept.Subscribe(() => accepted = true);
+			UIMultiSpriteImageButton accept = (UIMultiSpriteImageButton)typeof(UIShipStatusManager).GetField("m_acceptButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(orders);
+			accept.onClick(accept.gameObject);
+			Assert.True(accepted);
+		}
+}
 }
