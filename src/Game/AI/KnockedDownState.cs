@@ -1,45 +1,9 @@
-using UnityEngine;
-using Onyx;
-
 namespace Game.AI
 {
 	/// <summary>
 	/// The character lies knocked down until its knock-down effects run out.
 	/// </summary>
-	public class KnockedDownState : AIState
+	public class KnockedDownState : StatusEffectTimerState
 	{
-		private StatusEffectInstanceParams m_timerParams;
-
-		public override void Reset()
-		{
-			base.Reset();
-			m_timerParams = null;
-		}
-
-		public override void OnEnter()
-		{
-			base.OnEnter();
-			m_timerParams = ParentBehavior.AIParams as StatusEffectInstanceParams;
-			if ( m_timerParams != null )
-				m_timerParams.ResetTimer();
-			Mover mover = Owner.GetComponent<Mover>();
-			if ( mover != null )
-				mover.Stop();
-		}
-
-		public override void Update()
-		{
-			base.Update();
-			if ( m_isStateFinished )
-				return;
-			if ( m_timerParams == null )
-			{
-				m_isStateFinished = true;
-				return;
-			}
-			m_timerParams.UpdateTimer();
-			if ( m_timerParams.IsTime() )
-				m_isStateFinished = true;
-		}
 	}
 }
