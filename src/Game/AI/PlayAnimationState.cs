@@ -11,7 +11,7 @@ namespace Game.AI
 		/// <summary>
 		/// How long the animation plays, in seconds.
 		/// </summary>
-		private const float Duration = 2.0f;
+		protected virtual float Duration { get { return 2.0f; } }
 
 		private float m_timer;
 

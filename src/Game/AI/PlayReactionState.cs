@@ -1,43 +1,10 @@
-using UnityEngine;
-using Onyx;
-
 namespace Game.AI
 {
 	/// <summary>
 	/// Plays a reaction (a start, a cheer) in place, then finishes.
 	/// </summary>
-	public class PlayReactionState : AIState
+	public class PlayReactionState : PlayAnimationState
 	{
-		/// <summary>
-		/// How long the animation plays, in seconds.
-		/// </summary>
-		private const float Duration = 1.5f;
-
-		private float m_timer;
-
-		public override void Reset()
-		{
-			base.Reset();
-			m_timer = 0f;
-		}
-
-		public override void OnEnter()
-		{
-			base.OnEnter();
-			m_timer = 0f;
-			Mover mover = Owner.GetComponent<Mover>();
-			if ( mover != null )
-				mover.Stop();
-		}
-
-		public override void Update()
-		{
-			base.Update();
-			if ( m_isStateFinished )
-				return;
-			m_timer += Time.deltaTime;
-			if ( m_timer >= Duration )
-				m_isStateFinished = true;
-		}
+		protected override float Duration { get { return 1.5f; } }
 	}
 }
