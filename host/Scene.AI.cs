@@ -31,6 +31,12 @@ namespace Host
 				teams = CreateManager<TeamManager>("TeamManager");
 			}
 			teams.PlayerTeam = ResourceManager.GetGameDataObject<TeamGameData>(PlayerTeamID);
+			// The level's walkable ground, which the nav mesh lies on and the ground casts hit.
+			GameObject ground = new GameObject("Ground");
+			ground.layer = LayerUtility.FindLayerValue(LayerUtility.WalkableLayerName);
+			BoxCollider floor = ground.AddComponent<BoxCollider>();
+			floor.center = new Vector3(0f, -0.5f, 0f);
+			floor.size = new Vector3(1000f, 1f, 1000f);
 			if (RangeManager.Instance == null)
 			{
 				CreateManager<RangeManager>("RangeManager");

@@ -88,8 +88,22 @@ namespace Host
 					// The page's clothing colour grid: one colour button a colour of the list.
 					UICharacterCreationColorGrid grid = AddWired<UICharacterCreationColorGrid>(pageObject, "MajorColorGrid");
 					grid.m_pickerType = CharacterColorType.Major;
-					UIColorListPopulator colors = (UIColorListPopulator)typeof(UICharacterCreationColorGrid).GetField("m_colorPopulator", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(grid);
+					UIColorListPopulator colors = (UIColorListPopulator)GetField(grid, "m_colorPopulator");
 					colors.RootPopulatedObject = Template<UIColorButton>(colors.gameObject, "ColorButton");
+				}
+				else if (page.Type == UICharacterCreationController.ControllerType.Cre_AbilitiesClass1)
+				{
+					// The page's description panel, and the list of the first class's General unlockables:
+					// one line a pick, whose setter button selects and deselects it.
+					page.DescriptionPanel = AddWired<UIPanel>(pageObject, "DescriptionPanel");
+					AddWired<UICharacterCreationDescriptionWindow>(page.DescriptionPanel.gameObject, "DescriptionWindow");
+					UICharacterCreationAbilityPopulatorManager abilities = AddWired<UICharacterCreationAbilityPopulatorManager>(pageObject, "Abilities");
+					UICharacterCreationAbilityPopulator general = AddWired<UICharacterCreationAbilityPopulator>(abilities.gameObject, "General");
+					general.ProgressionCategory = ProgressionCategoryFlag.General;
+					general.RootPopulatedObject = Template<UICharacterCreationAbilityLine>(general.gameObject, "AbilityLine");
+					SetField(abilities, "m_forcedCharacterClass", new CharacterClassGameDataReference());
+					SetField(abilities, "m_unlockPopulators", new UICharacterCreationAbilityPopulator[] { general });
+					SetField(abilities, "m_classOption", UICharacterCreationAbilityPopulatorManager.ClassOption.FirstClass);
 				}
 			}
 
@@ -119,6 +133,15 @@ namespace Host
 			log.WriteLine("ui-a: window manager and " + UIARoot.GetComponentsInChildren<UIHudWindow>(true).Length + " window(s)");
 		}
 
+		static partial void AddComponentsUIA(GameObject character, bool isPlayer)
+		{
+			// The portrait of the player's record, which the creation and level-up windows read (CharacterCreationCharacter.GetFrom).
+			if (character.GetComponent<CharacterStats>().CharacterStatsData.ID == PlayerCharacterID)
+			{
+				character.AddComponent<Portrait>();
+			}
+		}
+
 		/// <summary>
 		/// A child object holding T, its widget fields wired to child objects as the scene file has them.
 		/// </summary>
@@ -129,6 +152,19 @@ namespace Host
 			T component = go.AddComponent<T>();
 			Wire(component, 3);
 			return component;
+		}
+
+		/// <summary>
+		/// A serialized private field, as the scene file sets it.
+		/// </summary>
+		static object GetField(Component component, string name)
+		{
+			return component.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(component);
+		}
+
+		static void SetField(Component component, string name, object value)
+		{
+			component.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(component, value);
 		}
 
 		/// <summary>

@@ -87,6 +87,11 @@ namespace Host
 			}
 			// The ship status window, which takes the ship duel orders (cannons, ammo type, accept).
 			TryWire<UIShipStatusManager>(log, "UIShipStatusManager");
+			BuildUIBLevel(log);
+			BuildUIBNotices(log);
+			BuildUIBRoll(log);
+			BuildUIBStore(log);
+			BuildUIBJournal(log);
 			UIBRoot.SetActive(true);
 			log.WriteLine("ui-b: layout manager and " + UIBRoot.GetComponentsInChildren<UIHudWindow>(true).Length + " window(s)");
 		}

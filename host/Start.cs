@@ -136,7 +136,9 @@ namespace Host
 			{
 				go.AddComponent<Player>();
 			}
-			CharacterStats stats = go.AddComponent<CharacterStats>();
+			// The player's record is the character that character creation makes: its prefab holds the mutable stats
+			// that the creation and level-up windows write onto (CharacterCreationCharacter.ApplyTo).
+			CharacterStats stats = characterStatsID == PlayerCharacterID ? go.AddComponent<CharacterStatsMutable>() : go.AddComponent<CharacterStats>();
 			stats.CharacterStatsData = new CharacterStatsGameDataReference();
 			stats.CharacterStatsData.ID = characterStatsID;
 			AddComponentsCore(go, isPlayer);

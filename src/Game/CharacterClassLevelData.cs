@@ -17,7 +17,7 @@ namespace Game
 		public const int SaveVersion = 1;
 
 		public CharacterClass CharacterClass;
-		public CharacterSubClassGameData CharacterSubClass;
+		public CharacterSubClassGameData CharacterSubClass = CharacterSubClassGameData.Empty;
 		public int ClassLevel;
 
 		public CharacterClassLevelData()

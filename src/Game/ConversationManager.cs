@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using OEIFormats.FlowCharts;
+using Game.UI;
 using Onyx;
 using UnityEngine;
 
@@ -71,19 +72,14 @@ namespace Game
         /// </summary>
         public FlowChartPlayer StartConversation(Guid conversationID, GameObject owner, bool isBark)
         {
-            FlowChartPlayer player = StartConversation(conversationID, 0, owner);
-            if (player != null && isBark)
-            {
-                m_barks.Add(player);
-            }
-            return player;
+            return StartConversation(conversationID, 0, owner, isBark);
         }
 
         /// <summary>
-        /// Loads the conversation and starts it at the given node. Null when the conversation does
-        /// not exist.
+        /// Loads the conversation and starts it at the given node, in the conversation window unless
+        /// it is a bark. Null when the conversation does not exist.
         /// </summary>
-        public FlowChartPlayer StartConversation(Guid conversationID, int startNodeID, GameObject owner)
+        public FlowChartPlayer StartConversation(Guid conversationID, int startNodeID, GameObject owner, bool isBark = false)
         {
             Conversation conversation = ScriptableObject.CreateInstance(typeof(Conversation)) as Conversation;
             conversation.Load(conversationID);
@@ -96,6 +92,14 @@ namespace Game
             FlowChartPlayer player = new FlowChartPlayer(conversation, startNodeID, owner);
             m_activeConversations.Add(player);
             MarkNodePlayed(conversationID, startNodeID);
+            if (isBark)
+            {
+                m_barks.Add(player);
+            }
+            else if (UIConversationManager.Instance != null)
+            {
+                UIConversationManager.Instance.StartConversation(player);
+            }
             return player;
         }
 

@@ -1,12 +1,14 @@
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.AI;
 using Onyx;
 using Game.GameData;
 
 namespace Game
 {
 	/// <summary>
-	/// A door that characters open by using it. A closed or locked door blocks paths; movers
+	/// A door that characters open by using it. A closed or locked door blocks paths (its
+	/// NavMeshObstacle carves the nav mesh while it is not open); movers
 	/// route through it by way of the safe points in front of and behind it. A door opened in
 	/// passing can close again by itself once nobody stands in its way. Every enabled door is
 	/// listed in DoorList.
@@ -49,6 +51,7 @@ namespace Game
 			{
 				m_currentState = value;
 				m_stateSet = true;
+				UpdateNavMeshObstacle();
 			}
 		}
 
@@ -91,7 +94,7 @@ namespace Game
 		public bool IsAnyMoverIntersectingNavMeshObstacle()
 		{
 			s_moverQuery.Clear();
-			Mover.GetMoversInRange( s_moverQuery, transform.position, ObstacleRadius, float.MaxValue, null );
+			Mover.GetMoversInRange( s_moverQuery, transform.position, ObstacleRadius, 0f, null );
 			return s_moverQuery.Count > 0;
 		}
 
@@ -105,11 +108,23 @@ namespace Game
 			return transform.position - transform.forward * SafePointDistance;
 		}
 
+		/// <summary>
+		/// A door that is not open cuts its opening out of the nav mesh, so paths through it come
+		/// out partial.
+		/// </summary>
+		private void UpdateNavMeshObstacle()
+		{
+			NavMeshObstacle obstacle = GetComponent<NavMeshObstacle>();
+			if ( obstacle != null )
+				obstacle.enabled = CurrentState != OCLState.Open;
+		}
+
 		protected override void OnyxEnable()
 		{
 			base.OnyxEnable();
 			if ( !s_doorList.Contains( this ) )
 				s_doorList.Add( this );
+			UpdateNavMeshObstacle();
 		}
 
 		protected override void OnyxDisable()

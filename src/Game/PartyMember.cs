@@ -17,6 +17,7 @@ namespace Game
 
 		[NonSerialized]
 		private bool m_destroying;
+		private PaperdollCharacter m_paperdollCharacter;
 
 		public PartyMemberData PartyMemberData
 		{
@@ -64,9 +65,23 @@ namespace Game
 		}
 
 		/// <summary>
-		/// The copy of this character shown on the inventory screen, set by that screen.
+		/// The copy of this character shown on the inventory screen, made the first time that
+		/// screen asks for it and registered to follow this character's equipment and appearance.
 		/// </summary>
-		public PaperdollCharacter PaperdollCharacter { get; set; }
+		public PaperdollCharacter PaperdollCharacter
+		{
+			get
+			{
+				if (m_paperdollCharacter == null)
+				{
+					GameObject copy = new GameObject(name + "_Paperdoll");
+					copy.SetActive(false);
+					m_paperdollCharacter = copy.AddComponent<PaperdollCharacter>();
+					m_paperdollCharacter.Register(gameObject);
+				}
+				return m_paperdollCharacter;
+			}
+		}
 		#endregion
 
 		#region State

@@ -71,6 +71,7 @@ namespace Game
 		}
 
 		private PhantomMoverManager m_phantomMoverManager;
+		private GameObject m_phantomMoverHolder;
 		private PathingNetwork m_pathingNetwork = new PathingNetwork();
 		private PathingDoorNetwork m_doorNetwork = new PathingDoorNetwork();
 		private List<Mover> m_moverQuery = new List<Mover>();
@@ -80,15 +81,16 @@ namespace Game
 		/// <summary>
 		/// The pool of phantom movers, invisible movers that hold a spot (such as where a
 		/// teleporting character will land) so that others do not path into it. Made on first
-		/// use, with an inactive mover as the template.
+		/// use (and again if its holder was destroyed), with an inactive mover as the template.
 		/// </summary>
 		public PhantomMoverManager PhantomMoverManager
 		{
 			get
 			{
-				if ( m_phantomMoverManager == null )
+				if ( m_phantomMoverManager == null || m_phantomMoverHolder == null )
 				{
 					GameObject holder = new GameObject( "Path Finding Manager" );
+					m_phantomMoverHolder = holder;
 					Object.DontDestroyOnLoad( holder );
 					GameObject template = new GameObject( "Phantom Mover" );
 					template.SetActive( false );

@@ -85,9 +85,21 @@ namespace Game
 			return low;
 		}
 
+		/// <summary>
+		/// Once a frame, each mover's cached on-screen and obstacle states (which steering reads)
+		/// are brought up to date before the movers are sorted again.
+		/// </summary>
 		protected override void OnyxLateUpdate()
 		{
 			base.OnyxLateUpdate();
+			List<Mover> movers = Mover.Movers;
+			for ( int i = 0; i < movers.Count; ++i )
+			{
+				if ( movers[i] == null )
+					continue;
+				movers[i].UpdateCachedOnScreen( Time.deltaTime );
+				movers[i].UpdateCachedIsObstacle();
+			}
 			Refresh();
 		}
 	}

@@ -71,6 +71,11 @@ namespace Game
 			if (stats != null && victim != null && victim.GetComponent<PartyMember>() == null)
 			{
 				stats.RecordKill(victim);
+				CharacterStats victimStats = victim.GetComponent<CharacterStats>();
+				if (victimStats != null && !DataReference.IsNullOrEmpty(victimStats.CharacterStatsData) && BestiaryManager.Instance != null)
+				{
+					BestiaryManager.Instance.RecordKill(victimStats.CharacterStatsData.BestiaryEntry);
+				}
 			}
 		}
 	}

@@ -81,7 +81,7 @@ namespace Game
 		}
 		
 		/// <summary>
-		/// Only Temporary effects count. Returns 0 when the bundle is empty or holds no temporary
+		/// Only timed effects count. Returns 0 when the bundle is empty or holds no timed
 		/// effect, for example durations 3 and 7 give 7.
 		/// </summary>
 		public float GetMaxDurationLeft()
@@ -90,7 +90,7 @@ namespace Game
 			
 			for (int i = 0; i < m_statusEffects.Count; ++i)
 			{
-				if (m_statusEffects[i].DurationType == StatusEffectDurationType.Temporary)
+				if (m_statusEffects[i].DurationType == StatusEffectDurationType.UseDurationTime)
 				{
 					returnVal = UnityEngine.Mathf.Max(returnVal, m_statusEffects[i].DurationLeft);
 				}

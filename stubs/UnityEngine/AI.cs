@@ -1,4 +1,5 @@
-// Stand-in for the Unity engine: NavMesh queries. No baked navigation mesh ships, so the whole world answers as one open walkable floor.
+// Stand-in for the Unity engine: NavMesh queries. No baked navigation mesh ships, so the whole world answers as one open walkable floor,
+// cut only where an enabled carving NavMeshObstacle stands.
 using System.Collections.Generic;
 
 namespace UnityEngine.AI
@@ -52,6 +53,16 @@ namespace UnityEngine.AI
 		public bool biDirectional { get; set; } = true;
 	}
 
+	// A box that, while enabled and carving, cuts its footprint out of the floor.
+	public sealed class NavMeshObstacle : Behaviour
+	{
+		public bool carving { get; set; }
+
+		public Vector3 center { get; set; }
+
+		public Vector3 size { get; set; } = Vector3.one;
+	}
+
 	public static class NavMesh
 	{
 		public const int AllAreas = -1;
@@ -102,11 +113,25 @@ namespace UnityEngine.AI
 			return true;
 		}
 
-		// A straight path from source to target.
+		// A straight path from source to target; where it runs into a carved footprint it ends short of it, partial.
 		public static bool CalculatePath(Vector3 sourcePosition, Vector3 targetPosition, int areaMask, NavMeshPath path)
 		{
-			path.corners = new Vector3[] { sourcePosition, targetPosition };
+			Vector3 end = targetPosition;
+			float length = Vector3.Distance(sourcePosition, targetPosition);
 			path.status = NavMeshPathStatus.PathComplete;
+			foreach (NavMeshObstacle obstacle in Object.FindObjectsOfType<NavMeshObstacle>())
+			{
+				Bounds footprint = new Bounds(obstacle.transform.TransformPoint(obstacle.center), obstacle.size);
+				footprint.Encapsulate(new Vector3(footprint.center.x, sourcePosition.y, footprint.center.z));
+				float distance;
+				if (obstacle.enabled && obstacle.carving && footprint.IntersectRay(new Ray(sourcePosition, targetPosition - sourcePosition), out distance) && distance <= length)
+				{
+					length = Mathf.Max(0f, distance - 0.1f);
+					end = sourcePosition + (targetPosition - sourcePosition).normalized * length;
+					path.status = NavMeshPathStatus.PathPartial;
+				}
+			}
+			path.corners = new Vector3[] { sourcePosition, end };
 			return true;
 		}
 

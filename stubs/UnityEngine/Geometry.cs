@@ -138,6 +138,14 @@ namespace UnityEngine
 		// Slab test against the box.
 		public bool IntersectRay(Ray ray)
 		{
+			float distance;
+			return IntersectRay(ray, out distance);
+		}
+
+		// The distance along the ray at which it enters the box (0 from inside).
+		public bool IntersectRay(Ray ray, out float distance)
+		{
+			distance = 0f;
 			float tMin = float.NegativeInfinity;
 			float tMax = float.PositiveInfinity;
 			Vector3 lo = min;
@@ -159,7 +167,8 @@ namespace UnityEngine
 				tMin = Mathf.Max(tMin, Mathf.Min(t1, t2));
 				tMax = Mathf.Min(tMax, Mathf.Max(t1, t2));
 			}
-			return tMax >= Mathf.Max(tMin, 0f);
+			distance = Mathf.Max(tMin, 0f);
+			return tMax >= distance;
 		}
 
 		public static bool operator ==(Bounds a, Bounds b) { return a.center == b.center && a.extents == b.extents; }

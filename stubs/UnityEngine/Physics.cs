@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine: colliders, rigidbodies, cloth, wind zones and physics queries. No physics world runs:
-// casts hit nothing, bodies keep what is set on them (a force changes the velocity over one step), shapes answer
-// from their boxes.
+// casts hit the world boxes of the scene's colliders, bodies keep what is set on them (a force changes the velocity
+// over one step), shapes answer from their boxes.
 using System;
 using System.Collections.Generic;
 
@@ -191,21 +191,53 @@ namespace UnityEngine
 
 		public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
+		// The nearest enabled, solid collider of an active object on the mask's layers whose world box the ray
+		// enters within maxDistance; the normal is that of the box face entered.
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
 			hitInfo = default(RaycastHit);
-			return false;
+			bool found = false;
+			foreach (Collider collider in Object.FindObjectsOfType<Collider>())
+			{
+				float distance;
+				if (!collider.enabled || collider.isTrigger || (layerMask & (1 << collider.gameObject.layer)) == 0 || !collider.bounds.IntersectRay(ray, out distance) || distance > maxDistance || (found && distance >= hitInfo.distance))
+				{
+					continue;
+				}
+				Vector3 point = ray.origin + ray.direction * distance;
+				Bounds b = collider.bounds;
+				Vector3 normal = Vector3.zero;
+				float nearest = float.PositiveInfinity;
+				for (int axis = 0; axis < 3; axis++)
+				{
+					if (Mathf.Abs(point[axis] - b.min[axis]) < nearest)
+					{
+						nearest = Mathf.Abs(point[axis] - b.min[axis]);
+						normal = Vector3.zero;
+						normal[axis] = -1f;
+					}
+					if (Mathf.Abs(point[axis] - b.max[axis]) < nearest)
+					{
+						nearest = Mathf.Abs(point[axis] - b.max[axis]);
+						normal = Vector3.zero;
+						normal[axis] = 1f;
+					}
+				}
+				hitInfo = new RaycastHit { point = point, normal = normal, distance = distance, collider = collider };
+				found = true;
+			}
+			return found;
 		}
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
-			hitInfo = default(RaycastHit);
-			return false;
+			return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
 		}
 
 		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
-			return false;
+			RaycastHit hitInfo;
+			return Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask);
 		}
 
 		// Overlap of the two shapes' world boxes; the way out is along the axis of least overlap.

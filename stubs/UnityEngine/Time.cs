@@ -59,6 +59,7 @@ namespace UnityEngine
 			fixedTime = 0f;
 			timeScale = 1f;
 			s_levelLoadTime = 0f;
+			s_clock.Restart();
 		}
 	}
 }

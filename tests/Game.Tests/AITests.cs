@@ -5,6 +5,7 @@ using Game.AI;
 using Game.GameData;
 using Onyx;
 using UnityEngine;
+using UnityEngine.AI;
 using Xunit;
 
 namespace Game.Tests
@@ -211,6 +212,107 @@ namespace Game.Tests
 			TestScene.Frames(150);
 			Assert.True(Distance2D(report.Player.transform.position, marker.transform.position) < 0.6f);
 			Assert.NotEqual(AIBehaviorType.Move, ai.GetCurrentBehaviorType());
+		}
+
+		[Fact]
+		public void MoverSoftSteersAroundAStandingCharacter()
+		{
+			Host.Start.Report report = TestScene.Boot();
+			GameObject blocker = Host.Start.SpawnCharacter("Blocker", Host.Start.PlayerCharacterID, false);
+			blocker.transform.position = new Vector3(0f, 0f, 3f);
+			TestScene.Frames(2);
+			AIBehavior move = AIBehaviorManager.AllocateBehavior(AIBehaviorType.Move);
+			move.AIParams.SetPosition(new Vector3(0f, 0f, 6f));
+			move.AIParams.SetRadius(0.2f);
+			report.Player.GetComponent<AIController>().BehaviorStack.PushBehavior(move);
+			// Walking straight it would pass through the blocker; it bends aside to one mover radius.
+			float closest = float.MaxValue;
+			for (int i = 0; i < 120; i++)
+			{
+				TestScene.Frames(1);
+				closest = Mathf.Min(closest, Distance2D(report.Player.transform.position, blocker.transform.position));
+			}
+			Assert.True(closest > 0.45f);
+			Assert.True(Distance2D(report.Player.transform.position, new Vector3(0f, 0f, 6f)) < 0.5f);
+		}
+		[Fact]
+		public void MoverClusterSteersAroundAGroupOfEnemies()
+		{
+			Host.Start.Report report = TestScene.Boot();
+			GameObject left = Host.Start.SpawnCharacter("Left", Host.Start.PlayerCharacterID, false);
+			left.transform.position = new Vector3(-0.5f, 0f, 3f);
+			GameObject right = Host.Start.SpawnCharacter("Right", Host.Start.PlayerCharacterID, false);
+			right.transform.position = new Vector3(0.6f, 0f, 3f);
+			TeamManager.Instance.SetRelationship(report.Player.GetComponent<Faction>().CurrentTeam, left.GetComponent<Faction>().CurrentTeam, Relationship.Hostile);
+			TestScene.Frames(2);
+			report.Player.GetComponent<Mover>().ForceCombatPathing = true;
+			AIBehavior move = AIBehaviorManager.AllocateBehavior(AIBehaviorType.Move);
+			move.AIParams.SetPosition(new Vector3(0f, 0f, 6f));
+			move.AIParams.SetRadius(0.2f);
+			report.Player.GetComponent<AIController>().BehaviorStack.PushBehavior(move);
+			// The gap between the two is narrower than the mover: it walks around both, never touching one.
+			float closest = float.MaxValue;
+			for (int i = 0; i < 130; i++)
+			{
+				TestScene.Frames(1);
+				Vector3 position = report.Player.transform.position;
+				closest = Mathf.Min(closest, Mathf.Min(Distance2D(position, left.transform.position), Distance2D(position, right.transform.position)));
+			}
+			Assert.True(closest > 0.95f);
+			Assert.True(Distance2D(report.Player.transform.position, new Vector3(0f, 0f, 6f)) < 0.5f);
+		}
+
+		[Fact]
+		public void MoveOpensTheClosedDoorThatBlocksItsPath()
+		{
+			TestScene.Boot();
+			GameObject doorObject = new GameObject("Door");
+			doorObject.SetActive(false);
+			doorObject.transform.position = new Vector3(-6f, 0f, 3f);
+			NavMeshObstacle obstacle = doorObject.AddComponent<NavMeshObstacle>();
+			obstacle.carving = true;
+			obstacle.size = new Vector3(2f, 2f, 0.2f);
+			Door door = doorObject.AddComponent<Door>();
+			door.UseRadius = 2.5f;
+			door.InteractionObject = new GameObject("Door Handle");
+			door.InteractionObject.transform.position = new Vector3(-6f, 0f, 2f);
+			doorObject.SetActive(true);
+			GameObject walker = Host.Start.SpawnCharacter("Walker", Host.Start.PlayerCharacterID, false);
+			walker.transform.position = new Vector3(-6f, 0f, -4f);
+			TestScene.Frames(2);
+			AIController ai = walker.GetComponent<AIController>();
+			AIBehavior move = AIBehaviorManager.AllocateBehavior(AIBehaviorType.Move);
+			move.AIParams.SetPosition(new Vector3(-6f, 0f, 6f));
+			move.AIParams.SetRadius(0.2f);
+			ai.BehaviorStack.PushBehavior(move);
+			TestScene.Frames(1);
+			// The closed door cuts the path: the walker heads for the door, opens it, waits for it and walks through.
+			Assert.Same(door, walker.GetComponent<Mover>().BlockedByDoor);
+			for (int i = 0; i < 100 && ai.GetCurrentBehaviorType() != AIBehaviorType.WaitForClearPath; i++)
+			{
+				TestScene.Frames(1);
+			}
+			Assert.Equal(OCLState.Open, door.CurrentState);
+			Assert.False(obstacle.enabled);
+			Assert.True(walker.transform.position.z < -1f);
+			TestScene.Frames(150);
+			Assert.True(Distance2D(walker.transform.position, new Vector3(-6f, 0f, 6f)) < 0.5f);
+		}
+
+		[Fact]
+		public void PhantomMoverHoldsASpotUntilFreed()
+		{
+			Host.Start.Report report = TestScene.Boot();
+			Mover mover = report.Player.GetComponent<Mover>();
+			Vector3 spot = new Vector3(3f, 0f, -3f);
+			GameObject phantom = PathFindingManager.Instance.PhantomMoverManager.Allocate(spot, 0.5f);
+			TestScene.Frames(1);
+			// A spot beside the phantom is pushed out of it, to the sum of the radii and the buffer.
+			Vector3 beside = spot + new Vector3(0.2f, 0f, 0f);
+			Assert.Equal(spot.x + 1.05f, mover.GetUnoccupiedPosition(beside, false).x, 3);
+			PathFindingManager.Instance.PhantomMoverManager.Free(phantom);
+			TestScene.Frames(1);
+			Assert.Equal(beside, mover.GetUnoccupiedPosition(beside, false));
 		}
 	}
 }

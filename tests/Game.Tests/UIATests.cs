@@ -9,6 +9,11 @@ namespace Game.Tests
 {
 	public class UIATests
 	{
+		private static T Data<T>(int id) where T : GameDataObject
+		{
+			return ResourceManager.GetGameDataObject<T>(new System.Guid("00000000-0000-4000-8000-" + id.ToString("D12")));
+		}
+
 		private static void Click(UIMultiSpriteImageButton button)
 		{
 			button.SendMessage("OnClick");
@@ -180,6 +185,15 @@ namespace Game.Tests
 
 			Assert.NotNull(FindButton(row, AbilityBarButtonType.SubmenuItems));
 
+			// A submenu button opens the row above with its buttons, and closes it again.
+			UIAbilityBarRow subrow = UIAbilityBar.Instance.Rows[1];
+			Assert.False(subrow.gameObject.activeSelf);
+			FindButton(row, AbilityBarButtonType.SubmenuWeaponSets).SendMessage("OnClick");
+			Assert.True(subrow.gameObject.activeSelf);
+			Assert.NotNull(FindButton(subrow, AbilityBarButtonType.WeaponSet));
+			FindButton(row, AbilityBarButtonType.SubmenuWeaponSets).SendMessage("OnClick");
+			Assert.False(subrow.gameObject.activeSelf);
+
 			// A new selection builds the bar again: without one the row is empty.
 			UIGlobalSelectAPartyMember.Instance.SelectedObject = null;
 			UIAbilityBar.Instance.Refresh();
@@ -191,22 +205,16 @@ namespace Game.Tests
 		{
 			Host.Start.Report report = TestScene.Boot();
 			TestScene.Frames(1);
-			// The new character, made from the player's record as the creation scene's character is.
-			GameObject target = new GameObject("NewCharacter");
-			target.SetActive(false);
-			CharacterStatsMutable stats = target.AddComponent<CharacterStatsMutable>();
-			stats.CharacterStatsData = new CharacterStatsGameDataReference();
-			stats.CharacterStatsData.ID = Host.Start.PlayerCharacterID;
-			target.AddComponent<NPCAppearance>();
-			target.AddComponent<Portrait>();
-			target.SetActive(true);
+			// The player's prefab holds the mutable stats that the result is written onto.
+			GameObject target = report.Player;
+			CharacterStatsMutable stats = target.GetComponent<CharacterStatsMutable>();
 			UICharacterCreationManager creation = UICharacterCreationManager.Instance;
 			creation.OpenCharacterCreation(UICharacterCreationManager.CharacterCreationType.NewPlayer, target, 0, 1, 0, false);
 			// Sex page: incomplete until the race, subrace and body type are chosen; Next waits.
 			Assert.Equal(UICharacterCreationController.ControllerType.Cre_Sex, creation.GetCurrentControllerType());
 			creation.Next();
 			Assert.Equal(UICharacterCreationController.ControllerType.Cre_Sex, creation.GetCurrentControllerType());
-			creation.ActiveCharacter.Race = ResourceManager.GetGameDataObject<RaceGameData>(new System.Guid("00000000-0000-4000-8000-000000000030"));
+			creation.ActiveCharacter.Race = Data<RaceGameData>(30);
 			creation.ActiveCharacter.Subrace = Subrace.Meadow_Human;
 			creation.ActiveCharacter.RacialBodyType = Race.Human;
 			string pages = "";
@@ -217,7 +225,7 @@ namespace Game.Tests
 				if (type == UICharacterCreationController.ControllerType.Cre_Customization)
 				{
 					Assert.False(creation.GetCurrentController().IsComplete());
-					creation.ActiveCharacter.Personality = ResourceManager.GetGameDataObject<PersonalityGameData>(new System.Guid("00000000-0000-4000-8000-000000013004"));
+					creation.ActiveCharacter.Personality = Data<PersonalityGameData>(13004);
 					creation.ActiveCharacter.HeadModel = "Head_01";
 					// The colour picker: clicking the grid's second colour gives the character that clothing colour.
 					UIColorListPopulator colors = creation.GetCurrentController().GetComponentInChildren<UIColorListPopulator>();
@@ -229,35 +237,79 @@ namespace Game.Tests
 				{
 					creation.ActiveCharacter.Name = "Edith";
 				}
+				else if (type == UICharacterCreationController.ControllerType.Cre_AbilitiesClass1)
+				{
+					AbilityLines(creation)[0].SendMessage("OnClick");
+				}
 				creation.Next();
 			}
-			// The ability pages have nothing to pick and the level-up pages are not part of a new character.
-			Assert.Equal("Cre_Sex Cre_Race Cre_BaseClass1 Cre_Attributes Cre_Customization Cre_Name Summary ", pages);
+			// The level-up pages are not part of a new character.
+			Assert.Equal("Cre_Sex Cre_Race Cre_BaseClass1 Cre_Attributes Cre_Customization Cre_AbilitiesClass1 Cre_Name Summary ", pages);
 			Assert.False(creation.Visible);
+			Assert.True(stats.HasAbility(Data<GenericAbilityGameData>(7003)));
 			Assert.Equal("Edith", stats.GetName());
 			Assert.Equal("Personality_Stoic", stats.PersonalityData.DebugName);
 			Assert.Equal(creation.ActiveCharacter.MajorColor, target.GetComponent<NPCAppearance>().primaryColor);
 		}
 
-		[Fact]
-		public void LevelUpAsksForSkillsAndAddsThem()
+		private static UICharacterCreationAbilitySetter[] AbilityLines(UICharacterCreationManager creation)
 		{
-			TestScene.Boot();
-			GameObject target = new GameObject("Hero");
-			target.SetActive(false);
-			CharacterStatsMutable stats = target.AddComponent<CharacterStatsMutable>();
-			stats.CharacterStatsData = new CharacterStatsGameDataReference();
-			stats.CharacterStatsData.ID = Host.Start.PlayerCharacterID;
-			target.AddComponent<NPCAppearance>();
-			target.AddComponent<Portrait>();
-			target.SetActive(true);
+			return creation.GetCurrentController().GetComponentsInChildren<UICharacterCreationAbilitySetter>();
+		}
+
+		[Fact]
+		public void AbilityPageSelectsAndDeselectsWithinItsPoints()
+		{
+			Host.Start.Report report = TestScene.Boot();
 			TestScene.Frames(1);
-			SkillGameData athletics = ResourceManager.GetGameDataObject<SkillGameData>(new System.Guid("00000000-0000-4000-8000-000000013005"));
-			SkillGameData survival = ResourceManager.GetGameDataObject<SkillGameData>(new System.Guid("00000000-0000-4000-8000-000000013006"));
+			UICharacterCreationManager creation = UICharacterCreationManager.Instance;
+			creation.OpenCharacterCreation(UICharacterCreationManager.CharacterCreationType.NewPlayer, report.Player, 0, 1, 0, false);
+			CharacterCreationCharacter character = creation.ActiveCharacter;
+			character.Race = Data<RaceGameData>(30);
+			character.Subrace = Subrace.Meadow_Human;
+			character.RacialBodyType = Race.Human;
+			character.Personality = Data<PersonalityGameData>(13004);
+			character.HeadModel = "Head_01";
+			creation.MoveToController(System.Array.Find(creation.GetComponentsInChildren<UICharacterCreationController>(true), c => c.Type == UICharacterCreationController.ControllerType.Cre_AbilitiesClass1));
+			UICharacterCreationController page = creation.GetCurrentController();
+			Assert.Equal(UICharacterCreationController.ControllerType.Cre_AbilitiesClass1, page.Type);
+			Assert.False(page.IsComplete());
+
+			// The Fighter's level 1 unlockables are offered (Rally needs level 2); the class has one point.
+			UICharacterCreationAbilitySetter[] lines = AbilityLines(creation);
+			Assert.Equal(new[] { "Ability_BattleCry", "Ability_Stance" }, System.Array.ConvertAll(lines, line => line.SelectedObject.AddAbility.DebugName));
+			UICharacterCreationManager.AbilitySelectionState state = Assert.Single(character.AbilitySelectionStates);
+			lines[0].SendMessage("OnClick");
+			Assert.Same(lines[0].SelectedObject, Assert.Single(state.SelectedAbilities));
+			Assert.True(page.IsComplete());
+			// With one point a second pick replaces the first; picking it again deselects it.
+			lines[1].SendMessage("OnClick");
+			Assert.Same(lines[1].SelectedObject, Assert.Single(state.SelectedAbilities));
+			lines[1].SendMessage("OnClick");
+			Assert.Empty(state.SelectedAbilities);
+			Assert.False(page.IsComplete());
+			// An ability the character knows already is no valid pick.
+			character.CoreData.KnownUnlockables.Add(lines[0].SelectedObject.AddAbility);
+			lines[0].SendMessage("OnClick");
+			Assert.Empty(state.SelectedAbilities);
+		}
+
+		[Fact]
+		public void PlayerLevelsUpFromCharacterSheetWithChosenSkills()
+		{
+			Host.Start.Report report = TestScene.Boot();
+			TestScene.Frames(1);
+			CharacterStats stats = report.Player.GetComponent<CharacterStats>();
+			SkillGameData athletics = Data<SkillGameData>(13005);
+			SkillGameData survival = Data<SkillGameData>(13006);
 			int before = stats.CalculateSkill(athletics);
+			UICharacterSheetManager sheet = UICharacterSheetManager.Instance;
+			sheet.ShowWindow();
+			stats.AddExperience(CharacterStatsUtility.ExperienceNeededForNextLevel(1));
+			sheet.SelectCharacter(report.Player, false);
+			sheet.LevelUp.SendMessage("OnClick");
 
 			UICharacterCreationManager creation = UICharacterCreationManager.Instance;
-			creation.OpenCharacterCreation(UICharacterCreationManager.CharacterCreationType.LevelUp, target, 0, stats.Level + 1, 0, false);
 			Assert.Equal(UICharacterCreationController.ControllerType.LUp_Skills, creation.GetCurrentControllerType());
 			creation.Next();
 			Assert.Equal(UICharacterCreationController.ControllerType.LUp_Skills, creation.GetCurrentControllerType());

@@ -30,13 +30,13 @@ namespace Game.UI
 		public abstract SpriteKey GetSpriteIcon();
 
 		/// <summary>
-		/// The checked value, the breakdown's total.
+		/// The checked value, as its breakdown adds up (the checks fill the breakdown, not its Total).
 		/// </summary>
 		public int Value
 		{
 			get
 			{
-				return (Breakdown == null) ? 0 : Mathf.RoundToInt(Breakdown.Total);
+				return (Breakdown == null) ? 0 : Mathf.RoundToInt(Breakdown.CalculateMinValue());
 			}
 		}
 

@@ -1,3 +1,4 @@
+using Game.GameData;
 using UnityEngine;
 
 namespace Game.UI
@@ -27,6 +28,57 @@ namespace Game.UI
 		public void NotifySubrowHidden()
 		{
 			SubrowShown = false;
+		}
+
+		/// <summary>
+		/// Opens the row above this button's row with the buttons of its submenu, or closes it when
+		/// it is shown.
+		/// </summary>
+		public override void Trigger()
+		{
+			if (!m_button.enabled)
+			{
+				return;
+			}
+			int level = Owner != null && Owner.Owner != null ? Owner.Owner.SubLevel + 1 : 1;
+			if (SubrowShown)
+			{
+				UIAbilityBar.Instance.UnlockSubrow(level);
+				UIAbilityBar.Instance.HideSubrow(level);
+				return;
+			}
+			UIAbilityBarRow row = UIAbilityBar.Instance.ShowSubrow(level, this);
+			if (row == null)
+			{
+				return;
+			}
+			row.Populate(0);
+			string identification = string.Empty;
+			switch (m_Action)
+			{
+				case AbilityBarButtonType.SubmenuWeaponSets:
+					row.AddWeaponSetSets();
+					break;
+				case AbilityBarButtonType.SubmenuItems:
+					row.AddItemSets();
+					break;
+				case AbilityBarButtonType.SubmenuSpells:
+					row.AddClassSpellSets(m_targetIndex, out identification);
+					break;
+				case AbilityBarButtonType.SubmenuClassPoolAbilities:
+					row.AddClassPoolAbilitySets((CharacterClass)m_target, false);
+					break;
+				case AbilityBarButtonType.SubmenuModalGroup:
+					row.AddModalSet(m_target as ModalGroupGameData);
+					break;
+				case AbilityBarButtonType.SubmenuChants:
+					row.AddChantsSet();
+					break;
+				case AbilityBarButtonType.SubmenuHotkeys:
+					row.AddHotkeySet();
+					break;
+			}
+			row.SetIdentification(identification);
 		}
 	}
 }

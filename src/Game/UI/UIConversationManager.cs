@@ -77,13 +77,19 @@ namespace Game.UI
 			{
 				return;
 			}
+			// In a scripted interaction, the stat checks made to pick the next line are shown by its
+			// success notice once the line is reached.
+			UIScriptedInteractionSuccessNotification.IsListening = ScriptedInteraction.ActiveInteraction != null;
 			FlowChartNode next = GetNextLine(conversation, m_activeFlowChart.CurrentNode);
+			UIScriptedInteractionSuccessNotification.IsListening = false;
 			if (next == null)
 			{
+				UIScriptedInteractionSuccessNotification.ClearOutstandingChecks();
 				EndConversation();
 				return;
 			}
 			SingletonBehavior<ConversationManager>.Instance.MoveToNode(m_activeFlowChart, next.NodeID);
+			UIScriptedInteractionSuccessNotification.UpdateResultsAfterNodeChange();
 			Refresh();
 		}
 

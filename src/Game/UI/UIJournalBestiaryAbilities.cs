@@ -77,7 +77,8 @@ namespace Game.UI
 
         public void RefreshText(BestiaryEntryGameData reference)
         {
-            List<ProgressionUnlockableGameData> abilities = reference.GetEntryAbilities(AbilitiesOnly, ImmunitiesOnly);
+            // No selection (a reference that is not a bestiary entry) lists nothing.
+            List<ProgressionUnlockableGameData> abilities = (reference != null) ? reference.GetEntryAbilities(AbilitiesOnly, ImmunitiesOnly) : new List<ProgressionUnlockableGameData>();
 
             // Must run before the loop: it makes sure m_clones has at least abilities.Count slots,
             // each with an active clone.

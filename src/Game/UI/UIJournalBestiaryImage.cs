@@ -34,7 +34,7 @@ namespace Game.UI
             {
                 m_Texture = ResourceManager.AddComponent<UIDynamicLoadTexture>(this.gameObject);
             }
-            m_Texture.Path = entry.PicturePath;
+            m_Texture.Path = (entry != null) ? entry.PicturePath : null;
         }
     }
 }

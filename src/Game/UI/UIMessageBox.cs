@@ -111,9 +111,12 @@ namespace Game.UI
 		{
 			Result result = m_result;
 			m_result = Result.Cancel;
-			if (OnDialogEnd != null)
+			// The box is reused: the answer goes only to the handlers of this showing.
+			OnEndDialog handlers = OnDialogEnd;
+			OnDialogEnd = null;
+			if (handlers != null)
 			{
-				OnDialogEnd(result, this);
+				handlers(result, this);
 			}
 			return base.Hide(forced);
 		}

@@ -1,0 +1,68 @@
+// The UI part B's scene objects for the Journal windows: the bestiary page (the selected entry's picture and
+// description, its image, its abilities and its immunities) and the cyclopedia page (an entry's text and image),
+// both in the journal's content, and the cyclopedia's hand-written entry list that the cyclopedia manager holds.
+using System.IO;
+using Game;
+using Game.UI;
+using UnityEngine;
+
+namespace Host
+{
+	public static partial class Start
+	{
+		/// <summary>The cyclopedia's hand-written entries: title and text rows of the cyclopedia string table.</summary>
+		static readonly int[][] CyclopediaEntryStrings = new int[][] { new int[] { 530, 531 }, new int[] { 532, 533 } };
+
+		static void BuildUIBJournal(TextWriter log)
+		{
+			if (CyclopediaManager.Instance != null && CyclopediaManager.Instance.EntryList == null)
+			{
+				CyclopediaEntryList entries = ScriptableObject.CreateInstance<CyclopediaEntryList>();
+				foreach (int[] strings in CyclopediaEntryStrings)
+				{
+					CyclopediaEntry entry = new CyclopediaEntry();
+					entry.Title.StringID = strings[0];
+					entry.Text.StringID = strings[1];
+					entries.Entries.Add(entry);
+				}
+				CyclopediaManager.Instance.EntryList = entries;
+			}
+			// The journal window, not awake yet: its singleton is set as the UI B root wakes.
+			UIJournalManager journal = UIBRoot.GetComponentInChildren<UIJournalManager>(true);
+			if (journal == null)
+			{
+				return;
+			}
+			GameObject bestiary = new GameObject("Bestiary");
+			bestiary.transform.SetParent(journal.Window.transform, false);
+			UIJournalSimpleBestiary entryPage = AddWired<UIJournalSimpleBestiary>(bestiary, "Entry");
+			entryPage.Picture.gameObject.AddComponent<UITexture>();
+			GameObject image = new GameObject("Image");
+			image.transform.SetParent(bestiary.transform, false);
+			image.AddComponent<UIJournalBestiaryImage>();
+			BestiaryAbilities(bestiary, "Abilities").AbilitiesOnly = true;
+			BestiaryAbilities(bestiary, "Immunities").ImmunitiesOnly = true;
+			GameObject cyclopedia = new GameObject("Cyclopedia");
+			cyclopedia.transform.SetParent(journal.Window.transform, false);
+			UIJournalCyclopediaContent content = AddWired<UIJournalCyclopediaContent>(cyclopedia, "Content");
+			content.MaxWidthWithImage = 300;
+			content.DescriptionLabel.lineWidth = 500;
+			log.WriteLine("ui-b journal: bestiary and cyclopedia pages");
+		}
+
+		/// <summary>
+		/// A list of the selected bestiary entry's abilities, cloned from its ability template.
+		/// </summary>
+		static UIJournalBestiaryAbilities BestiaryAbilities(GameObject page, string name)
+		{
+			GameObject list = new GameObject(name);
+			list.SetActive(false);
+			list.transform.SetParent(page.transform, false);
+			UIJournalBestiaryAbilities abilities = list.AddComponent<UIJournalBestiaryAbilities>();
+			abilities.RootPopulatedObject = Template<UIJournalBestiaryAbility>(list, "Ability");
+			Wire(abilities, 1);
+			list.SetActive(true);
+			return abilities;
+		}
+	}
+}
