@@ -74,6 +74,7 @@ namespace Host
 				page.LevelUpStage = i;
 				page.AlsoShow = new GameObject[0];
 				page.AlsoHide = new GameObject[0];
+				page.ControllerTitle = new GUIDatabaseString();
 				if (previous == null)
 				{
 					creation.FirstController = page;
@@ -129,6 +130,32 @@ namespace Host
 				prefab.gameObject.AddComponent<UIMultiSpriteImageButton>();
 				prefab.gameObject.SetActive(false);
 			}
+			// The ability tree window (level-up picks and class previews): a background row a power level, and the
+			// tree that its node populator fills with one node a pickable ability of the class, under a frame hidden while empty.
+			UIAbilitySelectionManager selection = AddWired<UIAbilitySelectionManager>(UIARoot, "UIAbilitySelectionManager");
+			UICharacterCreationAbilityTree abilityTree = selection.AbilityTree;
+			abilityTree.transform.SetParent(selection.Window.transform, false);
+			UICharacterCreationAbilityTreeRowPopulator rows = (UICharacterCreationAbilityTreeRowPopulator)GetField(abilityTree, "m_rowPopulator");
+			rows.RootPopulatedObject = Template<UICharacterCreationAbilityTreeBackgroundRow>(rows.gameObject, "BackgroundRow");
+			((UIWidget)GetField(rows.RootPopulatedObject.GetComponent<UICharacterCreationAbilityTreeBackgroundRow>(), "m_newPowerLevel")).gameObject.AddComponent<UIActionBarTooltipTrigger>();
+			UICharacterAbilityTreeShowHide frame = AddWired<UICharacterAbilityTreeShowHide>(abilityTree.gameObject, "TreeFrame");
+			frame.ShowHideObjects = new GameObject[] { new GameObject("FrameArt"), new GameObject("FrameTitle") };
+			Array.ForEach(frame.ShowHideObjects, art => art.transform.SetParent(frame.transform, false));
+			UITree tree = AddWired<UITree>(frame.gameObject, "Tree");
+			tree.gameObject.AddComponent<UICharacterCreationAbilityTreeNodePopulator>();
+			GameObject node = new GameObject("AbilityNode");
+			node.transform.SetParent(tree.transform, false);
+			SetField(node.AddComponent<UIAbilitySelectionAbilitySetter>(), "m_descriptionPane", AddWired<UIAbilityDescriptionPane>(selection.Window, "DescriptionPane"));
+			node.AddComponent<UICharacterCreationAbilityTreeNode>();
+			GameObject linesReciever = new GameObject("LinesReciever");
+			linesReciever.transform.SetParent(node.transform, false);
+			SetField(node.AddComponent<UITreeNode>(), "m_linesReciever", linesReciever.transform);
+			foreach (MonoBehaviour component in node.GetComponents<MonoBehaviour>())
+			{
+				Wire(component, 2);
+			}
+			node.GetComponent<UITreeNode>().Lines.RootPopulatedObject = Template<UITreeLine>(node.GetComponent<UITreeNode>().Lines.gameObject, "Line");
+			tree.RootPopulatedObject = node;
 			UIARoot.SetActive(true);
 			log.WriteLine("ui-a: window manager and " + UIARoot.GetComponentsInChildren<UIHudWindow>(true).Length + " window(s)");
 		}

@@ -21,14 +21,6 @@ namespace Game
 		private FlowChartPlayer m_conversation;
 
 		/// <summary>
-		/// The interaction's running conversation, for the conversation window; null when none runs.
-		/// </summary>
-		public FlowChartPlayer ActiveConversation
-		{
-			get { return m_conversation; }
-		}
-
-		/// <summary>
 		/// Starts the interaction for the user; false when another is running or it has no conversation.
 		/// </summary>
 		public bool StartInteraction(GameObject user)

@@ -127,7 +127,6 @@ namespace Game.Tests
 			Host.Start.Report report = TestScene.Boot();
 			FlowChartPlayer flow = ConversationManager.Instance.StartConversation(new System.Guid("00000000-0000-4000-8000-000000011101"), report.Player, false);
 			UIConversationManager window = UIConversationManager.Instance;
-			window.StartConversation(flow);
 			Assert.True(window.IsVisible);
 			Assert.Equal("Crossing's twenty coppers. Or you row yourself.", window.SpeakerBox.Text);
 			UIConversationResponses responses = window.PlayerBox.Responses;
@@ -321,6 +320,38 @@ namespace Game.Tests
 			Assert.False(creation.Visible);
 			Assert.Equal(before + 1, stats.CalculateSkill(athletics));
 			Assert.Equal(2, stats.Level);
+		}
+
+		[Fact]
+		public void LevelUpAbilityTreeSelectsAndDeselectsItsValidNodes()
+		{
+			Host.Start.Report report = TestScene.Boot();
+			TestScene.Frames(1);
+			UICharacterCreationManager creation = UICharacterCreationManager.Instance;
+			creation.OpenCharacterCreation(UICharacterCreationManager.CharacterCreationType.LevelUp, report.Player, 0, 3, 0, false);
+			// The level-up's ability page opens the tree of the Fighter's abilities for the level 3 point.
+			UIAbilitySelectionManager window = UIAbilitySelectionManager.Instance;
+			Assert.Equal(UICharacterCreationController.ControllerType.LUp_Abilities, creation.GetCurrentControllerType());
+			Assert.True(window.Visible);
+			TestScene.Frames(1);
+			UICharacterCreationAbilityTreeNode[] nodes = window.Window.GetComponentsInChildren<UICharacterCreationAbilityTreeNode>();
+			UICharacterCreationAbilityTreeNode rally = System.Array.Find(nodes, n => n.name == "Ability_Rally");
+			UICharacterCreationAbilityTreeNode shout = System.Array.Find(nodes, n => n.name == "Ability_Shout");
+			Assert.Same(rally.GetComponent<UITreeNode>(), shout.GetComponent<UITreeNode>().Parent);
+			// Shout requires Rally known: its node is shut and a click picks nothing.
+			UICharacterCreationManager.AbilitySelectionState state = window.CurrentSelectionState;
+			Assert.False(shout.enabled);
+			shout.SendMessage("OnClick");
+			Assert.Empty(state.SelectedAbilities);
+			// Rally (level 2) is picked, dropped, and picked again; Next goes on to the skills page.
+			rally.SendMessage("OnClick");
+			Assert.Same(rally.SelectedObject, Assert.Single(state.SelectedAbilities));
+			rally.SendMessage("OnClick");
+			Assert.Empty(state.SelectedAbilities);
+			rally.SendMessage("OnClick");
+			window.transform.Find("m_nextButton").SendMessage("OnClick");
+			Assert.False(window.Visible);
+			Assert.Equal(UICharacterCreationController.ControllerType.LUp_Skills, creation.GetCurrentControllerType());
 		}
 	}
 }

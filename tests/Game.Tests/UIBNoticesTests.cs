@@ -30,19 +30,17 @@ namespace Game.Tests
 		/// <summary>The gate's conversation in the conversation window: run by a scripted interaction the player starts, or plain.</summary>
 		static UIConversationManager Gate(GameObject player, bool scripted)
 		{
-			UIConversationManager window = UIConversationManager.Instance;
 			if (scripted)
 			{
 				ScriptedInteraction gate = new GameObject("Gate").AddComponent<ScriptedInteraction>();
 				gate.Conversation = new ConversationReference(GateID);
 				Assert.True(gate.StartInteraction(player));
-				window.StartConversation(gate.ActiveConversation);
 			}
 			else
 			{
-				window.StartConversation(ConversationManager.Instance.StartConversation(GateID, player, false));
+				ConversationManager.Instance.StartConversation(GateID, player, false);
 			}
-			return window;
+			return UIConversationManager.Instance;
 		}
 
 		static void Respond(UIConversationManager window, int index)

@@ -24,7 +24,10 @@ namespace Game.Tests
 			UIInventoryManager window = UIInventoryManager.Instance;
 			window.SelectCharacter(report.Player);
 			Assert.True(window.ShowWindow());
-			TestScene.Frames(1);
+			TestScene.Frames(3);
+			// Once the player's paperdoll copy is ready, the window fades in and draws it.
+			Assert.Equal(1f, window.GetComponent<UIPanel>().alpha);
+			Assert.Same(report.Player.GetComponent<PartyMember>().PaperdollCharacter, Paperdoll.ActivePaperdollCharacter);
 			return window.Window.GetComponentInChildren<UIInventoryStashGrid>().ItemGrid;
 		}
 

@@ -366,6 +366,13 @@ namespace Game.UI
 			UICharacterCreationController page = m_pages[index];
 			page.Activate();
 			page.Show();
+			// The level-up ability picks are made in the ability tree window, whose Next and Previous go on through these pages.
+			if (page.Type == UICharacterCreationController.ControllerType.LUp_Abilities)
+			{
+				UIAbilitySelectionManager.Instance.OnAbilitySelectionsComplete -= OnAbilitySelectionsComplete;
+				UIAbilitySelectionManager.Instance.OnAbilitySelectionsComplete += OnAbilitySelectionsComplete;
+				UIAbilitySelectionManager.Instance.ShowLevelUpSelectionWindow(ActiveCharacter, ActiveCharacter.AbilitySelectionStates);
+			}
 
 			int stage = page.GetStageIndex();
 			if (stage != m_currentStage)
@@ -376,6 +383,20 @@ namespace Game.UI
 			if (OnStageChanged != null)
 			{
 				OnStageChanged(m_currentStage);
+			}
+		}
+
+		private void OnAbilitySelectionsComplete(List<UnlockableAbility> selectedAbilities, UIAbilitySelectionManager.AbilitySelectionResult result)
+		{
+			UIAbilitySelectionManager.Instance.OnAbilitySelectionsComplete -= OnAbilitySelectionsComplete;
+			UIAbilitySelectionManager.Instance.HideWindow();
+			if (result == UIAbilitySelectionManager.AbilitySelectionResult.Next)
+			{
+				Next();
+			}
+			else if (result == UIAbilitySelectionManager.AbilitySelectionResult.Previous)
+			{
+				Previous();
 			}
 		}
 
