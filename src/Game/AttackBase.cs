@@ -22,17 +22,6 @@ namespace Game
 		public new const int SaveVersion = 1;
 
 		/// <summary>
-		/// A d100 roll plus accuracy minus defense at or under this misses.
-		/// </summary>
-		public const int MissThreshold = 15;
-
-		/// <summary>
-		/// At or under this (and over MissThreshold) grazes; over 100 is a critical hit.
-		/// </summary>
-		public const int GrazeThreshold = 50;
-		public const int HitThreshold = 100;
-
-		/// <summary>
 		/// How far to each side of its line a beam reaches.
 		/// </summary>
 		public const float BeamHalfWidth = 0.5f;
@@ -615,8 +604,9 @@ namespace Game
 		}
 
 		/// <summary>
-		/// d100 plus accuracy minus the target's defense: a miss at MissThreshold or under, a graze
-		/// up to GrazeThreshold, a hit up to HitThreshold, a crit above. An undefended attack hits.
+		/// d100 plus accuracy minus the target's defense, against the attacker's minimum rolls (the
+		/// combat settings): a miss under the roll to graze, a graze under the roll to hit, a crit
+		/// from the roll to crit. An undefended attack hits.
 		/// </summary>
 		private void RollHitType( DamageInfo damage, CharacterStats enemyStats )
 		{
@@ -630,15 +620,15 @@ namespace Game
 				int roll = m_ownerStats.GetAttackerToHitRollOverride( OEIRandom.Range( 1, 101 ) );
 				damage.RememberAccuracy( accuracy, null );
 				int result = roll + accuracy - defense;
-				if ( result <= MissThreshold )
+				if ( result < m_ownerStats.MinimumRollToGraze )
 				{
 					damage.HitType = HitType.Miss;
 				}
-				else if ( result <= GrazeThreshold )
+				else if ( result < m_ownerStats.MinimumRollToHit )
 				{
 					damage.HitType = CanGraze ? HitType.Graze : HitType.Miss;
 				}
-				else if ( result > HitThreshold && CanCrit )
+				else if ( result >= m_ownerStats.MinimumRollToCrit && CanCrit )
 				{
 					damage.HitType = HitType.Crit;
 				}
