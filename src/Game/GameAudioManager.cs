@@ -8,7 +8,8 @@ namespace Game
 	/// The game's audio settings and shared banks: it holds the audio manager settings record, the
 	/// shared sound bank that items, usables and abilities load through, and the ability audio
 	/// manager, whose shared bank it loads on start. It also runs the dynamic music: the area's
-	/// ambient track plays outside combat and its combat track in combat.
+	/// ambient track plays outside combat and its combat track in combat. The tracks and states are
+	/// read from the audio data of the map that has just loaded.
 	/// </summary>
 	public class GameAudioManager : SingletonBehavior<GameAudioManager>
 	{
@@ -19,7 +20,8 @@ namespace Game
 		private DynamicMusicManager m_musicManager = new DynamicMusicManager();
 
 		/// <summary>
-		/// The area's music: its ambient and combat tracks and the states their conditions chose.
+		/// The area's music: its ambient and combat tracks and the states their conditions chose when
+		/// its map loaded.
 		/// </summary>
 		public DynamicAmbientMusicGameData AmbientTrack { get; set; }
 		public DynamicAmbientMusicStateItem AmbientState { get; set; }
@@ -46,6 +48,59 @@ namespace Game
 			base.OnyxAwake();
 			m_abilityAudioManager = new AbilityAudioManager();
 			m_musicManager.InitializeDefaultValues(gameObject);
+			GameState.OnLevelLoaded.Subscribe(OnLevelLoaded);
+		}
+
+		protected override void OnyxDestroy()
+		{
+			GameState.OnLevelLoaded.UnsubscribeSafe(OnLevelLoaded);
+			base.OnyxDestroy();
+		}
+
+		/// <summary>
+		/// The loaded map's audio data names its music: of each list, the first track or state whose
+		/// condition passes (a map without audio data plays none).
+		/// </summary>
+		private void OnLevelLoaded(string sceneName)
+		{
+			MapGameData map = GameState.Instance != null ? GameState.Instance.CurrentMap : null;
+			AudioSceneGameData audioData = map != null ? map.AudioData : AudioSceneGameData.Empty;
+			AmbientTrack = null;
+			AmbientState = null;
+			CombatTrack = null;
+			CombatState = null;
+			foreach (AmbientMusicTrackItem track in audioData.EnvironmentMusicTracks)
+			{
+				if (ScriptManager.EvaluateExpression(track.TrackCondition))
+				{
+					AmbientTrack = track.DynamicTrack;
+					break;
+				}
+			}
+			foreach (DynamicAmbientMusicStateItem state in audioData.DynamicAmbientMusicStates)
+			{
+				if (ScriptManager.EvaluateExpression(state.StateCondition))
+				{
+					AmbientState = state;
+					break;
+				}
+			}
+			foreach (CombatMusicTrackItem track in audioData.CombatMusicTracks)
+			{
+				if (ScriptManager.EvaluateExpression(track.TrackCondition))
+				{
+					CombatTrack = track.DynamicTrack;
+					break;
+				}
+			}
+			foreach (DynamicCombatMusicStateItem state in audioData.DynamicCombatMusicStates)
+			{
+				if (ScriptManager.EvaluateExpression(state.StateCondition))
+				{
+					CombatState = state;
+					break;
+				}
+			}
 		}
 
 		protected override void OnyxStart()

@@ -22,13 +22,18 @@ namespace Game
 		}
 
 		/// <summary>
-		/// The scene of the level being switched to becomes the active one.
+		/// The scene of the level being switched to (or, with no switch, the starting level) becomes
+		/// the active one.
 		/// </summary>
 		public void SetActiveScene(string sceneName)
 		{
 			if (m_nextMap != null && m_nextMap.SceneName == sceneName)
 			{
 				CurrentMap = m_nextMap;
+			}
+			else if (m_nextMap == null)
+			{
+				CurrentMap = WorldMap.GetMapData(sceneName);
 			}
 			UnityEngine.SceneManagement.Scene scene = UnityEngine.SceneManagement.SceneManager.GetSceneByName(sceneName);
 			if (scene.IsValid())

@@ -331,6 +331,17 @@ namespace Game
 			}
 		}
 
+		/// <summary>
+		/// The ammunition a volley of the battery uses: the AmmoConsumption of the cannon upgrade in
+		/// its slot, as the orders window counts it (none for a slot without one).
+		/// </summary>
+		public int GetCannonAmmoConsumption(ShipUpgradeSlotKey slot)
+		{
+			ShipUpgradeItem cannon = GetUpgradeInSlot(slot);
+			ShipUpgradeCannonComponent component = cannon != null ? cannon.ItemData.GetComponent<ShipUpgradeCannonComponent>() : null;
+			return component != null ? component.AmmoConsumption : 0;
+		}
+
 		public int GetCannonRemainingReloadTurns(ShipUpgradeSlotKey slot, ShipDuelTurnKey currentTurn)
 		{
 			ShipDuelTurnKey firedTurn;
@@ -439,7 +450,7 @@ namespace Game
 			{
 				return CannonNotReadyReason.NoCannoneer;
 			}
-			if (IsPlayer && ShipManager.Instance != null && ShipManager.Instance.GetCurrentSupplyCount(ShipSupplyType.Ammunition) < CannonsPerBattery)
+			if (IsPlayer && ShipManager.Instance != null && ShipManager.Instance.GetCurrentSupplyCount(ShipSupplyType.Ammunition) < GetCannonAmmoConsumption(GetBatteryForBearing(BearingToOther)))
 			{
 				return CannonNotReadyReason.InsufficientAmmo;
 			}
@@ -573,7 +584,7 @@ namespace Game
 			}
 			if (IsPlayer && !ParentState.IsSimulating && ShipManager.Instance != null)
 			{
-				ShipManager.Instance.AdjustSupplyCount(ShipSupplyType.Ammunition, -CannonsPerBattery);
+				ShipManager.Instance.AdjustSupplyCount(ShipSupplyType.Ammunition, -GetCannonAmmoConsumption(battery));
 			}
 			m_cannonFiredTurn[battery] = ParentState.CurrentTurn;
 			ParentState.PlayAudioEvent(ParticipantType, "ship_fire_cannons");

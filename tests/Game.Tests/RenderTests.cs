@@ -352,8 +352,12 @@ namespace Game.Tests
 				new GameObject("AfflictionData").AddComponent<AfflictionData>();
 			}
 			GameAudioManager audio = GameAudioManager.Instance;
-			audio.AmbientTrack = Record<DynamicAmbientMusicGameData>("00000000-0000-4000-8000-000000012004");
-			audio.CombatTrack = Record<DynamicCombatMusicGameData>("00000000-0000-4000-8000-000000012005");
+			// The first map names no music; the harbor's audio data names its tracks, read as it loads.
+			TestScene.Frames(3);
+			Assert.Null(audio.AmbientTrack);
+			GameState.Instance.HandleBeginLevelSwitch(Record<MapGameData>("00000000-0000-4000-8000-000000010001"));
+			GameState.Instance.SetActiveScene("Harbor");
+			GameState.Instance.FinalizeLevelLoad();
 			GameState.InCombat = false;
 			TestScene.Frames(1);
 			Assert.Equal("Music_Ambient_Port", AkSoundEngine.GetState("Music_State"));

@@ -48,6 +48,7 @@ namespace Game.Tests
 				MapGameData town = Data<MapGameData>(TownID);
 				Assert.True(SceneLoadManager.Instance.IsSceneLoaded(town));
 				Assert.Equal("Town", SceneManager.GetActiveScene().name);
+				Assert.Same(town, GameState.Instance.CurrentMap);
 				Assert.Equal(new[] { "Town" }, loaded.ToArray());
 				Assert.False(GameState.IsLoading);
 
@@ -582,6 +583,33 @@ namespace Game.Tests
 			Assert.Equal(hull - 14, state.Player.CurrentHullHealth);
 			Assert.Equal(hull, state.Opponent.CurrentHullHealth);
 			Assert.True(state.Player.GetTotalEventRoundsRemaining() > 0f);
+			ShipDuelManager.Instance.EndDuel();
+		}
+
+		[Fact]
+		public void ShipVolleyUsesTheAmmoOfTheBatterysCannonUpgrade()
+		{
+			TestScene.Boot();
+			Ensure<Onyx.Console>();
+			Ensure<Onyx.GlobalAudioManager>();
+			TestScene.Frames(2);
+			ShipUpgradeGameData cannonData = new ShipUpgradeGameData();
+			Newtonsoft.Json.JsonTextReader reader = new Newtonsoft.Json.JsonTextReader(new StringReader("{\"Components\":[{\"$type\":\"Game.GameData.ShipUpgradeCannonComponent\",\"AmmoConsumption\":3}]}"));
+			reader.Read();
+			cannonData.Parse(reader);
+			ShipConfiguration player = new ShipConfiguration(Data<ShipGameData>(SloopID));
+			player.SetUpgradeInSlot(new ShipUpgradeSlotKey(ShipUpgradeSlotType.CannonsFore), new ShipUpgradeItem { ItemData = cannonData });
+			ShipDuelManager.Instance.StartDuel(player, new ShipConfiguration(Data<ShipGameData>(SloopID)));
+			ShipState ship = ShipDuelManager.Instance.CurrentState.Player;
+			ShipManager supplies = ShipManager.Instance;
+
+			// The fore battery faces the opponent: its cannon needs 3 shots of ammunition, and a volley takes them.
+			supplies.AdjustSupplyCount(ShipSupplyType.Ammunition, 2 - supplies.GetCurrentSupplyCount(ShipSupplyType.Ammunition));
+			Assert.Equal(CannonNotReadyReason.InsufficientAmmo, ship.GetMinimumCannonNotReadyReason());
+			supplies.AdjustSupplyCount(ShipSupplyType.Ammunition, 3);
+			Assert.Equal(CannonNotReadyReason.None, ship.GetMinimumCannonNotReadyReason());
+			ship.DoAction(new ShipDuelActionKey(ShipDuelActionType.FireCannons));
+			Assert.Equal(2, supplies.GetCurrentSupplyCount(ShipSupplyType.Ammunition));
 			ShipDuelManager.Instance.EndDuel();
 		}
 	}
