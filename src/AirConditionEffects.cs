@@ -10,9 +10,6 @@ public class AirConditionEffects
     [SerializeField] ColorLevelEffects m_fogColorLevels = new ColorLevelEffects();
     [SerializeField] ColorLevelEffects m_dustColorLevels = new ColorLevelEffects();
 
-    public ColorLevelEffects FogColorLevels { get { return m_fogColorLevels; } }
-    public ColorLevelEffects DustColorLevels { get { return m_dustColorLevels; } }
-
     public void Initialize()
     {
         m_fogColorLevels.Initialize();

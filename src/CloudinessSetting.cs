@@ -20,26 +20,6 @@ public class CloudinessSetting : WeatherPropertySetting<CloudinessSetting>
         get { return m_density; }
     }
 
-    /// <summary>
-    /// The density comes from the global preset table, except for Custom.
-    /// </summary>
-    public void Initialize(WeatherStrengthType strengthType, float customDensity)
-    {
-        m_strengthType = strengthType;
-        if (m_strengthType == WeatherStrengthType.Custom)
-        {
-            m_density = customDensity;
-        }
-        else if (m_strengthType == WeatherStrengthType.Inactive)
-        {
-            m_density = 0.0f;
-        }
-        else
-        {
-            m_density = WeatherHelper.GetCloudDensity(m_strengthType);
-        }
-    }
-
     public override void CopyFrom(CloudinessSetting toCopy)
     {
         m_strengthType = toCopy.m_strengthType;

@@ -17,21 +17,6 @@ public class DynamicAmbientMusicManager
     private bool m_isActive;
     private bool m_musicSyncing;
 
-    public DynamicAmbientMusicGameData CurrentTrack
-    {
-        get { return m_currentTrack; }
-    }
-
-    public AmbientMusicState CurrentState
-    {
-        get { return m_currentState; }
-    }
-
-    public bool IsActive
-    {
-        get { return m_isActive; }
-    }
-
     public void InitializeDefaultValues(GameObject musicAudioEmitter)
     {
         m_musicAudioEmitter = musicAudioEmitter;

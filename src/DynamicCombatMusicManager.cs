@@ -18,21 +18,6 @@ public class DynamicCombatMusicManager
     private bool m_isActive;
     private bool m_musicSyncing;
 
-    public DynamicCombatMusicGameData CurrentTrack
-    {
-        get { return m_currentTrack; }
-    }
-
-    public string CurrentStateID
-    {
-        get { return m_currentStateID; }
-    }
-
-    public bool IsActive
-    {
-        get { return m_isActive; }
-    }
-
     public void InitializeDefaultValues(GameObject musicAudioEmitter)
     {
         m_musicAudioEmitter = musicAudioEmitter;

@@ -25,11 +25,6 @@ public abstract class DynamicWeatherProperty<TSetting, TTransition>
         get { return m_transition.CurrentSetting; }
     }
 
-    public TSetting Settings
-    {
-        get { return m_transition.CurrentSetting; }
-    }
-
     public TTransition Transition
     {
         get { return m_transition; }
@@ -57,25 +52,12 @@ public abstract class DynamicWeatherProperty<TSetting, TTransition>
     }
 
     /// <summary>
-    /// Takes the setting at once.
-    /// </summary>
-    public void SetImmediate(TSetting setting)
-    {
-        m_transition.SetImmediate(setting);
-    }
-
-    /// <summary>
     /// Advances the transition and hands the result to the effects.
     /// </summary>
     public void UpdateProperty(float deltaTime)
     {
         m_transition.Update(deltaTime);
         Update();
-    }
-
-    public string GetDebugInfo()
-    {
-        return IsActive ? GetActiveDebugInfo() : "Inactive";
     }
 
     protected abstract void InitializeSettings();

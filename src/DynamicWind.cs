@@ -57,15 +57,6 @@ public class DynamicWind : DynamicWeatherProperty<WindSetting, WindSetting.WindT
         }
     }
 
-    public void RemoveWindZone(WindZone windZone)
-    {
-        m_windZones.Remove(windZone);
-        if (m_mainWindZone == windZone)
-        {
-            m_mainWindZone = null;
-        }
-    }
-
     public override void Update()
     {
         if (m_mainWindZone == null)

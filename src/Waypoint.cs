@@ -35,23 +35,9 @@ public class Waypoint : OnyxBehavior
 	private GameObject m_reservedBy;
 	private GameObject m_occupiedBy;
 
-	public GameObject ReservedBy { get { return m_reservedBy; } }
-	public GameObject OccupiedBy { get { return m_occupiedBy; } }
-
 	public bool IsReservedOrOccupied
 	{
 		get { return m_reservedBy != null || m_occupiedBy != null; }
-	}
-
-	/// <summary>
-	/// Reserves the waypoint for a character on its way; fails if someone else holds it.
-	/// </summary>
-	public bool Reserve( GameObject character )
-	{
-		if ( ( m_reservedBy != null && m_reservedBy != character ) || ( m_occupiedBy != null && m_occupiedBy != character ) )
-			return false;
-		m_reservedBy = character;
-		return true;
 	}
 
 	/// <summary>

@@ -8,13 +8,6 @@ using Game.GameData;
 /// </summary>
 public static class WeatherHelper
 {
-    public static float GetCloudDensity(WeatherStrengthType strengthType)
-    {
-        IndividualCloudSettingsStruct[] settings = GlobalGameSettingsGameData.Instance.CloudSettings.StrengthSettings;
-        int index = (int)strengthType;
-        return (settings != null && index >= 0 && index < settings.Length) ? settings[index].Density : 0.0f;
-    }
-
     /// <summary>
     /// The cloud preset whose density is nearest; on a tie the lower one wins.
     /// </summary>

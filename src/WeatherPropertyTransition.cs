@@ -58,16 +58,6 @@ public abstract class WeatherPropertyTransition<T>
     }
 
     /// <summary>
-    /// Sets the current setting at once, ending any transition.
-    /// </summary>
-    public void SetImmediate(T setting)
-    {
-        m_currentSetting.CopyFrom(setting);
-        m_goalSetting = null;
-        m_isTransitioning = false;
-    }
-
-    /// <summary>
     /// Starts blending from the current setting to the goal.
     /// </summary>
     public void StartTransition(T goal)

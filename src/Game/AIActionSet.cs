@@ -29,8 +29,6 @@ namespace Game
 		[NonSerialized]
 		private CustomAIBehavior m_parentBehavior;
 
-		public CustomAIBehavior ParentBehavior { get { return m_parentBehavior; } }
-
 		public void SetParentBehavior( CustomAIBehavior parentBehavior )
 		{
 			m_parentBehavior = parentBehavior;

@@ -258,25 +258,10 @@ namespace Game
 			return action;
 		}
 
-		public static AttackAction AllocateAttackAction( GameObject owner, GameObject target, AttackBase attack )
-		{
-			AttackAction action = AllocateAttackAction( owner, target );
-			action.Attack = attack;
-			return action;
-		}
-
 		public static CastAction AllocateCastAction( GameObject owner, GameObject target, GenericAbility ability )
 		{
 			CastAction action = AllocateAction<CastAction>();
 			action.Init( owner, target );
-			action.Ability = ability;
-			return action;
-		}
-
-		public static CastAction AllocateCastAction( GameObject owner, Vector3 targetPosition, GenericAbility ability )
-		{
-			CastAction action = AllocateAction<CastAction>();
-			action.Init( owner, targetPosition );
 			action.Ability = ability;
 			return action;
 		}

@@ -602,11 +602,6 @@ namespace Game
 			return false;
 		}
 
-		/// <summary>
-		/// The hit reaction of the last interrupt, for the hit react state to play.
-		/// </summary>
-		public HitReactType LastHitReact { get { return m_lastHitReact; } }
-
 		public void NotifyHitReact( HitReactType interruptType )
 		{
 			m_lastHitReact = interruptType;
@@ -784,22 +779,6 @@ namespace Game
 			return other != null && m_threatenedEnemies.Contains( other );
 		}
 
-		/// <summary>
-		/// This character engages the other one. Not while the reengagement delay runs.
-		/// </summary>
-		public bool EngageEnemy( AIController enemy )
-		{
-			if ( enemy == null || enemy == this || m_engagedEnemies.Contains( enemy ) || m_reengagementTimer > 0f )
-				return false;
-			m_engagedEnemies.Add( enemy );
-			enemy.m_engagedBy.Add( this );
-			if ( m_characterStats != null )
-				m_characterStats.NotifyEngagedByOther( enemy );
-			if ( enemy.m_characterStats != null )
-				enemy.m_characterStats.NotifyEngagement( this );
-			return true;
-		}
-
 		public void DisengageEnemy( AIController enemy )
 		{
 			if ( enemy == null || !m_engagedEnemies.Remove( enemy ) )
@@ -822,21 +801,6 @@ namespace Game
 				else
 					m_engagedBy.RemoveAt( i );
 			}
-		}
-
-		/// <summary>
-		/// This character threatens the other one (it is within its reach).
-		/// </summary>
-		public void AddThreat( AIController enemy )
-		{
-			if ( enemy == null || enemy == this || m_threatenedEnemies.Contains( enemy ) )
-				return;
-			m_threatenedEnemies.Add( enemy );
-			enemy.m_threatenedBy.Add( this );
-			if ( m_characterStats != null )
-				m_characterStats.NotifyThreat( enemy );
-			if ( enemy.m_characterStats != null )
-				enemy.m_characterStats.NotifyThreatenedByOther( this );
 		}
 
 		public void RemoveThreat( AIController enemy )

@@ -20,17 +20,5 @@ namespace Game
 			DesiredDestinationObjectGuid = Guid.Empty;
 			TimeSliceIndex = -1;
 		}
-
-		/// <summary>
-		/// Takes the interaction object of a time slice as the destination.
-		/// </summary>
-		public void SetTimeSlice( ScheduleInteractionObjects interactionObjects, int timeSliceIndex )
-		{
-			TimeSliceIndex = timeSliceIndex;
-			if ( interactionObjects != null && timeSliceIndex >= 0 && timeSliceIndex < interactionObjects.InteractionObjects.Count )
-				DesiredDestinationObjectGuid = interactionObjects.InteractionObjects[timeSliceIndex].InteractionObjectGuid;
-			else
-				DesiredDestinationObjectGuid = Guid.Empty;
-		}
 	}
 }

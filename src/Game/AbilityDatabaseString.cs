@@ -7,7 +7,6 @@ namespace Game
 	public class AbilityDatabaseString : DatabaseString
 	{
 		public AbilityDatabaseString() : base(StringTableType.Abilities) {}
-		public AbilityDatabaseString(int id) : base(StringTableType.Abilities, id) {}
 
 		public override bool IsStringTableMutable
 		{

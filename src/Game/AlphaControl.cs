@@ -26,16 +26,6 @@ namespace Game
 			get { return m_alpha; }
 		}
 
-		public float TargetAlpha
-		{
-			get { return m_targetAlpha; }
-		}
-
-		public bool IsHidden
-		{
-			get { return m_targetAlpha <= 0f; }
-		}
-
 		public override void CacheComponents()
 		{
 			base.CacheComponents();
@@ -50,16 +40,6 @@ namespace Game
 		public void Show()
 		{
 			m_targetAlpha = 1f;
-		}
-
-		/// <summary>
-		/// Sets the alpha at once, with no fade.
-		/// </summary>
-		public void SetAlpha(float alpha)
-		{
-			m_alpha = Mathf.Clamp01(alpha);
-			m_targetAlpha = m_alpha;
-			ApplyAlpha();
 		}
 
 		/// <summary>

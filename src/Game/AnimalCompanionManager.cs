@@ -15,42 +15,6 @@ namespace Game
 		public readonly List<GenericAbilityGameData> Abilities = new List<GenericAbilityGameData>();
 
 		/// <summary>
-		/// Learns the ability for the companion and gives it to the companion if it is here.
-		/// </summary>
-		public void AddAbility(GenericAbilityGameData ability)
-		{
-			if (DataObject.IsNullOrEmpty(ability) || Abilities.Contains(ability))
-			{
-				return;
-			}
-			Abilities.Add(ability);
-			CharacterStats companion = GetCompanionStats();
-			if (companion != null && !companion.HasAbility(ability))
-			{
-				companion.AddAbility(ability, AbilitySource.Progression);
-			}
-		}
-
-		/// <summary>
-		/// Gives the companion the abilities it does not have yet (e.g. after it is summoned).
-		/// </summary>
-		public void ApplyAbilitiesToCompanion()
-		{
-			CharacterStats companion = GetCompanionStats();
-			if (companion == null)
-			{
-				return;
-			}
-			for (int i = 0; i < Abilities.Count; i++)
-			{
-				if (!companion.HasAbility(Abilities[i]))
-				{
-					companion.AddAbility(Abilities[i], AbilitySource.Progression);
-				}
-			}
-		}
-
-		/// <summary>
 		/// Forgets the learned abilities and takes them from the companion (a respec).
 		/// </summary>
 		public void ClearAllProgressionAbilities()

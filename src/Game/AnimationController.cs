@@ -135,11 +135,6 @@ namespace Game
 			get { return m_currentAnimationType; }
 		}
 
-		public int CurrentVariation
-		{
-			get { return m_currentVariation; }
-		}
-
 		public ReactionType CurrentReaction
 		{
 			get { return m_currentReaction; }
@@ -204,32 +199,6 @@ namespace Game
 				m_animPlayer.SetFloat("BodyType", (float)(int)appearance.RacialBodyType);
 			}
 			BindComponents();
-		}
-
-		/// <summary>
-		/// Starts an action animation of the type and variation; it counts as pending until the
-		/// animator has begun it.
-		/// </summary>
-		public void PlayAnimation(AnimationType animationType, int variation)
-		{
-			m_currentAnimationType = animationType;
-			m_currentVariation = variation;
-			m_animationPending = true;
-			m_activeAmbient = null;
-			m_animPlayer.SetFloat("Variation", variation);
-			m_animPlayer.SetTrigger(animationType.ToString());
-		}
-
-		public void PlayReaction(ReactionType reaction)
-		{
-			m_currentReaction = reaction;
-			m_animPlayer.SetFloat("Reaction", (float)(int)reaction);
-		}
-
-		public void PlayAmbient(AmbientAnimation ambient)
-		{
-			PlayAnimation(AnimationType.Ambient, ambient != null ? ambient.Variation : 0);
-			m_activeAmbient = ambient;
 		}
 
 		public bool IsAnimationPending()

@@ -16,11 +16,6 @@ namespace Game
 		private List<Animator> m_attachments = new List<Animator>();
 		private Dictionary<string, float> m_floatParameters = new Dictionary<string, float>();
 
-		public Animator Animator
-		{
-			get { return m_animator; }
-		}
-
 		/// <summary>
 		/// The runtime controller the animator had when it was bound.
 		/// </summary>

@@ -755,11 +755,6 @@ namespace Game
 			return AttackData.IsInRange( Owner, target, this );
 		}
 
-		public bool IsInRange( Vector3 location )
-		{
-			return AttackData.IsInRange( Owner, location, this );
-		}
-
 		public bool HasKeyword( KeywordGameData keyword )
 		{
 			GenericAbility ability = AbilityOrigin;

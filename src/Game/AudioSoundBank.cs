@@ -28,11 +28,6 @@ namespace Game
 			SingletonBehavior<GlobalAudioManager>.Instance.LoadBank(bankName, true);
 		}
 
-		public void UnloadBank(string bankName)
-		{
-			UnloadBank(bankName, 0f);
-		}
-
 		/// <summary>
 		/// Lets go of one use of the bank after the delay in seconds.
 		/// </summary>

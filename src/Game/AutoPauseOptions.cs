@@ -35,17 +35,5 @@ namespace Game
 		{
 			return (EventFlags & (1 << (int)pauseEvent)) != 0;
 		}
-
-		public void SetEvent(PauseEvent pauseEvent, bool set)
-		{
-			if (set)
-			{
-				EventFlags |= 1 << (int)pauseEvent;
-			}
-			else
-			{
-				EventFlags &= ~(1 << (int)pauseEvent);
-			}
-		}
 	}
 }

@@ -429,14 +429,6 @@ namespace Game
 			item.Destroy();
 		}
 
-		public void DestroyAllItems()
-		{
-			for (int i = ItemList.Count - 1; i >= 0; --i)
-			{
-				DestroyItem(ItemList[i]);
-			}
-		}
-
 		/// <summary>
 		/// Puts newItem into currentItem's slot and returns currentItem. A null newItem just takes
 		/// currentItem out. When currentItem is not here, newItem is returned unplaced.

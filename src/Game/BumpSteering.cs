@@ -14,9 +14,6 @@ namespace Game
 		private bool m_hasTether;
 		private Vector3 m_tetherPosition;
 
-		public bool HasTether { get { return m_hasTether; } }
-		public Vector3 TetherPosition { get { return m_tetherPosition; } }
-
 		public void Initialize( Mover mover )
 		{
 			m_mover = mover;
@@ -41,18 +38,6 @@ namespace Game
 			if ( faction == null || obstacleFaction == null )
 				return false;
 			return !faction.IsHostile( obstacleFaction );
-		}
-
-		/// <summary>
-		/// This mover was bumped out of its place; the first bump ties it to where it stood.
-		/// </summary>
-		public void Bump()
-		{
-			if ( !m_hasTether && m_mover != null )
-			{
-				m_tetherPosition = m_mover.transform.position;
-				m_hasTether = true;
-			}
 		}
 
 		public void ClearTether()

@@ -61,11 +61,6 @@ namespace Game
 			get { return m_focusPoint; }
 		}
 
-		public bool IsPanning
-		{
-			get { return m_panning; }
-		}
-
 		public override void CacheComponents()
 		{
 			base.CacheComponents();

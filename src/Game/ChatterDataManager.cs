@@ -44,13 +44,6 @@ namespace Game
             }
         }
 
-        public string GetVariantFilename(Guid variantID)
-        {
-            string filename = null;
-            m_variantFilenameLookup.TryGetValue(variantID, out filename);
-            return filename;
-        }
-
         /// <summary>
         /// Chatter added later (the override folder is read last) replaces chatter with the same
         /// ID. A bundle that failed to load has no list and adds nothing.

@@ -48,11 +48,6 @@ namespace Game
             return ChatterEventType.AbilityCast;
         }
 
-        public void SetChatterVariable(ChatterEventType eventType, object value)
-        {
-            m_chatterVariables[eventType] = value;
-        }
-
         /// <summary>
         /// The value the last event of this type was raised with, or null.
         /// </summary>

@@ -32,11 +32,6 @@ namespace Game
 
 		private bool m_running;
 
-		public bool IsRunning
-		{
-			get { return m_running; }
-		}
-
 		/// <summary>
 		/// Plays the introduction if its play mode allows it now; returns whether it started.
 		/// </summary>

@@ -38,24 +38,5 @@ namespace Game
 
 		public event Action<GameObject, bool> OnHover;
 		public event Action<GameObject> OnClick;
-
-		public bool IsHovered { get; private set; }
-
-		public void NotifyHover(bool over)
-		{
-			IsHovered = over;
-			if (OnHover != null)
-			{
-				OnHover(gameObject, over);
-			}
-		}
-
-		public void NotifyClick()
-		{
-			if (OnClick != null)
-			{
-				OnClick(gameObject);
-			}
-		}
 	}
 }

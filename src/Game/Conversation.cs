@@ -41,11 +41,6 @@ namespace Game
         /// </summary>
         private Dictionary<int, StringTableManager.StringTableEntry> m_text;
 
-        public ConversationData ConversationData
-        {
-            get { return Data as ConversationData; }
-        }
-
         /// <summary>
         /// Loads by file name (with or without folder and extension).
         /// </summary>

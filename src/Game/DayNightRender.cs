@@ -40,19 +40,6 @@ namespace Game
 			get { return m_currentLightColor * m_currentLightIntensity; }
 		}
 
-		public float CurrentLightIntensity
-		{
-			get { return m_currentLightIntensity; }
-		}
-
-		/// <summary>
-		/// 0 by day, 1 by night.
-		/// </summary>
-		public float NightBlend
-		{
-			get { return m_nightBlend; }
-		}
-
 		/// <summary>
 		/// Works out the lighting of the time of day in hours.
 		/// </summary>

@@ -33,14 +33,6 @@ namespace Game
 		public DifficultyScaler EnabledScalers = DifficultyScaler.NONE;
 
 		/// <summary>
-		/// Whether any of the scalers is enabled by the player.
-		/// </summary>
-		public bool IsAnyScalerActive(DifficultyScaler scalers)
-		{
-			return (scalers & EnabledScalers) != DifficultyScaler.NONE;
-		}
-
-		/// <summary>
 		/// The product of the selected multiplier over the enabled scalers among the given ones;
 		/// 1 when none applies.
 		/// </summary>

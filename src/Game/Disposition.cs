@@ -61,14 +61,6 @@ namespace Game
             return (int)Rank.None;
         }
 
-        public void SetRank(DispositionGameData disposition, Rank rank)
-        {
-            if (disposition != null)
-            {
-                m_dispositions[disposition] = (int)rank;
-            }
-        }
-
         #region IPersistentData
         public virtual Guid GetTypeID()
         {

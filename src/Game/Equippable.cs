@@ -305,14 +305,6 @@ namespace Game
 			m_persistentEquippable.NeverDropAsLoot = true;
 		}
 
-		/// <summary>
-		/// The item that drops as loot in place of this one, when this one never drops.
-		/// </summary>
-		public EquippableGameData LootDropAlternativeData
-		{
-			get { return ResourceManager.GetGameDataObject(m_persistentEquippable.LootDropAlternativeDataID) as EquippableGameData; }
-		}
-
 		public void SetLootDropAlternativeData(EquippableGameData alternativeData)
 		{
 			m_persistentEquippable.LootDropAlternativeDataID = (alternativeData != null) ? alternativeData.ID : Guid.Empty;

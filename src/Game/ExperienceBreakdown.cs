@@ -67,16 +67,6 @@ namespace Game
 			return m_name;
 		}
 
-		public int TotalXP
-		{
-			get { return m_totalXP; }
-		}
-
-		public IList<PartyExperienceBreakdown> PartyBreakdown
-		{
-			get { return m_partyBreakdown; }
-		}
-
 		public void SetPartyBreakdown(List<PartyExperienceBreakdown> partyBreakdown)
 		{
 			m_partyBreakdown = partyBreakdown ?? new List<PartyExperienceBreakdown>();
@@ -85,21 +75,6 @@ namespace Game
 		public void SetTotalXP(int totalXP)
 		{
 			m_totalXP = totalXP;
-		}
-
-		/// <summary>
-		/// The award's name, its total and each member's share, one line each.
-		/// </summary>
-		public string GetTooltipContent(GameObject owner, bool advancedMode)
-		{
-			StringBuilder sb = new StringBuilder();
-			sb.AppendLine(m_name + ": " + m_totalXP);
-			for (int i = 0; i < m_partyBreakdown.Count; ++i)
-			{
-				PartyExperienceBreakdown share = m_partyBreakdown[i];
-				sb.AppendLine(CharacterStatsUtility.Name(share.Stats.gameObject) + ": " + share.Experience);
-			}
-			return sb.ToString().TrimEnd();
 		}
 	}
 }

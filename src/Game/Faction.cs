@@ -30,7 +30,6 @@ namespace Game
 		private CharacterStats m_characterStats;
 		private Health m_health;
 		private StatusEffectManager m_statusEffects;
-		private Material m_selectionCircleMaterial;
 
 		public AIController AIController { get { return m_aiController; } }
 
@@ -50,7 +49,6 @@ namespace Game
 
 		public CharacterStats CharacterStats { get { return m_characterStats; } }
 		public Health Health { get { return m_health; } }
-		public StatusEffectManager StatusEffects { get { return m_statusEffects; } }
 
 		/// <summary>
 		/// The team set last by TemporarilyChangeTeam, else the character's own team.
@@ -107,17 +105,6 @@ namespace Game
 					return null;
 				FactionGameData factionData = ResourceManager.GetGameDataObject<FactionGameData>( m_factionID );
 				return ReputationManager.Instance.GetReputation( factionData );
-			}
-		}
-
-		public Material SelectionCircleMaterial
-		{
-			get { return m_selectionCircleMaterial; }
-			set
-			{
-				m_selectionCircleMaterial = value;
-				if ( OnSelectionCircleMaterialChanged != null )
-					OnSelectionCircleMaterialChanged( value );
 			}
 		}
 

@@ -41,27 +41,9 @@ namespace Game
 		private FadeType m_fadeType = FadeType.None;
 		private AudioFadeMode m_audioFadeMode = AudioFadeMode.None;
 
-		/// <summary>
-		/// 0 is clear, 1 is black.
-		/// </summary>
-		public float FadeAmount
-		{
-			get { return m_fadeAmount; }
-		}
-
-		public bool IsFading
-		{
-			get { return m_fading; }
-		}
-
 		public bool IsFadedToBlack
 		{
 			get { return !m_fading && m_fadeAmount >= 1f; }
-		}
-
-		public FadeType CurrentFadeType
-		{
-			get { return m_fadeType; }
 		}
 
 		public void FadeToBlack(FadeType fadeType, float time, AudioFadeMode audioFadeMode)
@@ -77,11 +59,6 @@ namespace Game
 		public void FadeToBlackForTransition(AudioFadeMode audioFadeMode)
 		{
 			FadeToBlack(FadeType.Transition, TransitionFadeTime, audioFadeMode);
-		}
-
-		public void FadeFromBlackForTransition(AudioFadeMode audioFadeMode)
-		{
-			FadeFromBlack(FadeType.Transition, TransitionFadeTime, audioFadeMode);
 		}
 
 		protected override void OnyxUpdate()

@@ -34,20 +34,6 @@ namespace Game
 			return Instance == null || Instance.PointFullyVisible(worldPosition);
 		}
 
-		public void AddRevealer(Transform revealer, float radius)
-		{
-			RemoveRevealer(revealer);
-			Revealer entry = new Revealer();
-			entry.Transform = revealer;
-			entry.Radius = radius;
-			m_revealers.Add(entry);
-		}
-
-		public void RemoveRevealer(Transform revealer)
-		{
-			m_revealers.RemoveAll(entry => entry.Transform == revealer);
-		}
-
 		public bool PointFullyVisible(Vector3 worldPosition)
 		{
 			return m_visible.Contains(GetCell(worldPosition));
@@ -56,26 +42,6 @@ namespace Game
 		public bool PointRevealed(Vector3 worldPosition)
 		{
 			return m_revealed.Contains(GetCell(worldPosition));
-		}
-
-		/// <summary>
-		/// Reveals the cells within the radius of the point for good.
-		/// </summary>
-		public void Reveal(Vector3 worldPosition, float radius)
-		{
-			MarkCells(worldPosition, radius, m_revealed);
-		}
-
-		public void RevealAll(Bounds bounds)
-		{
-			for (float x = bounds.min.x; x <= bounds.max.x; x += CellSize)
-			{
-				for (float z = bounds.min.z; z <= bounds.max.z; z += CellSize)
-				{
-					long cell = GetCell(new Vector3(x, 0f, z));
-					m_revealed.Add(cell);
-				}
-			}
 		}
 
 		protected override void OnyxLateUpdate()

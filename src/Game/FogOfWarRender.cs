@@ -20,11 +20,6 @@ namespace Game
 		private Texture2D m_fogTexture = null;
 		private float m_nextUpdate = 0f;
 
-		public Texture2D FogTexture
-		{
-			get { return m_fogTexture; }
-		}
-
 		protected override void OnyxUpdate()
 		{
 			base.OnyxUpdate();

@@ -7,7 +7,6 @@ namespace Game
 	public class GUIDatabaseString : DatabaseString
 	{
 		public GUIDatabaseString() : base(StringTableType.Gui) {}
-		public GUIDatabaseString(int id) : base(StringTableType.Gui, id) {}
 
 		public override bool IsStringTableMutable
 		{

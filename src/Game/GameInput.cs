@@ -5,8 +5,8 @@ using UnityEngine;
 namespace Game
 {
 	/// <summary>
-	/// The game's input layer. The key and mouse events of a frame are fed in with KeyPressed,
-	/// KeyReleased and SetMousePosition before the frame's updates; during the frame the game asks
+	/// The game's input layer. The key and mouse events of a frame are fed in with KeyPressed and
+	/// KeyReleased before the frame's updates; during the frame the game asks
 	/// for keys and for its mapped controls (GameState.Controls), and a caller that acts on an
 	/// event can mark it handled so that later callers in the frame do not act on it again. The
 	/// events are cleared at the end of the frame; held keys stay held until released.
@@ -82,11 +82,6 @@ namespace Game
 					s_lastKeyUp = control;
 				}
 			}
-		}
-
-		public static void SetMousePosition(Vector3 position)
-		{
-			MousePosition = position;
 		}
 
 		/// <summary>

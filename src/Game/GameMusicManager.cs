@@ -13,11 +13,6 @@ namespace Game
 	{
 		private Stack<string> m_scriptedMusic = new Stack<string>();
 
-		public bool IsPlayingScriptedMusic
-		{
-			get { return m_scriptedMusic.Count > 0; }
-		}
-
 		public string CurrentScriptedMusic
 		{
 			get { return m_scriptedMusic.Count > 0 ? m_scriptedMusic.Peek() : null; }

@@ -71,14 +71,6 @@ namespace Game
 		/// </summary>
 		public static float InCombatDuration { get; private set; }
 
-		/// <summary>
-		/// Number of words of dialogue text shown to the player this session.
-		/// </summary>
-		public static int WordsRead
-		{
-			get { return s_wordsRead; }
-		}
-
 		static GameState()
 		{
 			IsFirstSceneLoad = true;

@@ -16,11 +16,6 @@ namespace Game
 
 		public int TotalSeconds { get; set; }
 
-		public float TotalHours
-		{
-			get { return TotalSeconds / (float)(WorldTime.CurrentSecondsPerMinute * WorldTime.CurrentMinutesPerHour); }
-		}
-
 		public static GameTimeInterval operator +(GameTimeInterval a, GameTimeInterval b)
 		{
 			return new GameTimeInterval(a.TotalSeconds + b.TotalSeconds);

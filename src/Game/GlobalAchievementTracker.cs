@@ -102,14 +102,5 @@ namespace Game
 		{
 			return challenge != null && Data.UnlockedChallenges.Contains(challenge.ID);
 		}
-
-		public static void UnlockChallenge(ChallengeGameData challenge)
-		{
-			if (challenge != null && !Data.UnlockedChallenges.Contains(challenge.ID))
-			{
-				Data.UnlockedChallenges.Add(challenge.ID);
-				Save();
-			}
-		}
 	}
 }

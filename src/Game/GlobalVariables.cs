@@ -86,13 +86,5 @@ namespace Game
             }
             m_values[name] = value;
         }
-
-        /// <summary>
-        /// Forgets every value set, so each variable reads its starting value again.
-        /// </summary>
-        public void ResetVariables()
-        {
-            m_values.Clear();
-        }
     }
 }

@@ -12,14 +12,6 @@ namespace Game
 	{
 		private readonly HashSet<GenericAbilityGameData> m_foundSpells = new HashSet<GenericAbilityGameData>();
 
-		public void AddFoundSpell(GenericAbilityGameData spell)
-		{
-			if (!DataObject.IsNullOrEmpty(spell))
-			{
-				m_foundSpells.Add(spell);
-			}
-		}
-
 		public bool PartyHasFoundSpell(GenericAbilityGameData spell)
 		{
 			return !DataObject.IsNullOrEmpty(spell) && m_foundSpells.Contains(spell);

@@ -128,11 +128,6 @@ namespace Game
 			get { return m_isDead || m_isUnconscious; }
 		}
 
-		public bool IsGibbed
-		{
-			get { return m_isGibbed; }
-		}
-
 		public void SetIsTargetable( bool targetable )
 		{
 			m_isTargetable = targetable;

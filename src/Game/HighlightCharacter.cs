@@ -34,19 +34,6 @@ namespace Game
 			}
 		}
 
-		public bool Hovered
-		{
-			get { return m_hovered; }
-			set
-			{
-				if (m_hovered != value)
-				{
-					m_hovered = value;
-					Apply();
-				}
-			}
-		}
-
 		public bool IsHighlighted
 		{
 			get { return m_lassoSelected || m_hovered; }

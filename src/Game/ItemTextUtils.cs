@@ -11,12 +11,6 @@ namespace Game
 			return StringTableManager.GetText(StringTableType.Items, stringId);
 		}
 
-		public static string GetName(ItemGameData data)
-		{
-			// DisplayName and DescriptionText hold string IDs, not text.
-			return GetText(data.DisplayName);
-		}
-
 		public static string GetDescription(ItemGameData data)
 		{
 			return GetText(data.DescriptionText);

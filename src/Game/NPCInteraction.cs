@@ -61,28 +61,6 @@ namespace Game
 		}
 
 		/// <summary>
-		/// Counts one time the NPC perceived the party, also counted apart when the party was in stealth.
-		/// </summary>
-		public void NotifyPerceivedParty(bool fromStealth)
-		{
-			PerceivedPartyTotalCount++;
-			if (fromStealth)
-			{
-				PerceivedPartyFromStealthCount++;
-			}
-		}
-
-		public void NotifyCaughtPickpocketing()
-		{
-			CaughtPartyPickpocketingCount++;
-		}
-
-		public void NotifyCaughtStealing()
-		{
-			CaughtPartyStealingCount++;
-		}
-
-		/// <summary>
 		/// The highest sleight of hand among the party's active primary members.
 		/// </summary>
 		private static int GetPartySleightOfHand()

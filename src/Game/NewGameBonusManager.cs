@@ -90,10 +90,5 @@ namespace Game
 		{
 			m_selectedBonuses.Remove(bonus);
 		}
-
-		public void ClearBonuses()
-		{
-			m_selectedBonuses.Clear();
-		}
 	}
 }

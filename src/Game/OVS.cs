@@ -65,20 +65,6 @@ namespace Game
 			}
 		}
 
-		/// <summary>
-		/// Records the damage taken, then moves on by the damage transition.
-		/// </summary>
-		public void NotifyDamaged(DamageType damageType, IList<KeywordGameData> keywords)
-		{
-			m_lastDamageType = damageType;
-			m_lastDamageKeywords.Clear();
-			if (keywords != null)
-			{
-				m_lastDamageKeywords.AddRange(keywords);
-			}
-			NotifyEvent(OVSEvent.OnDamaged);
-		}
-
 		public bool CheckDamageType(DamageType damageType)
 		{
 			return m_lastDamageType == damageType;

@@ -20,16 +20,5 @@ namespace Game
 
 		[Tooltip("Which party members are moved here.")]
 		public TeleportStyle Style = TeleportStyle.Active;
-
-		/// <summary>
-		/// Moves the party members of this waypoint's style to it.
-		/// </summary>
-		public void TeleportParty()
-		{
-			if (PartyManager.Instance != null)
-			{
-				PartyManager.Instance.TeleportPartyToLocation(transform, Style, null);
-			}
-		}
 	}
 }

@@ -25,11 +25,6 @@ namespace Game
 		[NonSerialized]
 		private bool m_markedForDestroy;
 
-		public bool IsMarkedForDestroy
-		{
-			get { return m_markedForDestroy; }
-		}
-
 		/// <summary>
 		/// Called just before the object is destroyed. A native object is remembered as destroyed.
 		/// </summary>
@@ -44,14 +39,6 @@ namespace Game
 					DestroyedNativeObjects.Add(id);
 				}
 			}
-		}
-
-		/// <summary>
-		/// Whether a native scene object with this ID was destroyed during play.
-		/// </summary>
-		public static bool WasDestroyed(Guid id)
-		{
-			return DestroyedNativeObjects.Contains(id);
 		}
 	}
 }

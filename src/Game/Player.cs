@@ -112,14 +112,6 @@ namespace Game
 			}
 		}
 
-		/// <summary>
-		/// The party member whose ability the player is choosing a new target for, or null.
-		/// </summary>
-		public PartyMember RetargetingPartyMember
-		{
-			get { return m_castingAbility == null ? m_castingPartyMember : null; }
-		}
-
 		protected override void OnyxAwake()
 		{
 			base.OnyxAwake();
@@ -177,15 +169,6 @@ namespace Game
 		}
 
 		/// <summary>
-		/// The player starts choosing a target for the ability.
-		/// </summary>
-		public void StartCasting(PartyMember caster, GenericAbility ability)
-		{
-			m_castingPartyMember = caster;
-			m_castingAbility = ability;
-		}
-
-		/// <summary>
 		/// The player starts choosing a new target for what the party member is doing.
 		/// </summary>
 		public void StartRetargetingInput(PartyMember partyMember)
@@ -195,38 +178,11 @@ namespace Game
 		}
 
 		/// <summary>
-		/// Ends the targeting started by StartCasting or StartRetargetingInput.
-		/// </summary>
-		public void CancelTargeting()
-		{
-			m_castingPartyMember = null;
-			m_castingAbility = null;
-		}
-
-		/// <summary>
 		/// True while the player is choosing a target for this party member's ability.
 		/// </summary>
 		public bool IsCasting(PartyMember partyMember, GenericAbility ability)
 		{
 			return ability != null && m_castingAbility == ability && m_castingPartyMember == partyMember;
-		}
-
-		/// <summary>
-		/// Counts a selection of the party member; selecting the same one quickly enough times in a
-		/// row turns on the humorous selected chatter.
-		/// </summary>
-		public void NotifyPartyMemberSelected(PartyMember partyMember)
-		{
-			if (partyMember == m_lastSelectedPartyMember && Time.unscaledTime - m_lastSelectedTime <= SelectedHumorClickInterval)
-			{
-				m_selectedCount++;
-			}
-			else
-			{
-				m_selectedCount = 1;
-			}
-			m_lastSelectedPartyMember = partyMember;
-			m_lastSelectedTime = Time.unscaledTime;
 		}
 
 		public bool ShouldPlaySelectedHumor()

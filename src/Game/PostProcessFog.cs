@@ -14,11 +14,6 @@ namespace Game
 		private Camera m_camera;
 		private Fog m_fog;
 
-		public Fog RegisteredFog
-		{
-			get { return m_fog; }
-		}
-
 		void Awake()
 		{
 			Instance = this;
@@ -36,14 +31,6 @@ namespace Game
 		public void RegisterFog(Fog fog)
 		{
 			m_fog = fog;
-		}
-
-		public void UnregisterFog(Fog fog)
-		{
-			if (m_fog == fog)
-			{
-				m_fog = null;
-			}
 		}
 
 		void OnPreRender()

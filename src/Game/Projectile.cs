@@ -67,11 +67,6 @@ namespace Game
 			set { m_speed = value; }
 		}
 
-		public bool IsFlying
-		{
-			get { return m_flying; }
-		}
-
 		public bool IsPulsing
 		{
 			get { return m_pulsing; }

@@ -79,16 +79,6 @@ namespace Game
             progress.ActiveNodes.Add(toNodeID);
         }
 
-        public void TriggerEvent(Guid questID, int questEventID)
-        {
-            GetProgress(questID).TriggeredEvents.Add(questEventID);
-        }
-
-        public void TriggerAddendum(Guid questID, int addendumID)
-        {
-            GetProgress(questID).TriggeredAddenda.Add(addendumID);
-        }
-
         /// <summary>
         /// Reaching an end state completes the quest.
         /// </summary>
@@ -98,13 +88,6 @@ namespace Game
             progress.TriggeredEndStates.Add(endStateID);
             progress.ActiveNodes.Clear();
             progress.State = QuestState.Completed;
-        }
-
-        public void FailQuest(Guid questID)
-        {
-            QuestProgress progress = GetProgress(questID);
-            progress.ActiveNodes.Clear();
-            progress.State = QuestState.Failed;
         }
 
         public bool HasQuestStarted(Guid questID)

@@ -46,11 +46,6 @@ namespace Game
 			Negative = faction.Negative;
 		}
 
-		public int GetAxisValue(Axis axis)
-		{
-			return axis == Axis.Positive ? Positive : Negative;
-		}
-
 		/// <summary>
 		/// Moves the axis up by the strength's change value, kept within 0 and MaxAxisValue.
 		/// </summary>

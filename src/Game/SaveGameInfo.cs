@@ -67,34 +67,6 @@ namespace Game
 		}
 
 		/// <summary>
-		/// Rescans the legacy save folders on a background thread and replaces the cache when done.
-		/// </summary>
-		public static void RefreshCache(SizeStyle sizeStyle)
-		{
-			WaitUntilSafeToSaveLoad();
-			s_safeToSaveLoad.Reset();
-			Thread thread = new Thread(() =>
-			{
-				try
-				{
-					bool abort = false;
-					SaveGameInfo[] found = LegacySaveGameImporter.GetGameCompleteLegacySaveGameInfos(sizeStyle, ref abort);
-					s_cachedSaveGameInfo = found != null ? new List<SaveGameInfo>(found) : new List<SaveGameInfo>();
-				}
-				catch (Exception ex)
-				{
-					Debug.LogException(ex);
-				}
-				finally
-				{
-					s_safeToSaveLoad.Set();
-				}
-			});
-			thread.IsBackground = true;
-			thread.Start();
-		}
-
-		/// <summary>
 		/// Reads saveinfo.xml from the folder, and the screenshot of the given size if it is there.
 		/// Returns null when the folder holds no header.
 		/// </summary>

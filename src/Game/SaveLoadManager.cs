@@ -15,8 +15,7 @@ namespace Game
 	/// Every persistent type names itself in a save by its static TypeID Guid; the registry maps
 	/// those IDs back to types. An object's data is written as an object packet: its name, then
 	/// for each persistent component its TypeID, save version and data (length-prefixed). Packets
-	/// are kept per object (SavePersistentDataForObject) and per scene (SavePersistenceData), and
-	/// the whole set is written to and read from a save file.
+	/// are kept per object (SavePersistentDataForObject) and per scene.
 	///
 	/// Every object read registers itself through RegisterIPersistentDataObjectLoaded; once a load
 	/// is done, PostLoad is called on each of them.
@@ -29,8 +28,6 @@ namespace Game
 			Quick,
 			Auto
 		}
-
-		private const int SaveFileVersion = 1;
 
 		private static Dictionary<Guid, Type> s_typeLookup = null;
 		private static List<IPersistentData> s_loadedObjects = new List<IPersistentData>();
@@ -327,23 +324,6 @@ namespace Game
 
 		#region Scenes
 		/// <summary>
-		/// Keeps the data of every object with an instance ID under the scene's root container.
-		/// </summary>
-		public static void SavePersistenceData(string sceneName, RootObjectContainer root)
-		{
-			Dictionary<Guid, byte[]> sceneData = new Dictionary<Guid, byte[]>();
-			InstanceID[] instanceIDs = root.GetComponentsInChildren<InstanceID>(true);
-			for (int i = 0; i < instanceIDs.Length; ++i)
-			{
-				if (instanceIDs[i].ShouldSave())
-				{
-					sceneData[instanceIDs[i].Guid] = CreateObjectPacket(instanceIDs[i].gameObject);
-				}
-			}
-			s_sceneData[sceneName] = sceneData;
-		}
-
-		/// <summary>
 		/// Restores the kept data of the scene onto its objects, one object a step. When a saved
 		/// game is being loaded, objects that were saved but are not in the scene (made during
 		/// play) are made again under the root container.
@@ -384,90 +364,6 @@ namespace Game
 			}
 
 			FinishLoad();
-		}
-		#endregion
-
-		#region Save files
-		/// <summary>
-		/// Writes every kept scene and object packet to the file.
-		/// </summary>
-		public static void WriteSaveFile(string fileName)
-		{
-			string directory = Path.GetDirectoryName(fileName);
-			if (!string.IsNullOrEmpty(directory))
-			{
-				Directory.CreateDirectory(directory);
-			}
-			using (FileStream stream = new FileStream(fileName, FileMode.Create, FileAccess.Write))
-			using (BinaryWriter writer = new BinaryWriter(stream))
-			{
-				PersistentUtils.WriteInt(writer, SaveFileVersion);
-				PersistentUtils.WriteInt(writer, s_sceneData.Count);
-				foreach (KeyValuePair<string, Dictionary<Guid, byte[]>> scene in s_sceneData)
-				{
-					PersistentUtils.WriteString(writer, scene.Key);
-					WritePackets(writer, scene.Value);
-				}
-				WritePackets(writer, s_objectPackets);
-			}
-		}
-
-		/// <summary>
-		/// Replaces the kept scene and object packets with those of the file.
-		/// </summary>
-		public static void ReadSaveFile(string fileName)
-		{
-			using (FileStream stream = new FileStream(fileName, FileMode.Open, FileAccess.Read))
-			using (BinaryReader reader = new BinaryReader(stream))
-			{
-				int version = PersistentUtils.ReadInt(reader);
-				if (version != SaveFileVersion)
-				{
-					throw new Exception("Invalid save file version " + version + " in " + fileName + ".");
-				}
-				s_sceneData.Clear();
-				int sceneCount = PersistentUtils.ReadInt(reader);
-				for (int i = 0; i < sceneCount; ++i)
-				{
-					string sceneName = PersistentUtils.ReadString(reader);
-					s_sceneData[sceneName] = ReadPackets(reader);
-				}
-				s_objectPackets = ReadPackets(reader);
-			}
-		}
-
-		/// <summary>
-		/// Forgets every kept packet (a new game).
-		/// </summary>
-		public static void ClearPersistenceData()
-		{
-			s_sceneData.Clear();
-			s_objectPackets.Clear();
-			s_loadedObjects.Clear();
-		}
-
-		private static void WritePackets(BinaryWriter writer, Dictionary<Guid, byte[]> packets)
-		{
-			PersistentUtils.WriteInt(writer, packets.Count);
-			foreach (KeyValuePair<Guid, byte[]> packet in packets)
-			{
-				PersistentUtils.WriteGuid(writer, packet.Key);
-				PersistentUtils.WriteInt(writer, packet.Value.Length);
-				writer.Write(packet.Value);
-			}
-		}
-
-		private static Dictionary<Guid, byte[]> ReadPackets(BinaryReader reader)
-		{
-			Dictionary<Guid, byte[]> packets = new Dictionary<Guid, byte[]>();
-			int count = PersistentUtils.ReadInt(reader);
-			for (int i = 0; i < count; ++i)
-			{
-				Guid id = PersistentUtils.ReadGuid(reader);
-				int length = PersistentUtils.ReadInt(reader);
-				packets[id] = reader.ReadBytes(length);
-			}
-			return packets;
 		}
 		#endregion
 

@@ -45,21 +45,6 @@ namespace Game
         }
 
         /// <summary>
-        /// Adds scripts to run on the event, after any already there.
-        /// </summary>
-        public void AddScripts(ScriptEvents scriptEvent, List<ScriptCall> scripts)
-        {
-            EventScripts entry = Events.Find(e => e.Event == scriptEvent);
-            if (entry == null)
-            {
-                entry = new EventScripts();
-                entry.Event = scriptEvent;
-                Events.Add(entry);
-            }
-            entry.Scripts.AddRange(scripts);
-        }
-
-        /// <summary>
         /// Runs the scripts for the event, in order; each runs only if its own condition passes.
         /// </summary>
         public void ExecuteScript(ScriptEvents scriptEvent)

@@ -6,10 +6,8 @@ namespace Game {
 	[System.AttributeUsage(System.AttributeTargets.Method, AllowMultiple = true)]
 	public sealed class ScriptParamAttribute : BaseScriptParamAttribute {
 		public ScriptParamAttribute(int index, string displayName, string description, object defaultValue) : base(displayName, description, defaultValue) { Index = index; }
-		public ScriptParamAttribute(int index, string displayName, string description, string defaultValue) : base(displayName, description, defaultValue) { Index = index; }
 		public ScriptParamAttribute(int index, string displayName, string description, string defaultValue, Scripts.BrowserType browser) : base(displayName, description, defaultValue, browser) { Index = index; }
 		public ScriptParamAttribute(int index, string displayName, string description, string defaultValue, string dataTypeID, Scripts.BrowserType browser) : base(displayName, description, defaultValue, dataTypeID, browser) { Index = index; }
-		public ScriptParamAttribute(int index, string displayName, string description, string defaultValue, string fileExtension, string rootDirectory) : base(displayName, description, defaultValue, fileExtension, rootDirectory) { Index = index; }
 
 		/// <summary>Index of the parameter this describes.</summary>
 		public int Index { get; private set; }

@@ -36,11 +36,6 @@ namespace Game
 
 		private List<TrackedObject> m_tracked = new List<TrackedObject>();
 
-		public int TrackedCount
-		{
-			get { return m_tracked.Count; }
-		}
-
 		public void AddAdditionalGameObjectToFollow(TrackingTargetType type, GameObject target)
 		{
 			if (target == null)
@@ -48,11 +43,6 @@ namespace Game
 				return;
 			}
 			m_tracked.Add(new TrackedObject { Type = type, Target = target, EndTime = Time.unscaledTime + FollowTime });
-		}
-
-		public void RemoveAdditionalGameObjectToFollow(GameObject target)
-		{
-			m_tracked.RemoveAll(t => t.Target == target);
 		}
 
 		protected override void OnyxLateUpdate()

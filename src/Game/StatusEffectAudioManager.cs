@@ -44,11 +44,6 @@ namespace Game
 			}
 		}
 
-		public void RegisterEvents(Guid audioEventListID, StatusEffectAudioEvents events)
-		{
-			m_events[audioEventListID] = events;
-		}
-
 		public StatusEffectAudioEvents GetEvents(StatusEffectInstance effect)
 		{
 			if (effect == null || DataObject.IsNullOrEmpty(effect.AudioEventList))

@@ -44,20 +44,6 @@ namespace Game
 			return stealth != null && stealth.IsInStealthMode(useLinger);
 		}
 
-		public void SetStealthMode(bool inStealthMode)
-		{
-			if (m_inStealthMode && !inStealthMode && GlobalGameSettingsGameData.Instance != null)
-			{
-				m_lingerTimer = GlobalGameSettingsGameData.Instance.StealthLingerDuration;
-			}
-			m_inStealthMode = inStealthMode;
-		}
-
-		public void ToggleStealthMode()
-		{
-			SetStealthMode(!m_inStealthMode);
-		}
-
 		protected override void OnyxUpdate()
 		{
 			base.OnyxUpdate();

@@ -69,49 +69,9 @@ namespace Game
 			}
 		}
 
-		public int PendingTileCount
-		{
-			get { return m_requests.Count; }
-		}
-
 		public void MarkAsInstance()
 		{
 			s_instance = this;
-		}
-
-		/// <summary>
-		/// Asks for a tile; it is loaded on a later update.
-		/// </summary>
-		public void RequestTile(StreamTileType type, string texturePath, string fileName)
-		{
-			if (m_loadedTiles.ContainsKey(texturePath + fileName))
-			{
-				return;
-			}
-			m_requests.Enqueue(new TileRequest { Type = type, TexturePath = texturePath, FileName = fileName });
-		}
-
-		/// <summary>
-		/// The loaded tile, or null while it is not loaded (or failed to load).
-		/// </summary>
-		public Texture2D GetTile(string texturePath, string fileName)
-		{
-			Texture2D texture;
-			return m_loadedTiles.TryGetValue(texturePath + fileName, out texture) ? texture : null;
-		}
-
-		public void ReleaseTile(string texturePath, string fileName)
-		{
-			string key = texturePath + fileName;
-			Texture2D texture;
-			if (m_loadedTiles.TryGetValue(key, out texture))
-			{
-				m_loadedTiles.Remove(key);
-				if (texture != null)
-				{
-					Object.Destroy(texture);
-				}
-			}
 		}
 
 		/// <summary>

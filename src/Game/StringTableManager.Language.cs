@@ -8,14 +8,5 @@ namespace Game
 		/// Raised after the language changed and the tables were dropped.
 		/// </summary>
 		public static event Action<Language> OnLanguageChanged;
-
-		public static void ChangeLanguage(Language language, string languageFolder)
-		{
-			LanguageFolder = languageFolder;
-			if (OnLanguageChanged != null)
-			{
-				OnLanguageChanged(language);
-			}
-		}
 	}
 }

@@ -83,11 +83,6 @@ namespace Game
 			return entries;
 		}
 
-		public static bool HasText(StringTableType table, int id)
-		{
-			return GetTable(table).ContainsKey(id);
-		}
-
 		public static string GetText(StringTableType table, int id)
 		{
 			return GetText(table, id, Gender.Neuter);

@@ -62,30 +62,6 @@ namespace Game
 			return GetRelationship( team, PlayerTeam );
 		}
 
-		/// <summary>
-		/// Called when a character dies; raises OnTeamDeath when no other member of its team is
-		/// still standing.
-		/// </summary>
-		public void NotifyDeath( GameObject sender )
-		{
-			Faction faction = ComponentUtils.GetComponent<Faction>( sender );
-			if ( faction == null || faction.CurrentTeam == null )
-				return;
-
-			Faction[] factions = UnityEngine.Object.FindObjectsOfType<Faction>();
-			for ( int i = 0; i < factions.Length; ++i )
-			{
-				Faction other = factions[i];
-				if ( other == faction || other.CurrentTeam != faction.CurrentTeam )
-					continue;
-				if ( other.Health != null && !other.Health.IsDeadOrUnconscious )
-					return;
-			}
-
-			if ( OnTeamDeath != null )
-				OnTeamDeath( sender, faction.CurrentTeam );
-		}
-
 		public string GetTeamDebugInfo( TeamGameData team )
 		{
 			if ( team == null )

@@ -11,7 +11,6 @@ namespace Game
 	public class TownieSchedule
 	{
 		private List<Waypoint> m_waypoints = new List<Waypoint>();
-		private List<float> m_waitTimes = new List<float>();
 		private int m_currentIndex;
 		private float m_currentWaypointTime;
 
@@ -27,24 +26,6 @@ namespace Game
 		public float CurrentWaypointTime { get { return m_currentWaypointTime; } }
 
 		public bool IsComplete { get { return m_currentIndex >= m_waypoints.Count; } }
-
-		public void AddWaypoint( Waypoint waypoint, float waitTime )
-		{
-			m_waypoints.Add( waypoint );
-			m_waitTimes.Add( waitTime );
-		}
-
-		/// <summary>
-		/// The character reached the current waypoint: it occupies it and starts waiting.
-		/// </summary>
-		public void ArriveAtCurrentWaypoint( GameObject character )
-		{
-			Waypoint waypoint = CurrentWaypoint;
-			if ( waypoint == null )
-				return;
-			waypoint.Occupy( character );
-			m_currentWaypointTime = m_waitTimes[m_currentIndex];
-		}
 
 		/// <summary>
 		/// Counts the wait down; when it runs out the waypoint is released and the next one
@@ -62,12 +43,6 @@ namespace Game
 					CurrentWaypoint.Release( character );
 				++m_currentIndex;
 			}
-		}
-
-		public void Restart()
-		{
-			m_currentIndex = 0;
-			m_currentWaypointTime = 0f;
 		}
 	}
 }

@@ -62,16 +62,6 @@ namespace Game
 			}
 		}
 
-		public static IList<ScreenWarning> ScreenWarnings
-		{
-			get { return s_screenWarnings; }
-		}
-
-		public IDictionary<string, DebugText> Texts
-		{
-			get { return m_texts; }
-		}
-
 		private void Awake()
 		{
 			if (s_instance == null)

@@ -45,21 +45,6 @@ namespace Game
 			get { return m_precipitation.CurrentSetting; }
 		}
 
-		public CloudinessSetting Cloudiness
-		{
-			get { return m_cloudiness.CurrentSetting; }
-		}
-
-		public AirConditionSetting AirCondition
-		{
-			get { return m_airCondition.CurrentSetting; }
-		}
-
-		public WeatherConditionGameData CurrentCondition
-		{
-			get { return m_currentCondition; }
-		}
-
 		protected override void OnyxStart()
 		{
 			base.OnyxStart();
@@ -100,18 +85,6 @@ namespace Game
 			precipitation.Initialize(condition.PrecipitationComponent);
 			m_precipitation.StartTransition(precipitation);
 
-			UpdateColorLevelsGoal();
-		}
-
-		public void SetCloudiness(CloudinessSetting cloudiness)
-		{
-			m_cloudiness.StartTransition(cloudiness);
-			UpdateColorLevelsGoal();
-		}
-
-		public void SetAirCondition(AirConditionSetting airCondition)
-		{
-			m_airCondition.StartTransition(airCondition);
 			UpdateColorLevelsGoal();
 		}
 

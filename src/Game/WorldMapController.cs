@@ -33,10 +33,5 @@ namespace Game
 				return m_player;
 			}
 		}
-
-		public bool Contains(Vector3 worldPosition)
-		{
-			return Bounds.Contains(new Vector2(worldPosition.x, worldPosition.z));
-		}
 	}
 }

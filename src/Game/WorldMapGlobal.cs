@@ -62,12 +62,6 @@ namespace Game
 			}
 		}
 
-		public void SetFeatureName(PlayerNamedFeatureGameData feature, string name)
-		{
-			m_featureNames[feature.ID] = name;
-			OnFeatureNameChanged.Trigger(feature, name);
-		}
-
 		public bool TryGetFeatureName(PlayerNamedFeatureGameData feature, out string name)
 		{
 			name = null;

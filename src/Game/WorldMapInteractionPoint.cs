@@ -10,10 +10,5 @@ namespace Game
 	public class WorldMapInteractionPoint : OnyxBehavior
 	{
 		public WorldMapPersistentUsable Usable;
-
-		public bool Arrive()
-		{
-			return Usable != null && Usable.Arrive(this);
-		}
 	}
 }

@@ -31,10 +31,5 @@ namespace Game
 			}
 			return mask;
 		}
-
-		public void SetTransitMode(WorldMapTransitMode mode)
-		{
-			CurrentTransitMode = mode;
-		}
 	}
 }

@@ -41,11 +41,6 @@ namespace Game
 
 		private ZoneRoot m_activeZoneRoot;
 
-		public MapType ActiveMap
-		{
-			get { return m_activeZoneRoot != null ? m_activeZoneRoot.Map : MapType.None; }
-		}
-
 		/// <summary>
 		/// The zone whose zone map is the map or whose maps include it; null when none does.
 		/// </summary>

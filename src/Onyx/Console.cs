@@ -23,11 +23,6 @@ namespace Onyx
 		private readonly List<object> m_batchKeys = new List<object>();
 		private readonly Dictionary<object, ConsoleMessage> m_batches = new Dictionary<object, ConsoleMessage>();
 
-		public IList<ConsoleMessage> Messages
-		{
-			get { return m_messages; }
-		}
-
 		public void AddMessage(ConsoleMessage message)
 		{
 			if (message == null)

@@ -55,14 +55,6 @@ namespace Onyx
 		}
 
 		/// <summary>
-		/// Resolves the reference again once the game data is loaded.
-		/// </summary>
-		public virtual void UpdateReferences(IGameDataProvider gameDataManager)
-		{
-			AssignReference();
-		}
-
-		/// <summary>
 		/// True when the reference points at no record.
 		/// </summary>
 		public bool IsEmpty()

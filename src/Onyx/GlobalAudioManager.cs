@@ -34,14 +34,6 @@ namespace Onyx
 		}
 
 		/// <summary>
-		/// Number of posted events still playing.
-		/// </summary>
-		public int PlayingEventCount
-		{
-			get { return m_playingEvents.Count; }
-		}
-
-		/// <summary>
 		/// Whether the event was posted on the object (null for a global event) and has not ended.
 		/// </summary>
 		public bool IsEventPlaying(string eventName, GameObject target)
@@ -234,23 +226,6 @@ namespace Onyx
 				return;
 			}
 			AkSoundEngine.SetState(stateGroup, state);
-		}
-
-		public void SetSwitch(string switchGroup, string switchState, GameObject target)
-		{
-			if (target != null && target.GetComponent<AkGameObj>() == null)
-			{
-				target.AddComponent<AkGameObj>();
-			}
-			AkSoundEngine.SetSwitch(switchGroup, switchState, target);
-		}
-
-		//
-		// Banks
-		//
-		public void LoadBank(string bankName)
-		{
-			LoadBank(bankName, false);
 		}
 
 		/// <summary>

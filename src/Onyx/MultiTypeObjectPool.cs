@@ -49,10 +49,5 @@ namespace Onyx
 			--m_allocatedObjectCount;
 			pool.Push(obj);
 		}
-
-		public int TotalAllocatedObjects
-		{
-			get { return m_allocatedObjectCount; }
-		}
 	}
 }

@@ -32,16 +32,6 @@ namespace Onyx
 			get { return false; }
 		}
 
-		public bool DefaultValuesSet
-		{
-			get { return m_defaultValuesSet; }
-		}
-
-		public bool IsPreactivated
-		{
-			get { return m_preactivated; }
-		}
-
 		protected void Awake()
 		{
 			CacheComponents();
@@ -169,11 +159,6 @@ namespace Onyx
 		public void DoOnGUI()
 		{
 			OnyxOnGUI();
-		}
-
-		public void DoReset()
-		{
-			OnyxReset();
 		}
 
 		public virtual void CacheComponents()

@@ -33,10 +33,5 @@ namespace Onyx
 		{
 			m_handlers = null;
 		}
-
-		public bool HasSubscribers
-		{
-			get { return m_handlers != null; }
-		}
 	}
 }

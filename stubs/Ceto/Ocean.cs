@@ -26,8 +26,6 @@ namespace Ceto
 		public int numFoamBlurPasses = 4;
 		public float foamBlurAmount = 1f;
 
-		public static IList<MonoBehaviour> BuoyantStructures { get { return s_buoyantStructures.AsReadOnly(); } }
-
 		void Awake()
 		{
 			if (Instance == null)

@@ -30,14 +30,10 @@ namespace FluentdNetIO
 			m_config = config;
 		}
 
-		public ConnectorConfig Config { get { return m_config; } }
-
 		/// <summary>
 		/// Records built so far, oldest first.
 		/// </summary>
 		public IList<Record> Records { get { return m_records.AsReadOnly(); } }
-
-		public bool IsShutdown { get { return m_shutdown; } }
 
 		/// <summary>
 		/// Builds the message's record (and, with SendDataKeys, once per message id its field names).

@@ -9,12 +9,6 @@ public class BetterList<T> : IEnumerable<T>
 	public T[] buffer;
 	public int size = 0;
 
-	public T this[int i]
-	{
-		get { return buffer[i]; }
-		set { buffer[i] = value; }
-	}
-
 	void AllocateMore()
 	{
 		T[] newList = (buffer != null) ? new T[Math.Max(buffer.Length << 1, 32)] : new T[32];
@@ -26,27 +20,6 @@ public class BetterList<T> : IEnumerable<T>
 	{
 		if (buffer == null || size == buffer.Length) AllocateMore();
 		buffer[size++] = item;
-	}
-
-	public void Insert(int index, T item)
-	{
-		if (buffer == null || size == buffer.Length) AllocateMore();
-
-		if (index > -1 && index < size)
-		{
-			for (int i = size; i > index; --i) buffer[i] = buffer[i - 1];
-			buffer[index] = item;
-			++size;
-		}
-		else
-		{
-			Add(item);
-		}
-	}
-
-	public bool Contains(T item)
-	{
-		return IndexOf(item) != -1;
 	}
 
 	public int IndexOf(T item)
@@ -87,25 +60,11 @@ public class BetterList<T> : IEnumerable<T>
 		size = 0;
 	}
 
-	/// <summary>
-	/// Empties the list and frees its memory.
-	/// </summary>
-	public void Release()
-	{
-		size = 0;
-		buffer = null;
-	}
-
 	public T[] ToArray()
 	{
 		T[] result = new T[size];
 		if (size > 0) Array.Copy(buffer, result, size);
 		return result;
-	}
-
-	public void Sort(Comparison<T> comparer)
-	{
-		if (size > 0) Array.Sort(buffer, 0, size, Comparer<T>.Create(comparer));
 	}
 
 	public IEnumerator<T> GetEnumerator()

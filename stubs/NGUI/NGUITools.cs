@@ -1,28 +1,10 @@
-// Stand-in for the NGUI UI toolkit: NGUITools, the object helpers (AddChild, SetActive) and the
+// Stand-in for the NGUI UI toolkit: NGUITools, the object helper AddChild and the
 // stripping of NGUI colour codes from text.
 
 using UnityEngine;
 
 public static class NGUITools
 {
-	/// <summary>
-	/// Adds a new empty child object under the parent.
-	/// </summary>
-	public static GameObject AddChild(GameObject parent)
-	{
-		GameObject go = new GameObject();
-		if (parent != null)
-		{
-			Transform t = go.transform;
-			t.parent = parent.transform;
-			t.localPosition = Vector3.zero;
-			t.localRotation = Quaternion.identity;
-			t.localScale = Vector3.one;
-			go.layer = parent.layer;
-		}
-		return go;
-	}
-
 	/// <summary>
 	/// Instantiates the prefab as a child of the parent, at the parent's origin.
 	/// </summary>
@@ -39,11 +21,6 @@ public static class NGUITools
 			go.layer = parent.layer;
 		}
 		return go;
-	}
-
-	public static void SetActive(GameObject go, bool state)
-	{
-		if (go != null) go.SetActive(state);
 	}
 
 	/// <summary>

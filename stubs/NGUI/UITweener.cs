@@ -212,10 +212,6 @@ public abstract class UITweener : MonoBehaviour
 		Update();
 	}
 
-	public void PlayForward() { Play(true); }
-
-	public void PlayReverse() { Play(false); }
-
 	/// <summary>
 	/// Puts the tween back at the given factor (0 = from, 1 = to) and applies it; the delay starts
 	/// again.
@@ -234,8 +230,6 @@ public abstract class UITweener : MonoBehaviour
 	{
 		ResetTo(amountPerDelta < 0f ? 1f : 0f);
 	}
-
-	public void ResetToBeginning() { ResetToStart(); }
 
 	protected abstract void OnUpdate(float factor, bool isFinished);
 

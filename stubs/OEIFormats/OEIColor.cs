@@ -16,14 +16,6 @@ namespace OEIFormats
 		{
 		}
 
-		public OEIColor(float r, float g, float b, float a)
-		{
-			R = r;
-			G = g;
-			B = b;
-			A = a;
-		}
-
 		public override string ToString()
 		{
 			return "RGBA(" + R + ", " + G + ", " + B + ", " + A + ")";

@@ -7,11 +7,6 @@ namespace Steamworks
 {
 	public static class SteamUser
 	{
-		public static bool BLoggedOn()
-		{
-			return false;
-		}
-
 		public static CSteamID GetSteamID()
 		{
 			return CSteamID.Nil;

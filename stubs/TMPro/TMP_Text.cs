@@ -34,8 +34,6 @@ namespace TMPro
 			set { Color c = m_fontColor; c.a = value; m_fontColor = c; }
 		}
 
-		public float fontSize { get { return m_fontSize; } set { m_fontSize = value; } }
-
 		/// <summary>
 		/// Width in pixels at which lines wrap (0: no limit).
 		/// </summary>

@@ -46,11 +46,8 @@ namespace UnityEngine
 		}
 
 		public void SetFloat(string name, float value) { m_parameters[StringToHash(name)] = value; }
-		public void SetFloat(int id, float value) { m_parameters[id] = value; }
 		public float GetFloat(string name) { return m_parameters.TryGetValue(StringToHash(name), out object v) && v is float f ? f : 0f; }
-		public float GetFloat(int id) { return m_parameters.TryGetValue(id, out object v) && v is float f ? f : 0f; }
 		public void SetTrigger(string name) { m_parameters[StringToHash(name)] = true; }
-		public void SetTrigger(int id) { m_parameters[id] = true; }
 
 		public void Update(float deltaTime)
 		{
@@ -60,8 +57,6 @@ namespace UnityEngine
 	// What an animation event hands to the method it names.
 	public sealed class AnimationEvent
 	{
-		public string functionName { get; set; }
-
 		public string stringParameter { get; set; }
 
 		public int intParameter { get; set; }
@@ -87,14 +82,6 @@ namespace UnityEngine
 			this.value = value;
 			inTangent = 0f;
 			outTangent = 0f;
-		}
-
-		public Keyframe(float time, float value, float inTangent, float outTangent)
-		{
-			this.time = time;
-			this.value = value;
-			this.inTangent = inTangent;
-			this.outTangent = outTangent;
 		}
 	}
 
@@ -123,11 +110,6 @@ namespace UnityEngine
 		public int length
 		{
 			get { return m_keys.Length; }
-		}
-
-		public Keyframe this[int index]
-		{
-			get { return m_keys[index]; }
 		}
 
 		public float Evaluate(float time)
@@ -168,17 +150,6 @@ namespace UnityEngine
 			}
 			return last.value;
 		}
-
-		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			float tangent = (valueEnd - valueStart) / (timeEnd - timeStart);
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
-		}
-
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
-		}
 	}
 
 	[Serializable]
@@ -214,12 +185,6 @@ namespace UnityEngine
 		public GradientColorKey[] colorKeys { get; set; } = new GradientColorKey[] { new GradientColorKey(Color.white, 0f), new GradientColorKey(Color.white, 1f) };
 
 		public GradientAlphaKey[] alphaKeys { get; set; } = new GradientAlphaKey[] { new GradientAlphaKey(1f, 0f), new GradientAlphaKey(1f, 1f) };
-
-		public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
-		{
-			this.colorKeys = colorKeys;
-			this.alphaKeys = alphaKeys;
-		}
 
 		public Color Evaluate(float time)
 		{

@@ -5,21 +5,6 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform
-	{
-		OSXEditor = 0,
-		OSXPlayer = 1,
-		WindowsPlayer = 2,
-		WindowsEditor = 7,
-		IPhonePlayer = 8,
-		Android = 11,
-		LinuxPlayer = 13,
-		LinuxEditor = 16,
-		PS4 = 25,
-		XboxOne = 27,
-		Switch = 32
-	}
-
 	public static class Application
 	{
 		private static string s_dataPath;
@@ -32,24 +17,7 @@ namespace UnityEngine
 			get { return false; }
 		}
 
-		public static bool isFocused
-		{
-			get { return true; }
-		}
-
 		public static string version { get; set; } = "1.0";
-
-		public static RuntimePlatform platform
-		{
-			get
-			{
-				if (OperatingSystem.IsWindows())
-				{
-					return RuntimePlatform.WindowsPlayer;
-				}
-				return OperatingSystem.IsMacOS() ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;
-			}
-		}
 
 		// The repo's data/ folder: GAME_DATA_PATH, or the first folder up from the program that holds data/.
 		public static string dataPath
@@ -108,12 +76,6 @@ namespace UnityEngine
 		public static string temporaryCachePath
 		{
 			get { return Path.GetTempPath().Replace('\\', '/'); }
-		}
-
-		public static void Quit()
-		{
-			EngineHost.BroadcastQuit();
-			isPlaying = false;
 		}
 
 		// No browser here: the address is only logged.

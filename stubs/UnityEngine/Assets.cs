@@ -25,21 +25,6 @@ namespace UnityEngine
 			return (T)CreateInstance(typeof(T));
 		}
 
-		public static ScriptableObject CreateInstance(string className)
-		{
-			foreach (System.Reflection.Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				foreach (Type type in assembly.GetTypes())
-				{
-					if (type.Name == className && typeof(ScriptableObject).IsAssignableFrom(type))
-					{
-						return CreateInstance(type);
-					}
-				}
-			}
-			return null;
-		}
-
 		internal override void DestroyNow()
 		{
 			if (m_destroyed)
@@ -77,11 +62,6 @@ namespace UnityEngine
 			m_bytes = System.Text.Encoding.UTF8.GetBytes(text ?? string.Empty);
 		}
 
-		internal TextAsset(byte[] bytes)
-		{
-			m_bytes = bytes;
-		}
-
 		public string text
 		{
 			get { return System.Text.Encoding.UTF8.GetString(m_bytes); }
@@ -96,10 +76,6 @@ namespace UnityEngine
 	public sealed class AudioClip : Object
 	{
 		public float length { get; private set; }
-
-		public int samples { get; private set; }
-
-		public int channels { get; private set; } = 1;
 
 		public int frequency { get; private set; } = 44100;
 	}
@@ -157,22 +133,7 @@ namespace UnityEngine
 			return null;
 		}
 
-		public T LoadAsset<T>(string name) where T : Object
-		{
-			return null;
-		}
-
 		public AssetBundleRequest LoadAssetAsync(string name)
-		{
-			return new AssetBundleRequest();
-		}
-
-		public AssetBundleRequest LoadAssetAsync(string name, Type type)
-		{
-			return new AssetBundleRequest();
-		}
-
-		public AssetBundleRequest LoadAssetAsync<T>(string name)
 		{
 			return new AssetBundleRequest();
 		}
@@ -201,19 +162,9 @@ namespace UnityEngine
 			return null;
 		}
 
-		public static T[] LoadAll<T>(string path) where T : Object
-		{
-			return new T[0];
-		}
-
 		public static Object[] FindObjectsOfTypeAll(Type type)
 		{
 			return new List<Object>(EngineHost.FindLive(type, true)).ToArray();
-		}
-
-		public static T[] FindObjectsOfTypeAll<T>() where T : Object
-		{
-			return Array.ConvertAll(FindObjectsOfTypeAll(typeof(T)), o => (T)o);
 		}
 
 		public static AsyncOperation UnloadUnusedAssets()

@@ -63,11 +63,6 @@ namespace UnityEngine
 		{
 			height = 8f;
 		}
-
-		public SpaceAttribute(float height)
-		{
-			this.height = height;
-		}
 	}
 
 	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
@@ -81,12 +76,6 @@ namespace UnityEngine
 			minLines = 3;
 			maxLines = 3;
 		}
-
-		public TextAreaAttribute(int minLines, int maxLines)
-		{
-			this.minLines = minLines;
-			this.maxLines = maxLines;
-		}
 	}
 
 	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
@@ -97,11 +86,6 @@ namespace UnityEngine
 		public MultilineAttribute()
 		{
 			lines = 3;
-		}
-
-		public MultilineAttribute(int lines)
-		{
-			this.lines = lines;
 		}
 	}
 
@@ -115,19 +99,6 @@ namespace UnityEngine
 		public RequireComponent(Type requiredComponent)
 		{
 			m_Type0 = requiredComponent;
-		}
-
-		public RequireComponent(Type requiredComponent, Type requiredComponent2)
-		{
-			m_Type0 = requiredComponent;
-			m_Type1 = requiredComponent2;
-		}
-
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-		{
-			m_Type0 = requiredComponent;
-			m_Type1 = requiredComponent2;
-			m_Type2 = requiredComponent3;
 		}
 	}
 
@@ -147,11 +118,6 @@ namespace UnityEngine
 		public readonly string componentMenu;
 
 		public AddComponentMenu(string menuName)
-		{
-			componentMenu = menuName;
-		}
-
-		public AddComponentMenu(string menuName, int order)
 		{
 			componentMenu = menuName;
 		}
@@ -184,11 +150,6 @@ namespace UnityEngine
 		{
 			loadType = RuntimeInitializeLoadType.AfterSceneLoad;
 		}
-
-		public RuntimeInitializeOnLoadMethodAttribute(RuntimeInitializeLoadType loadType)
-		{
-			this.loadType = loadType;
-		}
 	}
 }
 
@@ -202,11 +163,6 @@ namespace UnityEngine.Serialization
 		public FormerlySerializedAsAttribute(string oldName)
 		{
 			m_oldName = oldName;
-		}
-
-		public string oldName
-		{
-			get { return m_oldName; }
 		}
 	}
 }

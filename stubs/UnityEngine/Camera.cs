@@ -83,12 +83,6 @@ namespace UnityEngine
 			get { return s_cameras.FindAll(c => c != null && c.isActiveAndEnabled).ToArray(); }
 		}
 
-		public Rect rect
-		{
-			get { return m_rect; }
-			set { m_rect = value; }
-		}
-
 		public Rect pixelRect
 		{
 			get
@@ -230,11 +224,6 @@ namespace UnityEngine
 			current = previous;
 		}
 
-		public void SetTargetBuffers(RenderBuffer colorBuffer, RenderBuffer depthBuffer)
-		{
-			targetTexture = colorBuffer.m_texture;
-		}
-
 		public void SetTargetBuffers(RenderBuffer[] colorBuffer, RenderBuffer depthBuffer)
 		{
 			targetTexture = colorBuffer.Length > 0 ? colorBuffer[0].m_texture : null;
@@ -254,10 +243,6 @@ namespace UnityEngine
 		public float intensity { get; set; } = 1f;
 
 		public float range { get; set; } = 10f;
-
-		public int cullingMask { get; set; } = -1;
-
-		public Texture cookie { get; set; }
 	}
 
 	public static class Screen
@@ -450,11 +435,6 @@ namespace UnityEngine
 
 		public static bool GetKey(KeyCode key) { return false; }
 		public static bool GetKeyDown(KeyCode key) { return false; }
-		public static bool GetKeyUp(KeyCode key) { return false; }
-		public static bool GetMouseButton(int button) { return false; }
-		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool GetMouseButtonUp(int button) { return false; }
-		public static float GetAxis(string axisName) { return 0f; }
 	}
 
 	// Editor drawing aids: nothing is drawn, the colour and matrix are kept.
@@ -502,12 +482,8 @@ namespace UnityEngine
 		{
 			RenderTexture.active = rt;
 		}
-
-		public static void Blit(Texture source, RenderTexture dest) { }
-		public static void Blit(Texture source, RenderTexture dest, Material mat) { }
 		public static void Blit(Texture source, RenderTexture dest, Material mat, int pass) { }
 		public static void DrawMeshNow(Mesh mesh, Matrix4x4 matrix) { }
-		public static void DrawMeshNow(Mesh mesh, Matrix4x4 matrix, int materialIndex) { }
 	}
 
 	public static class RenderSettings
@@ -515,7 +491,5 @@ namespace UnityEngine
 		public static Color ambientLight { get; set; } = new Color(0.2f, 0.2f, 0.2f, 1f);
 
 		public static bool fog { get; set; }
-
-		public static Color fogColor { get; set; } = Color.gray;
 	}
 }

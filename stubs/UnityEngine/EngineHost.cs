@@ -231,18 +231,6 @@ namespace UnityEngine
 			SceneManager.ResetScenes();
 		}
 
-		// OnApplicationQuit to every live behaviour, as the engine does when the player quits.
-		internal static void BroadcastQuit()
-		{
-			foreach (MonoBehaviour mb in s_behaviours.ToArray())
-			{
-				if (!mb.m_destroyed)
-				{
-					EngineMessages.Call(mb, "OnApplicationQuit");
-				}
-			}
-		}
-
 		// A camera's render calls the scripts on its object.
 		internal static void CallOnObject(GameObject go, string message)
 		{
@@ -398,11 +386,6 @@ namespace UnityEngine
 		internal static void CancelInvoke(MonoBehaviour target, string method)
 		{
 			s_invokes.RemoveAll(e => e.Target == (object)target && (method == null || e.Method == method));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour target, string method)
-		{
-			return s_invokes.Exists(e => e.Target == (object)target && (method == null || e.Method == method));
 		}
 
 		// Destroys the scene objects not kept across loads (SceneManager.LoadScene).

@@ -43,14 +43,6 @@ namespace UnityEngine
 		{
 		}
 
-		public GameObject(string name, params Type[] components) : this(name, true)
-		{
-			foreach (Type type in components)
-			{
-				AddComponent(type);
-			}
-		}
-
 		private GameObject(string name, bool enterWorld)
 		{
 			this.name = name;
@@ -295,12 +287,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public bool TryGetComponent<T>(out T component)
-		{
-			component = GetComponent<T>();
-			return component != null && !(component is Object o && o == null);
-		}
-
 		public T[] GetComponents<T>()
 		{
 			List<T> result = new List<T>();
@@ -314,13 +300,6 @@ namespace UnityEngine
 			CollectComponents(typeof(T), true, false, results);
 		}
 
-		public Component[] GetComponents(Type type)
-		{
-			List<Component> result = new List<Component>();
-			CollectComponents(type, true, false, result);
-			return result.ToArray();
-		}
-
 		public T GetComponentInChildren<T>()
 		{
 			return GetComponentInChildren<T>(false);
@@ -329,11 +308,6 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>(bool includeInactive)
 		{
 			return (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-		}
-
-		public Component GetComponentInChildren(Type type)
-		{
-			return GetComponentInChildren(type, false);
 		}
 
 		public Component GetComponentInChildren(Type type, bool includeInactive)
@@ -373,11 +347,6 @@ namespace UnityEngine
 			return result.ToArray();
 		}
 
-		public void GetComponentsInChildren<T>(List<T> results)
-		{
-			GetComponentsInChildren(false, results);
-		}
-
 		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
 		{
 			results.Clear();
@@ -415,19 +384,6 @@ namespace UnityEngine
 				}
 			}
 			return null;
-		}
-
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			List<T> result = new List<T>();
-			for (Transform t = m_transform; t != null; t = t.m_parent)
-			{
-				if (includeInactive || t.m_gameObject.m_activeInHierarchy || !t.m_gameObject.m_inWorld)
-				{
-					t.m_gameObject.CollectComponents(typeof(T), true, false, result);
-				}
-			}
-			return result.ToArray();
 		}
 
 		internal void CollectComponents<T>(Type type, bool includeInactive, bool recurse, List<T> result)
@@ -519,23 +475,6 @@ namespace UnityEngine
 			foreach (GameObject go in EngineHost.LiveGameObjects())
 			{
 				if (go.m_activeInHierarchy && go.name == name)
-				{
-					return go;
-				}
-			}
-			return null;
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			return FindGameObjectWithTag(tag);
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			foreach (GameObject go in EngineHost.LiveGameObjects())
-			{
-				if (go.m_activeInHierarchy && go.tag == tag)
 				{
 					return go;
 				}

@@ -101,28 +101,6 @@ namespace UnityEngine
 			return coroutine;
 		}
 
-		public Coroutine StartCoroutine(string methodName)
-		{
-			return StartCoroutine(methodName, null);
-		}
-
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			MethodInfo method = EngineMessages.Find(GetType(), methodName, value != null ? 1 : 0);
-			if (method == null)
-			{
-				Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-				return null;
-			}
-			IEnumerator routine = (IEnumerator)EngineMessages.Invoke(this, method, value != null ? new object[] { value } : null);
-			Coroutine coroutine = StartCoroutine(routine);
-			if (coroutine != null)
-			{
-				coroutine.m_methodName = methodName;
-			}
-			return coroutine;
-		}
-
 		public void StopCoroutine(Coroutine routine)
 		{
 			if (routine != null && routine.m_owner == this)
@@ -136,17 +114,6 @@ namespace UnityEngine
 			foreach (Coroutine c in EngineHost.CoroutinesOf(this))
 			{
 				if (c.m_root == routine)
-				{
-					c.Stop();
-				}
-			}
-		}
-
-		public void StopCoroutine(string methodName)
-		{
-			foreach (Coroutine c in EngineHost.CoroutinesOf(this))
-			{
-				if (c.m_methodName == methodName)
 				{
 					c.Stop();
 				}
@@ -168,34 +135,9 @@ namespace UnityEngine
 			EngineHost.AddInvoke(this, methodName, time, -1f);
 		}
 
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			EngineHost.AddInvoke(this, methodName, time, repeatRate);
-		}
-
 		public void CancelInvoke()
 		{
 			EngineHost.CancelInvoke(this, null);
-		}
-
-		public void CancelInvoke(string methodName)
-		{
-			EngineHost.CancelInvoke(this, methodName);
-		}
-
-		public bool IsInvoking()
-		{
-			return EngineHost.IsInvoking(this, null);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return EngineHost.IsInvoking(this, methodName);
-		}
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
 		}
 	}
 
@@ -318,10 +260,6 @@ namespace UnityEngine
 	{
 	}
 
-	public sealed class WaitForFixedUpdate : YieldInstruction
-	{
-	}
-
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
 		public abstract bool keepWaiting { get; }
@@ -376,7 +314,6 @@ namespace UnityEngine
 	{
 		internal readonly MonoBehaviour m_owner;
 		internal readonly IEnumerator m_root;
-		internal string m_methodName;
 		private readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
 		private float m_resumeTime;
 		private bool m_endOfFrame;

@@ -276,11 +276,6 @@ namespace UnityEngine
 			return (T)FindObjectOfType(typeof(T));
 		}
 
-		public static T FindObjectOfType<T>(bool includeInactive) where T : Object
-		{
-			return (T)FindObjectOfType(typeof(T), includeInactive);
-		}
-
 		public static Object FindObjectOfType(Type type)
 		{
 			return FindObjectOfType(type, false);
@@ -308,16 +303,6 @@ namespace UnityEngine
 				result.Add((T)o);
 			}
 			return result.ToArray();
-		}
-
-		public static Object[] FindObjectsOfType(Type type)
-		{
-			return FindObjectsOfType(type, false);
-		}
-
-		public static Object[] FindObjectsOfType(Type type, bool includeInactive)
-		{
-			return new List<Object>(EngineHost.FindLive(type, includeInactive)).ToArray();
 		}
 	}
 }

@@ -34,12 +34,6 @@ namespace UnityEngine
 		{
 			public float constantMax { get; set; }
 
-			public float constant
-			{
-				get { return constantMax; }
-				set { constantMax = value; }
-			}
-
 			public MinMaxCurve(float constant)
 			{
 				constantMax = constant;
@@ -103,11 +97,6 @@ namespace UnityEngine
 		public int particleCount
 		{
 			get { return 0; }
-		}
-
-		public bool isPlaying
-		{
-			get { return m_playing; }
 		}
 
 		public bool isEmitting

@@ -61,8 +61,6 @@ namespace UnityEngine
 
 		public float mass { get; set; } = 1f;
 
-		public float drag { get; set; }
-
 		public float maxAngularVelocity { get; set; } = 7f;
 
 		public Vector3 position

@@ -99,7 +99,6 @@ namespace UnityEngine
 		}
 
 		private static Texture2D s_black;
-		private static Texture2D s_white;
 
 		public static Texture2D blackTexture
 		{
@@ -201,10 +200,6 @@ namespace UnityEngine
 		}
 
 		public void ReadPixels(Rect source, int destX, int destY)
-		{
-		}
-
-		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
 		{
 		}
 
@@ -314,11 +309,6 @@ namespace UnityEngine
 			m_pixels = new Color[width * height * depth];
 		}
 
-		public Color[] GetPixels()
-		{
-			return (Color[])m_pixels.Clone();
-		}
-
 		public void SetPixels(Color[] colors)
 		{
 			Array.Copy(colors, m_pixels, Math.Min(colors.Length, m_pixels.Length));
@@ -387,10 +377,6 @@ namespace UnityEngine
 			m_created = false;
 		}
 
-		public void DiscardContents()
-		{
-		}
-
 		public void DiscardContents(bool discardColor, bool discardDepth)
 		{
 		}
@@ -402,8 +388,6 @@ namespace UnityEngine
 		private static readonly Dictionary<string, int> s_ids = new Dictionary<string, int>();
 		private static readonly Dictionary<int, object> s_globals = new Dictionary<int, object>();
 		private static readonly Dictionary<string, Shader> s_shaders = new Dictionary<string, Shader>();
-
-		public int renderQueue { get; set; } = 2000;
 
 		public int maximumLOD { get; set; } = -1;
 
@@ -435,29 +419,14 @@ namespace UnityEngine
 		public static void SetGlobalVector(string name, Vector4 value) { s_globals[PropertyToID(name)] = value; }
 		public static void SetGlobalVector(int nameID, Vector4 value) { s_globals[nameID] = value; }
 		public static void SetGlobalColor(string name, Color value) { s_globals[PropertyToID(name)] = value; }
-		public static void SetGlobalColor(int nameID, Color value) { s_globals[nameID] = value; }
 		public static void SetGlobalMatrix(string name, Matrix4x4 value) { s_globals[PropertyToID(name)] = value; }
-		public static void SetGlobalMatrix(int nameID, Matrix4x4 value) { s_globals[nameID] = value; }
 		public static void SetGlobalTexture(string name, Texture value) { s_globals[PropertyToID(name)] = value; }
 		public static void SetGlobalTexture(int nameID, Texture value) { s_globals[nameID] = value; }
 		public static void SetGlobalVectorArray(string name, Vector4[] values) { s_globals[PropertyToID(name)] = values; }
-		public static void SetGlobalVectorArray(int nameID, Vector4[] values) { s_globals[nameID] = values; }
-
-		// What was set can be read back, as the engine's GetGlobal* do.
-		public static float GetGlobalFloat(string name) { return s_globals.TryGetValue(PropertyToID(name), out object v) && v is float f ? f : 0f; }
 		public static Vector4 GetGlobalVector(string name) { return s_globals.TryGetValue(PropertyToID(name), out object v) && v is Vector4 f ? f : Vector4.zero; }
 		public static Color GetGlobalColor(string name) { return s_globals.TryGetValue(PropertyToID(name), out object v) && v is Color f ? f : Color.clear; }
-		public static Matrix4x4 GetGlobalMatrix(string name) { return s_globals.TryGetValue(PropertyToID(name), out object v) && v is Matrix4x4 f ? f : Matrix4x4.identity; }
 		public static Texture GetGlobalTexture(string name) { return s_globals.TryGetValue(PropertyToID(name), out object v) ? v as Texture : null; }
 		public static Vector4[] GetGlobalVectorArray(string name) { return s_globals.TryGetValue(PropertyToID(name), out object v) ? v as Vector4[] : null; }
-
-		public static void EnableKeyword(string keyword)
-		{
-		}
-
-		public static void DisableKeyword(string keyword)
-		{
-		}
 	}
 
 	// A property set shared by Material and MaterialPropertyBlock.
@@ -521,32 +490,21 @@ namespace UnityEngine
 		}
 
 		public bool HasProperty(string name) { return m_properties.m_values.ContainsKey(Shader.PropertyToID(name)); }
-		public bool HasProperty(int nameID) { return m_properties.m_values.ContainsKey(nameID); }
 
 		public void SetFloat(string name, float value) { m_properties.m_values[Shader.PropertyToID(name)] = value; }
 		public void SetFloat(int nameID, float value) { m_properties.m_values[nameID] = value; }
 		public float GetFloat(string name) { return m_properties.Get(Shader.PropertyToID(name), 0f); }
 		public float GetFloat(int nameID) { return m_properties.Get(nameID, 0f); }
 		public void SetInt(string name, int value) { m_properties.m_values[Shader.PropertyToID(name)] = (float)value; }
-		public void SetInt(int nameID, int value) { m_properties.m_values[nameID] = (float)value; }
 		public int GetInt(string name) { return (int)GetFloat(name); }
-		public int GetInt(int nameID) { return (int)GetFloat(nameID); }
 		public void SetColor(string name, Color value) { m_properties.m_values[Shader.PropertyToID(name)] = value; }
-		public void SetColor(int nameID, Color value) { m_properties.m_values[nameID] = value; }
 		public Color GetColor(string name) { return m_properties.Get(Shader.PropertyToID(name), Color.white); }
-		public Color GetColor(int nameID) { return m_properties.Get(nameID, Color.white); }
 		public void SetVector(string name, Vector4 value) { m_properties.m_values[Shader.PropertyToID(name)] = value; }
 		public void SetVector(int nameID, Vector4 value) { m_properties.m_values[nameID] = value; }
-		public Vector4 GetVector(string name) { return m_properties.Get(Shader.PropertyToID(name), Vector4.zero); }
-		public Vector4 GetVector(int nameID) { return m_properties.Get(nameID, Vector4.zero); }
 		public void SetMatrix(string name, Matrix4x4 value) { m_properties.m_values[Shader.PropertyToID(name)] = value; }
-		public void SetMatrix(int nameID, Matrix4x4 value) { m_properties.m_values[nameID] = value; }
 		public void SetTexture(string name, Texture value) { m_properties.m_values[Shader.PropertyToID(name)] = value; }
-		public void SetTexture(int nameID, Texture value) { m_properties.m_values[nameID] = value; }
 		public Texture GetTexture(string name) { return m_properties.Get<Texture>(Shader.PropertyToID(name), null); }
-		public Texture GetTexture(int nameID) { return m_properties.Get<Texture>(nameID, null); }
 		public void SetVectorArray(string name, Vector4[] values) { m_properties.m_values[Shader.PropertyToID(name)] = values; }
-		public void SetVectorArray(int nameID, Vector4[] values) { m_properties.m_values[nameID] = values; }
 
 		public void SetTextureScale(string name, Vector2 value) { m_properties.m_values[Shader.PropertyToID(name + "_ST_scale")] = value; }
 
@@ -565,11 +523,6 @@ namespace UnityEngine
 			return m_tags.TryGetValue(tag, out string v) ? v : defaultValue;
 		}
 
-		public string GetTag(string tag, bool searchFallbacks)
-		{
-			return GetTag(tag, searchFallbacks, string.Empty);
-		}
-
 		public bool SetPass(int pass)
 		{
 			return true;
@@ -580,25 +533,8 @@ namespace UnityEngine
 	{
 		private readonly ShaderProperties m_properties = new ShaderProperties();
 
-		public bool isEmpty
-		{
-			get { return m_properties.m_values.Count == 0; }
-		}
-
 		public void Clear() { m_properties.m_values.Clear(); }
-		public void SetFloat(string name, float value) { m_properties.m_values[Shader.PropertyToID(name)] = value; }
 		public void SetFloat(int nameID, float value) { m_properties.m_values[nameID] = value; }
-		public float GetFloat(string name) { return m_properties.Get(Shader.PropertyToID(name), 0f); }
-		public float GetFloat(int nameID) { return m_properties.Get(nameID, 0f); }
-		public void SetColor(string name, Color value) { m_properties.m_values[Shader.PropertyToID(name)] = value; }
-		public void SetColor(int nameID, Color value) { m_properties.m_values[nameID] = value; }
-		public Color GetColor(int nameID) { return m_properties.Get(nameID, Color.white); }
-		public void SetVector(string name, Vector4 value) { m_properties.m_values[Shader.PropertyToID(name)] = value; }
-		public void SetVector(int nameID, Vector4 value) { m_properties.m_values[nameID] = value; }
-		public Vector4 GetVector(int nameID) { return m_properties.Get(nameID, Vector4.zero); }
-		public void SetTexture(string name, Texture value) { m_properties.m_values[Shader.PropertyToID(name)] = value; }
-		public void SetTexture(int nameID, Texture value) { m_properties.m_values[nameID] = value; }
-		public void SetMatrix(int nameID, Matrix4x4 value) { m_properties.m_values[nameID] = value; }
 	}
 
 	public sealed class Mesh : Object
@@ -736,9 +672,6 @@ namespace UnityEngine
 
 	public class SkinnedMeshRenderer : Renderer
 	{
-		public Mesh sharedMesh { get; set; }
-
-		public Transform[] bones { get; set; } = new Transform[0];
 	}
 
 	public class LineRenderer : Renderer
@@ -749,11 +682,7 @@ namespace UnityEngine
 
 		public float endWidth { get; set; } = 1f;
 
-		public Color startColor { get; set; } = Color.white;
-
 		public bool useWorldSpace { get; set; } = true;
-
-		public bool loop { get; set; }
 
 		public int positionCount
 		{
@@ -764,11 +693,6 @@ namespace UnityEngine
 		public void SetPosition(int index, Vector3 position)
 		{
 			m_positions[index] = position;
-		}
-
-		public Vector3 GetPosition(int index)
-		{
-			return m_positions[index];
 		}
 	}
 
@@ -847,18 +771,5 @@ namespace UnityEngine.Rendering
 		Off,
 		Front,
 		Back
-	}
-
-	public enum CompareFunction
-	{
-		Disabled,
-		Never,
-		Less,
-		Equal,
-		LessEqual,
-		Greater,
-		NotEqual,
-		GreaterEqual,
-		Always
 	}
 }

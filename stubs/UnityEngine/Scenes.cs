@@ -29,25 +29,7 @@ namespace UnityEngine
 			get { return isDone ? 1f : 0f; }
 		}
 
-		public int priority { get; set; }
-
 		public bool allowSceneActivation { get; set; } = true;
-
-		public event Action<AsyncOperation> completed
-		{
-			add
-			{
-				if (isDone)
-				{
-					value(this);
-				}
-				else
-				{
-					m_completed += value;
-				}
-			}
-			remove { m_completed -= value; }
-		}
 	}
 }
 
@@ -205,11 +187,6 @@ namespace UnityEngine.SceneManagement
 			return new Scene(record != null ? record.Handle : 0);
 		}
 
-		public static void LoadScene(string sceneName)
-		{
-			LoadScene(sceneName, LoadSceneMode.Single);
-		}
-
 		// As the engine: the scene is listed at once and finishes loading at the start of the next frame.
 		public static void LoadScene(string sceneName, LoadSceneMode mode)
 		{
@@ -250,11 +227,6 @@ namespace UnityEngine.SceneManagement
 			{
 				operation.Complete();
 			}
-		}
-
-		public static AsyncOperation LoadSceneAsync(string sceneName)
-		{
-			return LoadSceneAsync(sceneName, LoadSceneMode.Single);
 		}
 
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
@@ -321,11 +293,6 @@ namespace UnityEngine.SceneManagement
 		public static AsyncOperation UnloadSceneAsync(string sceneName)
 		{
 			return TryUnload(s_scenes.Find(s => s.Name == sceneName)) ? new AsyncOperation() : null;
-		}
-
-		public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex)
-		{
-			return TryUnload(s_scenes.Find(s => s.BuildIndex == sceneBuildIndex)) ? new AsyncOperation() : null;
 		}
 	}
 }

@@ -3,10 +3,6 @@ namespace UnityEngine.EventSystems
 {
 	public abstract class UIBehaviour : MonoBehaviour
 	{
-		public virtual bool IsActive()
-		{
-			return isActiveAndEnabled;
-		}
 	}
 }
 
@@ -15,8 +11,6 @@ namespace UnityEngine.UI
 	public abstract class Graphic : UnityEngine.EventSystems.UIBehaviour
 	{
 		public virtual Color color { get; set; } = Color.white;
-
-		public virtual bool raycastTarget { get; set; } = true;
 	}
 
 	public abstract class MaskableGraphic : Graphic
@@ -25,6 +19,5 @@ namespace UnityEngine.UI
 
 	public class Selectable : UnityEngine.EventSystems.UIBehaviour
 	{
-		public bool interactable { get; set; } = true;
 	}
 }

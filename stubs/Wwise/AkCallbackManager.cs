@@ -23,13 +23,6 @@ public static class AkCallbackManager
 
 	public class AkMusicSyncCallbackInfo : AkCallbackInfo
 	{
-		public uint playingID;
-		public AkCallbackType musicSyncType;
-		public float fBeatDuration;
-		public float fBarDuration;
-		public float fGridDuration;
-		public float fGridOffset;
-		public string pszUserCueName;
 	}
 
 	struct PendingCallback

@@ -7,7 +7,6 @@ using UnityEngine;
 
 public class AkGameObj : MonoBehaviour
 {
-	internal readonly Dictionary<string, string> m_switches = new Dictionary<string, string>();
 	internal readonly Dictionary<string, float> m_rtpcs = new Dictionary<string, float>();
 
 	void Awake()
@@ -18,15 +17,6 @@ public class AkGameObj : MonoBehaviour
 	void OnDestroy()
 	{
 		AkSoundEngine.UnregisterGameObj(gameObject);
-	}
-
-	/// <summary>
-	/// The state of the switch group on this object, or null.
-	/// </summary>
-	public string GetSwitch(string switchGroup)
-	{
-		string state;
-		return m_switches.TryGetValue(switchGroup, out state) ? state : null;
 	}
 
 	public bool TryGetRTPCValue(string rtpcName, out float value)

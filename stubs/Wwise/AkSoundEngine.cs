@@ -64,16 +64,6 @@ public static class AkSoundEngine
 		return Post(in_pszEventName, GetIDFromString(in_pszEventName), in_gameObjectID, in_uFlags, in_pfnCallback, in_pCookie);
 	}
 
-	public static uint PostEvent(uint in_eventID, GameObject in_gameObjectID)
-	{
-		return PostEvent(in_eventID, in_gameObjectID, 0, null, null);
-	}
-
-	public static uint PostEvent(uint in_eventID, GameObject in_gameObjectID, uint in_uFlags, AkCallbackManager.EventCallback in_pfnCallback, object in_pCookie)
-	{
-		return Post(null, in_eventID, in_gameObjectID, in_uFlags, in_pfnCallback, in_pCookie);
-	}
-
 	static uint Post(string in_pszEventName, uint in_eventID, GameObject in_gameObjectID, uint in_uFlags, AkCallbackManager.EventCallback in_pfnCallback, object in_pCookie)
 	{
 		if (in_eventID == AK_INVALID_UNIQUE_ID) return AK_INVALID_PLAYING_ID;
@@ -91,10 +81,6 @@ public static class AkSoundEngine
 	// Nothing plays, so there is nothing to stop.
 	public static void StopPlayingID(uint in_playingID) { }
 
-	public static void StopAll() { }
-
-	public static void StopAll(GameObject in_gameObjectID) { }
-
 	public static AKRESULT SetState(string in_pszStateGroup, string in_pszState)
 	{
 		s_states[in_pszStateGroup] = in_pszState;
@@ -108,13 +94,6 @@ public static class AkSoundEngine
 	{
 		string state;
 		return s_states.TryGetValue(in_pszStateGroup, out state) ? state : null;
-	}
-
-	public static AKRESULT SetSwitch(string in_pszSwitchGroup, string in_pszSwitchState, GameObject in_gameObjectID)
-	{
-		AkGameObj obj = (in_gameObjectID != null) ? in_gameObjectID.GetComponent<AkGameObj>() : null;
-		if (obj != null) obj.m_switches[in_pszSwitchGroup] = in_pszSwitchState;
-		return AKRESULT.AK_Success;
 	}
 
 	public static AKRESULT SetRTPCValue(string in_pszRtpcName, float in_value)
@@ -142,11 +121,6 @@ public static class AkSoundEngine
 	public static AKRESULT UnloadBank(string in_pszString, IntPtr in_pInMemoryBankPtr)
 	{
 		return s_banks.Remove(in_pszString) ? AKRESULT.AK_Success : AKRESULT.AK_Fail;
-	}
-
-	public static bool IsBankLoaded(string in_pszString)
-	{
-		return s_banks.ContainsKey(in_pszString);
 	}
 
 	public static AKRESULT RegisterGameObj(GameObject in_gameObjectID)

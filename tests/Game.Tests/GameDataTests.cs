@@ -185,5 +185,18 @@ namespace Game.Tests
 			Assert.NotNull(ProductConfiguration.GetAvailablePackageData(ProductPackage.LAXE));
 			Assert.StartsWith("v1.0.1.0000", ProductConfiguration.GetVersion());
 		}
+
+		[Fact]
+		public void StatBlocksListTheRecordsOwnBonusesAttackAndAbility()
+		{
+			TestScene.Boot();
+			GameObject player = Host.Start.SpawnCharacter("Reader", Host.Start.PlayerCharacterID, true);
+			Func<AttributeType, string> name = a => CustomGameDataLookup.GetAttributeGameDataObject(a).GetDisplayName();
+			Assert.Equal(name(AttributeType.Might) + " +1\n" + name(AttributeType.Constitution) + " +1", ResourceManager.GetGameDataObject<RaceGameData>(ID("30")).GetStatBlock(player));
+			Assert.Equal(name(AttributeType.Resolve) + " +1", ResourceManager.GetGameDataObject<CultureGameData>(ID("32")).GetStatBlock(player));
+			// A weapon lists its attack's damage; a consumable its ability (the level line).
+			Assert.Contains("icon_damage_slash", ItemManager.Allocate(ResourceManager.GetGameDataObject<ItemGameData>(ID("60"))).GetStatBlock(player));
+			Assert.Contains("1st Level", ItemManager.Allocate(ResourceManager.GetGameDataObject<ItemGameData>(ID("9001"))).GetStatBlock(player));
+		}
 	}
 }

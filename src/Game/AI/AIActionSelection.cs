@@ -33,8 +33,6 @@ namespace Game.AI
 			s_initialized = true;
 		}
 
-		public static bool IsInitialized { get { return s_initialized; } }
-
 		/// <summary>
 		/// The characters that a targeting filter allows for the character now choosing
 		/// (Preferences.AttackingAIController) and that are targetable in the death state given.

@@ -91,13 +91,6 @@ namespace Game.AI
 			m_hasTargetPosition = false;
 		}
 
-		public void Init( GameObject owner, Vector3 targetPosition )
-		{
-			m_owner = owner;
-			m_target = null;
-			SetTargetPosition( targetPosition );
-		}
-
 		public abstract ActionType GetActionType();
 
 		/// <summary>
@@ -108,11 +101,6 @@ namespace Game.AI
 		public GameObject GetTarget()
 		{
 			return m_target;
-		}
-
-		public void SetTarget( GameObject target )
-		{
-			m_target = target;
 		}
 
 		/// <summary>
@@ -181,25 +169,9 @@ namespace Game.AI
 			return IsValid() && GetAttack() != null;
 		}
 
-		/// <summary>
-		/// Within the arrival distance of the target.
-		/// </summary>
-		public bool IsInRange()
-		{
-			if ( m_owner == null )
-				return false;
-			float distance = GetArrivalDistance();
-			return Onyx.Math.Distance2DSquared( m_owner.transform.position, GetTargetPosition() ) <= distance * distance;
-		}
-
 		public bool GetShouldShoutToAlliesIntermittently()
 		{
 			return m_shouldShoutToAlliesIntermittently;
-		}
-
-		public void SetShouldShoutToAlliesIntermittently( bool shout )
-		{
-			m_shouldShoutToAlliesIntermittently = shout;
 		}
 
 		public virtual string GetDebugText()

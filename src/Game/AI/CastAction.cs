@@ -44,23 +44,9 @@ namespace Game.AI
 			m_castStartTime = -1f;
 		}
 
-		public void SetEmpowered( bool empowered )
-		{
-			m_isEmpowered = empowered;
-		}
-
 		public bool IsEmpowered()
 		{
 			return m_isEmpowered;
-		}
-
-		/// <summary>
-		/// Marks the start of the cast.
-		/// </summary>
-		public void BeginCast()
-		{
-			IsMidAction = true;
-			m_castStartTime = Time.time;
 		}
 
 		/// <summary>

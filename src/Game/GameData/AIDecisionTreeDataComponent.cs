@@ -35,11 +35,9 @@ namespace Game.GameData
         public int DisplayName { get; private set; }
         public StringTableType DisplayNameStringTable { get { return StringTableType.CustomAI; } }
         public string GetDisplayName() { return StringTableManager.GetText(DisplayNameStringTable, DisplayName); }
-        public string GetDisplayName(Gender gender) { return StringTableManager.GetText(DisplayNameStringTable, DisplayName, gender); }
         public int Description { get; private set; }
         public StringTableType DescriptionStringTable { get { return StringTableType.CustomAI; } }
         public string GetDescription() { return StringTableManager.GetText(DescriptionStringTable, Description); }
-        public string GetDescription(Gender gender) { return StringTableManager.GetText(DescriptionStringTable, Description, gender); }
 
         /// <summary>
         /// The description text; trees without one show the none text.

@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class AbilityAudioEventListGameData : GameDataObject
     {
-        public const string DataTypeID = "d990c706-8932-406b-8d15-a56dfc7496c6";
-        public const string BundleName = "audio";
-
         public AbilityAudioEventListGameData()
             : base()
         {

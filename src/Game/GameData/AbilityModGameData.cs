@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class AbilityModGameData : GameDataObject
     {
-        public const string DataTypeID = "e1853093-53ca-427d-8e42-bfcb8318b786";
-        public const string BundleName = "abilities";
-
         public AbilityModGameData()
             : base()
         {

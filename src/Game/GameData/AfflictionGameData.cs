@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class AfflictionGameData : StatusEffectGameData
     {
-        public new const string DataTypeID = "97b05fe6-7232-43d5-8aa2-b1df0179fe98";
-        public new const string BundleName = "statuseffects";
-
         public AfflictionGameData()
             : base()
         {
@@ -37,8 +34,6 @@ namespace Game.GameData
         public AfflictionComponent AfflictionComponent { get; private set; }
 
         public int DisplayName { get { return AfflictionComponent.DisplayName; } }
-        public string GetDisplayName() { return AfflictionComponent.GetDisplayName(); }
-        public string GetDisplayName(Gender gender) { return AfflictionComponent.GetDisplayName(gender); }
         public string Icon { get { return AfflictionComponent.Icon; } }
         public AfflictionTypeGameData AfflictionType { get { return AfflictionComponent.AfflictionType; } }
         public bool IsThinUI { get { return AfflictionComponent.IsThinUI; } }

@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class AnimationAudioEventListGameData : GameDataObject
     {
-        public const string DataTypeID = "9e74331c-8a48-4e59-a08c-518c36ecca6f";
-        public const string BundleName = "audio";
-
         public AnimationAudioEventListGameData()
             : base()
         {

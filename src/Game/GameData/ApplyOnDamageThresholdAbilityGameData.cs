@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class ApplyOnDamageThresholdAbilityGameData : GenericAbilityGameData
     {
-        public new const string DataTypeID = "50b780e6-ec68-4fa2-a455-e296a2f50a82";
-        public new const string BundleName = "abilities";
-
         public ApplyOnDamageThresholdAbilityGameData()
             : base()
         {

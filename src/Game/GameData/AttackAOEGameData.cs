@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class AttackAOEGameData : AttackRangedGameData
     {
-        public new const string DataTypeID = "69ecc07b-f70e-4efa-a4bc-c972baeaee2c";
-        public new const string BundleName = "abilities";
-
         public AttackAOEGameData()
             : base()
         {

@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class AttackBeamGameData : AttackBaseGameData
     {
-        public new const string DataTypeID = "54c6dea3-d4c7-4e47-aa2f-45515b1b268b";
-        public new const string BundleName = "abilities";
-
         public AttackBeamGameData()
             : base()
         {

@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class AttackLowestDefenseAbilityGameData : GenericAbilityGameData
     {
-        public new const string DataTypeID = "9d936d75-ab78-43df-a877-fdfbf81dd467";
-        public new const string BundleName = "abilities";
-
         public AttackLowestDefenseAbilityGameData()
             : base()
         {

@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class AttackSummonRandomGameData : AttackSummonGameData
     {
-        public new const string DataTypeID = "e0fa32c0-c4a9-4a27-91f5-111c3a88319f";
-        public new const string BundleName = "abilities";
-
         public AttackSummonRandomGameData()
             : base()
         {

@@ -38,7 +38,6 @@ namespace Game.GameData
         public int Description { get; private set; }
         public StringTableType DescriptionStringTable { get { return StringTableType.Gui; } }
         public string GetDescription() { return StringTableManager.GetText(DescriptionStringTable, Description); }
-        public string GetDescription(Gender gender) { return StringTableManager.GetText(DescriptionStringTable, Description, gender); }
         public string Icon { get; private set; }
         public GlossaryEntryGameData GlossaryEntry { get; private set; }
         public Guid GlossaryEntryID { get; private set; }

@@ -13,7 +13,6 @@ namespace Game.GameData
     public class AttributeGameData : GameDataObject, IDisplayName, IIcon
     {
         public const string DataTypeID = "34dd779b-a225-4a7b-95e9-55e555b13203";
-        public const string BundleName = "characters";
 
         public AttributeGameData()
             : base()
@@ -42,7 +41,6 @@ namespace Game.GameData
         public string GetDisplayName(Gender gender) { return AttributeComponent.GetDisplayName(gender); }
         public int Description { get { return AttributeComponent.Description; } }
         public string GetDescription() { return AttributeComponent.GetDescription(); }
-        public string GetDescription(Gender gender) { return AttributeComponent.GetDescription(gender); }
         public string Icon { get { return AttributeComponent.Icon; } }
         public GlossaryEntryGameData GlossaryEntry { get { return AttributeComponent.GlossaryEntry; } }
 

@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class AudioEventListGameData : GameDataObject
     {
-        public const string DataTypeID = "3ec7a777-b0a8-4093-b5e8-069472817580";
-        public const string BundleName = "audio";
-
         public AudioEventListGameData()
             : base()
         {

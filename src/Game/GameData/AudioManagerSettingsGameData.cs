@@ -13,7 +13,6 @@ namespace Game.GameData
     public class AudioManagerSettingsGameData : GameDataObject
     {
         public const string DataTypeID = "eb92ef39-6865-4e59-bf7c-8aefda87dc52";
-        public const string BundleName = "audio";
 
         public AudioManagerSettingsGameData()
             : base()

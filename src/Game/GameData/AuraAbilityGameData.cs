@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class AuraAbilityGameData : GenericAbilityGameData
     {
-        public new const string DataTypeID = "9fc16f05-72ef-4c56-a880-37527e557fc4";
-        public new const string BundleName = "abilities";
-
         public AuraAbilityGameData()
             : base()
         {

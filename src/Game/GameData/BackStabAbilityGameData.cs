@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class BackStabAbilityGameData : GenericAbilityGameData
     {
-        public new const string DataTypeID = "84551fc2-f569-48e8-9936-e3923153c1c0";
-        public new const string BundleName = "abilities";
-
         public BackStabAbilityGameData()
             : base()
         {

@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class BaseProgressionTableGameData : GameDataObject
     {
-        public const string DataTypeID = "fe3a5b96-e1d1-42e4-ab7b-4e0c739f1fa4";
-        public const string BundleName = "progression";
-
         public BaseProgressionTableGameData()
             : base()
         {

@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class BaseStatsGameData : GameDataObject
     {
-        public const string DataTypeID = "9450cc6b-d18e-429f-a7a6-9069062972c3";
-        public const string BundleName = "characters";
-
         public BaseStatsGameData()
             : base()
         {

@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class BestiarySettingsGameData : GameDataObject
     {
-        public const string DataTypeID = "47d3a155-86a8-4d7e-8513-06d0ab7a5f07";
-        public const string BundleName = "global";
-
         public BestiarySettingsGameData()
             : base()
         {

@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class BloodGameData : GameDataObject
     {
-        public const string DataTypeID = "e7d521d6-72f6-4ec5-b606-864ef6621ce3";
-        public const string BundleName = "global";
-
         public BloodGameData()
             : base()
         {

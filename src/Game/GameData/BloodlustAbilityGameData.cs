@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class BloodlustAbilityGameData : GenericAbilityGameData
     {
-        public new const string DataTypeID = "558189c2-6730-4c07-b2fe-2891bc848b14";
-        public new const string BundleName = "abilities";
-
         public BloodlustAbilityGameData()
             : base()
         {

@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class CastSpeedGameData : GameDataObject
     {
-        public const string DataTypeID = "43670aba-75a8-4cca-81ac-ac35e5216384";
-        public const string BundleName = "abilities";
-
         public CastSpeedGameData()
             : base()
         {

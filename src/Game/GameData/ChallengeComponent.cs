@@ -33,11 +33,9 @@ namespace Game.GameData
         public int DisplayName { get; private set; }
         public StringTableType DisplayNameStringTable { get { return StringTableType.Gui; } }
         public string GetDisplayName() { return StringTableManager.GetText(DisplayNameStringTable, DisplayName); }
-        public string GetDisplayName(Gender gender) { return StringTableManager.GetText(DisplayNameStringTable, DisplayName, gender); }
         public int Description { get; private set; }
         public StringTableType DescriptionStringTable { get { return StringTableType.Gui; } }
         public string GetDescription() { return StringTableManager.GetText(DescriptionStringTable, Description); }
-        public string GetDescription(Gender gender) { return StringTableManager.GetText(DescriptionStringTable, Description, gender); }
         public string Icon { get; private set; }
         public int NewGameBonusPoints { get; private set; }
         /// <summary>

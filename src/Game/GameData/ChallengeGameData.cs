@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class ChallengeGameData : GameDataObject
     {
-        public const string DataTypeID = "a8bdba84-6eb3-421e-9f96-53a428954779";
-        public const string BundleName = "gui";
-
         public ChallengeGameData()
             : base()
         {
@@ -38,10 +35,8 @@ namespace Game.GameData
 
         public int DisplayName { get { return ChallengeComponent.DisplayName; } }
         public string GetDisplayName() { return ChallengeComponent.GetDisplayName(); }
-        public string GetDisplayName(Gender gender) { return ChallengeComponent.GetDisplayName(gender); }
         public int Description { get { return ChallengeComponent.Description; } }
         public string GetDescription() { return ChallengeComponent.GetDescription(); }
-        public string GetDescription(Gender gender) { return ChallengeComponent.GetDescription(gender); }
         public string Icon { get { return ChallengeComponent.Icon; } }
         public int NewGameBonusPoints { get { return ChallengeComponent.NewGameBonusPoints; } }
         public bool Hidden { get { return ChallengeComponent.Hidden; } }

@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class ChangeFormEffectGameData : StatusEffectGameData
     {
-        public new const string DataTypeID = "0e2837f2-11a7-49f7-b2b0-f079c278552f";
-        public new const string BundleName = "statuseffects";
-
         public ChangeFormEffectGameData()
             : base()
         {

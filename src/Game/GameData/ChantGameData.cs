@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class ChantGameData : GenericAbilityGameData
     {
-        public new const string DataTypeID = "aee10e36-373d-46fe-bc3b-a6216583ddcb";
-        public new const string BundleName = "abilities";
-
         public ChantGameData()
             : base()
         {

@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class CharacterCreationSettingsGameData : GameDataObject
     {
-        public const string DataTypeID = "1832f40a-139e-4ea2-834a-ed4b5b664d03";
-        public const string BundleName = "global";
-
         public CharacterCreationSettingsGameData()
             : base()
         {

@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class CharacterLevelScalingTableGameData : GameDataObject
     {
-        public const string DataTypeID = "7c8f7cab-4b3f-41d8-a397-3988fe42adce";
-        public const string BundleName = "global";
-
         public CharacterLevelScalingTableGameData()
             : base()
         {

@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class CharacterProgressionTableGameData : BaseProgressionTableGameData
     {
-        public new const string DataTypeID = "641e50f5-6e18-4a0a-ac34-217b1ae7474d";
-        public new const string BundleName = "progression";
-
         public CharacterProgressionTableGameData()
             : base()
         {

@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class CharacterSubClassGameData : GameDataObject, IInspectable, IDisplayName
     {
-        public const string DataTypeID = "d69bc336-5696-4b7d-8f09-02df82cf9164";
-        public const string BundleName = "characters";
-
         public CharacterSubClassGameData()
             : base()
         {
@@ -41,10 +38,8 @@ namespace Game.GameData
         public string GetDisplayName(Gender gender) { return CharacterSubClassComponent.GetDisplayName(gender); }
         public int SummaryText { get { return CharacterSubClassComponent.SummaryText; } }
         public string GetSummaryText() { return CharacterSubClassComponent.GetSummaryText(); }
-        public string GetSummaryText(Gender gender) { return CharacterSubClassComponent.GetSummaryText(gender); }
         public int DescriptionText { get { return CharacterSubClassComponent.DescriptionText; } }
         public string GetDescriptionText() { return CharacterSubClassComponent.GetDescriptionText(); }
-        public string GetDescriptionText(Gender gender) { return CharacterSubClassComponent.GetDescriptionText(gender); }
         public CharacterClassGameData ForClass { get { return CharacterSubClassComponent.ForClass; } }
         public bool HideInCharacterCreation { get { return CharacterSubClassComponent.HideInCharacterCreation; } }
         public CharacterSubClassEnum Subclass { get { return CharacterSubClassComponent.Subclass; } }

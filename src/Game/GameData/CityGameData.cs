@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class CityGameData : GameDataObject, IDisplayName
     {
-        public const string DataTypeID = "d375597c-3a16-4b45-a908-99198ff085da";
-        public const string BundleName = "world";
-
         public CityGameData()
             : base()
         {
@@ -37,7 +34,6 @@ namespace Game.GameData
         public CityComponent CityComponent { get; private set; }
 
         public int DisplayName { get { return CityComponent.DisplayName; } }
-        public string GetDisplayName() { return CityComponent.GetDisplayName(); }
         public string GetDisplayName(Gender gender) { return CityComponent.GetDisplayName(gender); }
         public bool HasShipyard { get { return CityComponent.HasShipyard; } }
 

@@ -13,7 +13,6 @@ namespace Game.GameData
     public class CompanionGameData : GameDataObject
     {
         public const string DataTypeID = "e4a20a9c-e7ad-48ea-ae50-dfbb9cbe42c2";
-        public const string BundleName = "characters";
 
         public CompanionGameData()
             : base()

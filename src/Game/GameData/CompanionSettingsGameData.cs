@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class CompanionSettingsGameData : GameDataObject
 	{
-		public const string DataTypeID = "b83f5c20-6e1a-4d97-a2c4-9f0e7b15d6a8";
-		public const string BundleName = "characters";
-
 		private static CompanionSettingsGameData s_empty;
 
 		public static CompanionSettingsGameData Empty

@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class ConsumableGameData : ItemGameData
     {
-        public new const string DataTypeID = "5364fbc9-5438-40df-9e30-391382259cdb";
-        public new const string BundleName = "items";
-
         public ConsumableGameData()
             : base()
         {
@@ -44,6 +41,20 @@ namespace Game.GameData
         public GenericAbilityGameData Ability { get { return ConsumableComponent.Ability; } }
         public GenericAbilityGameData PickpocketAbility { get { return ConsumableComponent.PickpocketAbility; } }
         public float Timer { get { return ConsumableComponent.Timer; } }
+
+        /// <summary>
+        /// A consumable's stats are those of the ability its use runs (its effects come from the same
+        /// ability, see Consumable.GetStatBlockEffects); a consumable without one shows none.
+        /// </summary>
+        public override string GetStatBlockHelper(Item item, GameObject owner, StatusEffectFormatMode mode, bool advancedMode)
+        {
+            if (IsNullOrEmpty(Ability))
+            {
+                return string.Empty;
+            }
+            Consumable consumable = item as Consumable;
+            return Ability.GetString(consumable != null ? consumable.Ability : null, owner, null, mode, StatBlockUtils.StringKeyColors.Default);
+        }
 
         /// <summary>
         /// A missing component is swapped for the shared empty one, so the accessors never see null.

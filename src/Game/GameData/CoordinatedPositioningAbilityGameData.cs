@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class CoordinatedPositioningAbilityGameData : GenericAbilityGameData
     {
-        public new const string DataTypeID = "fef7ec32-8757-4b13-bc6d-481322faf5b4";
-        public new const string BundleName = "abilities";
-
         public CoordinatedPositioningAbilityGameData()
             : base()
         {

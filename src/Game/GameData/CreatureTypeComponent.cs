@@ -32,7 +32,6 @@ namespace Game.GameData
 
         public int DisplayName { get; private set; }
         public StringTableType DisplayNameStringTable { get { return StringTableType.Characters; } }
-        public string GetDisplayName() { return StringTableManager.GetText(DisplayNameStringTable, DisplayName); }
         public string GetDisplayName(Gender gender) { return StringTableManager.GetText(DisplayNameStringTable, DisplayName, gender); }
         public BaseStatsGameData BaseStats { get; private set; }
         public Guid BaseStatsID { get; private set; }

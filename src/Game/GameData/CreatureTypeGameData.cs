@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class CreatureTypeGameData : GameDataObject, IDisplayName
     {
-        public const string DataTypeID = "23fc56cf-7e96-4d6d-b666-678ea154eb96";
-        public const string BundleName = "characters";
-
         public CreatureTypeGameData()
             : base()
         {
@@ -37,7 +34,6 @@ namespace Game.GameData
         public CreatureTypeComponent CreatureTypeComponent { get; private set; }
 
         public int DisplayName { get { return CreatureTypeComponent.DisplayName; } }
-        public string GetDisplayName() { return CreatureTypeComponent.GetDisplayName(); }
         public string GetDisplayName(Gender gender) { return CreatureTypeComponent.GetDisplayName(gender); }
         public BaseStatsGameData BaseStats { get { return CreatureTypeComponent.BaseStats; } }
         public BloodGameData BloodData { get { return CreatureTypeComponent.BloodData; } }

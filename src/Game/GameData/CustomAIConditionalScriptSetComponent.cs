@@ -33,7 +33,6 @@ namespace Game.GameData
         public int DisplayName { get; private set; }
         public StringTableType DisplayNameStringTable { get { return StringTableType.CustomAI; } }
         public string GetDisplayName() { return StringTableManager.GetText(DisplayNameStringTable, DisplayName); }
-        public string GetDisplayName(Gender gender) { return StringTableManager.GetText(DisplayNameStringTable, DisplayName, gender); }
         public CustomAIConditionalScriptType AIConditionalType { get; private set; }
         public ConditionalExpression ConditionalScripts { get; private set; }
 

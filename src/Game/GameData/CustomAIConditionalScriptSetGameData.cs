@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class CustomAIConditionalScriptSetGameData : GameDataObject
     {
-        public const string DataTypeID = "038ce497-9b32-46d0-9f4a-fcd08a680373";
-        public const string BundleName = "ai";
-
         public CustomAIConditionalScriptSetGameData()
             : base()
         {
@@ -38,7 +35,6 @@ namespace Game.GameData
 
         public int DisplayName { get { return CustomAIConditionalScriptSetComponent.DisplayName; } }
         public string GetDisplayName() { return CustomAIConditionalScriptSetComponent.GetDisplayName(); }
-        public string GetDisplayName(Gender gender) { return CustomAIConditionalScriptSetComponent.GetDisplayName(gender); }
         public CustomAIConditionalScriptType AIConditionalType { get { return CustomAIConditionalScriptSetComponent.AIConditionalType; } }
         public ConditionalExpression ConditionalScripts { get { return CustomAIConditionalScriptSetComponent.ConditionalScripts; } }
 

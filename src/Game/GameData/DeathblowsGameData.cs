@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class DeathblowsGameData : GenericAbilityGameData
     {
-        public new const string DataTypeID = "613437d5-a9b6-4eb8-870e-b033708ab5da";
-        public new const string BundleName = "abilities";
-
         public DeathblowsGameData()
             : base()
         {

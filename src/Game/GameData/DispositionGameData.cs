@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class DispositionGameData : GameDataObject, IDisplayName
     {
-        public const string DataTypeID = "29083072-1d46-41ca-bff8-57857846fe81";
-        public const string BundleName = "characters";
-
         public DispositionGameData()
             : base()
         {
@@ -37,7 +34,6 @@ namespace Game.GameData
         public DispositionComponent DispositionComponent { get; private set; }
 
         public int DisplayName { get { return DispositionComponent.DisplayName; } }
-        public string GetDisplayName() { return DispositionComponent.GetDisplayName(); }
         public string GetDisplayName(Gender gender) { return DispositionComponent.GetDisplayName(gender); }
         public string CircularIcon { get { return DispositionComponent.CircularIcon; } }
 

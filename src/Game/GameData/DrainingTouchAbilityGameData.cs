@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class DrainingTouchAbilityGameData : GenericAbilityGameData
     {
-        public new const string DataTypeID = "499a4fa8-481d-4635-8852-2d8eb35f98a6";
-        public new const string BundleName = "abilities";
-
         public DrainingTouchAbilityGameData()
             : base()
         {

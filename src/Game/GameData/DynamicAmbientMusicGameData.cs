@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class DynamicAmbientMusicGameData : GameDataObject
     {
-        public const string DataTypeID = "e08d5b2c-5ab4-475c-a230-1966cd3fe71f";
-        public const string BundleName = "audio";
-
         public DynamicAmbientMusicGameData()
             : base()
         {

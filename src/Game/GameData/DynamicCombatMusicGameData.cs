@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class DynamicCombatMusicGameData : GameDataObject
     {
-        public const string DataTypeID = "60740ffc-716f-413c-88cf-d28f745f8ffe";
-        public const string BundleName = "audio";
-
         public DynamicCombatMusicGameData()
             : base()
         {

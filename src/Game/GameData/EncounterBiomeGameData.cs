@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class EncounterBiomeGameData : GameDataObject
     {
-        public const string DataTypeID = "3ed9cd92-50d1-4042-897a-712e8ebbbd75";
-        public const string BundleName = "world";
-
         public EncounterBiomeGameData()
             : base()
         {

@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class EnervatingBlowsAbilityGameData : GenericAbilityGameData
     {
-        public new const string DataTypeID = "934d6745-00f0-4313-9eaf-249c7d92e684";
-        public new const string BundleName = "abilities";
-
         public EnervatingBlowsAbilityGameData()
             : base()
         {

@@ -10,7 +10,6 @@ namespace Game.GameData
 	public class EquipmentSetGameData : GameDataObject
 	{
 		public const string DataTypeID = "7d1e4b92-c05a-4f38-b6e1-3a9f2c8d5e74";
-		public const string BundleName = "items";
 
 		private static EquipmentSetGameData s_empty;
 

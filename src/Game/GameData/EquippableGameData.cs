@@ -13,7 +13,6 @@ namespace Game.GameData
     public class EquippableGameData : ItemGameData
     {
         public new const string DataTypeID = "d2f9432b-ed01-4374-8189-f0a1cbdc89f6";
-        public new const string BundleName = "items";
 
         public EquippableGameData()
             : base()

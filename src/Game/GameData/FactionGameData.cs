@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class FactionGameData : GameDataObject, IDisplayName
     {
-        public const string DataTypeID = "e7b2bb2a-99a8-41cb-b0f2-6f1fb973d5ac";
-        public const string BundleName = "factions";
-
         public FactionGameData()
             : base()
         {
@@ -37,11 +34,8 @@ namespace Game.GameData
         public FactionComponent FactionComponent { get; private set; }
 
         public int DisplayName { get { return FactionComponent.DisplayName; } }
-        public string GetDisplayName() { return FactionComponent.GetDisplayName(); }
         public string GetDisplayName(Gender gender) { return FactionComponent.GetDisplayName(gender); }
         public int Description { get { return FactionComponent.Description; } }
-        public string GetDescription() { return FactionComponent.GetDescription(); }
-        public string GetDescription(Gender gender) { return FactionComponent.GetDescription(gender); }
         public string Icon { get { return FactionComponent.Icon; } }
         public string IconRound { get { return FactionComponent.IconRound; } }
         public int Positive { get { return FactionComponent.Positive; } }

@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class FinishingBlowAbilityGameData : GenericAbilityGameData
     {
-        public new const string DataTypeID = "e43394b7-dc11-43bd-8c2b-c2c18b06c04a";
-        public new const string BundleName = "abilities";
-
         public FinishingBlowAbilityGameData()
             : base()
         {

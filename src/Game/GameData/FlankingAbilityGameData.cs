@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class FlankingAbilityGameData : GenericAbilityGameData
     {
-        public new const string DataTypeID = "1d807c17-26c9-4a1c-bb1c-a222a327200a";
-        public new const string BundleName = "abilities";
-
         public FlankingAbilityGameData()
             : base()
         {

@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class FocusTraitGameData : GenericAbilityGameData
     {
-        public new const string DataTypeID = "ca73b434-9551-4623-9a9e-ffe53f7491a5";
-        public new const string BundleName = "abilities";
-
         public FocusTraitGameData()
             : base()
         {

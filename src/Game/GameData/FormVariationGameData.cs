@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class FormVariationGameData : GameDataObject
 	{
-		public const string DataTypeID = "3b8e1f5a-7c2d-4a9e-8f0b-2d4c6e8a0b71";
-		public const string BundleName = "statuseffects";
-
 		private static FormVariationGameData s_empty;
 
 		public static FormVariationGameData Empty

@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class GenderGameData : GameDataObject, IDisplayName, IInspectable
     {
-        public const string DataTypeID = "558629bd-5c50-43f3-a875-9599cbeb13a4";
-        public const string BundleName = "characters";
-
         public GenderGameData()
             : base()
         {

@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class GenericAbilityWithExtraAttackOnMissAndEndGameData : GenericAbilityGameData
     {
-        public new const string DataTypeID = "8c5fa425-3f25-4fce-832f-57b32d238bd9";
-        public new const string BundleName = "abilities";
-
         public GenericAbilityWithExtraAttackOnMissAndEndGameData()
             : base()
         {

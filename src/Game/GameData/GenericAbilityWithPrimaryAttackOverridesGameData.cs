@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class GenericAbilityWithPrimaryAttackOverridesGameData : GenericAbilityGameData
     {
-        public new const string DataTypeID = "ac88dffa-5e36-47a5-99ae-96ccbe76733e";
-        public new const string BundleName = "abilities";
-
         public GenericAbilityWithPrimaryAttackOverridesGameData()
             : base()
         {

@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class GibGameData : GameDataObject
     {
-        public const string DataTypeID = "6e91b7ef-2a25-47dd-94f5-6482db28ed5c";
-        public const string BundleName = "global";
-
         public GibGameData()
             : base()
         {

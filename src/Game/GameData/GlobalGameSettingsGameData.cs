@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class GlobalGameSettingsGameData : GameDataObject
     {
-        public const string DataTypeID = "0f0ebb89-48c5-478f-b477-e78e2b389eeb";
-        public const string BundleName = "global";
-
         public GlobalGameSettingsGameData()
             : base()
         {

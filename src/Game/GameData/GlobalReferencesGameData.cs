@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class GlobalReferencesGameData : GameDataObject
     {
-        public const string DataTypeID = "3d6632b4-8253-4d31-8a1f-7b4bd59545cb";
-        public const string BundleName = "global";
-
         public GlobalReferencesGameData()
             : base()
         {

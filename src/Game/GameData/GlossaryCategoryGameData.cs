@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class GlossaryCategoryGameData : GameDataObject
     {
-        public const string DataTypeID = "c50a80fb-57f0-4649-a53f-37429956e14d";
-        public const string BundleName = "global";
-
         public GlossaryCategoryGameData()
             : base()
         {
@@ -37,8 +34,6 @@ namespace Game.GameData
         public GlossaryCategoryComponent GlossaryCategoryComponent { get; private set; }
 
         public int DisplayName { get { return GlossaryCategoryComponent.DisplayName; } }
-        public string GetDisplayName() { return GlossaryCategoryComponent.GetDisplayName(); }
-        public string GetDisplayName(Gender gender) { return GlossaryCategoryComponent.GetDisplayName(gender); }
         public int SortOrder { get { return GlossaryCategoryComponent.SortOrder; } }
 
         /// <summary>

@@ -13,9 +13,6 @@ namespace Game.GameData
     /// </summary>
     public class GlossaryEntryGameData : GameDataObject, IAbilityTooltipContent
     {
-        public const string DataTypeID = "4d094e60-e122-401c-8651-70c588e12f1b";
-        public const string BundleName = "global";
-
         public GlossaryEntryGameData()
             : base()
         {
@@ -38,17 +35,12 @@ namespace Game.GameData
         public GlossaryEntryComponent GlossaryEntryComponent { get; private set; }
 
         public int TermCyclopedia { get { return GlossaryEntryComponent.TermCyclopedia; } }
-        public string GetTermCyclopedia() { return GlossaryEntryComponent.GetTermCyclopedia(); }
-        public string GetTermCyclopedia(Gender gender) { return GlossaryEntryComponent.GetTermCyclopedia(gender); }
         public int TermGui { get { return GlossaryEntryComponent.TermGui; } }
         public string GetTermGui() { return GlossaryEntryComponent.GetTermGui(); }
         public string GetTermGui(Gender gender) { return GlossaryEntryComponent.GetTermGui(gender); }
         public int DescriptionCyclopedia { get { return GlossaryEntryComponent.DescriptionCyclopedia; } }
-        public string GetDescriptionCyclopedia() { return GlossaryEntryComponent.GetDescriptionCyclopedia(); }
-        public string GetDescriptionCyclopedia(Gender gender) { return GlossaryEntryComponent.GetDescriptionCyclopedia(gender); }
         public int DescriptionGui { get { return GlossaryEntryComponent.DescriptionGui; } }
         public string GetDescriptionGui() { return GlossaryEntryComponent.GetDescriptionGui(); }
-        public string GetDescriptionGui(Gender gender) { return GlossaryEntryComponent.GetDescriptionGui(gender); }
         public GlossaryCategoryGameData Category { get { return GlossaryEntryComponent.Category; } }
         public bool ShowInJournal { get { return GlossaryEntryComponent.ShowInJournal; } }
         public bool CaseSensitive { get { return GlossaryEntryComponent.CaseSensitive; } }

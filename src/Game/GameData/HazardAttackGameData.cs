@@ -12,9 +12,6 @@ namespace Game.GameData
     /// </summary>
     public class HazardAttackGameData : AttackBaseGameData
     {
-        public new const string DataTypeID = "84332dc5-cf4d-4e44-8641-4837c5795043";
-        public new const string BundleName = "abilities";
-
         public HazardAttackGameData()
             : base()
         {

@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class InventoryItemAudioEventListGameData : GameDataObject
 	{
-		public const string DataTypeID = "1fd85c65-abcc-471d-bf79-0c3fe1bc688f";
-		public const string BundleName = "audio";
-
 		private static InventoryItemAudioEventListGameData s_empty;
 
 		public static InventoryItemAudioEventListGameData Empty

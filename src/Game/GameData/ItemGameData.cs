@@ -96,7 +96,8 @@ namespace Game.GameData
 
 		/// <summary>
 		/// A plain item has no stats of its own: its value and description are shown by the item.
-		/// The kinds of item with stats (equippables, consumables) override this.
+		/// Weapons (their attack) and consumables (their ability) override this; other equippables
+		/// show none.
 		/// </summary>
 		public virtual string GetStatBlockHelper(Item item, GameObject owner, StatusEffectFormatMode mode, bool advancedMode)
 		{

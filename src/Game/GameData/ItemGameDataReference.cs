@@ -82,10 +82,6 @@ namespace Game.GameData
 		public bool CanSellForFullValue { get { return ItemComponent.CanSellForFullValue; } }
 		public bool CanBePickpocketed { get { return ItemComponent.CanBePickpocketed; } }
 		public int DisplayName { get { return ItemComponent.DisplayName; } }
-		public string GetDisplayName() { return ItemComponent.GetDisplayName(); }
-		public string GetDisplayName(Gender gender) { return ItemComponent.GetDisplayName(gender); }
 		public int DescriptionText { get { return ItemComponent.DescriptionText; } }
-		public string GetDescriptionText() { return ItemComponent.GetDescriptionText(); }
-		public string GetDescriptionText(Gender gender) { return ItemComponent.GetDescriptionText(gender); }
 	}
 }

@@ -32,7 +32,6 @@ namespace Game.GameData
 		public int Description { get; private set; }
 		public StringTableType DescriptionStringTable { get { return StringTableType.Items; } }
 		public string GetDescription() { return StringTableManager.GetText(DescriptionStringTable, Description); }
-		public string GetDescription(Gender gender) { return StringTableManager.GetText(DescriptionStringTable, Description, gender); }
 		public EnchantCategory EnchantCategory { get; private set; }
 		public int Cost { get; private set; }
 

@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class ItemModGameData : GameDataObject, IDisplayName
 	{
-		public const string DataTypeID = "8fdce117-e860-4ebc-8f36-6ce55c49f13c";
-		public const string BundleName = "items";
-
 		private static ItemModGameData s_empty;
 
 		public static ItemModGameData Empty
@@ -36,7 +33,6 @@ namespace Game.GameData
 		public string GetDisplayName(Gender gender) { return ItemModComponent.GetDisplayName(gender); }
 		public int Description { get { return ItemModComponent.Description; } }
 		public string GetDescription() { return ItemModComponent.GetDescription(); }
-		public string GetDescription(Gender gender) { return ItemModComponent.GetDescription(gender); }
 
 		public string GetName(Gender gender)
 		{

@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class LinkedEffectAbilityGameData : GenericAbilityGameData
 	{
-		public const string DataTypeID = "1b3d5f7a-9c2e-4c6d-8e0f-4c6e8a0c2d40";
-		public const string BundleName = "abilities";
-
 		private static LinkedEffectAbilityGameData s_empty;
 
 		public static LinkedEffectAbilityGameData Empty

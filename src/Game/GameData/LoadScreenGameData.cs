@@ -6,9 +6,6 @@ namespace Game.GameData
 {
 	public class LoadScreenGameData : GameDataObject
 	{
-		public const string DataTypeID = "a45e7019-667c-4217-b570-e5ff7ddb0bdf";
-		public const string BundleName = "global";
-
 		private static LoadScreenGameData s_empty;
 
 		public static LoadScreenGameData Empty

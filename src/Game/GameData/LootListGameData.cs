@@ -6,9 +6,6 @@ namespace Game.GameData
 {
 	public class LootListGameData : GameDataObject
 	{
-		public const string DataTypeID = "05033abe-5be2-4cf4-bfd3-aed7b555e745";
-		public const string BundleName = "global";
-
 		private static LootListGameData s_empty;
 
 		public static LootListGameData Empty

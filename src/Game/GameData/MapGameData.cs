@@ -10,7 +10,6 @@ namespace Game.GameData
 	public class MapGameData : GameDataObject
 	{
 		public const string DataTypeID = "c9be807c-96ed-40f6-bb0d-30ede3b0d75c";
-		public const string BundleName = "global";
 
 		private static MapGameData s_empty;
 
@@ -32,7 +31,6 @@ namespace Game.GameData
 
 		public int DisplayName { get { return WorldMapLocationComponent.DisplayName; } }
 		public string GetDisplayName() { return WorldMapLocationComponent.GetDisplayName(); }
-		public string GetDisplayName(Gender gender) { return WorldMapLocationComponent.GetDisplayName(gender); }
 		public MapType MapType { get { return MapDataComponent.MapType; } }
 		public string SceneName { get { return MapDataComponent.SceneName; } }
 		public string Path { get { return MapDataComponent.Path; } }

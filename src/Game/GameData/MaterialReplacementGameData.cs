@@ -11,7 +11,6 @@ namespace Game.GameData
 	public class MaterialReplacementGameData : GameDataObject
 	{
 		public const string DataTypeID = "6b2e9d4f-1a3c-4e8b-b5f6-7c0d9e1a2b03";
-		public const string BundleName = "global";
 
 		private static MaterialReplacementGameData s_empty;
 

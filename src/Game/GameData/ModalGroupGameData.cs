@@ -10,7 +10,6 @@ namespace Game.GameData
 	public class ModalGroupGameData : GameDataObject
 	{
 		public const string DataTypeID = "3c1f6d2a-8e44-4b0f-a1d7-5e9b2c7f4a02";
-		public const string BundleName = "abilities";
 
 		private static ModalGroupGameData s_empty;
 
@@ -31,8 +30,6 @@ namespace Game.GameData
 
 		public bool MustBeActive { get { return ModalGroupComponent.MustBeActive; } }
 		public int DisplayName { get { return ModalGroupComponent.DisplayName; } }
-		public string GetDisplayName() { return ModalGroupComponent.GetDisplayName(); }
-		public string GetDisplayName(Gender gender) { return ModalGroupComponent.GetDisplayName(gender); }
 
 		/// <summary>
 		/// A missing component falls back to its Empty, so the pass-throughs never read null.

@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class MoverGameData : GameDataObject
 	{
-		public const string DataTypeID = "8528BF07-71C4-4F0d-AAA5-421AA2EF63E3";
-		public const string BundleName = "characters";
-
 		private static MoverGameData s_empty;
 
 		public static MoverGameData Empty

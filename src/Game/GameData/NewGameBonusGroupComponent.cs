@@ -28,11 +28,9 @@ namespace Game.GameData
 		public int DisplayString { get; private set; }
 		public StringTableType DisplayStringStringTable { get { return StringTableType.Gui; } }
 		public string GetDisplayString() { return StringTableManager.GetText(DisplayStringStringTable, DisplayString); }
-		public string GetDisplayString(Gender gender) { return StringTableManager.GetText(DisplayStringStringTable, DisplayString, gender); }
 		public int DescriptionString { get; private set; }
 		public StringTableType DescriptionStringStringTable { get { return StringTableType.Gui; } }
 		public string GetDescriptionString() { return StringTableManager.GetText(DescriptionStringStringTable, DescriptionString); }
-		public string GetDescriptionString(Gender gender) { return StringTableManager.GetText(DescriptionStringStringTable, DescriptionString, gender); }
 		public NewGameBonusStructure[] Bonuses { get; private set; }
 
 		public override void UpdateReferences(IGameDataProvider gameDataManager)

@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class NewGameBonusGroupGameData : GameDataObject
 	{
-		public const string DataTypeID = "6a8c0e2d-4b1f-4c3e-b5a7-1d7f9b3a5e23";
-		public const string BundleName = "global";
-
 		private static NewGameBonusGroupGameData s_empty;
 
 		public static NewGameBonusGroupGameData Empty
@@ -32,10 +29,8 @@ namespace Game.GameData
 		public NewGameBonusStructure[] Bonuses { get { return NewGameBonusGroupComponent.Bonuses; } }
 		public int DisplayString { get { return NewGameBonusGroupComponent.DisplayString; } }
 		public string GetDisplayString() { return NewGameBonusGroupComponent.GetDisplayString(); }
-		public string GetDisplayString(Gender gender) { return NewGameBonusGroupComponent.GetDisplayString(gender); }
 		public int DescriptionString { get { return NewGameBonusGroupComponent.DescriptionString; } }
 		public string GetDescriptionString() { return NewGameBonusGroupComponent.GetDescriptionString(); }
-		public string GetDescriptionString(Gender gender) { return NewGameBonusGroupComponent.GetDescriptionString(gender); }
 
 		/// <summary>
 		/// A missing component falls back to its Empty, so the pass-throughs never read null.

@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class NoiseLevelGameData : GameDataObject, IDisplayName
 	{
-		public const string DataTypeID = "951f27c2-5d04-4b7e-bcd3-df61fcd8adb3";
-		public const string BundleName = "global";
-
 		private static NoiseLevelGameData s_empty;
 
 		public static NoiseLevelGameData Empty
@@ -31,7 +28,6 @@ namespace Game.GameData
 
 		public float Radius { get { return NoiseLevelComponent.Radius; } }
 		public int DisplayName { get { return NoiseLevelComponent.DisplayName; } }
-		public string GetDisplayName() { return NoiseLevelComponent.GetDisplayName(); }
 
 		public string GetName(Gender gender)
 		{

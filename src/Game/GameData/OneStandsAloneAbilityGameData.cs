@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class OneStandsAloneAbilityGameData : GenericAbilityGameData
 	{
-		public const string DataTypeID = "3d5f7b9a-1c2e-4d6e-8f0a-6e8a0c2e4f41";
-		public const string BundleName = "abilities";
-
 		private static OneStandsAloneAbilityGameData s_empty;
 
 		public static OneStandsAloneAbilityGameData Empty

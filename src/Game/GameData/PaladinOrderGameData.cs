@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class PaladinOrderGameData : GameDataObject, IDisplayName
 	{
-		public const string DataTypeID = "f72d034d-2e70-408f-99dd-d1091dbf9cb4";
-		public const string BundleName = "characters";
-
 		private static PaladinOrderGameData s_empty;
 
 		public static PaladinOrderGameData Empty
@@ -30,11 +27,8 @@ namespace Game.GameData
 		public PaladinOrderComponent PaladinOrderComponent { get; private set; }
 
 		public int DisplayName { get { return PaladinOrderComponent.DisplayName; } }
-		public string GetDisplayName() { return PaladinOrderComponent.GetDisplayName(); }
 		public string GetDisplayName(Gender gender) { return PaladinOrderComponent.GetDisplayName(gender); }
 		public int Description { get { return PaladinOrderComponent.Description; } }
-		public string GetDescription() { return PaladinOrderComponent.GetDescription(); }
-		public string GetDescription(Gender gender) { return PaladinOrderComponent.GetDescription(gender); }
 
 		public string GetName(Gender gender)
 		{

@@ -6,9 +6,6 @@ namespace Game.GameData
 {
 	public class PartySizeLevelScalingTableGameData : GameDataObject
 	{
-		public const string DataTypeID = "5c043dff-4880-4cb4-ae8b-101b79de2136";
-		public const string BundleName = "global";
-
 		private static PartySizeLevelScalingTableGameData s_empty;
 
 		public static PartySizeLevelScalingTableGameData Empty

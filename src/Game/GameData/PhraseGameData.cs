@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class PhraseGameData : ProgressionUnlockableGameData, IDisplayName, IIcon
 	{
-		public const string DataTypeID = "a25d164c-20bc-4381-ab3f-bb11219d67f4";
-		public const string BundleName = "abilities";
-
 		private static PhraseGameData s_empty;
 
 		public static PhraseGameData Empty

@@ -7,7 +7,6 @@ namespace Game.GameData
 	public class PlayerNamedFeatureGameData : GameDataObject
 	{
 		public const string DataTypeID = "387c400a-1987-4850-8074-c3035f64f34c";
-		public const string BundleName = "global";
 
 		private static PlayerNamedFeatureGameData s_empty;
 

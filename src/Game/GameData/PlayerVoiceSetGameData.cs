@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class PlayerVoiceSetGameData : GameDataObject
 	{
-		public const string DataTypeID = "3f5b7d9a-1c2e-4e6f-8a0b-6a8c0e2a4b36";
-		public const string BundleName = "characters";
-
 		private static PlayerVoiceSetGameData s_empty;
 
 		public static PlayerVoiceSetGameData Empty

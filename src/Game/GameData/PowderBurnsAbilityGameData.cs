@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class PowderBurnsAbilityGameData : GenericAbilityGameData
 	{
-		public const string DataTypeID = "5b7d9f1a-3c2e-4f6a-8b0c-8c0e2a4c6d37";
-		public const string BundleName = "abilities";
-
 		private static PowderBurnsAbilityGameData s_empty;
 
 		public static PowderBurnsAbilityGameData Empty

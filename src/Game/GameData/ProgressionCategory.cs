@@ -19,7 +19,6 @@ namespace Game.GameData
 		public int DisplayName { get; private set; }
 		public StringTableType DisplayNameStringTable { get { return StringTableType.Gui; } }
 		public string GetDisplayName() { return StringTableManager.GetText(DisplayNameStringTable, DisplayName); }
-		public string GetDisplayName(Gender gender) { return StringTableManager.GetText(DisplayNameStringTable, DisplayName, gender); }
 
 		public override void Parse(JsonTextReader jsonReader)
 		{

@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class ProgressionTableManagerGameData : GameDataObject
 	{
-		public const string DataTypeID = "1d3f5b7a-9c2e-4d6e-8f0a-4e6a8c0e2a35";
-		public const string BundleName = "progressiontables";
-
 		private static ProgressionTableManagerGameData s_empty;
 
 		public static ProgressionTableManagerGameData Empty

@@ -8,8 +8,6 @@ namespace Game.GameData
 	/// </summary>
 	public class ProgressionUnlockableGameData : GameDataObject
 	{
-		public const string DataTypeID = "bf97c0f4-15e6-4e2d-bdd8-cf1e213f2d00";
-
 		public ProgressionUnlockableComponent ProgressionUnlockableComponent { get; private set; }
 
 		public override void AssignComponentLinks()

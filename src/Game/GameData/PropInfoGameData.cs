@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class PropInfoGameData : GameDataObject
 	{
-		public const string DataTypeID = "8e0a2c4b-6f1d-4c3e-a5b7-3f9d1b5e7c14";
-		public const string BundleName = "characters";
-
 		private static PropInfoGameData s_empty;
 
 		public static PropInfoGameData Empty

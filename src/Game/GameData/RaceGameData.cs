@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Text;
 using Onyx;
 using UnityEngine;
 
@@ -95,9 +97,30 @@ namespace Game.GameData
 		}
 
 		#region IInspectable interface
+		/// <summary>
+		/// One line per attribute the race adjusts, with its adjustment, e.g. "Might +1", in the order
+		/// the attributes are loaded (the same lines as a background's skill block).
+		/// </summary>
 		public string GetStatBlock(GameObject owner)
 		{
-			return string.Empty;
+			StringBuilder sb = new StringBuilder();
+			ReadOnlyCollection<AttributeGameData> attributes = CustomGameDataLookup.GetAllAttributes();
+			for (int i = 0; i < attributes.Count; i++)
+			{
+				int bonus = GetAttributeBonus(attributes[i].Type);
+				if (bonus == 0)
+				{
+					continue;
+				}
+				if (sb.Length > 0)
+				{
+					sb.AppendLine();
+				}
+				sb.Append(attributes[i].GetDisplayName());
+				sb.Append(' ');
+				sb.Append(TextUtils.NumberBonus(bonus, "#0"));
+			}
+			return sb.ToString();
 		}
 
 		public string GetTypeBlock()

@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class RecipeCategory : GameDataObject
 	{
-		public const string DataTypeID = "9c1e3a5b-7d2f-4e6a-8b0c-4e6a8c0f2b25";
-		public const string BundleName = "items";
-
 		private static RecipeCategory s_empty;
 
 		public static RecipeCategory Empty
@@ -31,8 +28,6 @@ namespace Game.GameData
 
 		public SkillValue SkillRequirement { get { return RecipeCategoryComponent.SkillRequirement; } }
 		public int DisplayName { get { return RecipeCategoryComponent.DisplayName; } }
-		public string GetDisplayName() { return RecipeCategoryComponent.GetDisplayName(); }
-		public string GetDisplayName(Gender gender) { return RecipeCategoryComponent.GetDisplayName(gender); }
 
 		/// <summary>
 		/// A missing component falls back to its Empty, so the pass-throughs never read null.

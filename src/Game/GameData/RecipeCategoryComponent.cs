@@ -27,8 +27,6 @@ namespace Game.GameData
 
 		public int DisplayName { get; private set; }
 		public StringTableType DisplayNameStringTable { get { return StringTableType.Gui; } }
-		public string GetDisplayName() { return StringTableManager.GetText(DisplayNameStringTable, DisplayName); }
-		public string GetDisplayName(Gender gender) { return StringTableManager.GetText(DisplayNameStringTable, DisplayName, gender); }
 		public SkillValue SkillRequirement { get; private set; }
 
 		public override void UpdateReferences(IGameDataProvider gameDataManager)

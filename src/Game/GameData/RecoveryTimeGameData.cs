@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class RecoveryTimeGameData : GameDataObject
 	{
-		public const string DataTypeID = "6c8e0a2d-4b1f-4c3e-b5a7-1f7b9d3a5e18";
-		public const string BundleName = "attacks";
-
 		private static RecoveryTimeGameData s_empty;
 
 		public static RecoveryTimeGameData Empty

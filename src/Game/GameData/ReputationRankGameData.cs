@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class ReputationRankGameData : GameDataObject
 	{
-		public const string DataTypeID = "4a6c8e0b-2d1f-4b3e-a5c7-9d5f7b1a3e17";
-		public const string BundleName = "factions";
-
 		private static ReputationRankGameData s_empty;
 
 		public static ReputationRankGameData Empty

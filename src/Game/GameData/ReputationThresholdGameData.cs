@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class ReputationThresholdGameData : GameDataObject
 	{
-		public const string DataTypeID = "3b5d7f9a-1c2e-4f6a-8b0c-6c8e0a2c4f31";
-		public const string BundleName = "factions";
-
 		private static ReputationThresholdGameData s_empty;
 
 		public static ReputationThresholdGameData Empty

@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class RighteousSoulAbilityGameData : GenericAbilityGameData
 	{
-		public const string DataTypeID = "5f7b9d1a-3c2e-4e6f-8a0b-8a0c2e4a6b42";
-		public const string BundleName = "abilities";
-
 		private static RighteousSoulAbilityGameData s_empty;
 
 		public static RighteousSoulAbilityGameData Empty

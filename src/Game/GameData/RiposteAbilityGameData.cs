@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class RiposteAbilityGameData : GenericAbilityGameData
 	{
-		public const string DataTypeID = "7b9d1f3a-5c2e-4f6a-8b0c-0c2e4a6c8d43";
-		public const string BundleName = "abilities";
-
 		private static RiposteAbilityGameData s_empty;
 
 		public static RiposteAbilityGameData Empty

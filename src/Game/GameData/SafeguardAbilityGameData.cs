@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class SafeguardAbilityGameData : GenericAbilityGameData
 	{
-		public const string DataTypeID = "9d1f3b5a-7c2e-4a6b-8c0d-2e4a6c8e0f44";
-		public const string BundleName = "abilities";
-
 		private static SafeguardAbilityGameData s_empty;
 
 		public static SafeguardAbilityGameData Empty

@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class SaveGameImportDataGameData : GameDataObject
 	{
-		public const string DataTypeID = "5d7f9b1a-3c2e-4a6b-8c0d-8e0a2c4e6b32";
-		public const string BundleName = "global";
-
 		private static SaveGameImportDataGameData s_empty;
 
 		public static SaveGameImportDataGameData Empty

@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class ScheduleGameData : GameDataObject
 	{
-		public const string DataTypeID = "d2ecd5f8-861c-4bf4-8a18-b48d86948459";
-		public const string BundleName = "characters";
-
 		private static ScheduleGameData s_empty;
 
 		public static ScheduleGameData Empty

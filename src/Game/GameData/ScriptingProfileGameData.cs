@@ -10,7 +10,6 @@ namespace Game.GameData
 	public class ScriptingProfileGameData : GameDataObject
 	{
 		public const string DataTypeID = "5e7d1c3b-9a2f-4d8e-b6c1-0a3f5e7d9b06";
-		public const string BundleName = "editor";
 
 		private static ScriptingProfileGameData s_empty;
 

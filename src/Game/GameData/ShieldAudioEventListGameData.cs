@@ -10,7 +10,6 @@ namespace Game.GameData
 	public class ShieldAudioEventListGameData : GameDataObject
 	{
 		public const string DataTypeID = "9d4a7b1c-2e5f-4a6b-8c3d-0f1e2a3b4c05";
-		public const string BundleName = "audio";
 
 		private static ShieldAudioEventListGameData s_empty;
 

@@ -11,7 +11,6 @@ namespace Game.GameData
 	public class SkillGameData : GameDataObject, IDisplayName, IIcon, IInspectable
 	{
 		public const string DataTypeID = "90b913bb-960f-4f6c-8394-d01796148367";
-		public const string BundleName = "global";
 
 		private static SkillGameData s_empty;
 
@@ -39,7 +38,6 @@ namespace Game.GameData
 		public string GetDisplayName(Gender gender) { return SkillComponent.GetDisplayName(gender); }
 		public int Description { get { return SkillComponent.Description; } }
 		public string GetDescription() { return SkillComponent.GetDescription(); }
-		public string GetDescription(Gender gender) { return SkillComponent.GetDescription(gender); }
 
 		public SpriteKey GetSpriteIcon()
 		{

@@ -74,10 +74,6 @@ namespace Game.GameData
 		public GlossaryEntryGameData GlossaryEntry { get { return SkillComponent.GlossaryEntry; } }
 		public Guid GlossaryEntryID { get { return SkillComponent.GlossaryEntryID; } }
 		public int DisplayName { get { return SkillComponent.DisplayName; } }
-		public string GetDisplayName() { return SkillComponent.GetDisplayName(); }
-		public string GetDisplayName(Gender gender) { return SkillComponent.GetDisplayName(gender); }
 		public int Description { get { return SkillComponent.Description; } }
-		public string GetDescription() { return SkillComponent.GetDescription(); }
-		public string GetDescription(Gender gender) { return SkillComponent.GetDescription(gender); }
 	}
 }

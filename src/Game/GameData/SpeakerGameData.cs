@@ -10,7 +10,6 @@ namespace Game.GameData
 	public class SpeakerGameData : GameDataObject
 	{
 		public const string DataTypeID = "2f6e8a0c-4b1d-4e3f-8a5c-7d9e1f3b5a12";
-		public const string BundleName = "characters";
 
 		private static SpeakerGameData s_empty;
 

@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class SpecialGenericAbilityGameData : GenericAbilityGameData
 	{
-		public const string DataTypeID = "7d9f1b3a-5c2e-4a6b-8c0d-0e2a4c6e8f38";
-		public const string BundleName = "abilities";
-
 		private static SpecialGenericAbilityGameData s_empty;
 
 		public static SpecialGenericAbilityGameData Empty

@@ -6,9 +6,6 @@ namespace Game.GameData
 {
 	public class StatusEffectAudioEventListGameData : GameDataObject
 	{
-		public const string DataTypeID = "8234333a-a48b-4cee-942a-cdbbaf3cd259";
-		public const string BundleName = "global";
-
 		private static StatusEffectAudioEventListGameData s_empty;
 
 		public static StatusEffectAudioEventListGameData Empty

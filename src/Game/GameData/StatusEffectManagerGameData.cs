@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class StatusEffectManagerGameData : GameDataObject
 	{
-		public const string DataTypeID = "7f9b1d3a-5c2e-4b6c-8d0e-0a2c4e6a8d33";
-		public const string BundleName = "statuseffects";
-
 		private static StatusEffectManagerGameData s_empty;
 
 		public static StatusEffectManagerGameData Empty

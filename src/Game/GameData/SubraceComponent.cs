@@ -41,7 +41,6 @@ namespace Game.GameData
 		public string GetEffectsText() { return StringTableManager.GetText(EffectsTextStringTable, EffectsText); }
 		public StringTableType DescriptionStringTable { get { return StringTableType.Gui; } }
 		public string GetDescription() { return StringTableManager.GetText(DescriptionStringTable, Description); }
-		public string GetDescription(Gender gender) { return StringTableManager.GetText(DescriptionStringTable, Description, gender); }
 
 		public override void UpdateReferences(IGameDataProvider gameDataManager)
 		{

@@ -10,9 +10,6 @@ namespace Game.GameData
 	/// </summary>
 	public class SubraceGameData : GameDataObject, IDisplayName, IInspectable
 	{
-		public const string DataTypeID = "5b0c3e2d-7f1a-4c6e-9d8b-2a4f6e8c0d11";
-		public const string BundleName = "characters";
-
 		private static SubraceGameData s_empty;
 
 		public static SubraceGameData Empty
@@ -38,7 +35,6 @@ namespace Game.GameData
 		public string GetDisplayName(Gender gender) { return SubraceComponent.GetDisplayName(gender); }
 		public int Description { get { return SubraceComponent.Description; } }
 		public string GetDescription() { return SubraceComponent.GetDescription(); }
-		public string GetDescription(Gender gender) { return SubraceComponent.GetDescription(gender); }
 
 		public string GetName(Gender gender)
 		{

@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class TeamGameData : GameDataObject
 	{
-		public const string DataTypeID = "d485bf0e-34dc-47d7-8e9e-f5788c14ac1f";
-		public const string BundleName = "characters";
-
 		private static TeamGameData s_empty;
 
 		public static TeamGameData Empty
@@ -31,8 +28,6 @@ namespace Game.GameData
 
 		public TeamType TeamType { get { return TeamComponent.TeamType; } }
 		public int DisplayName { get { return TeamComponent.DisplayName; } }
-		public string GetDisplayName() { return TeamComponent.GetDisplayName(); }
-		public string GetDisplayName(Gender gender) { return TeamComponent.GetDisplayName(gender); }
 
 		/// <summary>
 		/// A missing component falls back to its Empty, so the pass-throughs never read null.

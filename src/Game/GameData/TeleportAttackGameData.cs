@@ -8,9 +8,6 @@ namespace Game.GameData
 	/// </summary>
 	public class TeleportAttackGameData : AttackBaseGameData
 	{
-		public new const string DataTypeID = "7d3f5b1a-9c2e-4a6f-8b0d-2e4c6a8f0b24";
-		public new const string BundleName = "attacks";
-
 		private static TeleportAttackGameData s_empty;
 
 		public TeleportAttackGameData()

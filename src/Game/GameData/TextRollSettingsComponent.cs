@@ -28,7 +28,6 @@ namespace Game.GameData
 		public int TextRollString { get; private set; }
 		public StringTableType TextRollStringStringTable { get { return StringTableType.Gui; } }
 		public string GetTextRollString() { return StringTableManager.GetText(TextRollStringStringTable, TextRollString); }
-		public string GetTextRollString(Gender gender) { return StringTableManager.GetText(TextRollStringStringTable, TextRollString, gender); }
 		public List<float> ParagraphTimings { get; private set; }
 		public List<string> ParagraphAudioNames { get; private set; }
 		public string StartAudioEvent { get; private set; }

@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class TextRollSettingsGameData : GameDataObject
 	{
-		public const string DataTypeID = "4e6a8c0d-2b1f-4b3e-a5c7-9b5d7f1a3e22";
-		public const string BundleName = "gui";
-
 		private static TextRollSettingsGameData s_empty;
 
 		public static TextRollSettingsGameData Empty
@@ -34,7 +31,6 @@ namespace Game.GameData
 		public string StartAudioEvent { get { return TextRollSettingsComponent.StartAudioEvent; } }
 		public int TextRollString { get { return TextRollSettingsComponent.TextRollString; } }
 		public string GetTextRollString() { return TextRollSettingsComponent.GetTextRollString(); }
-		public string GetTextRollString(Gender gender) { return TextRollSettingsComponent.GetTextRollString(gender); }
 
 		/// <summary>
 		/// A missing component falls back to its Empty, so the pass-throughs never read null.

@@ -31,11 +31,9 @@ namespace Game.GameData
 		public string GetDisplayName(Gender gender) { return StringTableManager.GetText(DisplayNameStringTable, DisplayName, gender); }
 		public int PositiveDescription { get; private set; }
 		public StringTableType PositiveDescriptionStringTable { get { return StringTableType.Gui; } }
-		public string GetPositiveDescription() { return StringTableManager.GetText(PositiveDescriptionStringTable, PositiveDescription); }
 		public string GetPositiveDescription(Gender gender) { return StringTableManager.GetText(PositiveDescriptionStringTable, PositiveDescription, gender); }
 		public int NegativeDescription { get; private set; }
 		public StringTableType NegativeDescriptionStringTable { get { return StringTableType.Gui; } }
-		public string GetNegativeDescription() { return StringTableManager.GetText(NegativeDescriptionStringTable, NegativeDescription); }
 		public string GetNegativeDescription(Gender gender) { return StringTableManager.GetText(NegativeDescriptionStringTable, NegativeDescription, gender); }
 		public string CircularIcon { get; private set; }
 		public int Value { get; private set; }

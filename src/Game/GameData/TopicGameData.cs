@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class TopicGameData : GameDataObject, IDisplayName
 	{
-		public const string DataTypeID = "6c8e0a2b-4d1f-4a3e-9b5c-1e7f3d5b9a13";
-		public const string BundleName = "characters";
-
 		private static TopicGameData s_empty;
 
 		public static TopicGameData Empty
@@ -35,10 +32,8 @@ namespace Game.GameData
 		public string GetDisplayName() { return TopicComponent.GetDisplayName(); }
 		public string GetDisplayName(Gender gender) { return TopicComponent.GetDisplayName(gender); }
 		public int PositiveDescription { get { return TopicComponent.PositiveDescription; } }
-		public string GetPositiveDescription() { return TopicComponent.GetPositiveDescription(); }
 		public string GetPositiveDescription(Gender gender) { return TopicComponent.GetPositiveDescription(gender); }
 		public int NegativeDescription { get { return TopicComponent.NegativeDescription; } }
-		public string GetNegativeDescription() { return TopicComponent.GetNegativeDescription(); }
 		public string GetNegativeDescription(Gender gender) { return TopicComponent.GetNegativeDescription(gender); }
 
 		public string GetName(Gender gender)

@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class TransitionOVSEffectGameData : StatusEffectGameData
 	{
-		public const string DataTypeID = "9d1f3b5a-7c2e-4d6a-8e0c-2f4a6c8e0b29";
-		public const string BundleName = "statuseffects";
-
 		private static TransitionOVSEffectGameData s_empty;
 
 		public static TransitionOVSEffectGameData Empty

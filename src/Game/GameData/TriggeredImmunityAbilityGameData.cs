@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class TriggeredImmunityAbilityGameData : GenericAbilityGameData
 	{
-		public const string DataTypeID = "1f3b5d7a-9c2e-4b6c-8d0e-4a6c8e0a2b45";
-		public const string BundleName = "abilities";
-
 		private static TriggeredImmunityAbilityGameData s_empty;
 
 		public static TriggeredImmunityAbilityGameData Empty

@@ -29,7 +29,6 @@ namespace Game.GameData
 		public int Title { get; private set; }
 		public StringTableType TitleStringTable { get { return StringTableType.Tutorial; } }
 		public string GetTitle() { return StringTableManager.GetText(TitleStringTable, Title); }
-		public string GetTitle(Gender gender) { return StringTableManager.GetText(TitleStringTable, Title, gender); }
 		public TutorialCategoryEnum Category { get; private set; }
 		public TutorialPage[] Display { get; private set; }
 		public TutorialTrigger[] Triggers { get; private set; }

@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class TutorialGameData : GameDataObject
 	{
-		public const string DataTypeID = "74c21e35-cb1c-47da-8f3f-4baf0062d745";
-		public const string BundleName = "gui";
-
 		private static TutorialGameData s_empty;
 
 		public static TutorialGameData Empty
@@ -38,7 +35,6 @@ namespace Game.GameData
 		public bool IgnoreAntiSpamTimer { get { return TutorialComponent.IgnoreAntiSpamTimer; } }
 		public int Title { get { return TutorialComponent.Title; } }
 		public string GetTitle() { return TutorialComponent.GetTitle(); }
-		public string GetTitle(Gender gender) { return TutorialComponent.GetTitle(gender); }
 
 		/// <summary>
 		/// A missing component falls back to its Empty, so the pass-throughs never read null.

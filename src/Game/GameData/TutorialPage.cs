@@ -17,7 +17,6 @@ namespace Game.GameData
 		public int Text { get; private set; }
 		public StringTableType TextStringTable { get { return StringTableType.Tutorial; } }
 		public string GetText() { return StringTableManager.GetText(TextStringTable, Text); }
-		public string GetText(Gender gender) { return StringTableManager.GetText(TextStringTable, Text, gender); }
 		public string Image { get; private set; }
 
 		protected override void InitEmptyComponent()

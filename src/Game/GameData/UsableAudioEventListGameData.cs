@@ -10,7 +10,6 @@ namespace Game.GameData
 	public class UsableAudioEventListGameData : GameDataObject
 	{
 		public const string DataTypeID = "3e5a7c9b-1d2f-4a6e-8c0b-6f8a0c2e4b26";
-		public const string BundleName = "audio";
 
 		private static UsableAudioEventListGameData s_empty;
 

@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class VendorGameData : GameDataObject
 	{
-		public const string DataTypeID = "7d2f4b6e-0a8c-4e1f-9b3d-5c7e9a1b3d52";
-		public const string BundleName = "global";
-
 		private static VendorGameData s_empty;
 
 		public static VendorGameData Empty

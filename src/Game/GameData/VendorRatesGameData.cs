@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class VendorRatesGameData : GameDataObject
 	{
-		public const string DataTypeID = "1f3b5d7a-9c2e-4e6a-8a0b-4a6c8e0a2d30";
-		public const string BundleName = "global";
-
 		private static VendorRatesGameData s_empty;
 
 		public static VendorRatesGameData Empty

@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class VengefulDefeatAbilityGameData : GenericAbilityGameData
 	{
-		public const string DataTypeID = "3b5d7f9a-1c2e-4c6d-8e0f-6c8e0a2c4d46";
-		public const string BundleName = "abilities";
-
 		private static VengefulDefeatAbilityGameData s_empty;
 
 		public static VengefulDefeatAbilityGameData Empty

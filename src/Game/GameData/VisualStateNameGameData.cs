@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class VisualStateNameGameData : GameDataObject
 	{
-		public const string DataTypeID = "7b9d1f3a-5c2e-4c6a-8e0b-0d2f4a6c8e28";
-		public const string BundleName = "global";
-
 		private static VisualStateNameGameData s_empty;
 
 		public static VisualStateNameGameData Empty

@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class WeaponFocusAbilityGameData : GenericAbilityGameData
 	{
-		public const string DataTypeID = "5d7f9b1a-3c2e-4d6e-8f0a-8e0a2c4e6f47";
-		public const string BundleName = "abilities";
-
 		private static WeaponFocusAbilityGameData s_empty;
 
 		public static WeaponFocusAbilityGameData Empty

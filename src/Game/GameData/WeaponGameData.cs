@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Onyx;
+using UnityEngine;
 
 namespace Game.GameData
 {
@@ -9,9 +10,6 @@ namespace Game.GameData
 	/// </summary>
 	public class WeaponGameData : EquippableGameData
 	{
-		public const string DataTypeID = "5f7b9d1a-3c2e-4b6f-8a0d-8b0d2f4a6c27";
-		public const string BundleName = "items";
-
 		private static WeaponGameData s_empty;
 
 		public static WeaponGameData Empty
@@ -31,6 +29,20 @@ namespace Game.GameData
 
 		public AttackBaseGameData Attack { get { return WeaponComponent.Attack; } }
 		public Guid AttackID { get { return WeaponComponent.AttackID; } }
+
+		/// <summary>
+		/// A weapon's stats are its attack's, in the attack's weapon layout (damage, penetration,
+		/// range ...), with the attack made for the item's owner when there is one.
+		/// </summary>
+		public override string GetStatBlockHelper(Item item, GameObject owner, StatusEffectFormatMode mode, bool advancedMode)
+		{
+			if (IsNullOrEmpty(Attack))
+			{
+				return string.Empty;
+			}
+			Equippable equippable = item as Equippable;
+			return Attack.GetString(equippable != null ? equippable.Attack : null, true, owner, null, (StatusEffectContext)null, StatBlockUtils.StringKeyColors.Default);
+		}
 
 		/// <summary>
 		/// A missing component falls back to its Empty, so the pass-throughs never read null.

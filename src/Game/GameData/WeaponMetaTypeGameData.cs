@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class WeaponMetaTypeGameData : GameDataObject, IDisplayName
 	{
-		public const string DataTypeID = "0c2e4a6b-8d1f-4e3a-b5c7-5a1b3d7f9e15";
-		public const string BundleName = "items";
-
 		private static WeaponMetaTypeGameData s_empty;
 
 		public static WeaponMetaTypeGameData Empty

@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class WeaponSpecializationGameData : GenericAbilityGameData
 	{
-		public const string DataTypeID = "7f9b1d3a-5c2e-4e6f-8a0b-0a2c4e6a8b48";
-		public const string BundleName = "abilities";
-
 		private static WeaponSpecializationGameData s_empty;
 
 		public static WeaponSpecializationGameData Empty

@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class WeaponTypeGameData : GameDataObject, IDisplayName
 	{
-		public const string DataTypeID = "2e4a6c8b-0d1f-4a3e-b5c7-7b3d5f9a1e16";
-		public const string BundleName = "items";
-
 		private static WeaponTypeGameData s_empty;
 
 		public static WeaponTypeGameData Empty
@@ -31,7 +28,6 @@ namespace Game.GameData
 
 		public WeaponType Type { get { return WeaponTypeComponent.Type; } }
 		public int DisplayName { get { return WeaponTypeComponent.DisplayName; } }
-		public string GetDisplayName() { return WeaponTypeComponent.GetDisplayName(); }
 		public string GetDisplayName(Gender gender) { return WeaponTypeComponent.GetDisplayName(gender); }
 
 		public string GetName(Gender gender)

@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class WeaponTypeSpecializationGameData : GenericAbilityGameData
 	{
-		public const string DataTypeID = "9b1d3f5a-7c2e-4f6a-8b0c-2c4e6a8c0d49";
-		public const string BundleName = "abilities";
-
 		private static WeaponTypeSpecializationGameData s_empty;
 
 		public static WeaponTypeSpecializationGameData Empty

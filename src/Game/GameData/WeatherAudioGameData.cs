@@ -6,9 +6,6 @@ namespace Game.GameData
 {
 	public class WeatherAudioGameData : GameDataObject
 	{
-		public const string DataTypeID = "3e2975af-51af-4377-bae2-cd1f7950e779";
-		public const string BundleName = "global";
-
 		private static WeatherAudioGameData s_empty;
 
 		public static WeatherAudioGameData Empty

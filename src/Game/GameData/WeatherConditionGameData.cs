@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class WeatherConditionGameData : GameDataObject
 	{
-		public const string DataTypeID = "2c4e6a8d-0b1f-4a3e-b5c7-7f3b5d9a1e21";
-		public const string BundleName = "global";
-
 		private static WeatherConditionGameData s_empty;
 
 		public static WeatherConditionGameData Empty

@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class WeatherForecastGameData : GameDataObject
 	{
-		public const string DataTypeID = "0a2c4e6d-8b1f-4e3a-b5c7-5d1f3b7a9e20";
-		public const string BundleName = "global";
-
 		private static WeatherForecastGameData s_empty;
 
 		public static WeatherForecastGameData Empty

@@ -11,7 +11,6 @@ namespace Game.GameData
 	public class WorldMapEncounterGameData : GameDataObject, IAbilityTooltipContent
 	{
 		public const string DataTypeID = "23cef4f9-02d0-468c-ada2-89fbc9d87f2e";
-		public const string BundleName = "worldmap";
 
 		private static WorldMapEncounterGameData s_empty;
 

@@ -7,7 +7,6 @@ namespace Game.GameData
 	public class WorldMapGameData : GameDataObject
 	{
 		public const string DataTypeID = "9e0dde2c-3e74-481a-a4a3-0130925d1cff";
-		public const string BundleName = "global";
 
 		private static WorldMapGameData s_empty;
 

@@ -28,7 +28,6 @@ namespace Game.GameData
 		public int DisplayName { get; private set; }
 		public StringTableType DisplayNameStringTable { get { return StringTableType.Maps; } }
 		public string GetDisplayName() { return StringTableManager.GetText(DisplayNameStringTable, DisplayName); }
-		public string GetDisplayName(Gender gender) { return StringTableManager.GetText(DisplayNameStringTable, DisplayName, gender); }
 
 		protected override void InitEmptyComponent()
 		{

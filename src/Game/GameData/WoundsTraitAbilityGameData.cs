@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class WoundsTraitAbilityGameData : GenericAbilityGameData
 	{
-		public const string DataTypeID = "9f1b3d5a-7c2e-4b6c-8d0e-2a4c6e8a0b39";
-		public const string BundleName = "abilities";
-
 		private static WoundsTraitAbilityGameData s_empty;
 
 		public static WoundsTraitAbilityGameData Empty

@@ -9,9 +9,6 @@ namespace Game.GameData
 	/// </summary>
 	public class ZoneGameData : GameDataObject
 	{
-		public const string DataTypeID = "8e0a2c4d-6b1f-4d3e-a5b7-3b9d1f5a7e19";
-		public const string BundleName = "global";
-
 		private static ZoneGameData s_empty;
 
 		public static ZoneGameData Empty
@@ -33,7 +30,6 @@ namespace Game.GameData
 		public Guid ZoneMapID { get { return ZoneComponent.ZoneMapID; } }
 		public List<MapGameData> MapsInZone { get { return ZoneComponent.MapsInZone; } }
 		public int DisplayName { get { return ZoneComponent.DisplayName; } }
-		public string GetDisplayName() { return ZoneComponent.GetDisplayName(); }
 		public string GetDisplayName(Gender gender) { return ZoneComponent.GetDisplayName(gender); }
 
 		/// <summary>

@@ -12,13 +12,5 @@ namespace Game.UI
 		public AccessLevel AccessLevel;
 
 		public ShipAccessLevel ShipAccessLevel;
-
-		/// <summary>
-		/// True when both current levels reach this key's minimums.
-		/// </summary>
-		public bool IsMet(AccessLevel current, ShipAccessLevel currentShip)
-		{
-			return current >= AccessLevel && currentShip >= ShipAccessLevel;
-		}
 	}
 }

@@ -57,16 +57,6 @@ namespace Game.UI
 			return (m_hiddenFlags & flags) == 0;
 		}
 
-		public void SetHudFlagVisible(HUDVisibleFlags flags, bool visible)
-		{
-			HUDVisibleFlags hidden = visible ? (m_hiddenFlags & ~flags) : (m_hiddenFlags | flags);
-			if (hidden != m_hiddenFlags)
-			{
-				m_hiddenFlags = hidden;
-				OnHudVisibilityChanged.Trigger();
-			}
-		}
-
 		/// <summary>
 		/// Shows an icon (anything with GetSpriteIcon: an IIcon or tooltip content) on the sprite,
 		/// or, for an item without an atlas sprite, its picture on the texture. The widget that is

@@ -130,15 +130,6 @@ namespace Game.UI
 			}
 		}
 
-		public void LockSubrow(int level)
-		{
-			UIAbilityBarRow row = GetRow(level);
-			if (row != null)
-			{
-				row.Locked = true;
-			}
-		}
-
 		public void UnlockSubrow(int level)
 		{
 			UIAbilityBarRow row = GetRow(level);

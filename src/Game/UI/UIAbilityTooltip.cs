@@ -115,11 +115,6 @@ namespace Game.UI
 			GlobalShow(anchor, owner, new IAbilityTooltipContent[] { content });
 		}
 
-		public static void GlobalShow(UIWidget anchor, IAbilityTooltipContent[] contents)
-		{
-			GlobalShow(anchor, null, contents);
-		}
-
 		public static void GlobalShow(UIWidget anchor, GameObject owner, IAbilityTooltipContent[] contents)
 		{
 			if (Instance != null && contents != null)

@@ -25,11 +25,6 @@ namespace Game.UI
 			get { return m_zone; }
 		}
 
-		public IList<MapGameData> Maps
-		{
-			get { return m_maps; }
-		}
-
 		/// <summary>
 		/// The scenes of the zone that the city map offers.
 		/// </summary>
@@ -88,11 +83,6 @@ namespace Game.UI
 			m_maps.Clear();
 			m_forceHighlight.Clear();
 			gameObject.SetActive(false);
-		}
-
-		public bool IsMapForceHighlighted(MapGameData map)
-		{
-			return m_forceHighlight.Contains(map);
 		}
 
 		public void SetMapForceHighlight(MapGameData map, bool state)

@@ -11,11 +11,6 @@ namespace Game.UI
 		[Tooltip("The object shown while the line is open; this object when unset.")]
 		public GameObject Content;
 
-		public bool IsShowing
-		{
-			get { return ContentObject.activeSelf; }
-		}
-
 		private GameObject ContentObject
 		{
 			get { return (Content != null) ? Content : gameObject; }

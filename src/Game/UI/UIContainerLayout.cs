@@ -39,24 +39,6 @@ namespace Game.UI
 			}
 		}
 
-		public GameObject Container
-		{
-			get
-			{
-				return m_container;
-			}
-			set
-			{
-				Unregister();
-				m_container = value;
-				if (isActiveAndEnabled)
-				{
-					Register();
-				}
-				this.SetDirty(0, DependencyType);
-			}
-		}
-
 		protected override void OnyxEnable()
 		{
 			Register();

@@ -14,21 +14,6 @@ namespace Game.UI
 
 		public bool Expanded { get; private set; }
 
-		public void SetName(string name)
-		{
-			if (Label != null)
-			{
-				Label.text = name;
-			}
-			gameObject.name = name;
-		}
-
-		public void AddRecipe(UICraftingRecipe recipe)
-		{
-			Recipes.Add(recipe);
-			recipe.gameObject.SetActive(Expanded);
-		}
-
 		public void SetExpanded(bool expanded)
 		{
 			Expanded = expanded;

@@ -15,11 +15,6 @@ namespace Game.UI
 			get { return m_Content; }
 		}
 
-		public void SetContent(object content)
-		{
-			m_Content = content;
-		}
-
 		protected virtual void OnEnable()
 		{
 			UIDropdownMenu menu = GetComponentInParent<UIDropdownMenu>(true);

@@ -23,11 +23,6 @@ namespace Game.UI
 
 		private bool m_enabled = true;
 
-		public bool IsEnabled
-		{
-			get { return m_enabled; }
-		}
-
 		/// <summary>
 		/// Turns the button on or off; a disabled button ignores clicks and looks disabled.
 		/// </summary>

@@ -63,11 +63,6 @@ namespace Game.UI
 
 		private bool m_hovered;
 
-		public bool IsHovered
-		{
-			get { return m_hovered; }
-		}
-
 		public abstract ItemGameData GetItemData();
 
 		public abstract IInspectable InspectableContent { get; }

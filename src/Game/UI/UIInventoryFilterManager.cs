@@ -17,14 +17,6 @@ namespace Game.UI
 		/// </summary>
 		public static readonly OnyxEvent OnFilterChanged = new OnyxEvent();
 
-		public static ItemFilter CurrentFilter
-		{
-			get
-			{
-				return s_filter;
-			}
-		}
-
 		public static bool Accepts(Item item)
 		{
 			if (s_filter == ItemFilter.None)

@@ -120,16 +120,6 @@ namespace Game.UI
 			Reload();
 		}
 
-		public void NextPage()
-		{
-			CurrentPage = (m_currentPage + 1 < m_pageCount) ? m_currentPage + 1 : 0;
-		}
-
-		public void PreviousPage()
-		{
-			CurrentPage = (m_currentPage > 0) ? m_currentPage - 1 : m_pageCount - 1;
-		}
-
 		public override void Reload()
 		{
 			m_shownItems.Clear();

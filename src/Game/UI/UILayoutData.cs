@@ -40,22 +40,9 @@ namespace Game.UI
 			}
 		}
 
-		public DependencyTypeFlags DirtyFlags
-		{
-			get { return m_dirtyFlags; }
-		}
-
 		public int GetLayoutDepth(DependencyType type)
 		{
 			return m_layoutDepth[(int)type];
-		}
-
-		/// <summary>
-		/// The layouts that depend on this one for the type.
-		/// </summary>
-		public IList<IUILayoutComponent> GetDependents(DependencyType type)
-		{
-			return m_dependents[(int)type];
 		}
 
 		/// <summary>

@@ -21,11 +21,6 @@ namespace Game.UI
 		/// </summary>
 		public MapGameData LoadingMap { get; private set; }
 
-		public bool IsShowing
-		{
-			get { return Alpha > 0f; }
-		}
-
 		public IEnumerator FadeOnLoadScreen(MapGameData mapData)
 		{
 			LoadingMap = mapData;

@@ -15,19 +15,6 @@ namespace Game.UI
 		public BaseInventory LootInventory { get; private set; }
 
 		/// <summary>
-		/// Opens the window on the container's inventory.
-		/// </summary>
-		public bool ShowLoot(BaseInventory inventory)
-		{
-			LootInventory = inventory;
-			if (LootGrid != null)
-			{
-				LootGrid.LoadInventory(inventory);
-			}
-			return ShowWindow();
-		}
-
-		/// <summary>
 		/// Moves every item of the container into the target inventory; what does not fit stays.
 		/// </summary>
 		public void TakeAll(BaseInventory target)

@@ -25,25 +25,6 @@ namespace Game.UI
 		}
 
 		/// <summary>
-		/// Starts an icon for the item.
-		/// </summary>
-		public UILootStashIcon ShowIcon(Item item)
-		{
-			if (Template == null)
-			{
-				return null;
-			}
-			UILootStashIcon icon = (m_freeIcons.Count > 0) ? m_freeIcons.Pop() : null;
-			if (icon == null)
-			{
-				GameObject clone = Object.Instantiate(Template.gameObject, Template.transform.parent);
-				icon = clone.GetComponent<UILootStashIcon>();
-			}
-			icon.Begin(item);
-			return icon;
-		}
-
-		/// <summary>
 		/// Takes back an icon whose fade has ended.
 		/// </summary>
 		public void RecycleIcon(UILootStashIcon icon)

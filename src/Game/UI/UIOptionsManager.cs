@@ -13,21 +13,5 @@ namespace Game.UI
 
 		[Tooltip("The page shown when the options are opened to start a new game.")]
 		public GameObject NewGameSubWindow;
-
-		/// <summary>
-		/// Opens the window on the page for the game in play or for a new game.
-		/// </summary>
-		public bool ShowOptions(bool newGame)
-		{
-			if (NormalSubWindow != null)
-			{
-				NormalSubWindow.SetActive(!newGame);
-			}
-			if (NewGameSubWindow != null)
-			{
-				NewGameSubWindow.SetActive(newGame);
-			}
-			return ShowWindow();
-		}
 	}
 }

@@ -43,11 +43,6 @@ namespace Game.UI
 
 		private readonly Stack<PopcornText> m_free = new Stack<PopcornText>();
 
-		public int ActiveCount
-		{
-			get { return m_active.Count; }
-		}
-
 		protected override void OnyxAwake()
 		{
 			base.OnyxAwake();

@@ -25,11 +25,6 @@ namespace Game.UI
 			get { return (Store != null) ? Store.Vendor : null; }
 		}
 
-		public UIStorePageType CurrentPage
-		{
-			get { return m_currentPage; }
-		}
-
 		/// <summary>
 		/// Shows the store's goods page for the store.
 		/// </summary>

@@ -29,11 +29,6 @@ namespace Game.UI
 			get { return m_children; }
 		}
 
-		public bool HasChildren
-		{
-			get { return Content is ITreeListContentWithChildren; }
-		}
-
 		public void SetContent(object content)
 		{
 			Content = content;
@@ -81,11 +76,6 @@ namespace Game.UI
 				}
 			}
 			Expanded = true;
-		}
-
-		public void Collapse()
-		{
-			Expanded = false;
 		}
 	}
 }

@@ -17,11 +17,6 @@ namespace Game.UI
 		private List<UITriggerIcon> m_activeIcons = new List<UITriggerIcon>();
 		private Stack<UITriggerIcon> m_freeIcons = new Stack<UITriggerIcon>();
 
-		public IList<UITriggerIcon> ActiveIcons
-		{
-			get { return m_activeIcons; }
-		}
-
 		private void Awake()
 		{
 			Instance = this;

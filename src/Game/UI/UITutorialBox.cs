@@ -23,11 +23,6 @@ namespace Game.UI
 
 		public TutorialGameData Tutorial { get; private set; }
 
-		public int PageIndex
-		{
-			get { return m_pageIndex; }
-		}
-
 		public void ShowTutorial(TutorialGameData tutorial)
 		{
 			if (DataObject.IsNullOrEmpty(tutorial))
@@ -42,20 +37,6 @@ namespace Game.UI
 			}
 			ShowPage();
 			ShowWindow();
-		}
-
-		/// <summary>
-		/// Turns to the next page; after the last one the box closes.
-		/// </summary>
-		public void NextPage()
-		{
-			if (Tutorial == null || Tutorial.Display == null || m_pageIndex + 1 >= Tutorial.Display.Length)
-			{
-				HideWindow();
-				return;
-			}
-			m_pageIndex++;
-			ShowPage();
 		}
 
 		private void ShowPage()

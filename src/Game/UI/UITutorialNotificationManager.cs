@@ -86,12 +86,6 @@ namespace Game.UI
 			Refresh();
 		}
 
-		public void DismissAll()
-		{
-			m_notifications.Clear();
-			Refresh();
-		}
-
 		private void Refresh()
 		{
 			if (NotificationGrid != null)

@@ -94,15 +94,6 @@ namespace Game.UI
 			}
 		}
 
-		public void ResetToStart()
-		{
-			UITweener[] tweens = Tweens;
-			for (int i = 0; i < tweens.Length; i++)
-			{
-				tweens[i].ResetToStart();
-			}
-		}
-
 		private void OnTweenFinished(UITweener tween)
 		{
 			if (m_running.Remove(tween) && m_running.Count == 0 && OnAllFinished != null)
