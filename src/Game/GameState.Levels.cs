@@ -12,12 +12,18 @@ namespace Game
 		public MapGameData CurrentMap { get; private set; }
 
 		/// <summary>
-		/// A level switch begins: the current level is told it unloads.
+		/// A level switch begins: the current level keeps its objects' state, to get it back when it
+		/// is entered again, and is told it unloads.
 		/// </summary>
 		public void HandleBeginLevelSwitch(MapGameData nextMap)
 		{
 			m_nextMap = nextMap;
 			IsLoading = true;
+			RootObjectContainer root = RootObjectContainer.GetRootObjectContainer(RootObjectContainer.ContainerType.LocalScene);
+			if (CurrentMap != null && root != null)
+			{
+				SaveLoadManager.SavePersistenceData(CurrentMap.SceneName, root);
+			}
 			OnLevelUnload.Trigger(nextMap);
 		}
 

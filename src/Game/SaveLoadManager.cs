@@ -15,7 +15,7 @@ namespace Game
 	/// Every persistent type names itself in a save by its static TypeID Guid; the registry maps
 	/// those IDs back to types. An object's data is written as an object packet: its name, then
 	/// for each persistent component its TypeID, save version and data (length-prefixed). Packets
-	/// are kept per object (SavePersistentDataForObject) and per scene.
+	/// are kept per object (SavePersistentDataForObject) and per scene (SavePersistenceData).
 	///
 	/// Every object read registers itself through RegisterIPersistentDataObjectLoaded; once a load
 	/// is done, PostLoad is called on each of them.
@@ -323,6 +323,23 @@ namespace Game
 		#endregion
 
 		#region Scenes
+		/// <summary>
+		/// Keeps the data of every object with an instance ID under the scene's root container.
+		/// </summary>
+		public static void SavePersistenceData(string sceneName, RootObjectContainer root)
+		{
+			Dictionary<Guid, byte[]> sceneData = new Dictionary<Guid, byte[]>();
+			InstanceID[] instanceIDs = root.GetComponentsInChildren<InstanceID>(true);
+			for (int i = 0; i < instanceIDs.Length; ++i)
+			{
+				if (instanceIDs[i].ShouldSave())
+				{
+					sceneData[instanceIDs[i].Guid] = CreateObjectPacket(instanceIDs[i].gameObject);
+				}
+			}
+			s_sceneData[sceneName] = sceneData;
+		}
+
 		/// <summary>
 		/// Restores the kept data of the scene onto its objects, one object a step. When a saved
 		/// game is being loaded, objects that were saved but are not in the scene (made during

@@ -612,5 +612,55 @@ namespace Game.Tests
 			Assert.Equal(2, supplies.GetCurrentSupplyCount(ShipSupplyType.Ammunition));
 			ShipDuelManager.Instance.EndDuel();
 		}
+
+		[Fact]
+		public void ALevelLeftKeepsItsObjectsStateAndGetsItBackWhenEnteredAgain()
+		{
+			TestScene.Boot();
+			TestScene.Frames(3);
+			// A chest as Town's scene file holds it: made again each time the engine loads Town.
+			Func<TestUsable> chest = () =>
+			{
+				GameObject go = new GameObject("Chest");
+				go.SetActive(false);
+				go.AddComponent<InstanceID>().SetUniqueID(new Guid("00000000-0000-4000-8000-000000010011"));
+				TestUsable usable = go.AddComponent<TestUsable>();
+				RootObjectContainer.GetLocalSceneRootObjectContainerForScene("Town").ParentGameObjectToRootContainer(go);
+				go.SetActive(true);
+				return usable;
+			};
+			TestUsable used = chest();
+			TestUsable reloaded = null;
+			Action<Scene, LoadSceneMode> onLoaded = (scene, mode) => reloaded = scene.name == "Town" ? chest() : reloaded;
+			SceneManager.sceneLoaded += onLoaded;
+			try
+			{
+				used.Use(null);
+				used.Use(null);
+				foreach (GameObject root in UnityEngine.Object.FindObjectsOfType<GameObject>(true))
+				{
+					if (root.transform.parent == null && root.scene.name == "Main")
+					{
+						UnityEngine.Object.DontDestroyOnLoad(root);
+					}
+				}
+				foreach (Guid map in new[] { HarborID, TownID })
+				{
+					SceneLoadManager.Instance.AsyncLoadAndSwitchToScene(Data<MapGameData>(map), false);
+					for (int i = 0; i < 200 && SceneLoadManager.Instance.IsSwitchingScenes(); i++)
+					{
+						TestScene.Frames(1);
+					}
+				}
+				Assert.Equal("Town", SceneManager.GetActiveScene().name);
+				Assert.NotSame(used, reloaded);
+				Assert.Equal(2, reloaded.OnUsedCount);
+			}
+			finally
+			{
+				SceneManager.sceneLoaded -= onLoaded;
+				Time.timeScale = 1f;
+			}
+		}
 	}
 }
