@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using OEIFormats.FlowCharts;
 using UnityEngine;
 using Onyx;
 using Game.GameData;
@@ -65,42 +68,22 @@ namespace Game
 		{
 			MapGameData map = GameState.Instance != null ? GameState.Instance.CurrentMap : null;
 			AudioSceneGameData audioData = map != null ? map.AudioData : AudioSceneGameData.Empty;
-			AmbientTrack = null;
-			AmbientState = null;
-			CombatTrack = null;
-			CombatState = null;
-			foreach (AmbientMusicTrackItem track in audioData.EnvironmentMusicTracks)
+			AmbientTrack = FirstPassing(audioData.EnvironmentMusicTracks, track => track.TrackCondition)?.DynamicTrack;
+			AmbientState = FirstPassing(audioData.DynamicAmbientMusicStates, state => state.StateCondition);
+			CombatTrack = FirstPassing(audioData.CombatMusicTracks, track => track.TrackCondition)?.DynamicTrack;
+			CombatState = FirstPassing(audioData.DynamicCombatMusicStates, state => state.StateCondition);
+		}
+
+		private static T FirstPassing<T>(IEnumerable<T> items, Func<T, ConditionalExpression> condition) where T : class
+		{
+			foreach (T item in items)
 			{
-				if (ScriptManager.EvaluateExpression(track.TrackCondition))
+				if (ScriptManager.EvaluateExpression(condition(item)))
 				{
-					AmbientTrack = track.DynamicTrack;
-					break;
+					return item;
 				}
 			}
-			foreach (DynamicAmbientMusicStateItem state in audioData.DynamicAmbientMusicStates)
-			{
-				if (ScriptManager.EvaluateExpression(state.StateCondition))
-				{
-					AmbientState = state;
-					break;
-				}
-			}
-			foreach (CombatMusicTrackItem track in audioData.CombatMusicTracks)
-			{
-				if (ScriptManager.EvaluateExpression(track.TrackCondition))
-				{
-					CombatTrack = track.DynamicTrack;
-					break;
-				}
-			}
-			foreach (DynamicCombatMusicStateItem state in audioData.DynamicCombatMusicStates)
-			{
-				if (ScriptManager.EvaluateExpression(state.StateCondition))
-				{
-					CombatState = state;
-					break;
-				}
-			}
+			return null;
 		}
 
 		protected override void OnyxStart()

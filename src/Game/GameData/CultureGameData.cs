@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Collections.ObjectModel;
-using System.Text;
 using Newtonsoft.Json;
 using OEIFormats.FlowCharts;
 using Onyx;
@@ -76,24 +74,7 @@ namespace Game.GameData
         /// </summary>
         public string GetStatBlock(GameObject owner)
         {
-            StringBuilder sb = new StringBuilder();
-            ReadOnlyCollection<AttributeGameData> attributes = CustomGameDataLookup.GetAllAttributes();
-            for (int i = 0; i < attributes.Count; i++)
-            {
-                int bonus = GetAttributeBonus(attributes[i].Type);
-                if (bonus == 0)
-                {
-                    continue;
-                }
-                if (sb.Length > 0)
-                {
-                    sb.AppendLine();
-                }
-                sb.Append(attributes[i].GetDisplayName());
-                sb.Append(' ');
-                sb.Append(TextUtils.NumberBonus(bonus, "#0"));
-            }
-            return sb.ToString();
+            return RaceGameData.GetAttributeBonusBlock(GetAttributeBonus);
         }
 
         public string GetTypeBlock()

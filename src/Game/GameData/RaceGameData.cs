@@ -103,11 +103,19 @@ namespace Game.GameData
 		/// </summary>
 		public string GetStatBlock(GameObject owner)
 		{
+			return GetAttributeBonusBlock(GetAttributeBonus);
+		}
+
+		/// <summary>
+		/// The lines of a race's or culture's stat block, from its bonus to each attribute.
+		/// </summary>
+		public static string GetAttributeBonusBlock(Func<AttributeType, int> getAttributeBonus)
+		{
 			StringBuilder sb = new StringBuilder();
 			ReadOnlyCollection<AttributeGameData> attributes = CustomGameDataLookup.GetAllAttributes();
 			for (int i = 0; i < attributes.Count; i++)
 			{
-				int bonus = GetAttributeBonus(attributes[i].Type);
+				int bonus = getAttributeBonus(attributes[i].Type);
 				if (bonus == 0)
 				{
 					continue;
