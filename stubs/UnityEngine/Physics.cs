@@ -131,8 +131,6 @@ namespace UnityEngine
 	{
 		public Vector3 point { get; set; }
 
-		public Vector3 normal { get; set; }
-
 		public float distance { get; set; }
 
 		public Collider collider { get; set; }
@@ -190,7 +188,7 @@ namespace UnityEngine
 		public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
 		// The nearest enabled, solid collider of an active object on the mask's layers whose world box the ray
-		// enters within maxDistance; the normal is that of the box face entered.
+		// enters within maxDistance.
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
 			hitInfo = default(RaycastHit);
@@ -202,26 +200,7 @@ namespace UnityEngine
 				{
 					continue;
 				}
-				Vector3 point = ray.origin + ray.direction * distance;
-				Bounds b = collider.bounds;
-				Vector3 normal = Vector3.zero;
-				float nearest = float.PositiveInfinity;
-				for (int axis = 0; axis < 3; axis++)
-				{
-					if (Mathf.Abs(point[axis] - b.min[axis]) < nearest)
-					{
-						nearest = Mathf.Abs(point[axis] - b.min[axis]);
-						normal = Vector3.zero;
-						normal[axis] = -1f;
-					}
-					if (Mathf.Abs(point[axis] - b.max[axis]) < nearest)
-					{
-						nearest = Mathf.Abs(point[axis] - b.max[axis]);
-						normal = Vector3.zero;
-						normal[axis] = 1f;
-					}
-				}
-				hitInfo = new RaycastHit { point = point, normal = normal, distance = distance, collider = collider };
+				hitInfo = new RaycastHit { point = ray.origin + ray.direction * distance, distance = distance, collider = collider };
 				found = true;
 			}
 			return found;
