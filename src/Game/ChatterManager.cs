@@ -1,15 +1,17 @@
 using System;
 using System.Collections.Generic;
 using Game.GameData;
+using OEIFormats.FlowCharts;
 using Onyx;
 using UnityEngine;
 
 namespace Game
 {
     /// <summary>
-    /// Plays the lines characters say when game events happen. Each speaker says one line at a
-    /// time; a request while the speaker is talking is queued, or dropped when it may not wait.
-    /// Chatter conditionals read the value an event was raised with through GetChatterVariable.
+    /// Plays the lines characters say when game events happen, from the chatter file of each
+    /// speaker's speaker record. Each speaker says one line at a time; a request while the speaker
+    /// is talking is queued, or dropped when it may not wait. Chatter conditionals read the value
+    /// set for an event with SetChatterVariable through GetChatterVariable.
     /// </summary>
     public class ChatterManager : SingletonBehavior<ChatterManager>
     {
@@ -56,6 +58,14 @@ namespace Game
             object value = null;
             m_chatterVariables.TryGetValue(eventType, out value);
             return value;
+        }
+
+        /// <summary>
+        /// Sets the value that the chatter conditionals read for the event type.
+        /// </summary>
+        public void SetChatterVariable(ChatterEventType eventType, object value)
+        {
+            m_chatterVariables[eventType] = value;
         }
 
         public void StartSoundSetChatter(ChatterEventType eventType, GameObject speaker)
@@ -107,10 +117,41 @@ namespace Game
             }
         }
 
+        /// <summary>
+        /// Says the first line of the speaker's chatter file that is filed under the event and whose
+        /// conditionals pass: its audio event is posted on the speaker, who is then busy for
+        /// LineDuration. A speaker without such a line says nothing.
+        /// </summary>
         private void Play(ChatterRequest request)
         {
+            Chatter.LineNode line = FindLine(request);
+            if (line == null)
+            {
+                return;
+            }
             m_speakerBusyUntil[request.Speaker] = Time.time + LineDuration;
+            AkSoundEngine.PostEvent(line.AudioEvent, request.Speaker);
             m_played.Add(request);
+        }
+
+        private static Chatter.LineNode FindLine(ChatterRequest request)
+        {
+            CharacterStats stats = request.Speaker.GetComponent<CharacterStats>();
+            Chatter.ChatterData chatter = (stats != null && !DataObject.IsNullOrEmpty(stats.Speaker)) ? ResourceManager.ChatterDataManager.GetChatterData(stats.Speaker.ChatterFile) : null;
+            if (chatter == null)
+            {
+                return null;
+            }
+            string eventName = request.EventType.ToString();
+            for (int i = 0; i < chatter.Nodes.Count; ++i)
+            {
+                Chatter.LineNode line = chatter.Nodes[i] as Chatter.LineNode;
+                if (line != null && line.EventType == eventName && ScriptManager.EvaluateExpression(line.Conditionals, request.Speaker))
+                {
+                    return line;
+                }
+            }
+            return null;
         }
     }
 }

@@ -92,6 +92,7 @@ namespace Game
             FlowChartPlayer player = new FlowChartPlayer(conversation, startNodeID, owner);
             m_activeConversations.Add(player);
             MarkNodePlayed(conversationID, startNodeID);
+            RunNodeScripts(player, true);
             if (isBark)
             {
                 m_barks.Add(player);
@@ -104,18 +105,34 @@ namespace Game
         }
 
         /// <summary>
-        /// Moves the conversation to a node and records it as played.
+        /// Moves the conversation to a node and records it as played; the node left runs its exit
+        /// scripts and the node entered its enter scripts.
         /// </summary>
         public void MoveToNode(FlowChartPlayer player, int nodeID)
         {
+            RunNodeScripts(player, false);
             player.CurrentNodeID = nodeID;
             MarkNodePlayed(player.CurrentFlowChart.ID, nodeID);
+            RunNodeScripts(player, true);
+        }
+
+        /// <summary>
+        /// Runs the current node's enter or exit scripts with the conversation's owner as "this".
+        /// </summary>
+        private static void RunNodeScripts(FlowChartPlayer player, bool enter)
+        {
+            FlowChartNode node = player.CurrentNode;
+            if (node != null)
+            {
+                ScriptManager.ExecuteScripts(enter ? node.OnEnterScripts : node.OnExitScripts, player.OwnerObject);
+            }
         }
 
         public void EndConversation(FlowChartPlayer player)
         {
             if (m_activeConversations.Remove(player))
             {
+                RunNodeScripts(player, false);
                 m_barks.Remove(player);
                 Conversation conversation = player.CurrentFlowChart as Conversation;
                 if (conversation != null)

@@ -2402,6 +2402,7 @@ namespace Game
         {
             if (Vocalization != ChatterAbilityVocalization.NoVocalization)
             {
+                ChatterManager.Instance.SetChatterVariable(ChatterEventType.AbilityCast, AbilityClass);
                 ChatterManager.Instance.StartSoundSetChatter(ChatterManager.GetEventFromAbility(Vocalization), Owner);
             }
             AbilityAudioManager.Instance.PlayBeginCast(this, Owner);

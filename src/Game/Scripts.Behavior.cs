@@ -9,6 +9,7 @@ namespace Game
 		/// <summary>
 		/// Sets the scripted behavior the character's AI follows (None gives it back its own).
 		/// </summary>
+		[Script("AI Set Scripted Behavior", "Scripts\\AI")]
 		public static void AISetScriptedBehavior(Guid objectGuid, ScriptedBehaviorType behavior)
 		{
 			AIController aiController = TryGetComponentByGuid<AIController>(objectGuid);

@@ -23,6 +23,7 @@ namespace Game
 		/// <summary>
 		/// Fades the screen (and, if asked, the music and the sound effects) to black over time seconds.
 		/// </summary>
+		[Script("Fade To Black", "Scripts\\Cutscene")]
 		public static void FadeToBlack(float time, bool fadeMusic, bool fadeFx)
 		{
 			if (FadeManager.Instance != null)
@@ -31,6 +32,7 @@ namespace Game
 			}
 		}
 
+		[Script("Fade From Black", "Scripts\\Cutscene")]
 		public static void FadeFromBlack(float time, bool fadeMusic, bool fadeFx)
 		{
 			if (FadeManager.Instance != null)
@@ -42,6 +44,7 @@ namespace Game
 		/// <summary>
 		/// Moves the active party to the object with the Guid (a waypoint).
 		/// </summary>
+		[Script("Teleport Party To Location", "Scripts\\Cutscene")]
 		public static void TeleportPartyToLocation(Guid waypointGuid)
 		{
 			GameObject waypoint = GetObjectByGuid(waypointGuid);
@@ -56,6 +59,7 @@ namespace Game
 		/// <summary>
 		/// Pans the camera to the object with the Guid over time seconds.
 		/// </summary>
+		[Script("Focus Camera On Position", "Scripts\\Cutscene")]
 		public static void FocusCameraOnPosition(Guid objectGuid, float time)
 		{
 			GameObject target = GetObjectByGuid(objectGuid);
@@ -70,12 +74,14 @@ namespace Game
 		/// <summary>
 		/// Starts the conversation at the node, spoken by the object with the Guid.
 		/// </summary>
+		[Script("Start Conversation", "Scripts\\Conversation")]
 		public static void StartConversation(Guid speakerGuid, Guid conversationID, int startNodeID)
 		{
 			GameObject speaker = GetObjectByGuid(speakerGuid);
 			ConversationManager.Instance.StartConversation(conversationID, startNodeID, speaker);
 		}
 
+		[Script("Set Global Value", "Scripts\\Global Vars")]
 		public static void SetGlobalValue(string name, int value)
 		{
 			GlobalVariables.Instance.SetVariable(name, value);
@@ -84,6 +90,7 @@ namespace Game
 		/// <summary>
 		/// The object with casterGuid launches the attack at the object with targetGuid.
 		/// </summary>
+		[Script("Launch Attack At Object With Caster", "Scripts\\Combat")]
 		public static void LaunchAttackAtObjectWithCaster(Guid casterGuid, Guid targetGuid, Guid attackID)
 		{
 			GameObject caster = GetObjectByGuid(casterGuid);
@@ -104,6 +111,7 @@ namespace Game
 		/// <summary>
 		/// The creature with the Guid comes out of hiding (its EmergeController is added if missing).
 		/// </summary>
+		[Script("Emerge Start", "Scripts\\AI")]
 		public static void EmergeStart(Guid objectGuid)
 		{
 			GameObject creature = GetObjectByGuid(objectGuid);

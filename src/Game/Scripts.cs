@@ -40,6 +40,7 @@ namespace Game
 		/// <summary>
 		/// Shows or hides the object with the Guid.
 		/// </summary>
+		[Script("Activate Object", "Scripts\\General")]
 		public static void ActivateObject(Guid objectGuid, bool activate)
 		{
 			GameObject gameObject = GetObjectByGuid(objectGuid);
@@ -49,6 +50,19 @@ namespace Game
 				return;
 			}
 			gameObject.SetActive(activate);
+		}
+
+		/// <summary>
+		/// Runs the scripts of the global script with the Guid; an unknown global script runs nothing.
+		/// </summary>
+		[Script("Call Global Script", "Scripts\\Global")]
+		public static void CallGlobalScript(Guid id)
+		{
+			OEIFormats.GlobalScripts.GlobalScriptData data = ResourceManager.GlobalScriptDataManager.GetGlobalScriptData(id);
+			if (data != null)
+			{
+				ScriptManager.ExecuteScripts(data.Scripts, null);
+			}
 		}
 
 		public static GameObject GetObjectByGuid(Guid objectGuid)

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Game.GameData;
+using Game.UI;
 using LogicalOperator = OEIFormats.FlowCharts.LogicalOperator;
 using OEIFormats.FlowCharts;
 using UnityEngine;
@@ -292,13 +293,69 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ChatterWaitsForItsSpeaker()
+		public void ConversationNodeAndGlobalScriptSetGlobals()
+		{
+			Host.Start.Report report = TestScene.Boot();
+			GlobalVariables globals = GlobalVariables.Instance;
+			FlowChartPlayer flow = ConversationManager.Instance.StartConversation(Ferryman, report.Player, false);
+
+			// The player has no rope, so the last response passes: its node's script sets the fare, and the
+			// ferryman's answer calls the global script that marks the crossing paid.
+			UIConversationResponses responses = UIConversationManager.Instance.PlayerBox.Responses;
+			responses.GetClone(responses.ActiveChildCount - 1).GetComponent<UIConversationResponse>().SelectResponse();
+			Assert.True(ConversationManager.Instance.HasConversationNodeBeenPlayed(Ferryman, 7));
+			Assert.Equal(0, globals.GetVariable("n_Script_Ferry_Fare"));
+			Assert.Equal(1, globals.GetVariable("n_Script_Ferry_Paid"));
+			Assert.Equal(4, flow.CurrentNodeID);
+			UIConversationManager.Instance.Continue();
+			Assert.False(ConversationManager.Instance.IsConversationActive(flow));
+		}
+
+		[Fact]
+		public void ScriptsRunWhenTheirConditionPassesAndUnknownGlobalScriptsRunNothing()
+		{
+			TestScene.Boot();
+			ScriptCall set = new ScriptCall();
+			set.Data.FullName = "Void SetGlobalValue(String, Int32)";
+			set.Data.Parameters.AddRange(new[] { "n_Script_Ferry_Fare", "5" });
+			set.Conditional.Components.Add(Call("Boolean AlwaysFalse()"));
+			ScriptCall unknown = new ScriptCall();
+			unknown.Data.FullName = "Void CallGlobalScript(Guid)";
+			unknown.Data.Parameters.Add(Guid.NewGuid().ToString());
+			ScriptManager.ExecuteScripts(new System.Collections.Generic.List<ScriptCall> { set, unknown }, null);
+			Assert.Equal(20, GlobalVariables.Instance.GetVariable("n_Script_Ferry_Fare"));
+			set.Conditional.Components.Clear();
+			ScriptManager.ExecuteScript(set);
+			Assert.Equal(5, GlobalVariables.Instance.GetVariable("n_Script_Ferry_Fare"));
+		}
+
+		[Fact]
+		public void ChatterSaysTheLineItsConditionalsPickFromTheAbilityCast()
+		{
+			TestScene.Boot();
+			GameObject player = GameState.PlayerCharacter.gameObject;
+
+			// The battle cry (a fighter ability) vocalizes as its cast begins: the fighter line plays, not the wizard's.
+			GenericAbility cry = player.GetComponent<AbilityList>().AddAbility(ResourceManager.GetGameDataObject<GenericAbilityGameData>(new Guid("00000000-0000-4000-8000-000000007003")), AbilitySource.Native);
+			cry.PlayVocalization();
+			Assert.Equal(CharacterClass.Fighter, ChatterManager.Instance.GetChatterVariable(ChatterEventType.AbilityCast));
+			Assert.True(Eval("Boolean ChatterIsCharacterClass(CharacterClass)", "Fighter"));
+			Assert.Contains(AkSoundEngine.PostedEvents, e => e.EventName == "Play_VO_Script_Player_Cast_Fighter" && e.GameObject == player);
+			Assert.DoesNotContain(AkSoundEngine.PostedEvents, e => e.EventName == "Play_VO_Script_Player_Cast_Wizard");
+		}
+
+		[Fact]
+		public void ChatterWaitsForItsSpeakerAndNeedsALine()
 		{
 			TestScene.Boot();
 			ChatterManager chatter = ChatterManager.Instance;
 			GameObject player = GameState.PlayerCharacter.gameObject;
 			chatter.LineDuration = 0.1f;
 			int played = chatter.PlayedChatter.Count;
+
+			// The player's chatter file has no line for resting: nothing is said and the speaker stays free.
+			chatter.StartSoundSetChatter(ChatterEventType.Rest, player);
+			Assert.False(chatter.IsSpeaking(player));
 			chatter.StartSoundSetChatter(ChatterEventType.Selected, player);
 			chatter.StartSoundSetChatter(ChatterEventType.Confirm, player, false);
 			chatter.StartSoundSetChatter(ChatterEventType.InventoryFull, player, true);
@@ -306,6 +363,7 @@ namespace Game.Tests
 			TestScene.Frames(10);
 			Assert.Equal(played + 2, chatter.PlayedChatter.Count);
 			Assert.Equal(ChatterEventType.InventoryFull, chatter.PlayedChatter[played + 1].EventType);
+			Assert.Equal("Play_VO_Script_Player_Inventory_Full", AkSoundEngine.PostedEvents[AkSoundEngine.PostedEvents.Count - 1].EventName);
 		}
 	}
 }

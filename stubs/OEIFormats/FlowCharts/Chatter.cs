@@ -12,5 +12,16 @@ namespace OEIFormats.FlowCharts
 		public class ChatterData : ChatterEventData
 		{
 		}
+
+		/// <summary>
+		/// A line of a chatter file: said for the event named by EventType (the event type's name)
+		/// when its conditionals pass, by posting the audio event AudioEvent.
+		/// </summary>
+		[Serializable]
+		public class LineNode : FlowChartNode
+		{
+			public string EventType { get; set; }
+			public string AudioEvent { get; set; }
+		}
 	}
 }
