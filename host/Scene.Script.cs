@@ -38,7 +38,8 @@ namespace Host
 			scripts.AddComponent<ChatterManager>();
 			scripts.AddComponent<QuestManager>();
 			log.WriteLine("script: " + GlobalVariables.Metadata.Count + " global variables, "
-				+ (ScriptManager.GetMethod("Boolean AlwaysTrue()") != null ? "conditionals found" : "no conditionals"));
+				+ (ScriptManager.GetMethod("Boolean AlwaysTrue()") != null ? "conditionals found" : "no conditionals")
+				+ (ScriptManager.GetMethod("Void SetGlobalValue(String, Int32)") != null ? ", script commands found" : ", no script commands"));
 		}
 
 		static partial void AfterPlayerScript(Report report, TextWriter log)
