@@ -331,6 +331,8 @@ namespace Game
 			if ( m_modalStack != null )
 				m_modalStack.Update();
 
+			NoticeHostiles();
+
 			BehaviorStack.Update( GameState.Paused );
 		}
 
@@ -389,6 +391,35 @@ namespace Game
 			float highest;
 			if ( m_highestDamageInflictor == null || !m_damageInflicted.TryGetValue( m_highestDamageInflictor, out highest ) || total > highest )
 				m_highestDamageInflictor = attacker;
+		}
+
+		/// <summary>
+		/// A character outside the party that is not already preparing to act notices the nearest
+		/// living hostile within its perception distance and turns to fight it.
+		/// </summary>
+		private void NoticeHostiles()
+		{
+			if ( m_partyMember != null || m_faction == null || m_characterStats == null || m_reengagementTimer > 0f )
+				return;
+			if ( ( m_health != null && m_health.IsDeadOrUnconscious ) || GetBehavior( AIBehaviorType.PreparingToAct ) != null )
+				return;
+			float nearestSq = m_characterStats.PerceptionDistance * m_characterStats.PerceptionDistance;
+			Faction nearest = null;
+			Faction[] factions = UnityEngine.Object.FindObjectsOfType<Faction>();
+			for ( int i = 0; i < factions.Length; ++i )
+			{
+				Faction other = factions[i];
+				if ( other == m_faction || !m_faction.IsHostile( other ) || ( other.Health != null && other.Health.IsDeadOrUnconscious ) )
+					continue;
+				float distanceSq = Onyx.Math.Distance2DSquared( transform.position, other.transform.position );
+				if ( distanceSq <= nearestSq )
+				{
+					nearestSq = distanceSq;
+					nearest = other;
+				}
+			}
+			if ( nearest != null )
+				BehaviorStack.PushBehavior( AIBehaviorManager.AllocatePreparingToActBehaviorWithPreferredTarget( nearest ) );
 		}
 
 		#endregion

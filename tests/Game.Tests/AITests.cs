@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using Game.AI;
 using Game.GameData;
+using Game.UI;
 using Onyx;
 using UnityEngine;
 using UnityEngine.AI;
@@ -12,6 +13,9 @@ namespace Game.Tests
 {
 	public class AITests
 	{
+		private static readonly Guid HostileFilterID = new Guid("00000000-0000-4000-8000-000000008203");
+		private static readonly Guid AnyPreferenceID = new Guid("00000000-0000-4000-8000-000000008204");
+
 		private static float Distance2D(Vector3 a, Vector3 b)
 		{
 			return new Vector2(a.x - b.x, a.z - b.z).magnitude;
@@ -193,6 +197,116 @@ namespace Game.Tests
 			CastAction action = Assert.IsType<CastAction>(npc.GetCurrentAction());
 			Assert.Equal(new Guid("00000000-0000-4000-8000-000000000051"), action.Ability.GenericAbilityData.ID);
 			Assert.Equal(2, action.NodeID);
+		}
+
+		[Fact]
+		public void NpcNoticesAHostileNearbyAndAttacksIt()
+		{
+			Host.Start.Report report = TestScene.Boot();
+			AIController npc = Host.Start.Npc.GetComponent<AIController>();
+			Health health = report.Player.GetComponent<Health>();
+			TestScene.Frames(2);
+			// The NPC patrols a few metres from the player, within its perception distance.
+			TeamManager.Instance.SetRelationship(report.Player.GetComponent<Faction>().CurrentTeam, npc.Faction.CurrentTeam, Relationship.Hostile);
+			TestScene.Frames(1);
+			Assert.True(npc.IsFighting);
+			Assert.Same(report.Player, npc.CurrentTarget);
+			TestScene.Frames(180);
+			Assert.True(health.CurrentHealth < health.MaxHealth);
+		}
+
+		[Fact]
+		public void NpcIgnoresHostilesBeyondPerceptionAndStopsOnceItsTargetFalls()
+		{
+			Host.Start.Report report = TestScene.Boot();
+			AIController npc = Host.Start.Npc.GetComponent<AIController>();
+			Health health = report.Player.GetComponent<Health>();
+			TestScene.Frames(2);
+			TeamManager.Instance.SetRelationship(report.Player.GetComponent<Faction>().CurrentTeam, npc.Faction.CurrentTeam, Relationship.Hostile);
+			Host.Start.Npc.transform.position = report.Player.transform.position + new Vector3(npc.CharacterStats.PerceptionDistance + 1f, 0f, 0f);
+			TestScene.Frames(30);
+			Assert.Equal(AIBehaviorType.Patrol, npc.GetCurrentBehaviorType());
+			Assert.Equal(health.MaxHealth, health.CurrentHealth);
+
+			Host.Start.Npc.transform.position = report.Player.transform.position + new Vector3(3f, 0f, 0f);
+			for (int i = 0; i < 1200 && !health.IsDeadOrUnconscious; i++)
+			{
+				TestScene.Frames(1);
+			}
+			Assert.True(health.IsDeadOrUnconscious);
+			// A fallen target is not attacked again: the NPC waits in combat with nothing to do.
+			TestScene.Frames(60);
+			Assert.Equal(AIBehaviorType.PreparingToAct, npc.GetCurrentBehaviorType());
+			Assert.IsType<CombatWaitState>(npc.BehaviorStack.CurrentBehavior.CurrentState);
+		}
+
+		[Fact]
+		public void CastOfAnAbilityWithoutAnAttackEndsInsteadOfHanging()
+		{
+			Host.Start.Report report = TestScene.Boot();
+			AIController npc = Host.Start.Npc.GetComponent<AIController>();
+			TestScene.Frames(2);
+			npc.SetDecisionTrees(new[] { CustomAIBehaviorManager.GetBehavior(new Guid("00000000-0000-4000-8000-000000008205")).GeneratedDecisionTree });
+			Host.Start.Npc.transform.position = report.Player.transform.position + new Vector3(1.5f, 0f, 0f);
+			TeamManager.Instance.SetRelationship(report.Player.GetComponent<Faction>().CurrentTeam, npc.Faction.CurrentTeam, Relationship.Hostile);
+			// The passive ability has no attack to wind up or follow through: the cast is popped.
+			bool cast = false, backToPreparing = false, followThrough = false;
+			for (int i = 0; i < 20; i++)
+			{
+				TestScene.Frames(1);
+				cast |= npc.GetCurrentBehaviorType() == AIBehaviorType.Cast;
+				backToPreparing |= cast && npc.GetCurrentBehaviorType() == AIBehaviorType.PreparingToAct;
+				followThrough |= npc.BehaviorStack.CurrentBehavior.CurrentState is AttackFollowThroughState;
+			}
+			Assert.True(cast && backToPreparing);
+			Assert.False(followThrough);
+		}
+
+		[Fact]
+		public void PresetShownInTheEditorStaysAsItIsAndItsCopyKeepsItsTargeting()
+		{
+			TestScene.Boot();
+			if (Directory.Exists(CustomAIBehaviorManager.AISaveFolder))
+			{
+				Directory.Delete(CustomAIBehaviorManager.AISaveFolder, true);
+			}
+			CustomAIBehaviorManager.CustomAIBehaviors.Clear();
+			CustomAIBehaviorManager.LoadAllCustomBehaviors();
+			TestScene.Frames(1);
+			UIAIBehaviorEditor editor = UIAIBehaviorEditor.Instance;
+			Assert.True(editor.ShowWindow());
+			CustomAIBehavior preset = editor.GetCurrentBehavior();
+			AIActionSet action = preset.ConditionalActionSets[0].ActionSets[0];
+			Assert.Equal(HostileFilterID, action.TargetingFilter.ID);
+			Assert.Equal(AnyPreferenceID, action.TargetingPreference.ID);
+
+			editor.CopyBehavior(preset);
+			CustomAIBehavior copy = editor.GetCurrentBehavior();
+			Assert.Same(action.TargetingFilter, copy.ConditionalActionSets[0].ActionSets[0].TargetingFilter);
+			Assert.Same(action.TargetingPreference, copy.ConditionalActionSets[0].ActionSets[0].TargetingPreference);
+			Assert.True(editor.HideWindow());
+			CustomAIBehaviorManager.CustomAIBehaviors.Clear();
+			CustomAIBehaviorManager.LoadAllCustomBehaviors();
+			AIActionSet saved = CustomAIBehaviorManager.GetBehavior(copy.Guid).ConditionalActionSets[0].ActionSets[0];
+			Assert.Equal(HostileFilterID, saved.TargetingFilter.ID);
+			Assert.Equal(AnyPreferenceID, saved.TargetingPreference.ID);
+			Directory.Delete(CustomAIBehaviorManager.AISaveFolder, true);
+		}
+
+		[Fact]
+		public void ChoosingAnAbilityKeepsOnlyTheTargetingItSupports()
+		{
+			TestScene.Boot();
+			CustomAIBehavior copy = CustomAIBehaviorManager.GetBehavior(new Guid("00000000-0000-4000-8000-000000008205")).Duplicate();
+			AIActionSet action = copy.ConditionalActionSets[0].ActionSets[0];
+			// An attack that may hit anyone may be aimed at hostiles: the hostile filter stays.
+			action.SetAbility(ResourceManager.GetGameDataObject<GenericAbilityGameData>(new Guid("00000000-0000-4000-8000-000000007020")));
+			Assert.Equal(HostileFilterID, action.TargetingFilter.ID);
+			Assert.Equal(AnyPreferenceID, action.TargetingPreference.ID);
+			// An ability without an attack is used on oneself.
+			action.SetAbility(ResourceManager.GetGameDataObject<GenericAbilityGameData>(new Guid("00000000-0000-4000-8000-000000000051")));
+			Assert.Equal(new Guid("00000000-0000-4000-8000-000000013002"), action.TargetingFilter.ID);
+			Assert.Equal(new Guid("00000000-0000-4000-8000-000000013003"), action.TargetingPreference.ID);
 		}
 
 		[Fact]

@@ -132,7 +132,12 @@ namespace Game.UI
                 return;
             }
             
-            m_actionSet.SetAbility(genericAbilityGameData);
+            // Showing the action's own ability leaves the action as it is (a preset stays
+            // unchanged); a new choice is stored and the targeting checked against it.
+            if (m_actionSet.AbilityReference != genericAbilityGameData)
+            {
+                m_actionSet.SetAbility(genericAbilityGameData);
+            }
             // A null ability clears the label and icon instead of throwing.
             ActionButton.TextLabel.text = genericAbilityGameData != null ? genericAbilityGameData.GetDisplayName() : string.Empty;
             var sprite = genericAbilityGameData != null ? genericAbilityGameData.GetSpriteIcon() : SpriteKey.Empty;
@@ -158,7 +163,10 @@ namespace Game.UI
 
         public void SetAbilityPackage(CustomAIAbilityPackageGameData abilityPackageGameData)
         {
-            m_actionSet.SetAbilityPackage(abilityPackageGameData);
+            if (m_actionSet.AbilityPackageReference != abilityPackageGameData)
+            {
+                m_actionSet.SetAbilityPackage(abilityPackageGameData);
+            }
             // The label and icon handle a null package, but the tooltip and dropdown lines below
             // dereference it unconditionally.
             ActionButton.TextLabel.text = abilityPackageGameData != null ? abilityPackageGameData.BaseAbilityReference.GetDisplayName() : string.Empty;
