@@ -47,10 +47,6 @@ public class DynamicCombatMusicManager
         {
             ApplyPendingState();
         }
-        else
-        {
-            m_hasPendingState = false;
-        }
     }
 
     public void Update(bool isTrackActive, DynamicCombatMusicGameData track)

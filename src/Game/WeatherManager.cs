@@ -8,7 +8,8 @@ namespace Game
 	/// Runs the weather: a new weather condition gives goal settings for the wind, precipitation,
 	/// clouds and air conditions, and the colour levels that follow from them; each blends to its
 	/// goal over its transition time, and every frame the wind and colour levels are handed to the
-	/// scene's weather effects.
+	/// scene's weather effects. The loaded map's forecast chooses the condition, by its
+	/// probability, and holds it for a random time between its durations before choosing again.
 	/// </summary>
 	public class WeatherManager : SingletonBehavior<WeatherManager>
 	{
@@ -21,6 +22,8 @@ namespace Game
 		private AirConditionSetting.AirConditionTransition m_airCondition = new AirConditionSetting.AirConditionTransition();
 
 		private WeatherConditionGameData m_currentCondition = null;
+		private WeatherForecastGameData m_forecast = null;
+		private float m_conditionTimeRemaining = 0f;
 
 		public WeatherEffects WeatherEffects
 		{
@@ -45,6 +48,41 @@ namespace Game
 			get { return m_precipitation.CurrentSetting; }
 		}
 
+		protected override void OnyxAwake()
+		{
+			base.OnyxAwake();
+			GameState.OnLevelLoaded.Subscribe(OnLevelLoaded);
+		}
+
+		protected override void OnyxDestroy()
+		{
+			GameState.OnLevelLoaded.UnsubscribeSafe(OnLevelLoaded);
+			base.OnyxDestroy();
+		}
+
+		private void OnLevelLoaded(string sceneName)
+		{
+			MapGameData map = GameState.Instance != null ? GameState.Instance.CurrentMap : null;
+			m_forecast = map != null ? map.WeatherForecast : null;
+			ChooseForecastCondition();
+		}
+
+		/// <summary>
+		/// Sets a condition of the forecast, drawn by probability; a map without one keeps its weather.
+		/// </summary>
+		private void ChooseForecastCondition()
+		{
+			m_conditionTimeRemaining = 0f;
+			RandomWeatherCondition chosen = m_forecast != null
+				? OEIRandom.WeightedElement(m_forecast.WeatherConditions, c => c.RandomDuration != null ? c.RandomDuration.Probability : 0)
+				: null;
+			if (chosen != null)
+			{
+				m_conditionTimeRemaining = OEIRandom.RangeInclusive(chosen.RandomDuration.MinDuration, chosen.RandomDuration.MaxDuration);
+				SetWeatherCondition(chosen.WeatherCondition);
+			}
+		}
+
 		protected override void OnyxStart()
 		{
 			base.OnyxStart();
@@ -67,7 +105,7 @@ namespace Game
 		}
 
 		/// <summary>
-		/// Starts the change to the weather condition's wind and precipitation.
+		/// Starts the change to the weather condition's wind, precipitation and air condition.
 		/// </summary>
 		public void SetWeatherCondition(WeatherConditionGameData condition)
 		{
@@ -84,6 +122,10 @@ namespace Game
 			PrecipitationSetting precipitation = new PrecipitationSetting();
 			precipitation.Initialize(condition.PrecipitationComponent);
 			m_precipitation.StartTransition(precipitation);
+
+			AirConditionSetting airCondition = new AirConditionSetting();
+			airCondition.Initialize(condition.AirConditionsComponent);
+			m_airCondition.StartTransition(airCondition);
 
 			UpdateColorLevelsGoal();
 		}
@@ -109,6 +151,14 @@ namespace Game
 		{
 			base.OnyxUpdate();
 			float deltaTime = Time.deltaTime;
+			if (m_conditionTimeRemaining > 0f)
+			{
+				m_conditionTimeRemaining -= deltaTime;
+				if (m_conditionTimeRemaining <= 0f)
+				{
+					ChooseForecastCondition();
+				}
+			}
 			m_precipitation.Update(deltaTime);
 			m_cloudiness.Update(deltaTime);
 			m_airCondition.Update(deltaTime);

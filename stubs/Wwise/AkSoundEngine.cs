@@ -1,6 +1,7 @@
 // Stand-in for the Wwise audio middleware: AkSoundEngine. It accepts events, banks, states, switches
 // and game parameters and keeps what was set, but plays nothing: a posted event gets a new playing id
-// and, if its caller asked for AK_EndOfEvent, ends at once (delivered by AkCallbackManager.PostCallbacks).
+// and, if its caller asked for AK_EndOfEvent, ends at once; if it asked for music-sync callbacks, it
+// gets a plain beat and bar (both delivered by AkCallbackManager.PostCallbacks).
 // The posted events are kept in PostedEvents.
 
 using System;
@@ -74,6 +75,10 @@ public static class AkSoundEngine
 		{
 			ulong gameObjID = (in_gameObjectID != null) ? (ulong)in_gameObjectID.GetInstanceID() : 0;
 			AkCallbackManager.QueueEndOfEvent(in_pfnCallback, in_pCookie, playingID, in_eventID, gameObjID);
+		}
+		if (in_pfnCallback != null && (in_uFlags & (uint)AkCallbackType.AK_MusicSyncAll) != 0)
+		{
+			AkCallbackManager.RegisterMusicSync(in_pfnCallback, in_pCookie, in_uFlags, in_gameObjectID);
 		}
 		return playingID;
 	}

@@ -177,6 +177,30 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void EnteringAMapWithAForecastBlendsInItsAirCondition()
+		{
+			TestScene.Boot();
+			TestScene.Frames(3);
+			MapGameData harbor = Record<MapGameData>("00000000-0000-4000-8000-000000010001");
+			// The level-load steps of the scene loader.
+			GameState.Instance.HandleBeginLevelSwitch(harbor);
+			GameState.Instance.SetActiveScene("Harbor");
+			GameState.Instance.FinalizeLevelLoad();
+			// The harbor's forecast has only fog, moderate (0.5) with the fog's 10 s: 5 s from clear.
+			AirConditionSetting.AirConditionTransition fog = (AirConditionSetting.AirConditionTransition)typeof(WeatherManager)
+				.GetField("m_airCondition", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(WeatherManager.Instance);
+			Assert.Equal(AirConditionType.Fog, fog.CurrentSetting.Type);
+			Assert.Equal(5f, fog.TransitionTime, 3);
+			Assert.True(fog.IsTransitioning);
+			Assert.InRange(fog.CurrentSetting.Strength, 0f, 0.1f);
+			TestScene.Frames(150);
+			Assert.Equal(0.25f, fog.CurrentSetting.Strength, 1);
+			TestScene.Frames(160);
+			Assert.False(fog.IsTransitioning);
+			Assert.Equal(0.5f, fog.CurrentSetting.Strength, 4);
+		}
+
+		[Fact]
 		public void BuoyantStructureSumsPartForcesIntoRigidbody()
 		{
 			TestScene.Boot();
@@ -346,11 +370,6 @@ namespace Game.Tests
 		public void MusicSwitchesBetweenAmbientAndCombat()
 		{
 			TestScene.Boot();
-			// The characters' combat end reads the affliction settings of the scene.
-			if (AfflictionData.Instance == null)
-			{
-				new GameObject("AfflictionData").AddComponent<AfflictionData>();
-			}
 			GameAudioManager audio = GameAudioManager.Instance;
 			// The first map names no music; the harbor's audio data names its tracks, read as it loads.
 			TestScene.Frames(3);
@@ -377,6 +396,33 @@ namespace Game.Tests
 			Assert.Equal("Music_Ambient_Port", AkSoundEngine.GetState("Music_State"));
 			// The global music event was posted once on the game audio manager at start.
 			Assert.Contains(AkSoundEngine.PostedEvents, e => e.EventName == "Play_Global_Music" && e.GameObject == audio.gameObject);
+		}
+
+		[Fact]
+		public void CombatMusicTakesTheAreasStateWhileTheMusicKeepsTheBeat()
+		{
+			TestScene.Boot();
+			// The sound engine stand-in keeps its states from earlier tests.
+			AkSoundEngine.SetState("Music_Combat_Port", "None");
+			TestScene.Frames(3);
+			GameState.Instance.HandleBeginLevelSwitch(Record<MapGameData>("00000000-0000-4000-8000-000000010001"));
+			GameState.Instance.SetActiveScene("Harbor");
+			GameState.Instance.FinalizeLevelLoad();
+			// The global music keeps its beat (a bar every 2 s), which comes back to the dynamic music.
+			TestScene.Frames(150);
+			Assert.Equal("Music_Ambient_Port", AkSoundEngine.GetState("Music_State"));
+			try
+			{
+				// The harbor's combat state is Boss.
+				GameState.InCombat = true;
+				TestScene.Frames(1);
+				Assert.Equal("Music_Combat_Port", AkSoundEngine.GetState("Music_State"));
+				Assert.Equal("Boss", AkSoundEngine.GetState("Music_Combat_Port"));
+			}
+			finally
+			{
+				GameState.InCombat = false;
+			}
 		}
 	}
 }

@@ -5,7 +5,7 @@ using Onyx;
 namespace Game.GameData
 {
 	/// <summary>
-	/// One weather condition: its wind and precipitation.
+	/// One weather condition: its wind, precipitation and air condition.
 	/// </summary>
 	public class WeatherConditionGameData : GameDataObject
 	{
@@ -26,6 +26,7 @@ namespace Game.GameData
 
 		public WindComponent WindComponent { get; private set; }
 		public PrecipitationComponent PrecipitationComponent { get; private set; }
+		public AirConditionsComponent AirConditionsComponent { get; private set; }
 
 		public WeatherStrengthType WindStrengthType { get { return WindComponent.WindStrengthType; } }
 		public WindDirectionType WindDirectionType { get { return WindComponent.WindDirectionType; } }
@@ -53,6 +54,12 @@ namespace Game.GameData
 			if (PrecipitationComponent == null)
 			{
 				PrecipitationComponent = Game.GameData.PrecipitationComponent.Empty;
+			}
+
+			AirConditionsComponent = GetComponent(typeof(AirConditionsComponent)) as AirConditionsComponent;
+			if (AirConditionsComponent == null)
+			{
+				AirConditionsComponent = Game.GameData.AirConditionsComponent.Empty;
 			}
 		}
 	}
