@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Game.GameData;
+using Game.UI;
 using Onyx;
 using UnityEngine;
 
@@ -29,12 +30,6 @@ namespace Game
 		/// Rounds a battery needs after firing before it can fire again.
 		/// </summary>
 		public const int CannonReloadRounds = 2;
-
-		/// <summary>
-		/// Cannons fired in one volley, and the damage of one hit.
-		/// </summary>
-		public const int CannonsPerBattery = 4;
-		public const int CannonDamage = 5;
 
 		/// <summary>
 		/// Chance of a shot to hit at point-blank range; it falls to half at retreat range.
@@ -541,7 +536,7 @@ namespace Game
 					m_reverseTurnOngoing = true;
 					break;
 				case ShipDuelActionType.FireCannons:
-					FireCannons(result, expectedOutcome);
+					FireCannons(result, action.AmmoType, expectedOutcome);
 					break;
 			}
 			ImmediatePreviousAction = action.ActionType;
@@ -549,44 +544,74 @@ namespace Game
 			return result;
 		}
 
-		private void FireCannons(ShipDuelActionResult result, bool expectedOutcome)
+		/// <summary>
+		/// Each ready cannon of the battery facing the other ship fires one shot of the ammunition
+		/// asked for (the player's: the orders window's ammunition, from the cannons it leaves
+		/// switched on), as its cannon takes it; a hit does the ammunition's damage to each of its
+		/// damage types, one damage entry each.
+		/// </summary>
+		private void FireCannons(ShipDuelActionResult result, ShipDuelAmmoTypeGameData ammoType, bool expectedOutcome)
 		{
 			ShipUpgradeSlotKey battery = GetBatteryForBearing(BearingToOther);
 			ShipState target = ParentState.GetOtherShip(ParticipantType);
-			float hitChance = Mathf.Clamp01(CalculateCannonHitModifier(battery, null) / 100f);
-			ShipDuelDamageType damageType = ShipDuelDamageType.Hull;
-
-			if (expectedOutcome)
+			UIShipStatusManager orders = IsPlayer ? UISingletonHudWindow<UIShipStatusManager>.Instance : null;
+			if (orders != null && ammoType == null)
 			{
-				int expected = Mathf.RoundToInt(hitChance * CannonsPerBattery * CannonDamage);
-				result.DamageInfo.Add(new ShipDamageInfo(damageType, expected, expected > 0));
-				target.DoDamage(damageType, expected);
+				ammoType = orders.GetAmmoType();
 			}
-			else
+			int ammoUsed = 0;
+			int shots = 0;
+
+			if (!expectedOutcome)
 			{
 				ParentState.AddConsoleMessage(new ShipDuelLogMessage(ParticipantType + " fires a volley.", ShipDuelLogMessage.MessageType.Standard, 0, null));
-				for (int i = 0; i < CannonsPerBattery; i++)
+			}
+			foreach (ShipUpgradeItem cannon in GetUpgradesOfType(ShipUpgradeType.Cannons))
+			{
+				ShipUpgradeSlotKey slot = GetSlotForUpgrade(cannon);
+				if (slot.SlotType != battery.SlotType || !IsCannonReady(slot, ParentState.CurrentTurn) || (orders != null && !orders.GetCannonEnabled(slot)))
+				{
+					continue;
+				}
+				ShipDuelAmmoTypeGameData ammo = cannon.ValidateAmmoType(ammoType);
+				ShipDuelDamageTypeWeight[] damageTypes = ammo != null ? ammo.DamageTypes : new ShipDuelDamageTypeWeight[0];
+				float hitChance = Mathf.Clamp01(CalculateCannonHitModifier(slot, null) / 100f);
+				if (expectedOutcome)
+				{
+					for (int i = 0; i < damageTypes.Length; i++)
+					{
+						int expected = Mathf.RoundToInt(hitChance * damageTypes[i].Weight);
+						result.DamageInfo.Add(new ShipDamageInfo(damageTypes[i].DamageType, expected, expected > 0));
+						target.DoDamage(damageTypes[i].DamageType, expected);
+					}
+				}
+				else
 				{
 					bool hit = OEIRandom.Chance(hitChance);
-					ShipDamageInfo shot = new ShipDamageInfo(damageType, hit ? CannonDamage : 0, hit);
-					result.DamageInfo.Add(shot);
-					ParentState.AddConsoleMessage(new ShipDuelLogMessage("Shot " + (i + 1), ShipDuelLogMessage.MessageType.CannonFire, 1, null));
-					if (hit)
+					shots++;
+					ParentState.AddConsoleMessage(new ShipDuelLogMessage("Shot " + shots, ShipDuelLogMessage.MessageType.CannonFire, 1, null));
+					for (int i = 0; i < damageTypes.Length; i++)
 					{
-						target.DoDamage(damageType, CannonDamage);
-						ParentState.AddConsoleMessage(new ShipDuelLogMessage(damageType + " hit for " + CannonDamage, ShipDuelLogMessage.MessageType.Damage, 1, shot));
+						ShipDamageInfo shot = new ShipDamageInfo(damageTypes[i].DamageType, hit ? damageTypes[i].Weight : 0, hit);
+						result.DamageInfo.Add(shot);
+						if (hit)
+						{
+							target.DoDamage(shot.DamageType, shot.Amount);
+							ParentState.AddConsoleMessage(new ShipDuelLogMessage(shot.DamageType + " hit for " + shot.Amount, ShipDuelLogMessage.MessageType.Damage, 1, shot));
+						}
 					}
-					else
+					if (!hit)
 					{
 						ParentState.AddConsoleMessage(new ShipDuelLogMessage("Miss", ShipDuelLogMessage.MessageType.CannonMiss, 1, null));
 					}
 				}
+				ammoUsed += GetCannonAmmoConsumption(slot);
+				m_cannonFiredTurn[slot] = ParentState.CurrentTurn;
 			}
 			if (IsPlayer && !ParentState.IsSimulating && ShipManager.Instance != null)
 			{
-				ShipManager.Instance.AdjustSupplyCount(ShipSupplyType.Ammunition, -GetCannonAmmoConsumption(battery));
+				ShipManager.Instance.AdjustSupplyCount(ShipSupplyType.Ammunition, -ammoUsed);
 			}
-			m_cannonFiredTurn[battery] = ParentState.CurrentTurn;
 			ParentState.PlayAudioEvent(ParticipantType, "ship_fire_cannons");
 		}
 		#endregion

@@ -6,7 +6,7 @@ using Onyx;
 namespace Game.GameData
 {
 	/// <summary>
-	/// The share of an ammunition's damage that goes to one damage type.
+	/// The damage one hit of an ammunition does to one damage type.
 	/// </summary>
 	public class ShipDuelDamageTypeWeight : GameDataStructure
 	{
@@ -14,6 +14,8 @@ namespace Game.GameData
 		{
 		}
 
+		public ShipDuelDamageType DamageType { get; private set; }
+		public int Weight { get; private set; }
 
 		public override void Parse(JsonTextReader jsonReader)
 		{
@@ -22,7 +24,18 @@ namespace Game.GameData
 				if (jsonReader.TokenType == JsonToken.PropertyName)
 				{
 					string propertyName = jsonReader.Value as string;
-					JsonUtilities.DiscardNextBlock(jsonReader);
+					if (propertyName.Equals("DamageType"))
+					{
+						DamageType = (ShipDuelDamageType)Enum.Parse(typeof(ShipDuelDamageType), jsonReader.ReadAsString());
+					}
+					else if (propertyName.Equals("Weight"))
+					{
+						Weight = jsonReader.ReadAsInt32().Value;
+					}
+					else
+					{
+						JsonUtilities.DiscardNextBlock(jsonReader);
+					}
 				}
 				else if (jsonReader.TokenType == JsonToken.EndObject)
 				{
