@@ -910,7 +910,7 @@ namespace Game
                 {
                     m_allClassLevelData[pair.Key] = pair.Value.Copy();
                 }
-                Level = IHasCharacterClassesUtility.GetCharacterLevel(this);
+                RecalculateCharacterLevel();
             }
         }
 

@@ -496,8 +496,14 @@ namespace Game
 		}
 		#endregion
 
+		/// <summary>
+		/// Removes the bonuses of earlier inn rests: the rest bonus of any inn room.
+		/// </summary>
 		public void ClearInnBonuses()
 		{
+			List<InnRoomGameData> rooms = new List<InnRoomGameData>();
+			ResourceManager.GetGameDataObjects(rooms);
+			StatusEffectManager.ClearStatusEffects(effect => rooms.Exists(room => room.RestBonus == effect.GameData));
 		}
 
 		public float AdjustBeneficialEffectTime(float DurationAdj)

@@ -1,4 +1,5 @@
 using Game.GameData;
+using Steamworks;
 
 namespace Game
 {
@@ -43,12 +44,20 @@ namespace Game
 		/// <summary>
 		/// Rebuilds the active packages: the base game, and a package (paid or free) only when a store
 		/// reports it owned and installed. A free package is offered to every player but still has
-		/// to be unlocked (ProductConfiguration.IsPackageFree); no store reports any here, so none is
-		/// added.
+		/// to be unlocked (ProductConfiguration.IsPackageFree). The stores know a package by its flag
+		/// value.
 		/// </summary>
 		public static void RefreshActivePackges()
 		{
 			ProductPackage active = ProductPackage.BaseGame;
+			for (int i = (int)ProductConfiguration.PackageIndex.BaseGame + 1; i < (int)ProductConfiguration.PackageIndex.Count; ++i)
+			{
+				ProductPackage package = (ProductPackage)(1 << i);
+				if (SteamApps.BIsDlcInstalled(new AppId_t((uint)package)) || GOGManager.IsDlcInstalled((ulong)package))
+				{
+					active |= package;
+				}
+			}
 			ProductConfiguration.ActivePackage = active;
 			ProductConfiguration.OnAvailablePackagesChanged.Trigger();
 		}

@@ -28,7 +28,8 @@ namespace Game
 
 		/// <summary>
 		/// Turns the first whole-word mention of each glossary term in the text into a link to its
-		/// entry; text already inside a link is left alone.
+		/// entry, for entries marked to be linked, matching case where the entry asks; text already
+		/// inside a link is left alone.
 		/// </summary>
 		public static string AddUrlTags(string text)
 		{
@@ -40,11 +41,12 @@ namespace Game
 			for (int i = 0; i < entries.Count; i++)
 			{
 				string term = entries[i].GetTermGui();
-				if (string.IsNullOrEmpty(term) || text.IndexOf(term, StringComparison.OrdinalIgnoreCase) < 0)
+				StringComparison comparison = entries[i].CaseSensitive ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase;
+				if (!entries[i].AutomaticallyAddLinks || string.IsNullOrEmpty(term) || text.IndexOf(term, comparison) < 0)
 				{
 					continue;
 				}
-				Regex pattern = new Regex(@"(?<!<link[^>]*>[^<]*)\b" + Regex.Escape(term) + @"\b", RegexOptions.IgnoreCase);
+				Regex pattern = new Regex(@"(?<!<link[^>]*>[^<]*)\b" + Regex.Escape(term) + @"\b", entries[i].CaseSensitive ? RegexOptions.None : RegexOptions.IgnoreCase);
 				string id = entries[i].ID.ToString();
 				text = pattern.Replace(text, match => TextTagging.CreateLinkText(TextTagging.LinkProtocol.GameData, id, match.Value), 1);
 			}

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using Game.AI;
 using Game.GameData;
 using Onyx;
 
@@ -76,6 +77,14 @@ namespace Game
 				{
 					GameObject copy = new GameObject(name + "_Paperdoll");
 					copy.SetActive(false);
+					// The copy is built as a character of the same record, with the parts that its
+					// regeneration copies onto: stats, equipment, appearance and animation.
+					CharacterStatsMutable stats = copy.AddComponent<CharacterStatsMutable>();
+					stats.CharacterStatsData = CharacterStats.CharacterStatsData;
+					copy.AddComponent<Equipment>();
+					copy.AddComponent<AnimationBoneMapper>();
+					copy.AddComponent<AnimationController>();
+					copy.AddComponent<NPCAppearance>();
 					m_paperdollCharacter = copy.AddComponent<PaperdollCharacter>();
 					m_paperdollCharacter.Register(gameObject);
 				}
@@ -228,8 +237,9 @@ namespace Game
 
 		#region Abilities and weapons
 		/// <summary>
-		/// Uses an ability ordered from the UI: a modal ability is switched on or off; any other
-		/// is activated on the member.
+		/// Uses an ability ordered from the UI through the member's AI: an active modal ability is
+		/// switched off; one that is not ready is refused; a modal one waits in the AI's modal stack
+		/// to switch on; any other is cast at the member by the AI's cast behaviour.
 		/// </summary>
 		public void TriggerAbility(GenericAbility ability, AttackBase attack, bool empower)
 		{
@@ -242,7 +252,20 @@ namespace Game
 				ability.Deactivate();
 				return;
 			}
-			ability.Activate(gameObject);
+			if (!ability.Ready)
+			{
+				return;
+			}
+			if (ability.GenericAbilityData.IsModal)
+			{
+				AIController.ModalStack.Push(ability);
+				return;
+			}
+			AIBehavior cast = AIBehaviorManager.AllocateBehavior(AIBehaviorType.Cast);
+			ActionParams actionParams = (ActionParams)cast.AIParams;
+			actionParams.CurrentAction = AIBehaviorManager.AllocateCastAction(gameObject, gameObject, ability);
+			actionParams.CurrentAttack = attack;
+			AIController.BehaviorStack.PushBehavior(cast);
 		}
 
 		/// <summary>

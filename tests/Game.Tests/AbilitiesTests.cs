@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Game.AI;
 using Game.GameData;
 using Onyx;
 using UnityEngine;
@@ -334,6 +335,52 @@ namespace Game.Tests
 			string tooltip = bolt.GetTooltipContent(player, false);
 			Assert.Contains("icon_damage_burn", tooltip);
 			Assert.Contains("A bolt of fire", tooltip);
+		}
+
+		[Fact]
+		public void BarCastGoesThroughTheCastStateWithItsSoundsAndASpentAbilityIsRefused()
+		{
+			GameObject player = Player();
+			AIController ai = player.GetComponent<AIController>();
+			GenericAbility shout = player.GetComponent<AbilityList>().AddAbility(Data<GenericAbilityGameData>("000000012007"), AbilitySource.Native);
+			int posted = AkSoundEngine.PostedEvents.Count;
+			shout.TriggerFromUi(false);
+			Assert.Equal(AIBehaviorType.Cast, ai.GetCurrentBehaviorType());
+			Assert.Same(shout, ai.GetCurrentAbility());
+			TestScene.Frames(5);
+			Assert.Equal(new[] { "Play_Shout_Begin", "Play_Shout_Casting_Loop", "Play_Shout_Activate", "Play_Shout_Target" },
+				AkSoundEngine.PostedEvents.Skip(posted).Select(e => e.EventName).Where(name => name.StartsWith("Play_Shout")).ToArray());
+			Assert.Equal(0, (int)shout.UsesLeft());
+			Assert.NotEqual(AIBehaviorType.Cast, ai.GetCurrentBehaviorType());
+			shout.TriggerFromUi(false);
+			Assert.NotEqual(AIBehaviorType.Cast, ai.GetCurrentBehaviorType());
+
+			// A spent per-encounter ability gives no bonus from the bar.
+			CharacterStats stats = player.GetComponent<CharacterStats>();
+			GenericAbility cry = player.GetComponent<AbilityList>().AddAbility(Data<GenericAbilityGameData>("000000007003"), AbilitySource.Native);
+			cry.Activate(player);
+			cry.Deactivate(false);
+			TestScene.Frames(2);
+			int might = stats.CalculateAttribute(AttributeType.Might);
+			cry.TriggerFromUi(false);
+			TestScene.Frames(5);
+			Assert.False(cry.IsActive);
+			Assert.Equal(might, stats.CalculateAttribute(AttributeType.Might));
+		}
+
+		[Fact]
+		public void BarTogglesAModalAbilityThroughTheModalStack()
+		{
+			GameObject player = Player();
+			AIController ai = player.GetComponent<AIController>();
+			GenericAbility stance = player.GetComponent<AbilityList>().AddAbility(Data<GenericAbilityGameData>("000000007004"), AbilitySource.Native);
+			stance.TriggerFromUi(false);
+			Assert.True(ai.ModalStack.IsAbilityQueued(stance));
+			TestScene.Frames(2);
+			Assert.True(stance.IsActive);
+			Assert.False(ai.ModalStack.IsAbilityQueued(stance));
+			stance.TriggerFromUi(false);
+			Assert.False(stance.IsActive);
 		}
 	}
 }

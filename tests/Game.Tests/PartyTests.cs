@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Game.GameData;
+using Game.UI;
 using Onyx;
 using UnityEngine;
 using Xunit;
@@ -20,6 +21,8 @@ namespace Game.Tests
 		static readonly Guid MajorID = new Guid("00000000-0000-4000-8000-000000009009");
 		static readonly Guid ScoutID = new Guid("00000000-0000-4000-8000-000000009012");
 		static readonly Guid PriestID = new Guid("00000000-0000-4000-8000-000000009013");
+		static readonly Guid SuiteID = new Guid("00000000-0000-4000-8000-000000022003");
+		static readonly Guid LoftID = new Guid("00000000-0000-4000-8000-000000022004");
 
 		static T Data<T>(Guid id) where T : GameDataObject
 		{
@@ -388,6 +391,74 @@ namespace Game.Tests
 			Assert.Equal(42, (int)inventory.Money);
 			Assert.Equal(1, (int)inventory.GetItemCount(Data<ItemGameData>(SwordID)));
 			Assert.Equal(25, ReputationManager.Instance.GetReputation(faction).Positive);
+		}
+
+		[Fact]
+		public void InventoryPaperdollRegeneratesFromItsCharacter()
+		{
+			Boot();
+			GameObject player = GameState.PlayerCharacter.gameObject;
+			UIInventoryManager window = UIInventoryManager.Instance;
+			window.SelectCharacter(player);
+			Assert.True(window.ShowWindow());
+			TestScene.Frames(3);
+			PaperdollCharacter paperdoll = player.GetComponent<PartyMember>().PaperdollCharacter;
+			Assert.Same(paperdoll, Paperdoll.ActivePaperdollCharacter);
+			player.GetComponent<Equipment>().Equip(ItemManager.AllocateEquippable(Data<EquippableGameData>(SwordID), false));
+			Assert.True(paperdoll.IsRegenerating());
+			TestScene.Frames(5);
+			Assert.False(paperdoll.IsRegenerating());
+			Assert.True(paperdoll.GetComponent<Equipment>().IsEquipped(Data<EquippableGameData>(SwordID)));
+			Assert.Equal(player.GetComponent<CharacterStats>().Level, paperdoll.GetComponent<CharacterStats>().Level);
+		}
+
+		[Fact]
+		public void ASecondInnRoomReplacesTheFirstRoomsBonus()
+		{
+			PlayerInventory inventory = Boot();
+			Inn inn = Shop(typeof(Inn)).GetComponent<Inn>();
+			CharacterStats stats = GameState.PlayerCharacter.GetComponent<CharacterStats>();
+			int might = stats.CalculateAttribute(AttributeType.Might);
+			int dexterity = stats.CalculateAttribute(AttributeType.Dexterity);
+			inventory.Money = 100;
+			inn.PurchaseRoom(Data<InnRoomGameData>(SuiteID));
+			TestScene.Frames(2);
+			Assert.Equal(might + 1, stats.CalculateAttribute(AttributeType.Might));
+			inn.PurchaseRoom(Data<InnRoomGameData>(LoftID));
+			TestScene.Frames(2);
+			Assert.Equal(might, stats.CalculateAttribute(AttributeType.Might));
+			Assert.Equal(dexterity + 1, stats.CalculateAttribute(AttributeType.Dexterity));
+		}
+
+		[Fact]
+		public void GlossaryLinksFollowTheEntriesFlags()
+		{
+			Boot();
+			string text = Glossary.AddUrlTags("A riposte, a Riposte and a Bleed.");
+			// A term marked not to link stays plain; a case-sensitive one links only as written.
+			Assert.EndsWith("and a Bleed.", text);
+			Assert.Contains("A riposte, a <link=", text);
+			Assert.Contains(">Riposte</link>", text);
+		}
+
+		[Fact]
+		public void PackageCheckAsksTheStores()
+		{
+			Boot();
+			ProductConfiguration.EnsurePackagesInitialized();
+			GameUtilities.RefreshActivePackges();
+			Assert.Equal(ProductPackage.BaseGame, ProductConfiguration.ActivePackage);
+			Steamworks.SteamApps.InstalledDlcs.Add((uint)ProductPackage.LAX2);
+			try
+			{
+				GameUtilities.RefreshActivePackges();
+				Assert.Equal(ProductPackage.BaseGame | ProductPackage.LAX2, ProductConfiguration.ActivePackage);
+			}
+			finally
+			{
+				Steamworks.SteamApps.InstalledDlcs.Clear();
+				GameUtilities.RefreshActivePackges();
+			}
 		}
 	}
 }

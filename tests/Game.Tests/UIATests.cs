@@ -116,7 +116,7 @@ namespace Game.Tests
 			string classText = sheet.Window.transform.Find("ClassLabel").GetComponent<TMPro.TextMeshPro>().text;
 			string statsText = sheet.Window.transform.Find("StatsLabel").GetComponent<TMPro.TextMeshPro>().text;
 			Assert.StartsWith("1st Level <link=", classText);
-			Assert.Contains(player.CharacterClassTitle + "</link>", classText);
+			Assert.Contains(">Fighter</link>", classText);
 			Assert.EndsWith(", level " + player.Level, statsText);
 			Assert.Same(player, sheet.SelectedObject);
 		}

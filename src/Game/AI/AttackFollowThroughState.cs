@@ -60,7 +60,7 @@ namespace Game.AI
         public override void OnEnter()
         {
             // Update uses m_animController and m_attack without null checks, so the owner needs an
-            // AnimationController and the params must supply an attack.
+            // AnimationController; without an attack from the params the state is finished at once.
             m_animController = Owner.GetComponent<AnimationController>();
             m_characterStats = Owner.GetComponent<CharacterStats>();
             ActionParams actionParams = ParentBehavior.AIParams as ActionParams;
@@ -69,6 +69,8 @@ namespace Game.AI
             {
                m_attack = actionParams.CurrentAttack;
             }
+            // A cast with no attack has no swing to follow through.
+            m_isStateFinished = m_attack == null;
 
             if (m_animController != null)
             {

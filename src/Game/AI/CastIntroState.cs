@@ -66,6 +66,15 @@ namespace Game.AI
             }
 
             base.OnFirstUpdate();
+
+            // An ability with no attack of its own has nothing to wind up: it is cast on the spot,
+            // with its casting sounds.
+            if (m_attack == null && m_ability != null)
+            {
+                PlayCastAudio();
+                m_ability.CastImmediately(m_actionParams.GetTargetObject());
+                AttackHitFrame();
+            }
         }
         public override void Update()
         {
