@@ -19,7 +19,7 @@ namespace Game.Tests
 		static GameObject Player()
 		{
 			Host.Start.Report report = TestScene.Boot();
-			TestScene.Frames(2);
+			TestScene.Frames(3);
 			return report.Player;
 		}
 

@@ -198,5 +198,70 @@ namespace Game.Tests
 			Assert.Contains("icon_damage_slash", ItemManager.Allocate(ResourceManager.GetGameDataObject<ItemGameData>(ID("60"))).GetStatBlock(player));
 			Assert.Contains("1st Level", ItemManager.Allocate(ResourceManager.GetGameDataObject<ItemGameData>(ID("9001"))).GetStatBlock(player));
 		}
+
+		[Fact]
+		public void LegacyTalentImportSetsItsShippedGlobal()
+		{
+			TestScene.Boot();
+			string savePath = Path.Combine(Application.persistentDataPath, "LegacyImport", "finished.savegame");
+			Directory.CreateDirectory(Path.GetDirectoryName(savePath));
+			File.Delete(savePath);
+			using (System.IO.Compression.ZipArchive zip = System.IO.Compression.ZipFile.Open(savePath, System.IO.Compression.ZipArchiveMode.Create))
+			{
+				using (StreamWriter writer = new StreamWriter(zip.CreateEntry("MobileObjects.save").Open()))
+				{
+					writer.Write("header Talent_Legacy_Marksman end");
+				}
+			}
+			Assert.Equal(0, GlobalVariables.Instance.GetVariable("b_Legacy_Marksman"));
+			LegacySaveGameImporter.ExtractValuesFromLegacySaveGame(new SaveGameInfo { FileName = "finished.savegame", FullPath = savePath });
+			LegacySaveGameImporter.CopyImportedValuesToCurrentGame();
+			Assert.Equal(1, GlobalVariables.Instance.GetVariable("b_Legacy_Marksman"));
+		}
+
+		[Fact]
+		public void ShippedNamesTitlesAndMoneyTagsShowText()
+		{
+			Host.Start.Report report = TestScene.Boot();
+			TestScene.Frames(1);
+			CharacterStats stats = report.Player.GetComponent<CharacterStats>();
+			Assert.Equal("Watcher", stats.GetName(stats.Gender));
+			Assert.Equal("Fighter", GuiStringTable.GetText(stats.GetClassTitleStringID(), stats.Gender));
+			Assert.Equal("Leather Armor", ResourceManager.GetGameDataObject<ItemGameData>(ID("12008")).GetName(Gender.Male));
+			// A dialogue choice that asks for money shows the amount in its tag.
+			OEIFormats.FlowCharts.ConditionalCall call = new OEIFormats.FlowCharts.ConditionalCall();
+			call.Data.FullName = "Boolean CanGiveMoney(Int32)";
+			call.Data.Parameters.Add("20");
+			OEIFormats.FlowCharts.ConditionalExpression expression = new OEIFormats.FlowCharts.ConditionalExpression();
+			expression.Components.Add(call);
+			Assert.Equal(GuiStringTable.Format(3844, 20), Conversation.GetConditionalExpressionTag(expression, new ConditionalExpressionTagFormat(true)));
+			Assert.Equal("20 cp", GuiStringTable.Format(3844, 20));
+		}
+
+		[Fact]
+		public void ShipDuelScoresStatesByTheOpponentsCaptain()
+		{
+			TestScene.Boot();
+			TestScene.Frames(2);
+			ShipGameData sloop = ResourceManager.GetGameDataObject<ShipGameData>(ID("10006"));
+			ShipCaptainGameData pirate = ResourceManager.GetGameDataObject<ShipCaptainGameData>(ID("20012"));
+			Assert.Same(sloop, pirate.ShipCaptainComponent.Ship);
+			ShipDuelManager.Instance.StartDuel(new ShipConfiguration(sloop, GlobalShipSettingsGameData.Instance.PlayerCaptain), new ShipConfiguration(sloop, pirate));
+			try
+			{
+				ShipDuelState probe = ShipDuelManager.Instance.CurrentState.Clone(true);
+				float even = probe.Evaluate();
+				probe.Player.DoDamage(ShipDuelDamageType.Hull, 10);
+				probe.Player.FinalizeQueuedDamage();
+				Assert.True(probe.Evaluate() > even, probe.Evaluate() + " <= " + even);
+				probe.Opponent.DoDamage(ShipDuelDamageType.Hull, 20);
+				probe.Opponent.FinalizeQueuedDamage();
+				Assert.True(probe.Evaluate() < even);
+			}
+			finally
+			{
+				ShipDuelManager.Instance.EndDuel();
+			}
+		}
 	}
 }

@@ -17,7 +17,8 @@ namespace Game.Tests
 		static CharacterStats Player()
 		{
 			Host.Start.Report report = TestScene.Boot();
-			TestScene.Frames(2);
+			// The player's passive ability takes hold on the third frame.
+			TestScene.Frames(3);
 			return report.Player.GetComponent<CharacterStats>();
 		}
 
@@ -320,6 +321,53 @@ namespace Game.Tests
 			Assert.Equal("Edith", copy.GetName(Gender.Female));
 			data.Position = 0;
 			Assert.ThrowsAny<Exception>(() => copy.Load(new BinaryReader(data), 9));
+		}
+
+		[Fact]
+		public void ShippedCharactersRecoverInFiniteTime()
+		{
+			CharacterStats stats = Player();
+			AttackBase attack = stats.GetComponent<Equipment>().PrimaryAttack;
+			// The shipped attacks name no recovery of their own; one second of it is scaled by the character's record.
+			float recovery = (float)stats.AdjustRecoveryTime(new AdjustedValue(1f), attack, attack.AttackData, true);
+			Assert.True(recovery > 0f && !float.IsInfinity(recovery) && !float.IsNaN(recovery), "recovery " + recovery);
+		}
+
+		[Fact]
+		public void LeatherArmorCountsAgainstEachDamageType()
+		{
+			CharacterStats stats = Player();
+			EquippableGameData leather = Data<EquippableGameData>(12008);
+			DamageType[] types = { DamageType.Slash, DamageType.Pierce, DamageType.Crush };
+			float[] before = Array.ConvertAll(types, type => stats.CalculateArmorRating(type));
+			stats.GetComponent<Equipment>().Equip(ItemManager.AllocateEquippable(leather, false));
+			for (int i = 0; i < types.Length; i++)
+			{
+				Assert.Equal(before[i] + 4f, stats.CalculateArmorRating(types[i]), 3);
+			}
+		}
+
+		[Fact]
+		public void ShippedWolfSpawnsWithItsGender()
+		{
+			Player();
+			int exceptions = EngineHost.ExceptionCount;
+			GameObject wolf = Host.Start.SpawnCharacter("Wolf", new Guid("00000000-0000-4000-8000-000000014501"), false);
+			TestScene.Frames(2);
+			Assert.Equal(exceptions, EngineHost.ExceptionCount);
+			CharacterStats stats = wolf.GetComponent<CharacterStats>();
+			Assert.Equal(Gender.Neuter, stats.Gender);
+			Assert.Equal("Wolf", stats.GetName(Gender.Neuter));
+			Assert.True(stats.HasAbility(Data<GenericAbilityGameData>(51)));
+		}
+
+		[Fact]
+		public void PlayersPassiveMightBonusCountsOnceItTakesHold()
+		{
+			CharacterStats stats = Player();
+			StatusEffectInstance bonus = Effects(stats).FindFirstStatusEffect(effect => effect.GameData == Data<StatusEffectGameData>(50));
+			Assert.True(bonus.IsApplied);
+			Assert.Equal(12 + 1 + 2, stats.CalculateAttribute(AttributeType.Might));
 		}
 
 		static CharacterStatsMutable Mutable(string name)
