@@ -195,12 +195,13 @@ namespace Host
 		}
 
 		/// <summary>
-		/// A row of the action bar with its button set template.
+		/// A row of the action bar with its button set template, whose leader icon's background shows its text tooltip.
 		/// </summary>
 		static UIAbilityBarRow AbilityBarRow(UIAbilityBar bar, string name)
 		{
 			UIAbilityBarRow row = AddWired<UIAbilityBarRow>(bar.gameObject, name);
 			row.RootPopulatedObject = Template<UIAbilityBarButtonSet>(row.gameObject, "ButtonSet");
+			row.RootPopulatedObject.GetComponent<UIAbilityBarButtonSet>().LeaderIcon.Background.gameObject.AddComponent<UIActionBarTooltipTrigger>();
 			return row;
 		}
 

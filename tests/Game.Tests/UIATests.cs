@@ -173,7 +173,6 @@ namespace Game.Tests
 			UIAbilityBarRow row = UIAbilityBar.Instance.Rows[0];
 			Assert.Equal(0, row.ActiveChildCount);
 			UIGlobalSelectAPartyMember.Instance.SelectedObject = report.Player.GetComponent<CharacterStats>();
-			UIAbilityBar.Instance.Refresh();
 			Assert.NotNull(FindButton(row, AbilityBarButtonType.SubmenuWeaponSets));
 
 			// The AI toggle button switches the member's auto attack.
@@ -195,8 +194,24 @@ namespace Game.Tests
 
 			// A new selection builds the bar again: without one the row is empty.
 			UIGlobalSelectAPartyMember.Instance.SelectedObject = null;
-			UIAbilityBar.Instance.Refresh();
 			Assert.Equal(0, row.ActiveChildCount);
+		}
+
+		[Fact]
+		public void ActionBarShowsModalAbilityOfSelectedCharacter()
+		{
+			Host.Start.Report report = TestScene.Boot();
+			TestScene.Frames(1);
+			CharacterStats player = report.Player.GetComponent<CharacterStats>();
+			player.AddAbility(Data<GenericAbilityGameData>(7004), AbilitySource.Progression);
+			// Selecting the character fills the bar: its one modal ability is a button of its own, which toggles it.
+			UIGlobalSelectAPartyMember.Instance.SelectedObject = player;
+			UIAbilityBarButton button = FindButton(UIAbilityBar.Instance.Rows[0], AbilityBarButtonType.CastAbility);
+			Assert.Equal("Ability_Stance", button.TargetAbility.GenericAbilityData.DebugName);
+			TestScene.Frames(1);
+			button.SendMessage("OnClick");
+			TestScene.Frames(5);
+			Assert.True(button.TargetAbility.IsActive);
 		}
 
 		[Fact]

@@ -8,9 +8,10 @@ namespace Game.UI
 	/// The action bar of the HUD. Row 0 shows the buttons of the selected character (its base
 	/// sets: abilities, class pools, weapon sets, items ...); a submenu button opens the row of the
 	/// next level above it. Buttons are kept in pools and handed out to the button sets as they
-	/// fill; the kind of button (plain, submenu, spell submenu, empower) follows its action.
+	/// fill; the kind of button (plain, submenu, spell submenu, empower) follows its action. The bar
+	/// is built again whenever the character selector above it selects another character.
 	/// </summary>
-	public class UIAbilityBar : OnyxBehavior
+	public class UIAbilityBar : UIParentSelectorListener<CharacterStats>
 	{
 		public static UIAbilityBar Instance { get; private set; }
 
@@ -50,9 +51,9 @@ namespace Game.UI
 			Instance = this;
 		}
 
-		protected override void OnyxStart()
+		protected override void NotifySelectionChanged(CharacterStats selection)
 		{
-			base.OnyxStart();
+			base.NotifySelectionChanged(selection);
 			Refresh();
 		}
 
