@@ -45,6 +45,17 @@ namespace Host
 			// The sheet's labels: the selected character's class and level, and its name and attributes.
 			Label<UICharacterClassNameGetter>(sheet.Window, "ClassLabel");
 			Label<UICharacterStringGetter>(sheet.Window, "StatsLabel").HardFormatString = "{0:Name}, level {0:Level}";
+			// Its stat lines (health, accuracy, defenses, armor rating and attributes), one attribute line an attribute
+			// with its glossary tooltip, and one resource counter a class resource of the character.
+			foreach (string stat in new string[] { "Health", "Accuracy", "Deflection", "Fortitude", "Reflexes", "Will", "ArmorRating", "Might", "Constitution", "Dexterity", "Perception", "Intellect", "Resolve" })
+			{
+				Label<UICharacterStringGetter>(sheet.Window, stat + "Label").HardFormatString = "{0:" + stat + "}";
+			}
+			UIAttributesPopulator attributes = AddWired<UIAttributesPopulator>(sheet.Window, "Attributes");
+			attributes.RootPopulatedObject = Template<UICharacterSheetStatLine>(attributes.gameObject, "AttributeLine");
+			AddWired<UIAttributeGlossaryTooltipTrigger>(attributes.RootPopulatedObject, "Tooltip");
+			UICharacterAccruedPowerSourcePopulator resources = AddWired<UICharacterAccruedPowerSourcePopulator>(sheet.Window, "Resources");
+			resources.RootPopulatedObject = Template<UICharacterAccruedPowerSourceQuantityLabel>(resources.gameObject, "Resource");
 			AddWired<UIAiCustomizerManager>(UIARoot, "UIAiCustomizerManager");
 			UIAIBehaviorEditor editor = AddWired<UIAIBehaviorEditor>(UIARoot, "UIAIBehaviorEditor");
 			// The behaviour grid's and the conditional action set grid's item templates.

@@ -122,6 +122,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void CharacterSheetShowsSelectedCharactersStatsAndAttributeLines()
+		{
+			Host.Start.Report report = TestScene.Boot();
+			CharacterStats player = report.Player.GetComponent<CharacterStats>();
+			UICharacterSheetManager sheet = UICharacterSheetManager.Instance;
+			sheet.SelectCharacter(report.Player, false);
+			sheet.ShowWindow();
+			TestScene.Frames(1);
+			Assert.Equal(player.Might.ToString(), sheet.Window.transform.Find("MightLabel").GetComponent<TMPro.TextMeshPro>().text);
+			Assert.Equal(player.GetMaxHealth().ToString("#0"), sheet.Window.transform.Find("HealthLabel").GetComponent<TMPro.TextMeshPro>().text);
+			Assert.Equal(player.CalculateDefense(DefenseType.Will).ToString(), sheet.Window.transform.Find("WillLabel").GetComponent<TMPro.TextMeshPro>().text);
+			UICharacterSheetStatLine[] lines = sheet.Window.GetComponentsInChildren<UICharacterSheetStatLine>();
+			Assert.Equal(6, lines.Length);
+			Assert.Equal(AttributeType.Resolve, lines[0].SelectedObject.Type);
+		}
+
+		[Fact]
 		public void ConversationShowsLineAndResponsesAndChoosingOneMovesOn()
 		{
 			Host.Start.Report report = TestScene.Boot();
