@@ -66,6 +66,12 @@ namespace Host
 			setItem.ActionSetItemGrid.RootPopulatedObject = Template<UIBehaviorActionSetGridItem>(setItem.ActionSetItemGrid.gameObject, "ActionItem");
 			// The character creation window: its pages in flow order, creation pages then level-up pages.
 			UICharacterCreationManager creation = AddWired<UICharacterCreationManager>(UIARoot, "UICharacterCreationManager");
+			// The preview character: a character with the player's record, its mutable stats and appearance.
+			GameObject preview = creation.PreviewCharacter.gameObject;
+			preview.SetActive(false);
+			preview.AddComponent<CharacterStatsMutable>().CharacterStatsData = new CharacterStatsGameDataReference();
+			preview.GetComponent<CharacterStats>().CharacterStatsData.ID = PlayerCharacterID;
+			preview.AddComponent<NPCAppearance>();
 			UICharacterCreationController.ControllerType[] pageTypes = new UICharacterCreationController.ControllerType[]
 			{
 				UICharacterCreationController.ControllerType.Cre_Sex, UICharacterCreationController.ControllerType.Cre_Race,
@@ -95,7 +101,18 @@ namespace Host
 					previous.SucceededBy = page;
 				}
 				previous = page;
-				if (page.Type == UICharacterCreationController.ControllerType.Cre_Customization)
+				if (page.Type == UICharacterCreationController.ControllerType.Cre_Sex)
+				{
+					// The sex page's gender and body type buttons, the race page's race and subrace buttons.
+					EnumSetters(pageObject, UICharacterCreationEnumSetter.EnumType.Gender);
+					EnumSetters(pageObject, UICharacterCreationEnumSetter.EnumType.BodyType);
+				}
+				else if (page.Type == UICharacterCreationController.ControllerType.Cre_Race)
+				{
+					EnumSetters(pageObject, UICharacterCreationEnumSetter.EnumType.Race);
+					EnumSetters(pageObject, UICharacterCreationEnumSetter.EnumType.Subrace);
+				}
+				else if (page.Type == UICharacterCreationController.ControllerType.Cre_Customization)
 				{
 					// The page's clothing colour grid: one colour button a colour of the list.
 					UICharacterCreationColorGrid grid = AddWired<UICharacterCreationColorGrid>(pageObject, "MajorColorGrid");
@@ -214,6 +231,17 @@ namespace Host
 			row.RootPopulatedObject = Template<UIAbilityBarButtonSet>(row.gameObject, "ButtonSet");
 			row.RootPopulatedObject.GetComponent<UIAbilityBarButtonSet>().LeaderIcon.Background.gameObject.AddComponent<UIActionBarTooltipTrigger>();
 			return row;
+		}
+
+		/// <summary>
+		/// A creation page's list of buttons, one a value of the type, filled when the page is shown.
+		/// </summary>
+		static void EnumSetters(GameObject page, UICharacterCreationEnumSetter.EnumType type)
+		{
+			UICharacterCreationPopulateEnumSetters setters = AddWired<UICharacterCreationPopulateEnumSetters>(page, type + "Setters");
+			setters.Type = type;
+			setters.RootPopulatedObject = Template<UICharacterCreationEnumSetter>(setters.gameObject, type + "Setter");
+			setters.RootPopulatedObject.AddComponent<UIMultiSpriteImageButton>();
 		}
 
 		/// <summary>

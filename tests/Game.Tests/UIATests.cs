@@ -283,6 +283,37 @@ namespace Game.Tests
 			Assert.Equal(creation.ActiveCharacter.MajorColor, target.GetComponent<NPCAppearance>().primaryColor);
 		}
 
+		private static T[] Setters<T>(UICharacterCreationManager creation) where T : Component
+		{
+			return creation.GetCurrentController().GetComponentsInChildren<T>();
+		}
+
+		[Fact]
+		public void NewCharacterTakesClickedGenderRaceAndSubraceWithTheirDefaultLook()
+		{
+			Host.Start.Report report = TestScene.Boot();
+			TestScene.Frames(1);
+			UICharacterCreationManager creation = UICharacterCreationManager.Instance;
+			creation.OpenCharacterCreation(UICharacterCreationManager.CharacterCreationType.NewPlayer, report.Player, 0, 1, 0, false);
+			CharacterCreationCharacter character = creation.ActiveCharacter;
+			UICharacterCreationEnumSetter female = System.Array.Find(Setters<UICharacterCreationEnumSetter>(creation), s => s.Type == UICharacterCreationEnumSetter.EnumType.Gender && s.Value == (int)Gender.Female);
+			female.SendMessage("OnClick");
+			// The gender's default look for the subrace comes from the creation settings and tints the preview.
+			Assert.Equal(Gender.Female, character.Gender.GenderComponent.Type);
+			Assert.Equal("Head_02", character.HeadModel);
+			Assert.Equal(character.MajorColor, Paperdoll.ActivePaperdollCharacter.GetComponent<NPCAppearance>().primaryColor);
+			UICharacterCreationEnumSetter body = System.Array.Find(Setters<UICharacterCreationEnumSetter>(creation), s => s.Type == UICharacterCreationEnumSetter.EnumType.BodyType && s.Value == (int)Race.Human);
+			body.SendMessage("OnClick");
+			Assert.Equal(Race.Human, character.RacialBodyType);
+			creation.Next();
+			Assert.Equal(UICharacterCreationController.ControllerType.Cre_Race, creation.GetCurrentControllerType());
+			UICharacterCreationEnumSetter[] setters = Setters<UICharacterCreationEnumSetter>(creation);
+			System.Array.Find(setters, s => s.Type == UICharacterCreationEnumSetter.EnumType.Race && s.Value == (int)Race.Human).SendMessage("OnClick");
+			Assert.Equal(Race.Human, character.Race.Type);
+			System.Array.Find(setters, s => s.Type == UICharacterCreationEnumSetter.EnumType.Subrace && s.Value == (int)Subrace.Meadow_Human).SendMessage("OnClick");
+			Assert.Equal(Subrace.Meadow_Human, character.Subrace);
+		}
+
 		private static UICharacterCreationAbilitySetter[] AbilityLines(UICharacterCreationManager creation)
 		{
 			return creation.GetCurrentController().GetComponentsInChildren<UICharacterCreationAbilitySetter>();

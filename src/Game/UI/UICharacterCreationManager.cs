@@ -91,6 +91,9 @@ namespace Game.UI
 		[Tooltip("The model the paperdoll shows on pages that ask for the alternate model.")]
 		public CharacterModelVisualData AlternatePaperDollModel;
 
+		[Tooltip("The character the paperdoll shows while a new character is made: each choice is applied to it.")]
+		public PaperdollCharacter PreviewCharacter;
+
 		private readonly List<UICharacterCreationController> m_pages = new List<UICharacterCreationController>();
 		private int m_currentPage = -1;
 		private int m_currentStage = -1;
@@ -217,6 +220,10 @@ namespace Game.UI
 
 			ActiveCharacter = creationCharacter;
 			m_onSelectedObjectChanged.Trigger();
+			if (creationType != CharacterCreationType.LevelUp)
+			{
+				Paperdoll.SetPaperdollCharacter(PreviewCharacter);
+			}
 
 			RebuildAbilitySelectionStates();
 
