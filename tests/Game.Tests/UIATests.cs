@@ -89,6 +89,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AiCustomizerEditButtonOpensBehaviorEditorForSelectedMember()
+		{
+			Host.Start.Report report = TestScene.Boot();
+			TestScene.Frames(1);
+			CharacterStats player = report.Player.GetComponent<CharacterStats>();
+			UIAiCustomizerManager customizer = UIAiCustomizerManager.Instance;
+			customizer.SelectedObject = player;
+			customizer.ShowWindow();
+			Click(customizer.EditBehaviorsButton);
+			UIAIBehaviorEditor editor = UIAIBehaviorEditor.Instance;
+			Assert.True(editor.Visible);
+			Assert.Same(player, editor.CurrentCharacterReference);
+			Assert.False(customizer.Visible);
+			Assert.True(editor.HideWindow());
+			Assert.True(customizer.Visible);
+		}
+
+		[Fact]
 		public void AiCustomizerGivesChosenBehaviorsTreesToPartyMemberOnClose()
 		{
 			Host.Start.Report report = TestScene.Boot();

@@ -22,6 +22,9 @@ namespace Game.UI
 
 		public UIBehaviorPickerWindow BehaviorPickerWindow;
 
+		[Tooltip("Opens the behaviour editor for the selected party member; closing the editor comes back here.")]
+		public UIMultiSpriteImageButton EditBehaviorsButton;
+
 		[Tooltip("Shows the description of the script or setting under the pointer.")]
 		public TextMeshPro ScriptTooltipLabel;
 
@@ -47,6 +50,29 @@ namespace Game.UI
 					m_selectedObject = value;
 					m_onSelectedObjectChanged.Trigger();
 				}
+			}
+		}
+
+		protected override void OnyxAwake()
+		{
+			base.OnyxAwake();
+			if (EditBehaviorsButton)
+			{
+				EditBehaviorsButton.onClick += OnEditBehaviors;
+			}
+		}
+
+		/// <summary>
+		/// This window closes while the editor is up (the editor shows it again when it closes); the editor drops its
+		/// character when it closes, so the member is handed on after it shows.
+		/// </summary>
+		private void OnEditBehaviors(GameObject sender)
+		{
+			CharacterStats member = SelectedObject;
+			HideWindow();
+			if (UIAIBehaviorEditor.Instance.ShowWindow())
+			{
+				((ISelectAnObjectMutable<CharacterStats>)UIAIBehaviorEditor.Instance).SelectedObject = member;
 			}
 		}
 
