@@ -112,6 +112,24 @@ namespace Host
 					EnumSetters(pageObject, UICharacterCreationEnumSetter.EnumType.Race);
 					EnumSetters(pageObject, UICharacterCreationEnumSetter.EnumType.Subrace);
 				}
+				else if (page.Type == UICharacterCreationController.ControllerType.Cre_BaseClass1)
+				{
+					// One button a class, which makes it the first class and describes it.
+					DescriptionPanel(page);
+					UIClassesPopulator classes = AddWired<UIClassesPopulator>(pageObject, "Classes");
+					classes.RootPopulatedObject = Template<UICharacterCreationClassSetter>(classes.gameObject, "ClassSetter");
+					classes.RootPopulatedObject.AddComponent<UIMultiSpriteImageButton>();
+				}
+				else if (page.Type == UICharacterCreationController.ControllerType.LUp_Skills)
+				{
+					// One line a skill, with the button that picks it as the level's active or passive skill; the
+					// lines follow the character being levelled.
+					DescriptionPanel(page);
+					pageObject.AddComponent<UIAbilitySelectionCharacterStats>();
+					UISkillsPopulator skills = AddWired<UISkillsPopulator>(pageObject, "Skills");
+					skills.RootPopulatedObject = Template<UICharacterCreationSkillSetter>(skills.gameObject, "SkillLine");
+					AddWired<UICharacterCreationSkillAdjustment>(skills.RootPopulatedObject, "Increase").gameObject.AddComponent<UIMultiSpriteImageButton>();
+				}
 				else if (page.Type == UICharacterCreationController.ControllerType.Cre_Customization)
 				{
 					// The page's clothing colour grid: one colour button a colour of the list.
@@ -124,8 +142,7 @@ namespace Host
 				{
 					// The page's description panel, and the list of the first class's General unlockables:
 					// one line a pick, whose setter button selects and deselects it.
-					page.DescriptionPanel = AddWired<UIPanel>(pageObject, "DescriptionPanel");
-					AddWired<UICharacterCreationDescriptionWindow>(page.DescriptionPanel.gameObject, "DescriptionWindow");
+					DescriptionPanel(page);
 					UICharacterCreationAbilityPopulatorManager abilities = AddWired<UICharacterCreationAbilityPopulatorManager>(pageObject, "Abilities");
 					UICharacterCreationAbilityPopulator general = AddWired<UICharacterCreationAbilityPopulator>(abilities.gameObject, "General");
 					general.ProgressionCategory = ProgressionCategoryFlag.General;
@@ -231,6 +248,15 @@ namespace Host
 			row.RootPopulatedObject = Template<UIAbilityBarButtonSet>(row.gameObject, "ButtonSet");
 			row.RootPopulatedObject.GetComponent<UIAbilityBarButtonSet>().LeaderIcon.Background.gameObject.AddComponent<UIActionBarTooltipTrigger>();
 			return row;
+		}
+
+		/// <summary>
+		/// A creation page's description panel, which describes the page's choice.
+		/// </summary>
+		static void DescriptionPanel(UICharacterCreationController page)
+		{
+			page.DescriptionPanel = AddWired<UIPanel>(page.gameObject, "DescriptionPanel");
+			AddWired<UICharacterCreationDescriptionWindow>(page.DescriptionPanel.gameObject, "DescriptionWindow");
 		}
 
 		/// <summary>

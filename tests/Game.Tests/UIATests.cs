@@ -271,7 +271,15 @@ namespace Game.Tests
 			{
 				UICharacterCreationController.ControllerType type = creation.GetCurrentControllerType();
 				pages += type + " ";
-				if (type == UICharacterCreationController.ControllerType.Cre_Customization)
+				if (type == UICharacterCreationController.ControllerType.Cre_BaseClass1)
+				{
+					// The class page: clicking the Fighter's button makes it the first class.
+					creation.ActiveCharacter.ClassSelections[0] = null;
+					Assert.False(creation.GetCurrentController().IsComplete());
+					System.Array.Find(Setters<UICharacterCreationClassSetter>(creation), c => c.SelectedObject.Type == CharacterClass.Fighter).SendMessage("OnClick");
+					Assert.Equal(CharacterClass.Fighter, creation.ActiveCharacter.ClassSelections[0].Type);
+				}
+				else if (type == UICharacterCreationController.ControllerType.Cre_Customization)
 				{
 					Assert.False(creation.GetCurrentController().IsComplete());
 					creation.ActiveCharacter.Personality = Data<PersonalityGameData>(13004);
@@ -393,8 +401,14 @@ namespace Game.Tests
 			Assert.Equal(UICharacterCreationController.ControllerType.LUp_Skills, creation.GetCurrentControllerType());
 			creation.Next();
 			Assert.Equal(UICharacterCreationController.ControllerType.LUp_Skills, creation.GetCurrentControllerType());
-			creation.ActiveCharacter.ActiveSkillSelection = athletics;
-			creation.ActiveCharacter.PassiveSkillSelection = survival;
+			// One click a skill line picks it as the level's active or passive skill.
+			TestScene.Frames(2);
+			foreach (UICharacterCreationSkillSetter line in Setters<UICharacterCreationSkillSetter>(creation))
+			{
+				line.GetComponentInChildren<UICharacterCreationSkillAdjustment>().SendMessage("OnClick");
+			}
+			Assert.Same(athletics, creation.ActiveCharacter.ActiveSkillSelection);
+			Assert.Same(survival, creation.ActiveCharacter.PassiveSkillSelection);
 			creation.Next();
 			Assert.Equal(UICharacterCreationController.ControllerType.Summary, creation.GetCurrentControllerType());
 			creation.Next();
