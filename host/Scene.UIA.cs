@@ -46,7 +46,8 @@ namespace Host
 			Label<UICharacterClassNameGetter>(sheet.Window, "ClassLabel");
 			Label<UICharacterStringGetter>(sheet.Window, "StatsLabel").HardFormatString = "{0:Name}, level {0:Level}";
 			// Its stat lines (health, accuracy, defenses, armor rating and attributes), one attribute line an attribute
-			// with its glossary tooltip, and one resource counter a class resource of the character.
+			// with its glossary tooltip, one line a proficiency the character has, and one resource counter a class
+			// resource of the character.
 			foreach (string stat in new string[] { "Health", "Accuracy", "Deflection", "Fortitude", "Reflexes", "Will", "ArmorRating", "Might", "Constitution", "Dexterity", "Perception", "Intellect", "Resolve" })
 			{
 				Label<UICharacterStringGetter>(sheet.Window, stat + "Label").HardFormatString = "{0:" + stat + "}";
@@ -54,6 +55,8 @@ namespace Host
 			UIAttributesPopulator attributes = AddWired<UIAttributesPopulator>(sheet.Window, "Attributes");
 			attributes.RootPopulatedObject = Template<UICharacterSheetStatLine>(attributes.gameObject, "AttributeLine");
 			AddWired<UIAttributeGlossaryTooltipTrigger>(attributes.RootPopulatedObject, "Tooltip");
+			UICharacterProficiencyPopulator proficiencies = AddWired<UICharacterProficiencyPopulator>(sheet.Window, "Proficiencies");
+			proficiencies.RootPopulatedObject = Template<UICharacterProficiencyLine>(proficiencies.gameObject, "ProficiencyLine");
 			UICharacterAccruedPowerSourcePopulator resources = AddWired<UICharacterAccruedPowerSourcePopulator>(sheet.Window, "Resources");
 			resources.RootPopulatedObject = Template<UICharacterAccruedPowerSourceQuantityLabel>(resources.gameObject, "Resource");
 			AddWired<UIAiCustomizerManager>(UIARoot, "UIAiCustomizerManager");

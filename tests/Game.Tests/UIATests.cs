@@ -154,6 +154,13 @@ namespace Game.Tests
 			UICharacterSheetStatLine[] lines = sheet.Window.GetComponentsInChildren<UICharacterSheetStatLine>();
 			Assert.Equal(6, lines.Length);
 			Assert.Equal(AttributeType.Resolve, lines[0].SelectedObject.Type);
+
+			// A proficiency the character learns is listed when the sheet opens again.
+			Assert.Empty(sheet.Window.GetComponentsInChildren<UICharacterProficiencyLine>());
+			player.AddAbility(Data<GenericAbilityGameData>(13102), AbilitySource.Progression);
+			sheet.HideWindow();
+			sheet.ShowWindow();
+			Assert.Equal("Proficiency_Sabre", Assert.Single(sheet.Window.GetComponentsInChildren<UICharacterProficiencyLine>()).SelectedObject.AddAbility.DebugName);
 		}
 
 		[Fact]
@@ -263,9 +270,7 @@ namespace Game.Tests
 			Assert.Equal(UICharacterCreationController.ControllerType.Cre_Sex, creation.GetCurrentControllerType());
 			creation.Next();
 			Assert.Equal(UICharacterCreationController.ControllerType.Cre_Sex, creation.GetCurrentControllerType());
-			creation.ActiveCharacter.Race = Data<RaceGameData>(30);
-			creation.ActiveCharacter.Subrace = Subrace.Meadow_Human;
-			creation.ActiveCharacter.RacialBodyType = Race.Human;
+			System.Array.Find(Setters<UICharacterCreationEnumSetter>(creation), s => s.Type == UICharacterCreationEnumSetter.EnumType.BodyType && s.Value == (int)Race.Human).SendMessage("OnClick");
 			string pages = "";
 			for (int i = 0; i < 12 && creation.Visible; i++)
 			{
