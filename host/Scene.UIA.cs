@@ -254,12 +254,14 @@ namespace Host
 		}
 
 		/// <summary>
-		/// A creation page's description panel, which describes the page's choice.
+		/// A creation page's description panel, which describes the page's choice (a skill with its assist bar's pips).
 		/// </summary>
 		static void DescriptionPanel(UICharacterCreationController page)
 		{
 			page.DescriptionPanel = AddWired<UIPanel>(page.gameObject, "DescriptionPanel");
-			AddWired<UICharacterCreationDescriptionWindow>(page.DescriptionPanel.gameObject, "DescriptionWindow");
+			UICharacterCreationDescriptionWindow window = AddWired<UICharacterCreationDescriptionWindow>(page.DescriptionPanel.gameObject, "DescriptionWindow");
+			UIPipBar pips = (UIPipBar)GetField((Component)GetField(window, "m_skillAssistContent"), "m_advancedAssistProgressBar");
+			pips.RootPopulatedObject = Template<UIPipBarPip>(pips.gameObject, "Pip");
 		}
 
 		/// <summary>
