@@ -45,6 +45,20 @@ namespace Host
 			// The sheet's labels: the selected character's class and level, and its name and attributes.
 			Label<UICharacterClassNameGetter>(sheet.Window, "ClassLabel");
 			Label<UICharacterStringGetter>(sheet.Window, "StatsLabel").HardFormatString = "{0:Name}, level {0:Level}";
+			// Its stat lines (health, accuracy, defenses, armor rating and attributes), one attribute line an attribute
+			// with its glossary tooltip, one line a proficiency the character has, and one resource counter a class
+			// resource of the character.
+			foreach (string stat in new string[] { "Health", "Accuracy", "Deflection", "Fortitude", "Reflexes", "Will", "ArmorRating", "Might", "Constitution", "Dexterity", "Perception", "Intellect", "Resolve" })
+			{
+				Label<UICharacterStringGetter>(sheet.Window, stat + "Label").HardFormatString = "{0:" + stat + "}";
+			}
+			UIAttributesPopulator attributes = AddWired<UIAttributesPopulator>(sheet.Window, "Attributes");
+			attributes.RootPopulatedObject = Template<UICharacterSheetStatLine>(attributes.gameObject, "AttributeLine");
+			AddWired<UIAttributeGlossaryTooltipTrigger>(attributes.RootPopulatedObject, "Tooltip");
+			UICharacterProficiencyPopulator proficiencies = AddWired<UICharacterProficiencyPopulator>(sheet.Window, "Proficiencies");
+			proficiencies.RootPopulatedObject = Template<UICharacterProficiencyLine>(proficiencies.gameObject, "ProficiencyLine");
+			UICharacterAccruedPowerSourcePopulator resources = AddWired<UICharacterAccruedPowerSourcePopulator>(sheet.Window, "Resources");
+			resources.RootPopulatedObject = Template<UICharacterAccruedPowerSourceQuantityLabel>(resources.gameObject, "Resource");
 			AddWired<UIAiCustomizerManager>(UIARoot, "UIAiCustomizerManager");
 			UIAIBehaviorEditor editor = AddWired<UIAIBehaviorEditor>(UIARoot, "UIAIBehaviorEditor");
 			// The behaviour grid's and the conditional action set grid's item templates.
@@ -55,6 +69,12 @@ namespace Host
 			setItem.ActionSetItemGrid.RootPopulatedObject = Template<UIBehaviorActionSetGridItem>(setItem.ActionSetItemGrid.gameObject, "ActionItem");
 			// The character creation window: its pages in flow order, creation pages then level-up pages.
 			UICharacterCreationManager creation = AddWired<UICharacterCreationManager>(UIARoot, "UICharacterCreationManager");
+			// The preview character: a character with the player's record, its mutable stats and appearance.
+			GameObject preview = creation.PreviewCharacter.gameObject;
+			preview.SetActive(false);
+			preview.AddComponent<CharacterStatsMutable>().CharacterStatsData = new CharacterStatsGameDataReference();
+			preview.GetComponent<CharacterStats>().CharacterStatsData.ID = PlayerCharacterID;
+			preview.AddComponent<NPCAppearance>();
 			UICharacterCreationController.ControllerType[] pageTypes = new UICharacterCreationController.ControllerType[]
 			{
 				UICharacterCreationController.ControllerType.Cre_Sex, UICharacterCreationController.ControllerType.Cre_Race,
@@ -84,7 +104,36 @@ namespace Host
 					previous.SucceededBy = page;
 				}
 				previous = page;
-				if (page.Type == UICharacterCreationController.ControllerType.Cre_Customization)
+				if (page.Type == UICharacterCreationController.ControllerType.Cre_Sex)
+				{
+					// The sex page's gender and body type buttons, the race page's race and subrace buttons.
+					EnumSetters(pageObject, UICharacterCreationEnumSetter.EnumType.Gender);
+					EnumSetters(pageObject, UICharacterCreationEnumSetter.EnumType.BodyType);
+				}
+				else if (page.Type == UICharacterCreationController.ControllerType.Cre_Race)
+				{
+					EnumSetters(pageObject, UICharacterCreationEnumSetter.EnumType.Race);
+					EnumSetters(pageObject, UICharacterCreationEnumSetter.EnumType.Subrace);
+				}
+				else if (page.Type == UICharacterCreationController.ControllerType.Cre_BaseClass1)
+				{
+					// One button a class, which makes it the first class and describes it.
+					DescriptionPanel(page);
+					UIClassesPopulator classes = AddWired<UIClassesPopulator>(pageObject, "Classes");
+					classes.RootPopulatedObject = Template<UICharacterCreationClassSetter>(classes.gameObject, "ClassSetter");
+					classes.RootPopulatedObject.AddComponent<UIMultiSpriteImageButton>();
+				}
+				else if (page.Type == UICharacterCreationController.ControllerType.LUp_Skills)
+				{
+					// One line a skill, with the button that picks it as the level's active or passive skill; the
+					// lines follow the character being levelled.
+					DescriptionPanel(page);
+					pageObject.AddComponent<UIAbilitySelectionCharacterStats>();
+					UISkillsPopulator skills = AddWired<UISkillsPopulator>(pageObject, "Skills");
+					skills.RootPopulatedObject = Template<UICharacterCreationSkillSetter>(skills.gameObject, "SkillLine");
+					AddWired<UICharacterCreationSkillAdjustment>(skills.RootPopulatedObject, "Increase").gameObject.AddComponent<UIMultiSpriteImageButton>();
+				}
+				else if (page.Type == UICharacterCreationController.ControllerType.Cre_Customization)
 				{
 					// The page's clothing colour grid: one colour button a colour of the list.
 					UICharacterCreationColorGrid grid = AddWired<UICharacterCreationColorGrid>(pageObject, "MajorColorGrid");
@@ -96,8 +145,7 @@ namespace Host
 				{
 					// The page's description panel, and the list of the first class's General unlockables:
 					// one line a pick, whose setter button selects and deselects it.
-					page.DescriptionPanel = AddWired<UIPanel>(pageObject, "DescriptionPanel");
-					AddWired<UICharacterCreationDescriptionWindow>(page.DescriptionPanel.gameObject, "DescriptionWindow");
+					DescriptionPanel(page);
 					UICharacterCreationAbilityPopulatorManager abilities = AddWired<UICharacterCreationAbilityPopulatorManager>(pageObject, "Abilities");
 					UICharacterCreationAbilityPopulator general = AddWired<UICharacterCreationAbilityPopulator>(abilities.gameObject, "General");
 					general.ProgressionCategory = ProgressionCategoryFlag.General;
@@ -195,13 +243,36 @@ namespace Host
 		}
 
 		/// <summary>
-		/// A row of the action bar with its button set template.
+		/// A row of the action bar with its button set template, whose leader icon's background shows its text tooltip.
 		/// </summary>
 		static UIAbilityBarRow AbilityBarRow(UIAbilityBar bar, string name)
 		{
 			UIAbilityBarRow row = AddWired<UIAbilityBarRow>(bar.gameObject, name);
 			row.RootPopulatedObject = Template<UIAbilityBarButtonSet>(row.gameObject, "ButtonSet");
+			row.RootPopulatedObject.GetComponent<UIAbilityBarButtonSet>().LeaderIcon.Background.gameObject.AddComponent<UIActionBarTooltipTrigger>();
 			return row;
+		}
+
+		/// <summary>
+		/// A creation page's description panel, which describes the page's choice (a skill with its assist bar's pips).
+		/// </summary>
+		static void DescriptionPanel(UICharacterCreationController page)
+		{
+			page.DescriptionPanel = AddWired<UIPanel>(page.gameObject, "DescriptionPanel");
+			UICharacterCreationDescriptionWindow window = AddWired<UICharacterCreationDescriptionWindow>(page.DescriptionPanel.gameObject, "DescriptionWindow");
+			UIPipBar pips = (UIPipBar)GetField((Component)GetField(window, "m_skillAssistContent"), "m_advancedAssistProgressBar");
+			pips.RootPopulatedObject = Template<UIPipBarPip>(pips.gameObject, "Pip");
+		}
+
+		/// <summary>
+		/// A creation page's list of buttons, one a value of the type, filled when the page is shown.
+		/// </summary>
+		static void EnumSetters(GameObject page, UICharacterCreationEnumSetter.EnumType type)
+		{
+			UICharacterCreationPopulateEnumSetters setters = AddWired<UICharacterCreationPopulateEnumSetters>(page, type + "Setters");
+			setters.Type = type;
+			setters.RootPopulatedObject = Template<UICharacterCreationEnumSetter>(setters.gameObject, type + "Setter");
+			setters.RootPopulatedObject.AddComponent<UIMultiSpriteImageButton>();
 		}
 
 		/// <summary>

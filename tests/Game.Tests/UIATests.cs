@@ -89,6 +89,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AiCustomizerEditButtonOpensBehaviorEditorForSelectedMember()
+		{
+			Host.Start.Report report = TestScene.Boot();
+			TestScene.Frames(1);
+			CharacterStats player = report.Player.GetComponent<CharacterStats>();
+			UIAiCustomizerManager customizer = UIAiCustomizerManager.Instance;
+			customizer.SelectedObject = player;
+			customizer.ShowWindow();
+			Click(customizer.EditBehaviorsButton);
+			UIAIBehaviorEditor editor = UIAIBehaviorEditor.Instance;
+			Assert.True(editor.Visible);
+			Assert.Same(player, editor.CurrentCharacterReference);
+			Assert.False(customizer.Visible);
+			Assert.True(editor.HideWindow());
+			Assert.True(customizer.Visible);
+		}
+
+		[Fact]
 		public void AiCustomizerGivesChosenBehaviorsTreesToPartyMemberOnClose()
 		{
 			Host.Start.Report report = TestScene.Boot();
@@ -119,6 +137,30 @@ namespace Game.Tests
 			Assert.Contains(">Fighter</link>", classText);
 			Assert.EndsWith(", level " + player.Level, statsText);
 			Assert.Same(player, sheet.SelectedObject);
+		}
+
+		[Fact]
+		public void CharacterSheetShowsSelectedCharactersStatsAndAttributeLines()
+		{
+			Host.Start.Report report = TestScene.Boot();
+			CharacterStats player = report.Player.GetComponent<CharacterStats>();
+			UICharacterSheetManager sheet = UICharacterSheetManager.Instance;
+			sheet.SelectCharacter(report.Player, false);
+			sheet.ShowWindow();
+			TestScene.Frames(1);
+			Assert.Equal(player.Might.ToString(), sheet.Window.transform.Find("MightLabel").GetComponent<TMPro.TextMeshPro>().text);
+			Assert.Equal(player.GetMaxHealth().ToString("#0"), sheet.Window.transform.Find("HealthLabel").GetComponent<TMPro.TextMeshPro>().text);
+			Assert.Equal(player.CalculateDefense(DefenseType.Will).ToString(), sheet.Window.transform.Find("WillLabel").GetComponent<TMPro.TextMeshPro>().text);
+			UICharacterSheetStatLine[] lines = sheet.Window.GetComponentsInChildren<UICharacterSheetStatLine>();
+			Assert.Equal(6, lines.Length);
+			Assert.Equal(AttributeType.Resolve, lines[0].SelectedObject.Type);
+
+			// A proficiency the character learns is listed when the sheet opens again.
+			Assert.Empty(sheet.Window.GetComponentsInChildren<UICharacterProficiencyLine>());
+			player.AddAbility(Data<GenericAbilityGameData>(13102), AbilitySource.Progression);
+			sheet.HideWindow();
+			sheet.ShowWindow();
+			Assert.Equal("Proficiency_Sabre", Assert.Single(sheet.Window.GetComponentsInChildren<UICharacterProficiencyLine>()).SelectedObject.AddAbility.DebugName);
 		}
 
 		[Fact]
@@ -173,7 +215,6 @@ namespace Game.Tests
 			UIAbilityBarRow row = UIAbilityBar.Instance.Rows[0];
 			Assert.Equal(0, row.ActiveChildCount);
 			UIGlobalSelectAPartyMember.Instance.SelectedObject = report.Player.GetComponent<CharacterStats>();
-			UIAbilityBar.Instance.Refresh();
 			Assert.NotNull(FindButton(row, AbilityBarButtonType.SubmenuWeaponSets));
 
 			// The AI toggle button switches the member's auto attack.
@@ -195,8 +236,24 @@ namespace Game.Tests
 
 			// A new selection builds the bar again: without one the row is empty.
 			UIGlobalSelectAPartyMember.Instance.SelectedObject = null;
-			UIAbilityBar.Instance.Refresh();
 			Assert.Equal(0, row.ActiveChildCount);
+		}
+
+		[Fact]
+		public void ActionBarShowsModalAbilityOfSelectedCharacter()
+		{
+			Host.Start.Report report = TestScene.Boot();
+			TestScene.Frames(1);
+			CharacterStats player = report.Player.GetComponent<CharacterStats>();
+			player.AddAbility(Data<GenericAbilityGameData>(7004), AbilitySource.Progression);
+			// Selecting the character fills the bar: its one modal ability is a button of its own, which toggles it.
+			UIGlobalSelectAPartyMember.Instance.SelectedObject = player;
+			UIAbilityBarButton button = FindButton(UIAbilityBar.Instance.Rows[0], AbilityBarButtonType.CastAbility);
+			Assert.Equal("Ability_Stance", button.TargetAbility.GenericAbilityData.DebugName);
+			TestScene.Frames(1);
+			button.SendMessage("OnClick");
+			TestScene.Frames(5);
+			Assert.True(button.TargetAbility.IsActive);
 		}
 
 		[Fact]
@@ -213,15 +270,21 @@ namespace Game.Tests
 			Assert.Equal(UICharacterCreationController.ControllerType.Cre_Sex, creation.GetCurrentControllerType());
 			creation.Next();
 			Assert.Equal(UICharacterCreationController.ControllerType.Cre_Sex, creation.GetCurrentControllerType());
-			creation.ActiveCharacter.Race = Data<RaceGameData>(30);
-			creation.ActiveCharacter.Subrace = Subrace.Meadow_Human;
-			creation.ActiveCharacter.RacialBodyType = Race.Human;
+			System.Array.Find(Setters<UICharacterCreationEnumSetter>(creation), s => s.Type == UICharacterCreationEnumSetter.EnumType.BodyType && s.Value == (int)Race.Human).SendMessage("OnClick");
 			string pages = "";
 			for (int i = 0; i < 12 && creation.Visible; i++)
 			{
 				UICharacterCreationController.ControllerType type = creation.GetCurrentControllerType();
 				pages += type + " ";
-				if (type == UICharacterCreationController.ControllerType.Cre_Customization)
+				if (type == UICharacterCreationController.ControllerType.Cre_BaseClass1)
+				{
+					// The class page: clicking the Fighter's button makes it the first class.
+					creation.ActiveCharacter.ClassSelections[0] = null;
+					Assert.False(creation.GetCurrentController().IsComplete());
+					System.Array.Find(Setters<UICharacterCreationClassSetter>(creation), c => c.SelectedObject.Type == CharacterClass.Fighter).SendMessage("OnClick");
+					Assert.Equal(CharacterClass.Fighter, creation.ActiveCharacter.ClassSelections[0].Type);
+				}
+				else if (type == UICharacterCreationController.ControllerType.Cre_Customization)
 				{
 					Assert.False(creation.GetCurrentController().IsComplete());
 					creation.ActiveCharacter.Personality = Data<PersonalityGameData>(13004);
@@ -249,6 +312,37 @@ namespace Game.Tests
 			Assert.Equal("Edith", stats.GetName());
 			Assert.Equal("Personality_Stoic", stats.PersonalityData.DebugName);
 			Assert.Equal(creation.ActiveCharacter.MajorColor, target.GetComponent<NPCAppearance>().primaryColor);
+		}
+
+		private static T[] Setters<T>(UICharacterCreationManager creation) where T : Component
+		{
+			return creation.GetCurrentController().GetComponentsInChildren<T>();
+		}
+
+		[Fact]
+		public void NewCharacterTakesClickedGenderRaceAndSubraceWithTheirDefaultLook()
+		{
+			Host.Start.Report report = TestScene.Boot();
+			TestScene.Frames(1);
+			UICharacterCreationManager creation = UICharacterCreationManager.Instance;
+			creation.OpenCharacterCreation(UICharacterCreationManager.CharacterCreationType.NewPlayer, report.Player, 0, 1, 0, false);
+			CharacterCreationCharacter character = creation.ActiveCharacter;
+			UICharacterCreationEnumSetter female = System.Array.Find(Setters<UICharacterCreationEnumSetter>(creation), s => s.Type == UICharacterCreationEnumSetter.EnumType.Gender && s.Value == (int)Gender.Female);
+			female.SendMessage("OnClick");
+			// The gender's default look for the subrace comes from the creation settings and tints the preview.
+			Assert.Equal(Gender.Female, character.Gender.GenderComponent.Type);
+			Assert.Equal("Head_02", character.HeadModel);
+			Assert.Equal(character.MajorColor, Paperdoll.ActivePaperdollCharacter.GetComponent<NPCAppearance>().primaryColor);
+			UICharacterCreationEnumSetter body = System.Array.Find(Setters<UICharacterCreationEnumSetter>(creation), s => s.Type == UICharacterCreationEnumSetter.EnumType.BodyType && s.Value == (int)Race.Human);
+			body.SendMessage("OnClick");
+			Assert.Equal(Race.Human, character.RacialBodyType);
+			creation.Next();
+			Assert.Equal(UICharacterCreationController.ControllerType.Cre_Race, creation.GetCurrentControllerType());
+			UICharacterCreationEnumSetter[] setters = Setters<UICharacterCreationEnumSetter>(creation);
+			System.Array.Find(setters, s => s.Type == UICharacterCreationEnumSetter.EnumType.Race && s.Value == (int)Race.Human).SendMessage("OnClick");
+			Assert.Equal(Race.Human, character.Race.Type);
+			System.Array.Find(setters, s => s.Type == UICharacterCreationEnumSetter.EnumType.Subrace && s.Value == (int)Subrace.Meadow_Human).SendMessage("OnClick");
+			Assert.Equal(Subrace.Meadow_Human, character.Subrace);
 		}
 
 		private static UICharacterCreationAbilitySetter[] AbilityLines(UICharacterCreationManager creation)
@@ -312,8 +406,14 @@ namespace Game.Tests
 			Assert.Equal(UICharacterCreationController.ControllerType.LUp_Skills, creation.GetCurrentControllerType());
 			creation.Next();
 			Assert.Equal(UICharacterCreationController.ControllerType.LUp_Skills, creation.GetCurrentControllerType());
-			creation.ActiveCharacter.ActiveSkillSelection = athletics;
-			creation.ActiveCharacter.PassiveSkillSelection = survival;
+			// One click a skill line picks it as the level's active or passive skill.
+			TestScene.Frames(2);
+			foreach (UICharacterCreationSkillSetter line in Setters<UICharacterCreationSkillSetter>(creation))
+			{
+				line.GetComponentInChildren<UICharacterCreationSkillAdjustment>().SendMessage("OnClick");
+			}
+			Assert.Same(athletics, creation.ActiveCharacter.ActiveSkillSelection);
+			Assert.Same(survival, creation.ActiveCharacter.PassiveSkillSelection);
 			creation.Next();
 			Assert.Equal(UICharacterCreationController.ControllerType.Summary, creation.GetCurrentControllerType());
 			creation.Next();
