@@ -7,6 +7,7 @@ using Game;
 using Game.GameData;
 using Onyx;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 namespace Host
 {
@@ -112,6 +113,14 @@ namespace Host
 			AfterPlayerWorld(report, log);
 			AfterPlayerUIA(report, log);
 			AfterPlayerUIB(report, log);
+			// The first scene's objects are the game's global ones: they outlive the level loads.
+			foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>(true))
+			{
+				if (go.transform.parent == null && go.scene == SceneManager.GetActiveScene())
+				{
+					UnityEngine.Object.DontDestroyOnLoad(go);
+				}
+			}
 			return report;
 		}
 

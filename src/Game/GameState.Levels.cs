@@ -49,14 +49,15 @@ namespace Game
 		}
 
 		/// <summary>
-		/// The switched-to level is active: loading ends and the level loaded and scene entered
-		/// events are raised with its scene name.
+		/// The switched-to level is active: loading ends, time (stopped by the switch) runs again,
+		/// and the level loaded and scene entered events are raised with its scene name.
 		/// </summary>
 		public void FinalizeLevelLoad()
 		{
 			string sceneName = (CurrentMap != null) ? CurrentMap.SceneName : UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
 			m_nextMap = null;
 			IsLoading = false;
+			UnityEngine.Time.timeScale = 1f;
 			LoadedGame = false;
 			IsFirstSceneLoad = false;
 			IsInGameSession = true;

@@ -68,7 +68,11 @@ namespace UnityEngine
 
 		public Scene scene
 		{
-			get { return SceneManager.SceneFromHandle(m_dontDestroyOnLoad ? -1 : transform.root.gameObject.m_sceneHandle); }
+			get
+			{
+				GameObject root = transform.root.gameObject;
+				return SceneManager.SceneFromHandle(root.m_dontDestroyOnLoad ? -1 : root.m_sceneHandle);
+			}
 		}
 
 		public bool activeSelf

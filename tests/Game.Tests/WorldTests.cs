@@ -52,14 +52,7 @@ namespace Game.Tests
 				Assert.Equal(new[] { "Town" }, loaded.ToArray());
 				Assert.False(GameState.IsLoading);
 
-				// The game's global objects outlive the levels; the levels' own scenes are unloaded on a switch.
-				foreach (GameObject root in UnityEngine.Object.FindObjectsOfType<GameObject>(true))
-				{
-					if (root.transform.parent == null && root.scene.name == "Main")
-					{
-						UnityEngine.Object.DontDestroyOnLoad(root);
-					}
-				}
+				// The levels' own scenes are unloaded on a switch.
 				MapGameData harbor = Data<MapGameData>(HarborID);
 				int preactivated = 0;
 				SceneLoadManager.Instance.OnScenesPreactivated.Subscribe(() => preactivated++);
@@ -614,9 +607,9 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ALevelLeftKeepsItsObjectsStateAndGetsItBackWhenEnteredAgain()
+		public void ALevelChangeAndBackKeepsTheGlobalsAndTheLevelsObjectsState()
 		{
-			TestScene.Boot();
+			Host.Start.Report report = TestScene.Boot();
 			TestScene.Frames(3);
 			// A chest as Town's scene file holds it: made again each time the engine loads Town.
 			Func<TestUsable> chest = () =>
@@ -633,33 +626,38 @@ namespace Game.Tests
 			TestUsable reloaded = null;
 			Action<Scene, LoadSceneMode> onLoaded = (scene, mode) => reloaded = scene.name == "Town" ? chest() : reloaded;
 			SceneManager.sceneLoaded += onLoaded;
+			GameState state = GameState.Instance;
+			PartyManager party = PartyManager.Instance;
 			try
 			{
 				used.Use(null);
 				used.Use(null);
-				foreach (GameObject root in UnityEngine.Object.FindObjectsOfType<GameObject>(true))
-				{
-					if (root.transform.parent == null && root.scene.name == "Main")
-					{
-						UnityEngine.Object.DontDestroyOnLoad(root);
-					}
-				}
+				used.Use(null);
 				foreach (Guid map in new[] { HarborID, TownID })
 				{
-					SceneLoadManager.Instance.AsyncLoadAndSwitchToScene(Data<MapGameData>(map), false);
+					GameState.ChangeLevel(Data<MapGameData>(map));
 					for (int i = 0; i < 200 && SceneLoadManager.Instance.IsSwitchingScenes(); i++)
 					{
 						TestScene.Frames(1);
 					}
+					TestScene.Frames(1);
 				}
+				// The harbor's music played while there.
+				Assert.Equal("Music_Ambient_Port", AkSoundEngine.GetState("Music_State"));
 				Assert.Equal("Town", SceneManager.GetActiveScene().name);
+				Assert.False(GameState.IsLoading);
+				Assert.Equal(1f, Time.timeScale);
+				Assert.Same(state, GameState.Instance);
+				Assert.Same(party, PartyManager.Instance);
+				Assert.Contains(report.Player.GetComponent<PartyMember>(), party.GetActivePartyMembers());
+				Assert.True(Host.Start.UIARoot != null && Host.Start.UIBRoot != null);
+				Assert.NotNull(GameAudioManager.Instance);
 				Assert.NotSame(used, reloaded);
-				Assert.Equal(2, reloaded.OnUsedCount);
+				Assert.Equal(3, reloaded.OnUsedCount);
 			}
 			finally
 			{
 				SceneManager.sceneLoaded -= onLoaded;
-				Time.timeScale = 1f;
 			}
 		}
 	}
