@@ -15,6 +15,11 @@ namespace Host
 	{
 		/// <summary>The map that the game's first scene is (data/exported/design/gamedata/world).</summary>
 		public static readonly Guid FirstMapID = new Guid("00000000-0000-4000-8000-000000000080");
+		/// <summary>The harbor, whose scene holds a dock with a sloop moored at it (world10).</summary>
+		public static readonly Guid HarborMapID = new Guid("00000000-0000-4000-8000-000000010001");
+		public static readonly Guid SloopID = new Guid("00000000-0000-4000-8000-000000010006");
+		/// <summary>The map that random encounters load, whose scene holds the encounter and its spawner (world10).</summary>
+		public static readonly Guid EncounterMapID = new Guid("00000000-0000-4000-8000-000000010013");
 
 		static partial void BuildWorld(Report report, TextWriter log)
 		{
@@ -32,6 +37,10 @@ namespace Host
 			// The address service is asked on this machine, never at the address the code names.
 			analytics.ExternalIpAddressUrl = "http://127.0.0.1/";
 			CreateManager<SceneLoadManager>("SceneLoadManager");
+			CreateManager<WorldMap>("WorldMap");
+			CreateManager<WorldMapGlobal>("WorldMapGlobal");
+			RandomEncounterManager encounters = CreateManager<RandomEncounterManager>("RandomEncounterManager");
+			encounters.DefaultEncounterMap.ID = EncounterMapID;
 		}
 
 		static partial void AfterPlayerWorld(Report report, TextWriter log)
@@ -65,8 +74,72 @@ namespace Host
 			SceneManager.SetActiveScene(scene);
 			// The level's container is the current local scene one, as it is in the game (the start's
 			// stand-in container of the first scene gives way to it).
-			CreateRootContainer(scene.name, RootObjectContainer.ContainerType.LocalScene, mapData.MapType).RegisterType();
+			RootObjectContainer root = CreateRootContainer(scene.name, RootObjectContainer.ContainerType.LocalScene, mapData.MapType);
+			root.RegisterType();
+			// Each level holds the encounters that it shares with other zones (none here).
+			CreateSceneObject<MultiZoneEncounterManager>(root, "MultiZoneEncounterManager");
+			if (mapData.ID == HarborMapID)
+			{
+				CreateDock(root);
+			}
+			else if (mapData.ID == EncounterMapID)
+			{
+				CreateEncounter(root);
+			}
 			SceneManager.SetActiveScene(active);
+		}
+
+		static T CreateSceneObject<T>(RootObjectContainer root, string name) where T : Component
+		{
+			GameObject go = new GameObject(name);
+			root.ParentGameObjectToRootContainer(go);
+			return go.AddComponent<T>();
+		}
+
+		/// <summary>
+		/// The harbor's dock: a ship spawner with one spawn point, where the sloop is moored.
+		/// </summary>
+		static void CreateDock(RootObjectContainer root)
+		{
+			GameObject go = new GameObject("Ships");
+			go.SetActive(false);
+			root.ParentGameObjectToRootContainer(go);
+			ShipSpawner spawner = go.AddComponent<ShipSpawner>();
+			Transform dock = new GameObject("Dock").transform;
+			dock.SetParent(go.transform, false);
+			dock.localPosition = new Vector3(10f, 0f, 20f);
+			ShipSpawnPoint point = new ShipSpawnPoint { SpawnPoint = dock, SpawnType = ShipSpawnType.Override };
+			point.OverrideSpawn = new ShipGameDataReference();
+			point.OverrideSpawn.ID = SloopID;
+			spawner.ShipSpawns.Add(point);
+			go.SetActive(true);
+		}
+
+		/// <summary>
+		/// The encounter map's encounter: a standard and an ambush scenario, each with a spawn point
+		/// for any creature, and the spawner that reads the active encounter.
+		/// </summary>
+		static void CreateEncounter(RootObjectContainer root)
+		{
+			GameObject encounter = new GameObject("Encounter");
+			root.ParentGameObjectToRootContainer(encounter);
+			encounter.AddComponent<RandomEncounter>().OverrideEncounter = new WorldMapEncounterGameDataReference();
+			foreach (EncounterScenarioType type in new[] { EncounterScenarioType.Standard, EncounterScenarioType.Ambush })
+			{
+				GameObject scenarioObject = new GameObject(type.ToString());
+				scenarioObject.transform.SetParent(encounter.transform, false);
+				Waypoint spot = new GameObject("Spot").AddComponent<Waypoint>();
+				spot.transform.SetParent(scenarioObject.transform, false);
+				spot.transform.localPosition = type == EncounterScenarioType.Standard ? new Vector3(3f, 0f, 4f) : new Vector3(-3f, 0f, -4f);
+				RandomEncounterScenario scenario = scenarioObject.AddComponent<RandomEncounterScenario>();
+				scenario.ScenarioType = type;
+				scenario.EncounterSpawns = new[] { new EncounterSpawnPoint { SpawnPoint = spot, SpawnType = EncounterSpawnType.ANY } };
+			}
+			GameObject spawner = new GameObject("EncounterSpawner");
+			spawner.SetActive(false);
+			root.ParentGameObjectToRootContainer(spawner);
+			spawner.AddComponent<RandomEncounterSpawner>().OverrideEncounter = new WorldMapEncounterGameDataReference();
+			spawner.SetActive(true);
 		}
 
 		/// <summary>

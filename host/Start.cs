@@ -84,6 +84,7 @@ namespace Host
 			Report report = new Report();
 			EngineHost.Play();
 			log.WriteLine("data: " + Application.dataPath);
+			AssetBundle.PrefabBuilder = BuildPrefab;
 			ResourceManager.Init();
 			foreach (GameDataObject obj in ResourceManager.GetGameDataObjects())
 			{
@@ -141,6 +142,16 @@ namespace Host
 		{
 			GameObject go = new GameObject(name);
 			go.SetActive(false);
+			AddCharacterComponents(go, characterStatsID, isPlayer);
+			go.SetActive(true);
+			return go;
+		}
+
+		/// <summary>
+		/// The components that a character prefab holds, with its CharacterStats record.
+		/// </summary>
+		static void AddCharacterComponents(GameObject go, Guid characterStatsID, bool isPlayer)
+		{
 			if (isPlayer)
 			{
 				go.AddComponent<Player>();
@@ -160,8 +171,29 @@ namespace Host
 			AddComponentsWorld(go, isPlayer);
 			AddComponentsUIA(go, isPlayer);
 			AddComponentsUIB(go, isPlayer);
-			go.SetActive(true);
-			return go;
+		}
+
+		/// <summary>
+		/// A prefab that an asset bundle names, as the engine loads it: built from the record that names it,
+		/// with the components the code reads (no art ships). A character's prefab carries the CharacterStats
+		/// record of its name; a ranged attack's projectile its Projectile; a ship's prefab is its root.
+		/// </summary>
+		static void BuildPrefab(string path, GameObject prefab)
+		{
+			string name = Path.GetFileName(path);
+			foreach (GameDataObject obj in ResourceManager.GetGameDataObjects())
+			{
+				if (obj is CharacterStatsGameData && string.Equals(obj.DebugName, name, StringComparison.OrdinalIgnoreCase))
+				{
+					AddCharacterComponents(prefab, obj.ID, false);
+					return;
+				}
+				if (obj is AttackRangedGameData attack && attack.ProjectilePrefab == path)
+				{
+					prefab.AddComponent<Projectile>();
+					return;
+				}
+			}
 		}
 	}
 }

@@ -27,6 +27,26 @@ namespace Game
 
 		private Dictionary<Guid, MapVisibilityType> m_visibility = new Dictionary<Guid, MapVisibilityType>();
 
+		protected override void OnyxAwake()
+		{
+			base.OnyxAwake();
+			GameState.OnLevelLoaded.Subscribe(OnLevelLoaded);
+		}
+
+		protected override void OnyxDestroy()
+		{
+			GameState.OnLevelLoaded.UnsubscribeSafe(OnLevelLoaded);
+			base.OnyxDestroy();
+		}
+
+		/// <summary>
+		/// A map the party has entered is unlocked on the world map.
+		/// </summary>
+		private void OnLevelLoaded(string sceneName)
+		{
+			SetVisibility(GetMapDataBySceneName(sceneName), MapVisibilityType.Unlocked);
+		}
+
 		public static bool IsUnlockedType(MapVisibilityType visibility)
 		{
 			return visibility == MapVisibilityType.Unlocked;

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine: assets (ScriptableObject, TextAsset, AudioClip), Resources and asset bundles. No art ships: loads give null, except that a shader a bundle file names loads as a blank shader.
+// Stand-in for the Unity engine: assets (ScriptableObject, TextAsset, AudioClip), Resources and asset bundles. No art ships: loads give null, except that a shader a bundle file names loads as a blank shader and a prefab it names as the start builds it.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -90,6 +90,11 @@ namespace UnityEngine
 	{
 		private static readonly List<AssetBundle> s_loaded = new List<AssetBundle>();
 		private string m_path;
+		private readonly Dictionary<string, GameObject> m_prefabs = new Dictionary<string, GameObject>(StringComparer.OrdinalIgnoreCase);
+
+		// What a prefab the bundle names holds: the start fills the prefab (an asset, outside the scenes) with the
+		// components of the record that names it.
+		public static Action<string, GameObject> PrefabBuilder;
 
 		public static AssetBundle LoadFromFile(string path)
 		{
@@ -114,7 +119,8 @@ namespace UnityEngine
 		}
 
 		// A bundle file's lines "Type<TAB>name" name its assets. No art ships: a shader it names
-		// loads as the blank shader of that name, every other asset as null.
+		// loads as the blank shader of that name, a prefab as the start builds it (once, as the
+		// engine loads an asset once), every other asset as null.
 		public Object LoadAsset(string name)
 		{
 			foreach (string line in File.ReadAllLines(m_path))
@@ -123,6 +129,16 @@ namespace UnityEngine
 				if (parts.Length == 2 && parts[0] == "Shader" && string.Equals(parts[1], name, StringComparison.OrdinalIgnoreCase))
 				{
 					return Shader.Find(parts[1]);
+				}
+				if (parts.Length == 2 && parts[0] == "GameObject" && string.Equals(parts[1], name, StringComparison.OrdinalIgnoreCase) && PrefabBuilder != null)
+				{
+					if (!m_prefabs.TryGetValue(parts[1], out GameObject prefab) || prefab == null)
+					{
+						prefab = GameObject.CreateAsset(Path.GetFileName(parts[1]));
+						PrefabBuilder(parts[1], prefab);
+						m_prefabs[parts[1]] = prefab;
+					}
+					return prefab;
 				}
 			}
 			return null;

@@ -56,6 +56,12 @@ namespace UnityEngine
 			}
 		}
 
+		// A prefab asset: outside the running world, so its components do not wake until it is instantiated.
+		internal static GameObject CreateAsset(string name)
+		{
+			return new GameObject(name, false);
+		}
+
 		public GameObject gameObject
 		{
 			get { return this; }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Game.GameData;
 using Onyx;
 using UnityEngine;
@@ -36,15 +35,6 @@ namespace Game.Tests
 			int[] hits = new int[1];
 			character.GetComponent<Health>().OnAttacked += (source, args) => hits[0]++;
 			return hits;
-		}
-
-		// No art ships: the projectile prefab that a ranged attack names stands here as the asset would load.
-		static void ShipProjectile(string name)
-		{
-			GameObject prefab = new GameObject(name);
-			prefab.AddComponent<Projectile>();
-			FieldInfo cache = typeof(ResourceManager).GetField("m_projectilePrefabCache", BindingFlags.NonPublic | BindingFlags.Static);
-			((Dictionary<string, GameObject>)cache.GetValue(null))[name] = prefab;
 		}
 
 		[Fact]
@@ -192,7 +182,6 @@ namespace Game.Tests
 		public void RangedAttackProjectileFliesToTheTarget()
 		{
 			GameObject player = Player();
-			ShipProjectile("Projectiles/FireBolt");
 			GameObject target = Target(new Vector3(0f, 0f, 8f));
 			int[] hits = Hits(target);
 			TestScene.Frames(1);
@@ -232,7 +221,6 @@ namespace Game.Tests
 		public void PulsedAreaAttackHitsOnEveryPulse()
 		{
 			GameObject player = Player();
-			ShipProjectile("Projectiles/FireBolt");
 			GameObject target = Target(new Vector3(0f, 0f, 6f));
 			int[] hits = Hits(target);
 			TestScene.Frames(1);
@@ -252,7 +240,6 @@ namespace Game.Tests
 		public void RandomAreaAttackHitsOneTargetAPulse()
 		{
 			GameObject player = Player();
-			ShipProjectile("Projectiles/FireBolt");
 			GameObject a = Target(new Vector3(0f, 0f, 6f));
 			GameObject b = Target(new Vector3(1f, 0f, 6f));
 			int[] aHits = Hits(a);

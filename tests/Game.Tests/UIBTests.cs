@@ -153,7 +153,7 @@ namespace Game.Tests
 			iconObject.SetActive(false);
 			UIMultiSpriteImageButton button = iconObject.AddComponent<UIMultiSpriteImageButton>();
 			UIWorldMapIcon icon = iconObject.AddComponent<UIWorldMapIcon>();
-			icon.MapType = Game.GameData.MapType.Map;
+			icon.MapType = Game.GameData.MapType.Harbor;
 			SetField(icon, "m_lockedSprite", Child(iconObject, "Locked").AddComponent<UISprite>());
 			iconObject.SetActive(true);
 			WorldMap worldMap = Onyx.SingletonBehavior<WorldMap>.Instance;

@@ -426,9 +426,7 @@ namespace Game.Tests
 		public void WorldMapEncounterTriggerFiresAWeightedValidEncounterWhileThePlayerSailsInIt()
 		{
 			TestScene.Boot();
-			Ensure<WorldMapGlobal>();
-			Ensure<MultiZoneEncounterManager>();
-			RandomEncounterManager encounters = Ensure<RandomEncounterManager>();
+			RandomEncounterManager encounters = RandomEncounterManager.Instance;
 			GameObject map = new GameObject("WorldMap");
 			map.AddComponent<WorldMapController>();
 			GameObject ship = new GameObject("WorldMapPlayer");
@@ -460,89 +458,63 @@ namespace Game.Tests
 			Assert.Null(encounters.ActiveEncounter);
 		}
 
-		[Fact]
-		public void ShipsSpawnOnTheirSpawnPointsByTheirAnchors()
+		static void Travel(Guid map)
 		{
-			TestScene.Boot();
-			TestScene.Frames(3);
-			// The ship's prefab, as its asset bundle holds it: its anchor 5 m ahead of its origin.
-			GameObject prefab = new GameObject("Sloop");
-			prefab.SetActive(false);
-			GameObject bow = new GameObject("Bow");
-			bow.transform.SetParent(prefab.transform, false);
-			bow.transform.localPosition = new Vector3(0f, 0f, 5f);
-			bow.AddComponent<ShipSpawnAnchor>().AnchorType = ShipSpawnAnchorType.Anchored;
-			FieldInfo assets = typeof(ResourceManager).GetField("s_loadedAssets", BindingFlags.NonPublic | BindingFlags.Static);
-			((Dictionary<string, WeakReference>)assets.GetValue(null))["sloop"] = new WeakReference(prefab);
-
-			GameObject spawnerObject = new GameObject("Ships");
-			spawnerObject.SetActive(false);
-			RootObjectContainer.GetRootObjectContainer(RootObjectContainer.ContainerType.LocalScene).ParentGameObjectToRootContainer(spawnerObject);
-			ShipSpawner spawner = spawnerObject.AddComponent<ShipSpawner>();
-			Transform dock = new GameObject("Dock").transform;
-			dock.position = new Vector3(10f, 0f, 20f);
-			ShipSpawnPoint point = new ShipSpawnPoint { SpawnPoint = dock, SpawnType = ShipSpawnType.Override, AnchorType = ShipSpawnAnchorType.Anchored };
-			point.OverrideSpawn = new ShipGameDataReference();
-			point.OverrideSpawn.ID = SloopID;
-			spawner.ShipSpawns.Add(point);
-			spawnerObject.SetActive(true);
-			TestScene.Frames(2);
-
-			GameObject ship = point.SpawnedShip;
-			Assert.NotNull(ship);
-			Assert.NotSame(prefab, ship);
-			Assert.Equal(new Vector3(10f, 0f, 15f), ship.transform.position);
-			Assert.Same(spawner.transform, ship.transform.parent);
-			// Spawned once: a second call keeps the ship.
-			Assert.Same(ship, point.SpawnShip());
-			GC.KeepAlive(prefab);
+			GameState.ChangeLevel(Data<MapGameData>(map));
+			for (int i = 0; i < 200 && SceneLoadManager.Instance.IsSwitchingScenes(); i++)
+			{
+				TestScene.Frames(1);
+			}
 		}
 
 		[Fact]
-		public void RandomEncounterOnAMapSpawnsItsCreaturesAtTheScenarioPointsAndForcesTheAttack()
+		public void TheHarborsSloopSpawnsAtItsDockFromItsBundle()
 		{
 			TestScene.Boot();
 			TestScene.Frames(3);
-			GameObject pirate = Host.Start.SpawnCharacter("Pirate", Host.Start.PlayerCharacterID, false);
-			pirate.SetActive(false);
-			FieldInfo assets = typeof(ResourceManager).GetField("s_loadedAssets", BindingFlags.NonPublic | BindingFlags.Static);
-			((Dictionary<string, WeakReference>)assets.GetValue(null))["pirate"] = new WeakReference(pirate);
-			RootObjectContainer level = RootObjectContainer.GetRootObjectContainer(RootObjectContainer.ContainerType.LocalScene);
+			Travel(HarborID);
+			ShipSpawner spawner = UnityEngine.Object.FindObjectOfType<ShipSpawner>();
+			Assert.Equal("Harbor", spawner.gameObject.scene.name);
+			ShipSpawnPoint point = spawner.ShipSpawns[0];
+			GameObject ship = point.SpawnedShip;
+			Assert.NotNull(ship);
+			Assert.Equal("Sloop(Clone)", ship.name);
+			Assert.Equal(point.SpawnPoint.position, ship.transform.position);
+			Assert.Same(spawner.transform, ship.transform.parent);
+			// Spawned once: a second call keeps the ship.
+			Assert.Same(ship, point.SpawnShip());
+		}
 
-			GameObject encounterObject = new GameObject("Encounter");
-			level.ParentGameObjectToRootContainer(encounterObject);
-			encounterObject.AddComponent<RandomEncounter>().OverrideEncounter = new WorldMapEncounterGameDataReference();
-			RandomEncounterScenario ambush = new GameObject("Ambush").AddComponent<RandomEncounterScenario>();
-			ambush.ScenarioType = EncounterScenarioType.Ambush;
-			ambush.EncounterSpawns = new EncounterSpawnPoint[0];
-			RandomEncounterScenario standard = new GameObject("Standard").AddComponent<RandomEncounterScenario>();
-			Waypoint spot = new GameObject("Spot").AddComponent<Waypoint>();
-			spot.transform.position = new Vector3(3f, 0f, 4f);
-			standard.EncounterSpawns = new[] { new EncounterSpawnPoint { SpawnPoint = spot, SpawnType = EncounterSpawnType.ANY } };
-			ambush.transform.SetParent(encounterObject.transform, false);
-			standard.transform.SetParent(encounterObject.transform, false);
-
-			Ensure<RandomEncounterManager>().StartEncounter(Data<WorldMapEncounterGameData>(new Guid("00000000-0000-4000-8000-000000010009")));
-			GameObject spawnerObject = new GameObject("EncounterSpawner");
-			spawnerObject.SetActive(false);
-			level.ParentGameObjectToRootContainer(spawnerObject);
-			RandomEncounterSpawner spawner = spawnerObject.AddComponent<RandomEncounterSpawner>();
-			spawnerObject.SetActive(true);
-			TestScene.Frames(2);
+		[Fact]
+		public void AFiredEncounterLoadsItsMapSpawnsItsCreaturesAtTheScenarioPointsAndForcesTheAttack()
+		{
+			TestScene.Boot();
+			TestScene.Frames(3);
+			WorldMapEncounterGameData camp = Data<WorldMapEncounterGameData>(new Guid("00000000-0000-4000-8000-000000010009"));
+			WorldMapGlobal.Instance.FireEncounter(camp);
+			for (int i = 0; i < 200 && SceneLoadManager.Instance.IsSwitchingScenes(); i++)
+			{
+				TestScene.Frames(1);
+			}
+			Assert.Equal("Encounter", SceneManager.GetActiveScene().name);
+			Assert.Same(camp, RandomEncounterManager.Instance.ActiveEncounter);
+			RandomEncounterSpawner spawner = UnityEngine.Object.FindObjectOfType<RandomEncounterSpawner>();
+			RandomEncounterScenario standard = Array.Find(UnityEngine.Object.FindObjectsOfType<RandomEncounterScenario>(true), s => s.ScenarioType == EncounterScenarioType.Standard);
+			RandomEncounterScenario ambush = Array.Find(UnityEngine.Object.FindObjectsOfType<RandomEncounterScenario>(true), s => s.ScenarioType == EncounterScenarioType.Ambush);
 
 			// One creature: the second is not for this difficulty; the other scenario is hidden.
 			List<AIController> spawned = (List<AIController>)Field(spawner, "m_spawnedEnemies");
 			Assert.Single(spawned);
-			Assert.NotSame(pirate, spawned[0].gameObject);
-			Assert.Equal(spot.transform.position, spawned[0].transform.position);
+			Assert.Equal("Pirate", spawned[0].GetComponent<CharacterStats>().CharacterStatsData.Data.DebugName);
+			Assert.Equal(standard.EncounterSpawns[0].SpawnPoint.transform.position, spawned[0].transform.position);
 			Assert.True(standard.EncounterSpawns[0].Reserved);
 			Assert.False(ambush.gameObject.activeSelf);
 
+			// No code here calls the attack (its callers, such as script commands, are not part of it).
 			object before = spawned[0].BehaviorStack.CurrentBehavior;
 			spawner.ForceAttack();
 			Assert.NotNull(spawned[0].BehaviorStack.CurrentBehavior);
 			Assert.NotSame(before, spawned[0].BehaviorStack.CurrentBehavior);
-			GC.KeepAlive(pirate);
 		}
 
 		[Fact]

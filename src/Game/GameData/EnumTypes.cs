@@ -1090,6 +1090,9 @@ namespace Game.GameData
         None,
         Map,
         [System.ComponentModel.Description("World Map")] WorldMap,
+        Town,
+        Harbor,
+        Encounter,
     }
     public enum MovementType
     {
