@@ -2,6 +2,7 @@
 // world clock, zones, ships, the ship duel, tutorials and analytics, and the first map, loaded
 // from data/ as the game's first scene would.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Game;
 using Game.GameData;
@@ -48,6 +49,30 @@ namespace Host
 			// A scene file holds the root container of its level: the engine's part when it loads one.
 			SceneManager.sceneLoaded -= OnSceneFileLoaded;
 			SceneManager.sceneLoaded += OnSceneFileLoaded;
+
+			// The world map overview window: an icon for each map that is a location on the world map,
+			// locked until the map is unlocked.
+			if (UIBRoot != null)
+			{
+				UICityMapManager overview = AddWired<UICityMapManager>(UIBRoot, "UIWorldMapOverview");
+				overview.WindowType = WindowType.WorldMapOverview;
+				List<MapGameData> maps = new List<MapGameData>();
+				ResourceManager.GetGameDataObjects(maps);
+				foreach (MapGameData map in maps)
+				{
+					if (map.GetComponent(typeof(WorldMapLocationComponent)) != null)
+					{
+						GameObject iconObject = new GameObject(map.DebugName);
+						iconObject.SetActive(false);
+						iconObject.transform.SetParent(overview.Window.transform, false);
+						Wire(iconObject.AddComponent<UIMultiSpriteImageButton>(), 3);
+						UIWorldMapIcon icon = iconObject.AddComponent<UIWorldMapIcon>();
+						Wire(icon, 3);
+						icon.MapType = map.MapType;
+						iconObject.SetActive(true);
+					}
+				}
+			}
 
 			// The first scene is the first map's level, already open when the game starts: the scene
 			// loader takes it up on its first frame.

@@ -1,5 +1,6 @@
 using System;
 using Game.GameData;
+using Game.UI;
 using UnityEngine;
 using Xunit;
 
@@ -39,23 +40,49 @@ namespace Game.Tests
 			Assert.Null(ResourceManager.LoadAsset("Creatures/Wolf", AssetBundleHint.Characters, false));
 		}
 
-		[Fact]
-		public void AMapIsUnlockedOnTheWorldMapWhenThePartyEntersIt()
+		static void Travel(MapGameData map)
 		{
-			TestScene.Boot();
-			TestScene.Frames(3);
-			WorldMap worldMap = Onyx.SingletonBehavior<WorldMap>.Instance;
-			Assert.Equal(MapVisibilityType.Unlocked, worldMap.GetVisibility(MapType.Town));
-			Assert.Equal(MapVisibilityType.Hidden, worldMap.GetVisibility(MapType.Harbor));
-			Assert.False(Conditionals.IsMapVisibility(MapType.Harbor, MapVisibilityType.Unlocked));
-
-			GameState.ChangeLevel(ResourceManager.GetGameDataObject<MapGameData>(HarborID));
+			GameState.ChangeLevel(map);
 			for (int i = 0; i < 200 && SceneLoadManager.Instance.IsSwitchingScenes(); i++)
 			{
 				TestScene.Frames(1);
 			}
+		}
+
+		[Fact]
+		public void TheWorldMapsIconsShowTheMapsThePartyHasEnteredUnlockedAndTravelThere()
+		{
+			TestScene.Boot();
+			TestScene.Frames(3);
+			MapGameData town = ResourceManager.GetGameDataObject<MapGameData>(Host.Start.FirstMapID);
+			MapGameData harbor = ResourceManager.GetGameDataObject<MapGameData>(HarborID);
+			UIHudWindow overview = UIWindowManager.Instance.GetWindowByType(WindowType.WorldMapOverview);
+			Assert.True(overview.ShowWindow());
+			TestScene.Frames(1);
+			UIWorldMapIcon[] icons = overview.GetComponentsInChildren<UIWorldMapIcon>();
+			Assert.Equal(2, icons.Length);
+			UIMultiSpriteImageButton townIcon = Array.Find(icons, icon => icon.MapData == town).GetComponent<UIMultiSpriteImageButton>();
+			UIMultiSpriteImageButton harborIcon = Array.Find(icons, icon => icon.MapData == harbor).GetComponent<UIMultiSpriteImageButton>();
+			// The town, where the party stands, is unlocked but not a destination; the harbor is locked.
+			Assert.False(townIcon.AppearDisabled);
+			Assert.False(townIcon.enabled);
+			Assert.True(harborIcon.AppearDisabled);
+			Assert.False(Conditionals.IsMapVisibility(MapType.Harbor, MapVisibilityType.Unlocked));
+
+			// Entering the harbor unlocks it; the town can now be travelled to from its icon.
+			Travel(harbor);
+			TestScene.Frames(1);
 			Assert.True(Conditionals.IsMapVisibility(MapType.Harbor, MapVisibilityType.Unlocked));
-			Assert.Equal(MapVisibilityType.Unlocked, worldMap.GetVisibility(MapType.Town));
+			Assert.False(harborIcon.AppearDisabled);
+			Assert.False(harborIcon.enabled);
+			Assert.True(townIcon.enabled);
+			townIcon.SendMessage("OnClick");
+			Assert.False(overview.IsVisible);
+			for (int i = 0; i < 200 && (GameState.IsLoading || SceneLoadManager.Instance.IsSwitchingScenes()); i++)
+			{
+				TestScene.Frames(1);
+			}
+			Assert.Same(town, GameState.Instance.CurrentMap);
 		}
 	}
 }
