@@ -24,12 +24,6 @@ namespace Game.Tests
 			return ResourceManager.GetGameDataObject<T>(id);
 		}
 
-		static T Ensure<T>() where T : Component
-		{
-			T found = UnityEngine.Object.FindObjectOfType<T>();
-			return found != null ? found : Host.Start.CreateManager<T>(typeof(T).Name);
-		}
-
 		static object Field(object target, string name)
 		{
 			return target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
@@ -87,7 +81,6 @@ namespace Game.Tests
 			finally
 			{
 				GameState.OnLevelLoaded -= onLoaded;
-				Time.timeScale = 1f;
 			}
 		}
 
@@ -132,8 +125,6 @@ namespace Game.Tests
 		public void ShipDuelRunsTurnsAndRoundsToATerminalState()
 		{
 			TestScene.Boot();
-			Ensure<Onyx.Console>();
-			Ensure<Onyx.GlobalAudioManager>();
 			TestScene.Frames(2);
 			ShipDuelManager manager = ShipDuelManager.Instance;
 			List<ShipDuelParticipant> winners = new List<ShipDuelParticipant>();
@@ -213,8 +204,6 @@ namespace Game.Tests
 		public void TutorialsTriggerOnceHoldBackSpamAndSaveTheSeenList()
 		{
 			TestScene.Boot();
-			Ensure<UITutorialBox>();
-			Ensure<UITutorialNotificationManager>();
 			bool showTutorials = GameState.Option.GetOption(GameOption.BoolOption.SHOW_TUTORIALS);
 			GameState.Option.SetOption(GameOption.BoolOption.SHOW_TUTORIALS, true);
 			try
@@ -312,12 +301,6 @@ namespace Game.Tests
 		public void SaveHeaderIsWrittenAndReadWithItsImagesAndKeepsThePackageCheck()
 		{
 			TestScene.Boot();
-			if (Camera.main == null)
-			{
-				GameObject cameraObject = new GameObject("Main Camera");
-				cameraObject.tag = "MainCamera";
-				cameraObject.AddComponent<Camera>();
-			}
 			TestScene.Frames(3);
 			string directory = SaveLoadUtils.WorkingSaveGamePath;
 			Directory.CreateDirectory(directory);
@@ -381,7 +364,7 @@ namespace Game.Tests
 		public void LegacySaveValuesAreImportedIntoTheGlobals()
 		{
 			TestScene.Boot();
-			GlobalVariables globals = Ensure<GlobalVariables>();
+			GlobalVariables globals = UnityEngine.Object.FindObjectOfType<GlobalVariables>();
 			string[] names = { "n_Pillars1_Gold_Test", "n_Pillars1_Absent_Test", "b_Legacy_Marksman" };
 			foreach (string name in names)
 			{
@@ -521,8 +504,6 @@ namespace Game.Tests
 		public void ShipDuelEventAppliesItsEffectOnceARoundOnItsShipsTurn()
 		{
 			TestScene.Boot();
-			Ensure<Onyx.Console>();
-			Ensure<Onyx.GlobalAudioManager>();
 			TestScene.Frames(2);
 			ShipGameData sloop = Data<ShipGameData>(SloopID);
 			ShipDuelManager.Instance.StartDuel(new ShipConfiguration(sloop), new ShipConfiguration(sloop));
@@ -555,8 +536,6 @@ namespace Game.Tests
 		public void ShipVolleyUsesTheAmmoOfTheBatterysCannonUpgrade()
 		{
 			TestScene.Boot();
-			Ensure<Onyx.Console>();
-			Ensure<Onyx.GlobalAudioManager>();
 			TestScene.Frames(2);
 			ShipUpgradeGameData cannonData = new ShipUpgradeGameData();
 			Newtonsoft.Json.JsonTextReader reader = new Newtonsoft.Json.JsonTextReader(new StringReader("{\"Components\":[{\"$type\":\"Game.GameData.ShipUpgradeCannonComponent\",\"AmmoConsumption\":3}]}"));
