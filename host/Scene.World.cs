@@ -1,6 +1,7 @@
 // The world-ships-scenes-saves part's scene objects: the scene loader with its loading screen, the
-// world clock, zones, ships, the ship duel, tutorials and analytics, and the first map, loaded
-// from data/ as the game's first scene would.
+// world clock, zones, ships, the ship duel, tutorials and analytics, the world map's state, its
+// encounters and its overview window, and the first map, loaded from data/ as the game's first
+// scene would; and what the levels' scene files hold (the harbor's dock, the encounter map's encounter).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -102,7 +103,9 @@ namespace Host
 			RootObjectContainer root = CreateRootContainer(scene.name, RootObjectContainer.ContainerType.LocalScene, mapData.MapType);
 			root.RegisterType();
 			// Each level holds the encounters that it shares with other zones (none here).
-			CreateSceneObject<MultiZoneEncounterManager>(root, "MultiZoneEncounterManager");
+			GameObject multiZone = new GameObject("MultiZoneEncounterManager");
+			root.ParentGameObjectToRootContainer(multiZone);
+			multiZone.AddComponent<MultiZoneEncounterManager>();
 			if (mapData.ID == HarborMapID)
 			{
 				CreateDock(root);
@@ -112,13 +115,6 @@ namespace Host
 				CreateEncounter(root);
 			}
 			SceneManager.SetActiveScene(active);
-		}
-
-		static T CreateSceneObject<T>(RootObjectContainer root, string name) where T : Component
-		{
-			GameObject go = new GameObject(name);
-			root.ParentGameObjectToRootContainer(go);
-			return go.AddComponent<T>();
 		}
 
 		/// <summary>
