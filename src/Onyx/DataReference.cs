@@ -8,7 +8,7 @@ namespace Onyx
 	/// its text (it cannot store a Guid); AssignBaseReference reads the ID back from that text.
 	/// </summary>
 	[Serializable]
-	public abstract class DataReference
+	public abstract class DataReference : UnityEngine.ISerializationCallbackReceiver
 	{
 		[UnityEngine.SerializeField]
 		private string m_guidString = string.Empty;
@@ -37,6 +37,18 @@ namespace Onyx
 		/// record up.
 		/// </summary>
 		public virtual void AssignReference()
+		{
+			AssignBaseReference();
+		}
+
+		public void OnBeforeSerialize()
+		{
+		}
+
+		/// <summary>
+		/// A copy made by the engine (an instantiated prefab) gets its ID back from the serialized text.
+		/// </summary>
+		public void OnAfterDeserialize()
 		{
 			AssignBaseReference();
 		}

@@ -1,7 +1,8 @@
 // Stand-in for the Unity engine: how Instantiate copies a component, as the engine's serializer does. Fields the engine
 // serializes (public or [SerializeField], not [NonSerialized]) are copied by value, [Serializable] classes deeply,
 // arrays and lists element by element; references to objects inside the copied hierarchy point to their copies.
-// Other fields keep the values the new instance's initializers gave. The engine's own components copy all their state.
+// Other fields keep the values the new instance's initializers gave, and a copy that receives the serializer's callbacks
+// is told when its fields are written. The engine's own components copy all their state.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -151,7 +152,16 @@ namespace UnityEngine
 					}
 				}
 			}
+			(copy as ISerializationCallbackReceiver)?.OnAfterDeserialize();
 			return copy;
 		}
+	}
+
+	// Told by the serializer when a copy's serialized fields have been written, so that it can rebuild what it does
+	// not serialize from them.
+	public interface ISerializationCallbackReceiver
+	{
+		void OnBeforeSerialize();
+		void OnAfterDeserialize();
 	}
 }

@@ -498,6 +498,10 @@ namespace Game.Tests
 			spawner.ForceAttack();
 			Assert.NotNull(spawned[0].BehaviorStack.CurrentBehavior);
 			Assert.NotSame(before, spawned[0].BehaviorStack.CurrentBehavior);
+			TestScene.Frames(1);
+			Assert.Equal(AIBehaviorType.PreparingToAct, spawned[0].GetCurrentBehaviorType());
+			Assert.IsType<Game.AI.AttackAction>(spawned[0].GetCurrentAction());
+			Assert.Equal(0, EngineHost.ExceptionCount);
 		}
 
 		[Fact]
