@@ -53,27 +53,25 @@ namespace Host
 
 			// The world map overview window: an icon for each map that is a location on the world map,
 			// locked until the map is unlocked.
-			if (UIBRoot != null)
+			UICityMapManager overview = AddWired<UICityMapManager>(UIBRoot, "UIWorldMapOverview");
+			overview.WindowType = WindowType.WorldMapOverview;
+			List<MapGameData> maps = new List<MapGameData>();
+			ResourceManager.GetGameDataObjects(maps);
+			foreach (MapGameData map in maps)
 			{
-				UICityMapManager overview = AddWired<UICityMapManager>(UIBRoot, "UIWorldMapOverview");
-				overview.WindowType = WindowType.WorldMapOverview;
-				List<MapGameData> maps = new List<MapGameData>();
-				ResourceManager.GetGameDataObjects(maps);
-				foreach (MapGameData map in maps)
+				if (map.GetComponent(typeof(WorldMapLocationComponent)) != null)
 				{
-					if (map.GetComponent(typeof(WorldMapLocationComponent)) != null)
-					{
-						GameObject iconObject = new GameObject(map.DebugName);
-						iconObject.SetActive(false);
-						iconObject.transform.SetParent(overview.Window.transform, false);
-						Wire(iconObject.AddComponent<UIMultiSpriteImageButton>(), 3);
-						UIWorldMapIcon icon = iconObject.AddComponent<UIWorldMapIcon>();
-						Wire(icon, 3);
-						icon.MapType = map.MapType;
-						iconObject.SetActive(true);
-					}
+					GameObject iconObject = new GameObject(map.DebugName);
+					iconObject.SetActive(false);
+					iconObject.transform.SetParent(overview.Window.transform, false);
+					Wire(iconObject.AddComponent<UIMultiSpriteImageButton>(), 3);
+					UIWorldMapIcon icon = iconObject.AddComponent<UIWorldMapIcon>();
+					Wire(icon, 3);
+					icon.MapType = map.MapType;
+					iconObject.SetActive(true);
 				}
 			}
+			log.WriteLine("world map: " + overview.Window.GetComponentsInChildren<UIWorldMapIcon>(true).Length + " map icon(s)");
 
 			// The first scene is the first map's level, already open when the game starts: the scene
 			// loader takes it up on its first frame.
