@@ -56,6 +56,12 @@ namespace UnityEngine
 			}
 		}
 
+		// A prefab asset: outside the running world, so its components do not wake until it is instantiated.
+		internal static GameObject CreateAsset(string name)
+		{
+			return new GameObject(name, false);
+		}
+
 		public GameObject gameObject
 		{
 			get { return this; }
@@ -68,7 +74,11 @@ namespace UnityEngine
 
 		public Scene scene
 		{
-			get { return SceneManager.SceneFromHandle(m_dontDestroyOnLoad ? -1 : transform.root.gameObject.m_sceneHandle); }
+			get
+			{
+				GameObject root = transform.root.gameObject;
+				return SceneManager.SceneFromHandle(root.m_dontDestroyOnLoad ? -1 : root.m_sceneHandle);
+			}
 		}
 
 		public bool activeSelf

@@ -1,3 +1,6 @@
+using System;
+using Game.GameData;
+using Game.UI;
 using UnityEngine;
 using Xunit;
 
@@ -5,6 +8,8 @@ namespace Game.Tests
 {
 	public class StartTests
 	{
+		static readonly Guid HarborID = new Guid("00000000-0000-4000-8000-000000010001");
+
 		[Fact]
 		public void StartLoadsDataAndRunsFrames()
 		{
@@ -13,6 +18,71 @@ namespace Game.Tests
 			Assert.Equal(10, report.Frames);
 			Assert.True(report.GameDataObjects > 0);
 			Assert.NotNull(report.Player);
+		}
+
+		[Fact]
+		public void ABundlesPrefabIsBuiltOnceFromItsRecordOutsideTheScenesAndUnlistedNamesLoadNothing()
+		{
+			TestScene.Boot();
+			GameObject pirate = (GameObject)ResourceManager.LoadAsset("Creatures/Pirate", AssetBundleHint.Characters, false);
+			Assert.Equal("Pirate", pirate.GetComponent<CharacterStats>().CharacterStatsData.Data.DebugName);
+			Assert.NotNull(pirate.GetComponent<AIController>());
+			Assert.Null(pirate.GetComponent<Player>());
+			// An asset: not found among the scene's objects, and it does not wake until instantiated.
+			Assert.DoesNotContain(pirate.GetComponent<AIController>(), UnityEngine.Object.FindObjectsOfType<AIController>(true));
+			GameObject copy = (GameObject)ResourceManager.LoadAsset("Creatures/Pirate", AssetBundleHint.Characters, true);
+			Assert.NotSame(pirate, copy);
+			Assert.Contains(copy.GetComponent<AIController>(), UnityEngine.Object.FindObjectsOfType<AIController>());
+			Assert.Same(pirate, ResourceManager.LoadAsset("Creatures/Pirate", AssetBundleHint.Characters, false));
+
+			Assert.NotNull(ResourceManager.GetProjectilePrefab("Projectiles/FireBolt").GetComponent<Projectile>());
+			// A name that the bundle does not list (such as an appearance's model) loads nothing.
+			Assert.Null(ResourceManager.LoadAsset("Creatures/Wolf", AssetBundleHint.Characters, false));
+		}
+
+		static void Travel(MapGameData map)
+		{
+			GameState.ChangeLevel(map);
+			for (int i = 0; i < 200 && SceneLoadManager.Instance.IsSwitchingScenes(); i++)
+			{
+				TestScene.Frames(1);
+			}
+		}
+
+		[Fact]
+		public void TheWorldMapsIconsShowTheMapsThePartyHasEnteredUnlockedAndTravelThere()
+		{
+			TestScene.Boot();
+			TestScene.Frames(3);
+			MapGameData town = ResourceManager.GetGameDataObject<MapGameData>(Host.Start.FirstMapID);
+			MapGameData harbor = ResourceManager.GetGameDataObject<MapGameData>(HarborID);
+			UIHudWindow overview = UIWindowManager.Instance.GetWindowByType(WindowType.WorldMapOverview);
+			Assert.True(overview.ShowWindow());
+			TestScene.Frames(1);
+			UIWorldMapIcon[] icons = overview.GetComponentsInChildren<UIWorldMapIcon>();
+			Assert.Equal(2, icons.Length);
+			UIMultiSpriteImageButton townIcon = Array.Find(icons, icon => icon.MapData == town).GetComponent<UIMultiSpriteImageButton>();
+			UIMultiSpriteImageButton harborIcon = Array.Find(icons, icon => icon.MapData == harbor).GetComponent<UIMultiSpriteImageButton>();
+			// The town, where the party stands, is unlocked but not a destination; the harbor is locked.
+			Assert.False(townIcon.AppearDisabled);
+			Assert.False(townIcon.enabled);
+			Assert.True(harborIcon.AppearDisabled);
+			Assert.False(Conditionals.IsMapVisibility(MapType.Harbor, MapVisibilityType.Unlocked));
+
+			// Entering the harbor unlocks it; the town can now be travelled to from its icon.
+			Travel(harbor);
+			TestScene.Frames(1);
+			Assert.True(Conditionals.IsMapVisibility(MapType.Harbor, MapVisibilityType.Unlocked));
+			Assert.False(harborIcon.AppearDisabled);
+			Assert.False(harborIcon.enabled);
+			Assert.True(townIcon.enabled);
+			townIcon.SendMessage("OnClick");
+			Assert.False(overview.IsVisible);
+			for (int i = 0; i < 200 && (GameState.IsLoading || SceneLoadManager.Instance.IsSwitchingScenes()); i++)
+			{
+				TestScene.Frames(1);
+			}
+			Assert.Same(town, GameState.Instance.CurrentMap);
 		}
 	}
 }

@@ -24,12 +24,6 @@ namespace Game.Tests
 			return ResourceManager.GetGameDataObject<T>(id);
 		}
 
-		static T Ensure<T>() where T : Component
-		{
-			T found = UnityEngine.Object.FindObjectOfType<T>();
-			return found != null ? found : Host.Start.CreateManager<T>(typeof(T).Name);
-		}
-
 		static object Field(object target, string name)
 		{
 			return target.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
@@ -52,14 +46,7 @@ namespace Game.Tests
 				Assert.Equal(new[] { "Town" }, loaded.ToArray());
 				Assert.False(GameState.IsLoading);
 
-				// The game's global objects outlive the levels; the levels' own scenes are unloaded on a switch.
-				foreach (GameObject root in UnityEngine.Object.FindObjectsOfType<GameObject>(true))
-				{
-					if (root.transform.parent == null && root.scene.name == "Main")
-					{
-						UnityEngine.Object.DontDestroyOnLoad(root);
-					}
-				}
+				// The levels' own scenes are unloaded on a switch.
 				MapGameData harbor = Data<MapGameData>(HarborID);
 				int preactivated = 0;
 				SceneLoadManager.Instance.OnScenesPreactivated.Subscribe(() => preactivated++);
@@ -94,7 +81,6 @@ namespace Game.Tests
 			finally
 			{
 				GameState.OnLevelLoaded -= onLoaded;
-				Time.timeScale = 1f;
 			}
 		}
 
@@ -139,8 +125,6 @@ namespace Game.Tests
 		public void ShipDuelRunsTurnsAndRoundsToATerminalState()
 		{
 			TestScene.Boot();
-			Ensure<Onyx.Console>();
-			Ensure<Onyx.GlobalAudioManager>();
 			TestScene.Frames(2);
 			ShipDuelManager manager = ShipDuelManager.Instance;
 			List<ShipDuelParticipant> winners = new List<ShipDuelParticipant>();
@@ -220,8 +204,6 @@ namespace Game.Tests
 		public void TutorialsTriggerOnceHoldBackSpamAndSaveTheSeenList()
 		{
 			TestScene.Boot();
-			Ensure<UITutorialBox>();
-			Ensure<UITutorialNotificationManager>();
 			bool showTutorials = GameState.Option.GetOption(GameOption.BoolOption.SHOW_TUTORIALS);
 			GameState.Option.SetOption(GameOption.BoolOption.SHOW_TUTORIALS, true);
 			try
@@ -319,12 +301,6 @@ namespace Game.Tests
 		public void SaveHeaderIsWrittenAndReadWithItsImagesAndKeepsThePackageCheck()
 		{
 			TestScene.Boot();
-			if (Camera.main == null)
-			{
-				GameObject cameraObject = new GameObject("Main Camera");
-				cameraObject.tag = "MainCamera";
-				cameraObject.AddComponent<Camera>();
-			}
 			TestScene.Frames(3);
 			string directory = SaveLoadUtils.WorkingSaveGamePath;
 			Directory.CreateDirectory(directory);
@@ -388,7 +364,7 @@ namespace Game.Tests
 		public void LegacySaveValuesAreImportedIntoTheGlobals()
 		{
 			TestScene.Boot();
-			GlobalVariables globals = Ensure<GlobalVariables>();
+			GlobalVariables globals = UnityEngine.Object.FindObjectOfType<GlobalVariables>();
 			string[] names = { "n_Pillars1_Gold_Test", "n_Pillars1_Absent_Test", "b_Legacy_Marksman" };
 			foreach (string name in names)
 			{
@@ -433,9 +409,7 @@ namespace Game.Tests
 		public void WorldMapEncounterTriggerFiresAWeightedValidEncounterWhileThePlayerSailsInIt()
 		{
 			TestScene.Boot();
-			Ensure<WorldMapGlobal>();
-			Ensure<MultiZoneEncounterManager>();
-			RandomEncounterManager encounters = Ensure<RandomEncounterManager>();
+			RandomEncounterManager encounters = RandomEncounterManager.Instance;
 			GameObject map = new GameObject("WorldMap");
 			map.AddComponent<WorldMapController>();
 			GameObject ship = new GameObject("WorldMapPlayer");
@@ -467,97 +441,73 @@ namespace Game.Tests
 			Assert.Null(encounters.ActiveEncounter);
 		}
 
-		[Fact]
-		public void ShipsSpawnOnTheirSpawnPointsByTheirAnchors()
+		static void Travel(Guid map)
 		{
-			TestScene.Boot();
-			TestScene.Frames(3);
-			// The ship's prefab, as its asset bundle holds it: its anchor 5 m ahead of its origin.
-			GameObject prefab = new GameObject("Sloop");
-			prefab.SetActive(false);
-			GameObject bow = new GameObject("Bow");
-			bow.transform.SetParent(prefab.transform, false);
-			bow.transform.localPosition = new Vector3(0f, 0f, 5f);
-			bow.AddComponent<ShipSpawnAnchor>().AnchorType = ShipSpawnAnchorType.Anchored;
-			FieldInfo assets = typeof(ResourceManager).GetField("s_loadedAssets", BindingFlags.NonPublic | BindingFlags.Static);
-			((Dictionary<string, WeakReference>)assets.GetValue(null))["sloop"] = new WeakReference(prefab);
-
-			GameObject spawnerObject = new GameObject("Ships");
-			spawnerObject.SetActive(false);
-			RootObjectContainer.GetRootObjectContainer(RootObjectContainer.ContainerType.LocalScene).ParentGameObjectToRootContainer(spawnerObject);
-			ShipSpawner spawner = spawnerObject.AddComponent<ShipSpawner>();
-			Transform dock = new GameObject("Dock").transform;
-			dock.position = new Vector3(10f, 0f, 20f);
-			ShipSpawnPoint point = new ShipSpawnPoint { SpawnPoint = dock, SpawnType = ShipSpawnType.Override, AnchorType = ShipSpawnAnchorType.Anchored };
-			point.OverrideSpawn = new ShipGameDataReference();
-			point.OverrideSpawn.ID = SloopID;
-			spawner.ShipSpawns.Add(point);
-			spawnerObject.SetActive(true);
-			TestScene.Frames(2);
-
-			GameObject ship = point.SpawnedShip;
-			Assert.NotNull(ship);
-			Assert.NotSame(prefab, ship);
-			Assert.Equal(new Vector3(10f, 0f, 15f), ship.transform.position);
-			Assert.Same(spawner.transform, ship.transform.parent);
-			// Spawned once: a second call keeps the ship.
-			Assert.Same(ship, point.SpawnShip());
-			GC.KeepAlive(prefab);
+			GameState.ChangeLevel(Data<MapGameData>(map));
+			for (int i = 0; i < 200 && SceneLoadManager.Instance.IsSwitchingScenes(); i++)
+			{
+				TestScene.Frames(1);
+			}
 		}
 
 		[Fact]
-		public void RandomEncounterOnAMapSpawnsItsCreaturesAtTheScenarioPointsAndForcesTheAttack()
+		public void TheHarborsSloopSpawnsAtItsDockFromItsBundle()
 		{
 			TestScene.Boot();
 			TestScene.Frames(3);
-			GameObject pirate = Host.Start.SpawnCharacter("Pirate", Host.Start.PlayerCharacterID, false);
-			pirate.SetActive(false);
-			FieldInfo assets = typeof(ResourceManager).GetField("s_loadedAssets", BindingFlags.NonPublic | BindingFlags.Static);
-			((Dictionary<string, WeakReference>)assets.GetValue(null))["pirate"] = new WeakReference(pirate);
-			RootObjectContainer level = RootObjectContainer.GetRootObjectContainer(RootObjectContainer.ContainerType.LocalScene);
+			Travel(HarborID);
+			ShipSpawner spawner = UnityEngine.Object.FindObjectOfType<ShipSpawner>();
+			Assert.Equal("Harbor", spawner.gameObject.scene.name);
+			ShipSpawnPoint point = spawner.ShipSpawns[0];
+			GameObject ship = point.SpawnedShip;
+			Assert.NotNull(ship);
+			Assert.Equal("Sloop(Clone)", ship.name);
+			Assert.Equal(point.SpawnPoint.position, ship.transform.position);
+			Assert.Same(spawner.transform, ship.transform.parent);
+			// Spawned once: a second call keeps the ship.
+			Assert.Same(ship, point.SpawnShip());
+		}
 
-			GameObject encounterObject = new GameObject("Encounter");
-			level.ParentGameObjectToRootContainer(encounterObject);
-			encounterObject.AddComponent<RandomEncounter>().OverrideEncounter = new WorldMapEncounterGameDataReference();
-			RandomEncounterScenario ambush = new GameObject("Ambush").AddComponent<RandomEncounterScenario>();
-			ambush.ScenarioType = EncounterScenarioType.Ambush;
-			ambush.EncounterSpawns = new EncounterSpawnPoint[0];
-			RandomEncounterScenario standard = new GameObject("Standard").AddComponent<RandomEncounterScenario>();
-			Waypoint spot = new GameObject("Spot").AddComponent<Waypoint>();
-			spot.transform.position = new Vector3(3f, 0f, 4f);
-			standard.EncounterSpawns = new[] { new EncounterSpawnPoint { SpawnPoint = spot, SpawnType = EncounterSpawnType.ANY } };
-			ambush.transform.SetParent(encounterObject.transform, false);
-			standard.transform.SetParent(encounterObject.transform, false);
-
-			Ensure<RandomEncounterManager>().StartEncounter(Data<WorldMapEncounterGameData>(new Guid("00000000-0000-4000-8000-000000010009")));
-			GameObject spawnerObject = new GameObject("EncounterSpawner");
-			spawnerObject.SetActive(false);
-			level.ParentGameObjectToRootContainer(spawnerObject);
-			RandomEncounterSpawner spawner = spawnerObject.AddComponent<RandomEncounterSpawner>();
-			spawnerObject.SetActive(true);
-			TestScene.Frames(2);
+		[Fact]
+		public void AFiredEncounterLoadsItsMapSpawnsItsCreaturesAtTheScenarioPointsAndForcesTheAttack()
+		{
+			TestScene.Boot();
+			TestScene.Frames(3);
+			WorldMapEncounterGameData camp = Data<WorldMapEncounterGameData>(new Guid("00000000-0000-4000-8000-000000010009"));
+			WorldMapGlobal.Instance.FireEncounter(camp);
+			for (int i = 0; i < 200 && SceneLoadManager.Instance.IsSwitchingScenes(); i++)
+			{
+				TestScene.Frames(1);
+			}
+			Assert.Equal("Encounter", SceneManager.GetActiveScene().name);
+			Assert.Same(camp, RandomEncounterManager.Instance.ActiveEncounter);
+			RandomEncounterSpawner spawner = UnityEngine.Object.FindObjectOfType<RandomEncounterSpawner>();
+			RandomEncounterScenario standard = Array.Find(UnityEngine.Object.FindObjectsOfType<RandomEncounterScenario>(true), s => s.ScenarioType == EncounterScenarioType.Standard);
+			RandomEncounterScenario ambush = Array.Find(UnityEngine.Object.FindObjectsOfType<RandomEncounterScenario>(true), s => s.ScenarioType == EncounterScenarioType.Ambush);
 
 			// One creature: the second is not for this difficulty; the other scenario is hidden.
 			List<AIController> spawned = (List<AIController>)Field(spawner, "m_spawnedEnemies");
 			Assert.Single(spawned);
-			Assert.NotSame(pirate, spawned[0].gameObject);
-			Assert.Equal(spot.transform.position, spawned[0].transform.position);
+			Assert.Equal("Pirate", spawned[0].GetComponent<CharacterStats>().CharacterStatsData.Data.DebugName);
+			Assert.Equal(standard.EncounterSpawns[0].SpawnPoint.transform.position, spawned[0].transform.position);
 			Assert.True(standard.EncounterSpawns[0].Reserved);
 			Assert.False(ambush.gameObject.activeSelf);
 
+			// No code here calls the attack (its callers, such as script commands, are not part of it).
 			object before = spawned[0].BehaviorStack.CurrentBehavior;
 			spawner.ForceAttack();
 			Assert.NotNull(spawned[0].BehaviorStack.CurrentBehavior);
 			Assert.NotSame(before, spawned[0].BehaviorStack.CurrentBehavior);
-			GC.KeepAlive(pirate);
+			TestScene.Frames(1);
+			Assert.Equal(AIBehaviorType.PreparingToAct, spawned[0].GetCurrentBehaviorType());
+			Assert.IsType<Game.AI.AttackAction>(spawned[0].GetCurrentAction());
+			Assert.Equal(0, EngineHost.ExceptionCount);
 		}
 
 		[Fact]
 		public void ShipDuelEventAppliesItsEffectOnceARoundOnItsShipsTurn()
 		{
 			TestScene.Boot();
-			Ensure<Onyx.Console>();
-			Ensure<Onyx.GlobalAudioManager>();
 			TestScene.Frames(2);
 			ShipGameData sloop = Data<ShipGameData>(SloopID);
 			ShipDuelManager.Instance.StartDuel(new ShipConfiguration(sloop), new ShipConfiguration(sloop));
@@ -590,8 +540,6 @@ namespace Game.Tests
 		public void ShipVolleyUsesTheAmmoOfTheBatterysCannonUpgrade()
 		{
 			TestScene.Boot();
-			Ensure<Onyx.Console>();
-			Ensure<Onyx.GlobalAudioManager>();
 			TestScene.Frames(2);
 			ShipUpgradeGameData cannonData = new ShipUpgradeGameData();
 			Newtonsoft.Json.JsonTextReader reader = new Newtonsoft.Json.JsonTextReader(new StringReader("{\"Components\":[{\"$type\":\"Game.GameData.ShipUpgradeCannonComponent\",\"AmmoConsumption\":3}]}"));
@@ -614,9 +562,9 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ALevelLeftKeepsItsObjectsStateAndGetsItBackWhenEnteredAgain()
+		public void ALevelChangeAndBackKeepsTheGlobalsAndTheLevelsObjectsState()
 		{
-			TestScene.Boot();
+			Host.Start.Report report = TestScene.Boot();
 			TestScene.Frames(3);
 			// A chest as Town's scene file holds it: made again each time the engine loads Town.
 			Func<TestUsable> chest = () =>
@@ -633,33 +581,38 @@ namespace Game.Tests
 			TestUsable reloaded = null;
 			Action<Scene, LoadSceneMode> onLoaded = (scene, mode) => reloaded = scene.name == "Town" ? chest() : reloaded;
 			SceneManager.sceneLoaded += onLoaded;
+			GameState state = GameState.Instance;
+			PartyManager party = PartyManager.Instance;
 			try
 			{
 				used.Use(null);
 				used.Use(null);
-				foreach (GameObject root in UnityEngine.Object.FindObjectsOfType<GameObject>(true))
-				{
-					if (root.transform.parent == null && root.scene.name == "Main")
-					{
-						UnityEngine.Object.DontDestroyOnLoad(root);
-					}
-				}
+				used.Use(null);
 				foreach (Guid map in new[] { HarborID, TownID })
 				{
-					SceneLoadManager.Instance.AsyncLoadAndSwitchToScene(Data<MapGameData>(map), false);
+					GameState.ChangeLevel(Data<MapGameData>(map));
 					for (int i = 0; i < 200 && SceneLoadManager.Instance.IsSwitchingScenes(); i++)
 					{
 						TestScene.Frames(1);
 					}
+					TestScene.Frames(1);
 				}
+				// The harbor's music played while there.
+				Assert.Equal("Music_Ambient_Port", AkSoundEngine.GetState("Music_State"));
 				Assert.Equal("Town", SceneManager.GetActiveScene().name);
+				Assert.False(GameState.IsLoading);
+				Assert.Equal(1f, Time.timeScale);
+				Assert.Same(state, GameState.Instance);
+				Assert.Same(party, PartyManager.Instance);
+				Assert.Contains(report.Player.GetComponent<PartyMember>(), party.GetActivePartyMembers());
+				Assert.True(Host.Start.UIARoot != null && Host.Start.UIBRoot != null);
+				Assert.NotNull(GameAudioManager.Instance);
 				Assert.NotSame(used, reloaded);
-				Assert.Equal(2, reloaded.OnUsedCount);
+				Assert.Equal(3, reloaded.OnUsedCount);
 			}
 			finally
 			{
 				SceneManager.sceneLoaded -= onLoaded;
-				Time.timeScale = 1f;
 			}
 		}
 	}
