@@ -1,5 +1,5 @@
-// The UI part B's scene objects for the Store windows: the inventory window's stash grid, equipment slots and weapon
-// set slots (the drag and drop targets of its items), and the store window with its goods page, whose grids show
+// The UI part B's scene objects for the Store windows: the inventory window's party and stash grids, equipment slots
+// and weapon set slots (the drag and drop targets of its items), and the store window with its goods page, whose grids show
 // the vendor's and the party's items, each slot with its price, and the tabs that pick the party's inventory or stash.
 using System.IO;
 using Game;
@@ -25,6 +25,10 @@ namespace Host
 				GameObject stash = new GameObject("Stash");
 				stash.transform.SetParent(inventory.Window.transform, false);
 				stash.AddComponent<UIInventoryStashGrid>().ItemGrid = ItemGrid(stash, "StashGrid", 8, null);
+				// The party grid, in the window's content: the window loads the selected member's inventory into it;
+				// the label beside it tells how much room is left in that inventory.
+				ItemGrid(inventory.InventoryGrid.gameObject, null, 16, null).transform.SetParent(inventory.Window.transform, false);
+				AddWired<UIInventoryFreeSlotsLabel>(inventory.Window, "FreeSlots");
 				// The paperdoll's equipment slots (its weapon slots show the selected weapon set), and one primary
 				// and one secondary slot per weapon set.
 				EquipmentSlot[] slots = new EquipmentSlot[]

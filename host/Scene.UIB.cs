@@ -92,6 +92,7 @@ namespace Host
 			BuildUIBRoll(log);
 			BuildUIBStore(log);
 			BuildUIBJournal(log);
+			BuildUIBShip(log);
 			UIBRoot.SetActive(true);
 			log.WriteLine("ui-b: layout manager and " + UIBRoot.GetComponentsInChildren<UIHudWindow>(true).Length + " window(s)");
 		}

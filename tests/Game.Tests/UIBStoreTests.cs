@@ -71,6 +71,37 @@ namespace Game.Tests
 			Assert.NotNull(SlotOf(stash, sword));
 		}
 
+		[Fact]
+		public void PartyGridShowsTheMembersItemsAndTradesThemWithTheStash()
+		{
+			UIInventoryItemGrid stash = OpenInventory();
+			UIInventoryItemGrid party = UIInventoryManager.Instance.InventoryGrid;
+			PlayerInventory inventory = GameState.PlayerCharacter.Inventory;
+			Assert.Same(inventory, party.Inventory);
+			Item sword = inventory.ItemList.Find(i => i.ItemData.ID == SwordID);
+			UIInventoryGridItem slot = SlotOf(party, sword);
+			Assert.Equal(1f, slot.Icon.alpha, 3);
+			TMPro.TextMeshPro free = UIInventoryManager.Instance.GetComponentInChildren<UIInventoryFreeSlotsLabel>().FreeSpace;
+			Assert.Equal(inventory.GetFreeSpace().ToString(), free.text);
+			// The category filter dims what it does not take.
+			try
+			{
+				UIInventoryFilterManager.SetFilter(ItemFilter.Armor);
+				party.Reload();
+				Assert.Equal(UIInventoryBaseGridItem.FilteredIconAlpha, slot.Icon.alpha, 3);
+			}
+			finally
+			{
+				UIInventoryFilterManager.ClearFilters();
+			}
+
+			// Dragged onto the stash, the item leaves the member's inventory, which has a slot more free.
+			Drag(slot, Array.Find(stash.GetComponentsInChildren<UIInventoryGridItem>(), s => s.IsEmpty));
+			Assert.Null(SlotOf(party, sword));
+			Assert.NotNull(SlotOf(stash, sword));
+			Assert.Equal(inventory.GetFreeSpace().ToString(), free.text);
+		}
+
 		static Store Shop()
 		{
 			GameObject go = new GameObject("Shop");

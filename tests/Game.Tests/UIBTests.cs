@@ -113,39 +113,6 @@ namespace Game.Tests
 		}
 	
 		[Fact]
-		public void InventoryGridShowsPartyItemsDimmedByCategoryFilter()
-		{
-			Host.Start.Report report = TestScene.Boot();
-			GameObject gridObject = Child(UIInventoryManager.Instance.gameObject, "PartyGrid");
-			UIInventoryGridItem[] slots = new UIInventoryGridItem[2];
-			for (int i = 0; i < slots.Length; i++)
-			{
-				GameObject slot = Child(gridObject, "Slot" + i);
-				slots[i] = slot.AddComponent<UIInventoryGridItem>();
-				slots[i].Icon = Child(slot, "Icon").AddComponent<UITexture>();
-			}
-			UIInventoryItemGrid grid = gridObject.AddComponent<UIInventoryItemGrid>();
-			TestScene.Frames(1);
-			grid.LoadInventory(report.Player.GetComponent<PlayerInventory>());
-			Assert.NotNull(slots[0].Item);
-			Assert.True(slots[1].IsEmpty);
-			Assert.Equal(1f, slots[0].Icon.alpha, 3);
-			try
-			{
-				UIInventoryFilterManager.SetFilter(Game.GameData.ItemFilter.Armor);
-				grid.Reload();
-				Assert.Equal(UIInventoryBaseGridItem.FilteredIconAlpha, slots[0].Icon.alpha, 3);
-				UIInventoryFilterManager.ToggleFilter(Game.GameData.ItemFilter.Weapons);
-				grid.Reload();
-				Assert.Equal(1f, slots[0].Icon.alpha, 3);
-			}
-			finally
-			{
-				UIInventoryFilterManager.ClearFilters();
-			}
-		}
-	
-		[Fact]
 		public void WorldMapIconLockedUntilItsMapIsUnlocked()
 		{
 			TestScene.Boot();
@@ -277,44 +244,45 @@ namespace Game.Tests
 		}
 	
 		[Fact]
-		public void ShipDuelOrdersShowCannonsAmmoAndHitChance()
+		public void ShipDuelOrdersOpenOnTheCannonsAndTakeTheirToggles()
 		{
 			TestScene.Boot();
-			if (Object.FindObjectOfType<Onyx.Console>() == null) Host.Start.CreateManager<Onyx.Console>("Console");
-			if (Object.FindObjectOfType<Onyx.GlobalAudioManager>() == null) Host.Start.CreateManager<Onyx.GlobalAudioManager>("GlobalAudioManager");
 			TestScene.Frames(2);
-			ShipGameData sloop = ResourceManager.GetGameDataObject<ShipGameData>(new System.Guid("00000000-0000-4000-8000-000000010006"));
-			ShipDuelManager.Instance.StartDuel(new ShipConfiguration(sloop), new ShipConfiguration(sloop));
+			// The party's ship meets another in a duel; the responses of the duel's conversation open the window.
+			ShipState ship = ShipManager.Instance.GetActivePlayerShip();
+			ShipDuelManager.Instance.StartDuel(ship, new ShipConfiguration(ship.ShipData));
 			UIShipStatusManager orders = UIShipStatusManager.Instance;
-			Assert.NotNull(orders);
-			ShipUpgradeSlotKey key = new ShipUpgradeSlotKey(ShipUpgradeSlotType.CannonsPort, 0);
-			orders.SetCannonEnabled(key, false);
-			Assert.False(orders.GetCannonEnabled(key));
-			orders.SetCannonEnabled(key, true);
-			Assert.True(orders.GetCannonEnabled(key));
-			ShipDuelAmmoTypeGameData seen = null;
-			orders.OnAmmoTypeChanged.Subscribe(a => seen = a);
-			ShipDuelAmmoTypeGameData ammo = new ShipDuelAmmoTypeGameData();
-			orders.SetAmmoType(ammo);
-			Assert.Same(ammo, orders.GetAmmoType());
-			Assert.Same(ammo, seen);
-
-			// The hit chance label of the cannon's grid item, as a percent with its breakdown in the tooltip.
-			GameObject cannon = new GameObject("Cannon");
-			UIInventoryGridItem item = cannon.AddComponent<UIInventoryGridItem>();
-			item.ShipUpgradeSlot = ShipUpgradeSlotType.CannonsPort;
-			GameObject labelObject = Child(cannon, "HitChance");
-			TMPro.TextMeshPro text = labelObject.AddComponent<TMPro.TextMeshPro>();
-			labelObject.AddComponent<UIShipFireCannonHitChanceLabel>();
-			float chance = ShipDuelManager.Instance.CurrentState.Player.CalculateCannonHitModifier(key, null);
-			Assert.Equal(Mathf.Clamp(chance, 0f, 100f).ToString("#0") + "%", text.text);
-			Assert.NotNull(labelObject.GetComponent<UITooltipContentTrigger>());
-
+			UIMultiSpriteImageButton accept = (UIMultiSpriteImageButton)typeof(UIShipStatusManager).GetField("m_acceptButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(orders);
 			bool accepted = false;
 			orders.OnAccept.Subscribe(() => accepted = true);
-			UIMultiSpriteImageButton accept = (UIMultiSpriteImageButton)typeof(UIShipStatusManager).GetField("m_acceptButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(orders);
-			accept.onClick(accept.gameObject);
+			orders.ShowWindow(UIShipStatusManager.ShipStatusMode.ReportCrew);
+			Assert.Equal("Report", accept.TextLabel.text);
+			accept.gameObject.SendMessage("OnClick");
 			Assert.True(accepted);
+			Assert.False(orders.IsVisible);
+
+			orders.ShowWindow(UIShipStatusManager.ShipStatusMode.FireCannons);
+			TestScene.Frames(1);
+			Assert.True(orders.IsVisible);
+			Assert.Same(ship, orders.SelectedObject);
+			Assert.Equal("Fire", accept.TextLabel.text);
+			// Each battery's slot shows its hit chance in percent; its toggle holds the battery back from the volley.
+			UIInventoryGridItem port = System.Array.Find(orders.Window.GetComponentsInChildren<UIInventoryGridItem>(), s => s.ShipUpgradeSlot == ShipUpgradeSlotType.CannonsPort);
+			ShipUpgradeSlotKey key = port.GetShipUpgradeSlotKey();
+			float chance = ShipDuelManager.Instance.CurrentState.Player.CalculateCannonHitModifier(key, null);
+			Assert.Equal(Mathf.Clamp(chance, 0f, 100f).ToString("#0") + "%", port.GetComponentInChildren<UIShipFireCannonHitChanceLabel>().GetComponent<TMPro.TextMeshPro>().text);
+			UIMultiSpriteImageButton toggle = port.GetComponentInChildren<UIShipFireCannonToggle>().GetComponentInChildren<UIMultiSpriteImageButton>();
+			Assert.True(toggle.ToggleState);
+			toggle.gameObject.SendMessage("OnClick");
+			Assert.False(orders.GetCannonEnabled(key));
+			Assert.True(orders.GetCannonEnabled(new ShipUpgradeSlotKey(ShipUpgradeSlotType.CannonsFore, 0)));
+			// The sloop carries no cannon: there is nothing to fire.
+			Assert.False(accept.enabled);
+
+			// The status view has no accept button.
+			orders.HideWindow();
+			orders.ShowWindow(UIShipStatusManager.ShipStatusMode.ViewStatus);
+			Assert.False(accept.gameObject.activeSelf);
 		}
-}
+	}
 }

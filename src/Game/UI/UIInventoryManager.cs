@@ -38,6 +38,9 @@ namespace Game.UI
 
 		public UITexture PaperdollRegion;
 
+		[Tooltip("The grid that shows the inventory of the selected party member.")]
+		public UIInventoryItemGrid InventoryGrid;
+
 		public bool StashAccess = false;
 		
 		private UIInventoryEquipment m_Equipment = null;
@@ -348,6 +351,7 @@ namespace Game.UI
 			{
 				// A newly loaded character always faces forward.
 				m_PaperdollAngle = 0.0f;
+				InventoryGrid.LoadInventory(SelectedObject.GetComponent<Inventory>());
 				OnSelectedObjectChanged.Trigger();
 				if (WindowActive()) {
 					PartyMember currentPM = SelectedObject.GetComponent<PartyMember>();

@@ -10,9 +10,9 @@ namespace Game.UI
 {
     /// <summary>
     /// Shows one mode at a time. OnAccept fires only from the accept button and is cleared on every
-    /// hide.
+    /// hide. It offers the party's active ship as the selected ship to the cannon slots inside it.
     /// </summary>
-    public class UIShipStatusManager : UISingletonHudWindow<UIShipStatusManager>
+    public class UIShipStatusManager : UISingletonHudWindow<UIShipStatusManager>, ISelectAnObject<ShipConfiguration>
     {
         [SerializeField] private UIMultiSpriteImageButton m_acceptButton;
         [SerializeField] private TMP_Text m_ammoUseLabel;
@@ -46,6 +46,20 @@ namespace Game.UI
         private List<ShipUpgradeSlotKey> m_disabledCannons = new List<ShipUpgradeSlotKey>();
 
         public ShipStatusMode CurrentMode { get; private set; }
+
+        private readonly OnyxEvent m_onSelectedObjectChanged = new OnyxEvent();
+
+        private ShipConfiguration m_shownShip;
+
+        public OnyxEvent OnSelectedObjectChanged
+        {
+            get { return m_onSelectedObjectChanged; }
+        }
+
+        public ShipConfiguration SelectedObject
+        {
+            get { return m_shownShip; }
+        }
 
         protected override void OnyxAwake()
         {
@@ -109,6 +123,10 @@ namespace Game.UI
         protected override void Show()
         {
             base.Show();
+
+            // The cannon slots show the party's active ship, as the ship management window does.
+            m_shownShip = SingletonBehavior<ShipManager>.Instance.GetActivePlayerShip();
+            m_onSelectedObjectChanged.Trigger();
 
             // Show the crew portraits on the UI.
             SingletonBehavior<ShipManager>.Instance.GetActivePlayerShip().PushCrewLayout();
