@@ -1,6 +1,6 @@
 // The UI part B's scene objects: the layout manager that repositions dirty layouts, the in-game HUD, the shared
 // inventory state and the windows of this part (inventory, journal, tutorial box and notifications, package news
-// popup), each with the child widgets that the UI scene wires into its fields.
+// popup, crafting), each with the child widgets that the UI scene wires into its fields.
 // The UI root and window manager are part A's (Scene.UIA.cs); these windows go under it when it is there.
 using System;
 using System.IO;
@@ -87,6 +87,12 @@ namespace Host
 			}
 			// The ship status window, which takes the ship duel orders (cannons, ammo type, accept).
 			TryWire<UIShipStatusManager>(log, "UIShipStatusManager");
+			// The crafting window: its recipe list, one entry a recipe cloned from the template, and its craft button.
+			UICraftingManager crafting = TryWire<UICraftingManager>(log, "UICraftingManager");
+			if (crafting != null)
+			{
+				Wire(crafting.RecipeList.Table.RootItem, 1);
+			}
 			BuildUIBLevel(log);
 			BuildUIBNotices(log);
 			BuildUIBRoll(log);

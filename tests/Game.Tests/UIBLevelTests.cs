@@ -48,9 +48,7 @@ namespace Game.Tests
 		{
 			GameObject target = Character(Guid.Empty).gameObject;
 			UICharacterCreationManager.Instance.OpenCharacterCreation(UICharacterCreationManager.CharacterCreationType.LevelUp, target, 0, level, 0, false);
-			UILevelUpNotification notification = UICharacterCreationManager.Instance.GetComponentInChildren<UILevelUpNotification>(true);
-			notification.UpdateLabels();
-			return notification;
+			return UICharacterCreationManager.Instance.GetComponentInChildren<UILevelUpNotification>(true);
 		}
 
 		static TMPro.TextMeshPro Label(UILevelUpNotification notification, string field)
@@ -88,7 +86,7 @@ namespace Game.Tests
 			notification = LevelUp(2);
 			UICharacterCreationManager.Instance.ActiveCharacter.IsMulticlassCharacter = true;
 			IHasCharacterClassesUtility.IncrementClassLevel(UICharacterCreationManager.Instance.ActiveCharacter, CharacterClass.Rogue);
-			notification.UpdateLabels();
+			UICharacterCreationManager.Instance.SignalValueChanged(UICharacterCreationElement.ValueType.Class);
 			Assert.Equal(" • New Fighter and Rogue abilities", Label(notification, "m_abilitiesLabel").text);
 		}
 

@@ -113,6 +113,31 @@ namespace Game.Tests
 		}
 	
 		[Fact]
+		public void CraftingWindowMakesTheSelectedRecipe()
+		{
+			TestScene.Boot();
+			TestScene.Frames(3);
+			PlayerInventory inventory = GameState.PlayerCharacter.Inventory;
+			ItemGameData herb = ResourceManager.GetGameDataObject<ItemGameData>(new System.Guid("00000000-0000-4000-8000-000000000061"));
+			ItemGameData potion = ResourceManager.GetGameDataObject<ItemGameData>(new System.Guid("00000000-0000-4000-8000-000000000062"));
+			UICraftingManager crafting = UICraftingManager.Instance;
+			Assert.True(crafting.ShowWindow());
+			UICraftingRecipe recipe = crafting.RecipeList.SelectedRecipe;
+			Assert.Equal(recipe.Recipe.GetName(), recipe.Label.text);
+			Assert.Equal(crafting.ColorSelected, recipe.Label.color);
+
+			// Without money nothing is made; with the cost and the ingredients, the potion is.
+			inventory.Money = 0;
+			crafting.CreateButton.gameObject.SendMessage("OnClick");
+			Assert.Equal(0, (int)PartyManager.Instance.GetPartyItemCount(potion));
+			inventory.Money = 25;
+			inventory.AddItems(herb, 2);
+			crafting.CreateButton.gameObject.SendMessage("OnClick");
+			Assert.Equal(1, (int)PartyManager.Instance.GetPartyItemCount(potion));
+			Assert.Equal(15, (int)inventory.Money);
+		}
+
+		[Fact]
 		public void WorldMapIconLockedUntilItsMapIsUnlocked()
 		{
 			TestScene.Boot();

@@ -13,6 +13,9 @@ namespace Game.UI
 	{
 		public UICraftingRecipeList RecipeList;
 
+		[Tooltip("The button that makes the selected recipe (on the enchanted item, when enchanting).")]
+		public UIMultiSpriteImageButton CreateButton;
+
 		public Color ColorSelected = Color.yellow;
 
 		public Color ColorDisabled = Color.gray;
@@ -159,6 +162,21 @@ namespace Game.UI
 				}
 			}
 			return count;
+		}
+
+		protected override void OnyxAwake()
+		{
+			base.OnyxAwake();
+			CreateButton.onClick += OnCreateClick;
+		}
+
+		private void OnCreateClick(GameObject sender)
+		{
+			UICraftingRecipe selected = RecipeList.SelectedRecipe;
+			if (selected != null && selected.Recipe.Create(m_enchantMode ? EnchantTarget : null))
+			{
+				Reload();
+			}
 		}
 
 		public void Reload()

@@ -16,6 +16,10 @@ namespace Game.UI {
         [SerializeField]
         private TextMeshPro m_proficiencyLabel;
 
+        public override void SignalValueChanged(ValueType type) {
+            UpdateLabels();
+        }
+
         /// <summary>
         /// Rebuilds every summary line from the character's current level; labels that are not
         /// assigned are skipped.
