@@ -1,6 +1,7 @@
 // The UI part B's scene objects for the Journal windows: the bestiary page (the selected entry's picture and
 // description, its image, its abilities and its immunities) and the cyclopedia page (an entry's text and image),
-// both in the journal's content, and the cyclopedia's hand-written entry list that the cyclopedia manager holds.
+// both in the journal's content, the tabs of the pages and the entry list, and the cyclopedia's hand-written entry
+// list that the cyclopedia manager holds.
 using System.IO;
 using Game;
 using Game.UI;
@@ -47,6 +48,21 @@ namespace Host
 			UIJournalCyclopediaContent content = AddWired<UIJournalCyclopediaContent>(cyclopedia, "Content");
 			content.MaxWidthWithImage = 300;
 			content.DescriptionLabel.lineWidth = 500;
+			// A tab and a root object a page (the quest page's list is the journal's own), and the entry list that
+			// clones its item template for each entry of the page.
+			GameObject quests = new GameObject("Quests");
+			quests.transform.SetParent(journal.Window.transform, false);
+			UIJournalTutorial tutorial = journal.GetComponentInChildren<UIJournalTutorial>(true);
+			tutorial.transform.SetParent(journal.Window.transform, false);
+			journal.ScreenRoots = new GameObject[] { quests, bestiary, cyclopedia, tutorial.gameObject };
+			journal.ScreenTabs = new UIMultiSpriteImageButton[journal.ScreenRoots.Length];
+			for (int i = 0; i < journal.ScreenTabs.Length; i++)
+			{
+				journal.ScreenTabs[i] = AddWired<UIMultiSpriteImageButton>(journal.Window, ((UIJournalManager.JournalScreen)i) + "Tab");
+			}
+			journal.EntryList.transform.SetParent(journal.Window.transform, false);
+			journal.EntryTemplate.transform.SetParent(journal.EntryList.transform, false);
+			journal.EntryTemplate.gameObject.SetActive(false);
 			log.WriteLine("ui-b journal: bestiary and cyclopedia pages");
 		}
 

@@ -40,7 +40,6 @@ namespace Game.Tests
 			Assert.Empty(ActiveLabels(List("Immunities")));
 
 			UIJournalSimpleBestiary page = journal.GetComponentInChildren<UIJournalSimpleBestiary>();
-			page.Load(guard);
 			Assert.Equal("Town guards keep the peace in the harbour towns.", page.Description.text);
 			Assert.Equal("Bestiary/TownGuard.png", page.Picture.Path);
 		}
@@ -103,31 +102,71 @@ namespace Game.Tests
 			Assert.Equal(new object[] { guard }, item.Children);
 		}
 
+		/// <summary>Turns to the tab's page and, a frame later, clicks the entry (its content, or its label's text).</summary>
+		static UITreeListItem Click(UIMultiSpriteImageButton tab, object entry)
+		{
+			tab.gameObject.SendMessage("OnClick");
+			TestScene.Frames(1);
+			UITreeListItem item = UIJournalManager.Instance.Entries.First(e => e.Content == entry || e.Label.text == entry as string);
+			item.gameObject.SendMessage("OnClick");
+			return item;
+		}
+
 		[Fact]
-		public void CyclopediaPageLoadsAnEntryNarrowedByItsImage()
+		public void CyclopediaTabListsItsEntriesAndAClickShowsOneNarrowedByItsImage()
 		{
 			TestScene.Boot();
 			TestScene.Frames(1);
-			UIJournalManager.Instance.ShowWindow();
+			UIJournalManager journal = UIJournalManager.Instance;
+			journal.ShowWindow();
 			TestScene.Frames(1);
-			UIJournalCyclopediaContent content = UIJournalManager.Instance.GetComponentInChildren<UIJournalCyclopediaContent>();
+			UIMultiSpriteImageButton tab = journal.ScreenTabs[(int)UIJournalManager.JournalScreen.Cyclopedia];
 			CyclopediaEntry entry = CyclopediaManager.Instance.EntryList.Entries[1];
-			Assert.Equal("Souls", entry.GetTreeListDisplayName());
 			entry.Image = new Texture2D(2, 2);
 			try
 			{
-				content.Load(entry);
+				Click(tab, "Souls");
+				Assert.Equal(UIJournalManager.JournalScreen.Cyclopedia, journal.CurrentScreen);
+				Assert.Equal(2, journal.Entries.Count());
+				UIJournalCyclopediaContent content = journal.GetComponentInChildren<UIJournalCyclopediaContent>();
 				Assert.Equal("Every living being carries a soul.", content.DescriptionLabel.text);
 				Assert.Equal(1f, content.Image.alpha);
 				Assert.Equal(content.MaxWidthWithImage, content.DescriptionLabel.lineWidth);
-				content.Load(CyclopediaManager.Instance.EntryList.Entries[0]);
+				Click(tab, CyclopediaManager.Instance.EntryList.Entries[0]);
 				Assert.Equal(0f, content.Image.alpha);
 				Assert.True(content.DescriptionLabel.lineWidth > content.MaxWidthWithImage);
+				// The other pages are hidden.
+				Assert.Null(journal.GetComponentInChildren<UIJournalSimpleBestiary>());
 			}
 			finally
 			{
 				entry.Image = null;
 			}
+		}
+
+		[Fact]
+		public void BestiaryAndTutorialTabsOpenTheirGroupsAndShowTheirEntries()
+		{
+			TestScene.Boot();
+			TestScene.Frames(1);
+			UIJournalManager journal = UIJournalManager.Instance;
+			journal.ShowWindow();
+			BestiaryEntryGameData guard = Entry<BestiaryEntryGameData>("5002");
+			BestiaryManager.Instance.RecordKill(guard);
+			// The group of a killed creature is listed; its click shows it and lists the creatures killed in it.
+			Click(journal.ScreenTabs[(int)UIJournalManager.JournalScreen.Bestiary], Entry<BestiaryEntryGameData>("5001"));
+			Assert.Same(Entry<BestiaryEntryGameData>("5001"), journal.CyclopediaCurrentBestiary);
+			Assert.Equal(new object[] { guard }, journal.Entries.Select(e => e.Content));
+			journal.Entries.First().gameObject.SendMessage("OnClick");
+			Assert.Same(guard, journal.CyclopediaCurrentBestiary);
+			Assert.Equal("Town guards keep the peace in the harbour towns.", journal.GetComponentInChildren<UIJournalSimpleBestiary>().Description.text);
+
+			// The tutorials are listed by category; a tutorial's click shows its title.
+			TutorialGameData levelUp = Entry<TutorialGameData>("10003");
+			UIMultiSpriteImageButton tutorials = journal.ScreenTabs[(int)UIJournalManager.JournalScreen.Tutorials];
+			Click(tutorials, new JournalTreeListTutorial { Category = TutorialCategoryEnum.Basic }.GetTreeListDisplayName());
+			journal.Entries.First(e => e.Content == levelUp).gameObject.SendMessage("OnClick");
+			Assert.Equal(levelUp.GetTitle(), journal.TitleLabel.text);
 		}
 	}
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using Game.GameData;
 using OEIFormats.FlowCharts.Quests;
 using TMPro;
@@ -11,8 +12,10 @@ namespace Game.UI
 	/// The journal window. Its quest list holds the quests the party has started, the finished
 	/// and failed ones only while "show completed" is on, narrowed by the filter bar's search text
 	/// and ordered by the filter bar's sort (difficulty puts active quests before finished ones,
-	/// chronological keeps the order the quests were loaded in). Its bestiary page follows the
-	/// selected bestiary entry; the title label shows the page's title.
+	/// chronological keeps the order the quests were loaded in). Its tabs turn the pages; the entry
+	/// list holds the page's entries, and a click on one shows it on its page (and lists the
+	/// entries below it, if it has any). Its bestiary page follows the selected bestiary entry; the
+	/// title label shows the page's title.
 	/// </summary>
 	public class UIJournalManager : UISingletonHudWindow<UIJournalManager>
 	{
@@ -30,6 +33,20 @@ namespace Game.UI
 		public TextMeshPro TitleLabel;
 
 		public UIJournalFilterManager FilterManager;
+
+		[Tooltip("The tab of each page, in JournalScreen order.")]
+		public UIMultiSpriteImageButton[] ScreenTabs = new UIMultiSpriteImageButton[0];
+
+		[Tooltip("The root object of each page, in JournalScreen order.")]
+		public GameObject[] ScreenRoots = new GameObject[0];
+
+		[Tooltip("The entry list's root: the page's entries are the items below it.")]
+		public UITreeListItem EntryList;
+
+		[Tooltip("The entry list's item template, cloned under its parent once for each entry listed.")]
+		public UITreeListItem EntryTemplate;
+
+		private readonly List<UITreeListItem> m_entries = new List<UITreeListItem>();
 
 		/// <summary>
 		/// Called with the bestiary entry whenever another one is selected.
@@ -83,6 +100,27 @@ namespace Game.UI
 		}
 
 		/// <summary>
+		/// The entry list's items that show an entry, in list order.
+		/// </summary>
+		public IEnumerable<UITreeListItem> Entries
+		{
+			get
+			{
+				return m_entries.Where(item => item.gameObject.activeSelf);
+			}
+		}
+
+		protected override void OnyxAwake()
+		{
+			base.OnyxAwake();
+			for (int i = 0; i < ScreenTabs.Length; i++)
+			{
+				JournalScreen screen = (JournalScreen)i;
+				ScreenTabs[i].onClick += sender => ChangeScreen(screen);
+			}
+		}
+
+		/// <summary>
 		/// Turns to the page; the filter bar shows only the controls the page uses.
 		/// </summary>
 		public void ChangeScreen(JournalScreen screen)
@@ -92,9 +130,86 @@ namespace Game.UI
 			{
 				FilterManager.ChangeScreen(screen);
 			}
+			for (int i = 0; i < ScreenRoots.Length; i++)
+			{
+				ScreenRoots[i].SetActive(i == (int)screen);
+			}
+			EntryList.SetContent(null);
 			if (screen == JournalScreen.Quests)
 			{
 				RefreshItems();
+			}
+			else if (screen == JournalScreen.Tutorials)
+			{
+				EntryList.SetContent(new JournalTreeListTutorialsPage());
+				EntryList.Expand();
+			}
+			else
+			{
+				IEnumerable<object> entries = (screen == JournalScreen.Bestiary)
+					? BestiaryManager.GetAllEntries().Where(entry => entry.IsTopLevel && entry.IsVisible()).OrderBy(entry => entry.GetTreeListDisplayName())
+					: (IEnumerable<object>)CyclopediaManager.Instance.EntryList.Entries;
+				foreach (object entry in entries)
+				{
+					EntryList.AddChild(entry);
+				}
+			}
+			ShowEntries(new List<object>(EntryList.Children));
+		}
+
+		/// <summary>
+		/// Lists the contents in the entry list, reusing its items.
+		/// </summary>
+		private void ShowEntries(IEnumerable<object> contents)
+		{
+			int count = 0;
+			foreach (object content in contents)
+			{
+				if (count == m_entries.Count)
+				{
+					m_entries.Add(NGUITools.AddChild(EntryTemplate.transform.parent.gameObject, EntryTemplate.gameObject).GetComponent<UITreeListItem>());
+				}
+				m_entries[count].gameObject.SetActive(true);
+				m_entries[count++].SetContent(content);
+			}
+			for (int i = count; i < m_entries.Count; i++)
+			{
+				m_entries[i].gameObject.SetActive(false);
+			}
+		}
+
+		/// <summary>
+		/// A click on an item of the entry list: its entry goes on its page, and the entries below
+		/// it, if it has any, are listed.
+		/// </summary>
+		public void SelectEntry(UITreeListItem item)
+		{
+			LoadEntry(item.Content);
+			if (item.Content is ITreeListContentWithChildren)
+			{
+				item.Expand();
+				ShowEntries(new List<object>(item.Children));
+			}
+		}
+
+		/// <summary>
+		/// Shows a bestiary entry, a cyclopedia entry or a tutorial on its page.
+		/// </summary>
+		private void LoadEntry(object content)
+		{
+			BestiaryEntryGameData bestiary = content as BestiaryEntryGameData;
+			if (bestiary != null)
+			{
+				CyclopediaCurrentBestiary = bestiary;
+				GetComponentInChildren<UIJournalSimpleBestiary>(true).Load(bestiary);
+			}
+			if (content is CyclopediaEntry)
+			{
+				GetComponentInChildren<UIJournalCyclopediaContent>(true).Load((CyclopediaEntry)content);
+			}
+			if (content is TutorialGameData)
+			{
+				GetComponentInChildren<UIJournalTutorial>(true).Load((TutorialGameData)content);
 			}
 		}
 
@@ -107,6 +222,7 @@ namespace Game.UI
 			ShowWindow();
 			ChangeScreen(JournalScreen.Bestiary);
 			CyclopediaCurrentBestiary = entry as BestiaryEntryGameData;
+			LoadEntry(CyclopediaCurrentBestiary);
 		}
 
 		public void SetTitle(string title)
@@ -120,7 +236,7 @@ namespace Game.UI
 		protected override void Show()
 		{
 			base.Show();
-			RefreshItems();
+			ChangeScreen(m_currentScreen);
 		}
 
 		/// <summary>

@@ -7,7 +7,7 @@ namespace Game.UI
 	/// <summary>
 	/// One entry of a tree list (the journal's bestiary, cyclopedia and tutorial trees). It shows
 	/// its content's name; content with children fills the item's children when it is first
-	/// expanded.
+	/// expanded. A click selects it in the journal.
 	/// </summary>
 	public class UITreeListItem : MonoBehaviour
 	{
@@ -59,6 +59,12 @@ namespace Game.UI
 		public void AddChild(object content)
 		{
 			m_children.Add(content);
+		}
+
+		// NGUI event.
+		void OnClick()
+		{
+			UISingletonHudWindow<UIJournalManager>.Instance.SelectEntry(this);
 		}
 
 		/// <summary>
