@@ -106,9 +106,10 @@ namespace Game.Tests
 			Assert.Single(journal.VisibleQuests);
 			Assert.Equal(ferry, journal.VisibleQuests[0].ID);
 
-			journal.FilterManager.InputField.onSubmit.Invoke("nothing like it");
+			// The search reads the quest's text as the player sees it, not its file's name.
+			journal.FilterManager.InputField.onSubmit.Invoke("script_ferry");
 			Assert.Empty(journal.VisibleQuests);
-			journal.FilterManager.InputField.onSubmit.Invoke("FERRY");
+			journal.FilterManager.InputField.onSubmit.Invoke("STRAIT");
 			Assert.Single(journal.VisibleQuests);
 		}
 	

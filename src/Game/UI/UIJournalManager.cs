@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Game.GameData;
+using Newtonsoft.Json;
 using OEIFormats.FlowCharts.Quests;
 using TMPro;
 using UnityEngine;
@@ -240,6 +242,22 @@ namespace Game.UI
 		}
 
 		/// <summary>
+		/// Whether the text the player reads of the quest holds the search text: the lines of its
+		/// string table, which is kept as a conversation's is (StreamingAssets/text/&lt;language&gt;/
+		/// quests/&lt;quest name&gt;.stringtable.json).
+		/// </summary>
+		private static bool QuestTextContains(QuestData quest, string text)
+		{
+			string path = Path.Combine(Path.Combine(Path.Combine(Path.Combine(Application.streamingAssetsPath, "text"), StringTableManager.LanguageFolder), "quests"), quest + ".stringtable.json");
+			if (!File.Exists(path))
+			{
+				return false;
+			}
+			StringTableManager.StringTableFile file = JsonConvert.DeserializeObject<StringTableManager.StringTableFile>(File.ReadAllText(path));
+			return file.Entries.Exists(entry => entry.DefaultText != null && entry.DefaultText.IndexOf(text, StringComparison.CurrentCultureIgnoreCase) >= 0);
+		}
+
+		/// <summary>
 		/// Rebuilds the quest list from the quest states and the filter bar's choices.
 		/// </summary>
 		public void RefreshItems()
@@ -261,7 +279,7 @@ namespace Game.UI
 					{
 						continue;
 					}
-					if (!string.IsNullOrEmpty(filterText) && (quest.Filename == null || quest.Filename.IndexOf(filterText, StringComparison.CurrentCultureIgnoreCase) < 0))
+					if (!string.IsNullOrEmpty(filterText) && !QuestTextContains(quest, filterText))
 					{
 						continue;
 					}
