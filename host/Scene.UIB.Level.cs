@@ -1,6 +1,5 @@
 // The UI part B's scene objects for the Level windows: the level-up summary on the character creation window's
-// summary page, the companion class choice with its three option buttons, and the option picker with its button
-// template.
+// summary page and the companion class choice with its three option buttons (the option picker is the notices').
 using System.IO;
 using Game.UI;
 using UnityEngine;
@@ -31,13 +30,6 @@ namespace Host
 				{
 					classSelection.ButtonOptions[i] = AddWired<UIMultiSpriteImageButton>(classSelection.OptionGroup.gameObject, "Option" + i);
 				}
-			}
-			// The option picker: one button a option, cloned from its template.
-			UISelectorWindow selector = TryWire<UISelectorWindow>(log, "UISelectorWindow");
-			if (selector != null)
-			{
-				UIPopulator buttons = selector.GetComponentInChildren<UIPopulator>(true);
-				buttons.RootPopulatedObject = Template<UISelectorWindowButton>(buttons.gameObject, "OptionButton");
 			}
 		}
 	}

@@ -1,5 +1,5 @@
-// The UI part B's scene objects for the notices: the message box and the selector window that the soulbinding
-// messages open, the success notice of scripted interactions with its stat check icons, and a status effect line
+// The UI part B's scene objects for the notices: the inspect window with its soulbind button, the message box and
+// the selector window that the soulbinding messages open, the success notice of scripted interactions with its stat check icons, and a status effect line
 // with its affliction labels.
 using System.IO;
 using Game.UI;
@@ -23,6 +23,8 @@ namespace Host
 					buttons.RootPopulatedObject = Template<UISelectorWindowButton>(buttons.gameObject, "OptionButton");
 				}
 			}
+			// The inspect window, whose soulbind button binds and unbinds the item it shows.
+			TryWire<UIItemInspectManager>(log, "UIItemInspectManager");
 			// The success notice of scripted interactions: one icon a group of stat checks, scrolled in and out by
 			// its tween.
 			UIScriptedInteractionSuccessNotification notice = TryWire<UIScriptedInteractionSuccessNotification>(log, "UIScriptedInteractionSuccessNotification");

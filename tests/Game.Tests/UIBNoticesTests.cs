@@ -49,17 +49,28 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void SoulbindAsksAndBindsToTheOnlyClassOnYes()
+		public void InspectWindowsSoulbindButtonAsksAndBindsToTheOnlyClassOnYes()
 		{
 			Host.Start.Report report = TestScene.Boot();
+			TestScene.Frames(1);
 			Equippable item = Item(PlayerOnlyID);
-			UISoulbindMessages.TryBind(item, report.Player);
+			UIItemInspectManager.Examine(item, report.Player);
+			UIMultiSpriteImageButton button = UIItemInspectManager.Instance.SoulbindButton;
+			Assert.True(button.gameObject.activeInHierarchy);
+			button.gameObject.SendMessage("OnClick");
 			Assert.False(item.Soulbind.IsBound);
 			UIMessageBox box = Answer(UIMessageBox.Result.Affirmative);
 			Assert.Equal(UIMessageBox.ButtonStyle.YesNo, box.Style);
 			Assert.Contains("Fighter", box.TextLabel.text);
 			Assert.True(item.Soulbind.IsBound);
 			Assert.Equal(CharacterClass.Fighter, item.Soulbind.BoundClass);
+			// Once bound, the button unbinds it.
+			button.gameObject.SendMessage("OnClick");
+			Answer(UIMessageBox.Result.Affirmative);
+			Assert.False(item.Soulbind.IsBound);
+			// An item without a soulbind has no button.
+			UIItemInspectManager.Examine(ItemManager.AllocateEquippable(ResourceManager.GetGameDataObject<EquippableGameData>(Host.Start.StartItemID), false), report.Player);
+			Assert.False(button.gameObject.activeSelf);
 		}
 
 		[Fact]

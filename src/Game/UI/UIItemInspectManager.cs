@@ -7,7 +7,7 @@ namespace Game.UI
 	/// <summary>
 	/// The inspect window: the name, type line, stat block and flavor text of an item, ability or
 	/// other inspectable thing, as seen by its owner. Content that is not inspectable shows only
-	/// its name.
+	/// its name. An item with a soulbind shows the button that binds it to its owner or unbinds it.
 	/// </summary>
 	public class UIItemInspectManager : UISingletonHudWindow<UIItemInspectManager>
 	{
@@ -19,6 +19,8 @@ namespace Game.UI
 
 		public TextMeshPro FlavorLabel;
 
+		public UIMultiSpriteImageButton SoulbindButton;
+
 		public object Content { get; private set; }
 
 		public GameObject Owner { get; private set; }
@@ -27,6 +29,25 @@ namespace Game.UI
 		/// True when the content was opened from an inventory slot.
 		/// </summary>
 		public bool FromInventory { get; private set; }
+
+		protected override void OnyxAwake()
+		{
+			base.OnyxAwake();
+			SoulbindButton.onClick += OnSoulbindClick;
+		}
+
+		private void OnSoulbindClick(GameObject sender)
+		{
+			Equippable item = (Equippable)Content;
+			if (item.Soulbind.IsBound)
+			{
+				UISoulbindMessages.TryUnbind(item.Soulbind);
+			}
+			else
+			{
+				UISoulbindMessages.TryBind(item, Owner);
+			}
+		}
 
 		/// <summary>
 		/// Opens the window on the content.
@@ -53,6 +74,7 @@ namespace Game.UI
 			SetText(TypeLabel, (inspectable != null) ? inspectable.GetTypeBlock() : string.Empty);
 			SetText(StatBlockLabel, (inspectable != null) ? inspectable.GetStatBlock(Owner) : string.Empty);
 			SetText(FlavorLabel, (inspectable != null) ? inspectable.GetFlavorText() : string.Empty);
+			SoulbindButton.gameObject.SetActive(Content is Equippable && ((Equippable)Content).Soulbind != null);
 		}
 
 		private static void SetText(TextMeshPro label, string text)
