@@ -102,12 +102,19 @@ namespace Game.Tests
 			Assert.Equal(new object[] { guard }, item.Children);
 		}
 
+		/// <summary>The items of the journal's entry list that show an entry, in list order.</summary>
+		static UITreeListItem[] Entries()
+		{
+			UITreeListItem list = UIJournalManager.Instance.EntryList;
+			return list.GetComponentsInChildren<UITreeListItem>().Where(item => item != list).ToArray();
+		}
+
 		/// <summary>Turns to the tab's page and, a frame later, clicks the entry (its content, or its label's text).</summary>
 		static UITreeListItem Click(UIMultiSpriteImageButton tab, object entry)
 		{
 			tab.gameObject.SendMessage("OnClick");
 			TestScene.Frames(1);
-			UITreeListItem item = UIJournalManager.Instance.Entries.First(e => e.Content == entry || e.Label.text == entry as string);
+			UITreeListItem item = Entries().First(e => e.Content == entry || e.Label.text == entry as string);
 			item.gameObject.SendMessage("OnClick");
 			return item;
 		}
@@ -127,7 +134,7 @@ namespace Game.Tests
 			{
 				Click(tab, "Souls");
 				Assert.Equal(UIJournalManager.JournalScreen.Cyclopedia, journal.CurrentScreen);
-				Assert.Equal(2, journal.Entries.Count());
+				Assert.Equal(2, Entries().Count());
 				UIJournalCyclopediaContent content = journal.GetComponentInChildren<UIJournalCyclopediaContent>();
 				Assert.Equal("Every living being carries a soul.", content.DescriptionLabel.text);
 				Assert.Equal(1f, content.Image.alpha);
@@ -156,8 +163,8 @@ namespace Game.Tests
 			// The group of a killed creature is listed; its click shows it and lists the creatures killed in it.
 			Click(journal.ScreenTabs[(int)UIJournalManager.JournalScreen.Bestiary], Entry<BestiaryEntryGameData>("5001"));
 			Assert.Same(Entry<BestiaryEntryGameData>("5001"), journal.CyclopediaCurrentBestiary);
-			Assert.Equal(new object[] { guard }, journal.Entries.Select(e => e.Content));
-			journal.Entries.First().gameObject.SendMessage("OnClick");
+			Assert.Equal(new object[] { guard }, Entries().Select(e => e.Content));
+			Entries().First().gameObject.SendMessage("OnClick");
 			Assert.Same(guard, journal.CyclopediaCurrentBestiary);
 			Assert.Equal("Town guards keep the peace in the harbour towns.", journal.GetComponentInChildren<UIJournalSimpleBestiary>().Description.text);
 
@@ -165,7 +172,7 @@ namespace Game.Tests
 			TutorialGameData levelUp = Entry<TutorialGameData>("10003");
 			UIMultiSpriteImageButton tutorials = journal.ScreenTabs[(int)UIJournalManager.JournalScreen.Tutorials];
 			Click(tutorials, new JournalTreeListTutorial { Category = TutorialCategoryEnum.Basic }.GetTreeListDisplayName());
-			journal.Entries.First(e => e.Content == levelUp).gameObject.SendMessage("OnClick");
+			Entries().First(e => e.Content == levelUp).gameObject.SendMessage("OnClick");
 			Assert.Equal(levelUp.GetTitle(), journal.TitleLabel.text);
 		}
 	}

@@ -101,17 +101,6 @@ namespace Game.UI
 			}
 		}
 
-		/// <summary>
-		/// The entry list's items that show an entry, in list order.
-		/// </summary>
-		public IEnumerable<UITreeListItem> Entries
-		{
-			get
-			{
-				return m_entries.Where(item => item.gameObject.activeSelf);
-			}
-		}
-
 		protected override void OnyxAwake()
 		{
 			base.OnyxAwake();
