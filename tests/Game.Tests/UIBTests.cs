@@ -302,8 +302,11 @@ namespace Game.Tests
 			toggle.gameObject.SendMessage("OnClick");
 			Assert.False(orders.GetCannonEnabled(key));
 			Assert.True(orders.GetCannonEnabled(new ShipUpgradeSlotKey(ShipUpgradeSlotType.CannonsFore, 0)));
-			// The sloop carries no cannon: there is nothing to fire.
+			// The sloop carries no cannon: there is nothing to fire, and no ammunition is asked for.
 			Assert.False(accept.enabled);
+			TMPro.TMP_Text ammo = (TMPro.TMP_Text)typeof(UIShipStatusManager).GetField("m_ammoUseLabel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(orders);
+			Assert.EndsWith("0/" + ShipManager.Instance.GetCurrentSupplyCount(ShipSupplyType.Ammunition), ammo.text);
+			Assert.True(ammo.gameObject.activeInHierarchy);
 
 			// The status view has no accept button.
 			orders.HideWindow();
