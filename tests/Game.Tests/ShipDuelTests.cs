@@ -1,6 +1,8 @@
 using System;
+using System.Reflection;
 using Game.GameData;
 using Game.UI;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -9,6 +11,7 @@ namespace Game.Tests
 	{
 		static readonly ShipUpgradeSlotKey ForeCannon0 = new ShipUpgradeSlotKey(ShipUpgradeSlotType.CannonsFore, 0);
 		static readonly ShipUpgradeSlotKey ForeCannon1 = new ShipUpgradeSlotKey(ShipUpgradeSlotType.CannonsFore, 1);
+		static readonly Guid OrdersID = new Guid("00000000-0000-4000-8000-000000023110");
 
 		static T Data<T>(string id) where T : Onyx.GameDataObject
 		{
@@ -16,12 +19,18 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// A sloop of the data with a light cannon in each of its first two fore slots, as the ship
-		/// management window fits them.
+		/// A sloop of the data, armed.
 		/// </summary>
 		static ShipConfiguration ArmedSloop()
 		{
-			ShipConfiguration ship = new ShipConfiguration(Data<ShipGameData>("00000000-0000-4000-8000-000000010006"));
+			return Arm(new ShipConfiguration(Data<ShipGameData>("00000000-0000-4000-8000-000000010006")));
+		}
+
+		/// <summary>
+		/// A light cannon in each of the ship's first two fore slots, as the ship management window fits them.
+		/// </summary>
+		static ShipConfiguration Arm(ShipConfiguration ship)
+		{
 			ShipUpgradeGameData cannon = Data<ShipUpgradeGameData>("00000000-0000-4000-8000-000000023003");
 			ship.SetUpgradeInSlot(ForeCannon0, new ShipUpgradeItem { ItemData = cannon });
 			ship.SetUpgradeInSlot(ForeCannon1, new ShipUpgradeItem { ItemData = cannon });
@@ -84,6 +93,88 @@ namespace Game.Tests
 			// Both reload: a second volley this round fires nothing.
 			Assert.Empty(opponent.DoAction(new ShipDuelActionKey(ShipDuelActionType.FireCannons)).DamageInfo);
 			duel.EndDuel();
+		}
+
+		/// <summary>
+		/// The party's ship, armed, in a duel with an unarmed sloop, on the player's turn, and the duel's orders
+		/// conversation in the conversation window.
+		/// </summary>
+		static UIConversationManager Orders(Host.Start.Report report)
+		{
+			ShipDuelManager.Instance.StartDuel(Arm(ShipManager.Instance.GetActivePlayerShip()), new ShipConfiguration(Data<ShipGameData>("00000000-0000-4000-8000-000000010006")));
+			for (int i = 0; i < 10 && !ShipDuelManager.IsWaitingForPlayer; i++)
+			{
+				TestScene.Frames(1);
+			}
+			ConversationManager.Instance.StartConversation(OrdersID, report.Player, false);
+			return UIConversationManager.Instance;
+		}
+
+		static void Click(Component button)
+		{
+			button.gameObject.SendMessage("OnClick");
+		}
+
+		static UIMultiSpriteImageButton Accept(UIShipStatusManager window)
+		{
+			return (UIMultiSpriteImageButton)typeof(UIShipStatusManager).GetField("m_acceptButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(window);
+		}
+
+		[Fact]
+		public void FireResponseOpensTheOrdersAndAcceptFiresOnlyTheCannonsLeftOn()
+		{
+			Host.Start.Report report = TestScene.Boot();
+			TestScene.Frames(2);
+			UIConversationManager conversation = Orders(report);
+			ShipManager.Instance.AdjustSupplyCount(ShipSupplyType.Ammunition, 10);
+			int ammo = ShipManager.Instance.GetCurrentSupplyCount(ShipSupplyType.Ammunition);
+			ShipState opponent = ShipDuelManager.Instance.CurrentState.Opponent;
+			int hull = opponent.CurrentHullHealth;
+
+			// "Fire!" opens the cannon orders and waits for them.
+			Click(conversation.PlayerBox.Responses.GetClone(0).GetComponent<UIConversationResponse>());
+			UIShipStatusManager orders = UIShipStatusManager.Instance;
+			Assert.True(orders.IsVisible);
+			Assert.Equal(UIShipStatusManager.ShipStatusMode.FireCannons, orders.CurrentMode);
+			Assert.EndsWith("Your orders, captain?", conversation.SpeakerBox.Text);
+			TestScene.Frames(1);
+
+			// The first fore cannon is switched off on its battery's toggle; the orders are accepted.
+			UIInventoryGridItem fore = Array.Find(orders.Window.GetComponentsInChildren<UIInventoryGridItem>(), s => s.ShipUpgradeSlot == ShipUpgradeSlotType.CannonsFore);
+			Click(fore.GetComponentInChildren<UIShipFireCannonToggle>().GetComponentInChildren<UIMultiSpriteImageButton>());
+			Click(Accept(orders));
+
+			// One shot of round shot, 5 to the hull on a hit, from the other cannon; the conversation moves on.
+			ShipDamageInfo shot = Assert.Single(ShipDuelManager.Instance.LastResult[(int)ShipDuelParticipant.Player].DamageInfo);
+			Assert.Equal(ShipDuelDamageType.Hull, shot.DamageType);
+			Assert.Equal(shot.Hit ? 5 : 0, shot.Amount);
+			Assert.Equal(hull - shot.Amount, opponent.CurrentHullHealth);
+			Assert.Equal(ammo - 1, ShipManager.Instance.GetCurrentSupplyCount(ShipSupplyType.Ammunition));
+			Assert.False(ShipDuelManager.Instance.CurrentState.Player.IsCannonLoaded(ForeCannon1, ShipDuelManager.Instance.CurrentState.CurrentTurn));
+			Assert.False(orders.IsVisible);
+			Assert.EndsWith("Guns away!", conversation.SpeakerBox.Text);
+			ShipDuelManager.Instance.EndDuel();
+		}
+
+		[Fact]
+		public void ReportResponseOpensTheCrewPageAndAcceptMovesOnWithoutSpendingTheTurn()
+		{
+			Host.Start.Report report = TestScene.Boot();
+			TestScene.Frames(2);
+			UIConversationManager conversation = Orders(report);
+			ShipDuelActionResult last = ShipDuelManager.Instance.LastResult[(int)ShipDuelParticipant.Player];
+
+			Click(conversation.PlayerBox.Responses.GetClone(1).GetComponent<UIConversationResponse>());
+			UIShipStatusManager window = UIShipStatusManager.Instance;
+			Assert.Equal(UIShipStatusManager.ShipStatusMode.ReportCrew, window.CurrentMode);
+			Assert.True(window.IsVisible);
+			Click(Accept(window));
+
+			Assert.False(window.IsVisible);
+			Assert.EndsWith("All hands at their posts.", conversation.SpeakerBox.Text);
+			Assert.Same(last, ShipDuelManager.Instance.LastResult[(int)ShipDuelParticipant.Player]);
+			Assert.True(ShipDuelManager.IsWaitingForPlayer);
+			ShipDuelManager.Instance.EndDuel();
 		}
 	}
 }
