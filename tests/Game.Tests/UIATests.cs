@@ -130,13 +130,31 @@ namespace Game.Tests
 			UICharacterSheetManager sheet = UICharacterSheetManager.Instance;
 			sheet.ShowWindow();
 			TestScene.Frames(1);
-			sheet.SelectCharacter(report.Player, false);
 			string classText = sheet.Window.transform.Find("ClassLabel").GetComponent<TMPro.TextMeshPro>().text;
 			string statsText = sheet.Window.transform.Find("StatsLabel").GetComponent<TMPro.TextMeshPro>().text;
 			Assert.StartsWith("1st Level <link=", classText);
 			Assert.Contains(">Fighter</link>", classText);
 			Assert.EndsWith(", level " + player.Level, statsText);
 			Assert.Same(player, sheet.SelectedObject);
+		}
+
+		[Fact]
+		public void PartyWindowsOpenFromStartOnPartysSelectedMember()
+		{
+			Host.Start.Report report = TestScene.Boot();
+			TestScene.Frames(1);
+			CharacterStats player = report.Player.GetComponent<CharacterStats>();
+			// The sheet and the inventory open on the member the party has selected, without a selection of their own.
+			UICharacterSheetManager.Instance.Toggle();
+			TestScene.Frames(1);
+			Assert.Same(player, UICharacterSheetManager.Instance.SelectedObject);
+			UICharacterSheetManager.Instance.Toggle();
+			// With nothing selected in the party, the windows keep the member they had.
+			PartyManager.Instance.DeselectPartyMember(report.Player);
+			UIInventoryManager.Instance.Toggle();
+			TestScene.Frames(3);
+			Assert.Same(player, UIInventoryManager.Instance.SelectedObject);
+			Assert.Equal(0, EngineHost.ExceptionCount);
 		}
 
 		[Fact]
@@ -212,9 +230,9 @@ namespace Game.Tests
 		{
 			Host.Start.Report report = TestScene.Boot();
 			TestScene.Frames(1);
+			// The bar is filled for the member the party has selected.
 			UIAbilityBarRow row = UIAbilityBar.Instance.Rows[0];
-			Assert.Equal(0, row.ActiveChildCount);
-			UIGlobalSelectAPartyMember.Instance.SelectedObject = report.Player.GetComponent<CharacterStats>();
+			Assert.Same(report.Player.GetComponent<CharacterStats>(), UIGlobalSelectAPartyMember.Instance.SelectedObject);
 			Assert.NotNull(FindButton(row, AbilityBarButtonType.SubmenuWeaponSets));
 
 			// The AI toggle button switches the member's auto attack.
@@ -245,6 +263,7 @@ namespace Game.Tests
 			Host.Start.Report report = TestScene.Boot();
 			TestScene.Frames(1);
 			CharacterStats player = report.Player.GetComponent<CharacterStats>();
+			UIGlobalSelectAPartyMember.Instance.SelectedObject = null;
 			player.AddAbility(Data<GenericAbilityGameData>(7004), AbilitySource.Progression);
 			// Selecting the character fills the bar: its one modal ability is a button of its own, which toggles it.
 			UIGlobalSelectAPartyMember.Instance.SelectedObject = player;
@@ -397,9 +416,8 @@ namespace Game.Tests
 			SkillGameData survival = Data<SkillGameData>(13006);
 			int before = stats.CalculateSkill(athletics);
 			UICharacterSheetManager sheet = UICharacterSheetManager.Instance;
-			sheet.ShowWindow();
 			stats.AddExperience(CharacterStatsUtility.ExperienceNeededForNextLevel(1));
-			sheet.SelectCharacter(report.Player, false);
+			sheet.ShowWindow();
 			sheet.LevelUp.SendMessage("OnClick");
 
 			UICharacterCreationManager creation = UICharacterCreationManager.Instance;
