@@ -15,6 +15,8 @@ namespace Host
 		/// <summary>The player's team and the team of the town's people (data/exported/design/gamedata/ai).</summary>
 		public static readonly Guid PlayerTeamID = new Guid("00000000-0000-4000-8000-000000008301");
 		public static readonly Guid TownTeamID = new Guid("00000000-0000-4000-8000-000000008302");
+		/// <summary>The team of the creatures that the asset bundles hold, hostile to the player's (data/exported/design/gamedata/world10).</summary>
+		public static readonly Guid PirateTeamID = new Guid("00000000-0000-4000-8000-000000010014");
 
 		/// <summary>Where the scene's NPC stands and where it walks to.</summary>
 		public static readonly Vector3 NpcPosition = new Vector3(6f, 0f, 0f);
@@ -31,6 +33,7 @@ namespace Host
 				teams = CreateManager<TeamManager>("TeamManager");
 			}
 			teams.PlayerTeam = ResourceManager.GetGameDataObject<TeamGameData>(PlayerTeamID);
+			teams.SetRelationship(teams.PlayerTeam, ResourceManager.GetGameDataObject<TeamGameData>(PirateTeamID), Relationship.Hostile);
 			// The level's walkable ground, which the nav mesh lies on and the ground casts hit.
 			GameObject ground = new GameObject("Ground");
 			ground.layer = LayerUtility.FindLayerValue(LayerUtility.WalkableLayerName);

@@ -176,7 +176,8 @@ namespace Host
 		/// <summary>
 		/// A prefab that an asset bundle names, as the engine loads it: built from the record that names it,
 		/// with the components the code reads (no art ships). A character's prefab carries the CharacterStats
-		/// record of its name; a ranged attack's projectile its Projectile; a ship's prefab is its root.
+		/// record of its name and the pirates' team; a ranged attack's projectile its Projectile; a ship's prefab is
+		/// its root.
 		/// </summary>
 		static void BuildPrefab(string path, GameObject prefab)
 		{
@@ -186,6 +187,7 @@ namespace Host
 				if (obj is CharacterStatsGameData && string.Equals(obj.DebugName, name, StringComparison.OrdinalIgnoreCase))
 				{
 					AddCharacterComponents(prefab, obj.ID, false);
+					prefab.GetComponent<Faction>().BaseTeam = ResourceManager.GetGameDataObject<TeamGameData>(PirateTeamID);
 					return;
 				}
 				if (obj is AttackRangedGameData attack && attack.ProjectilePrefab == path)

@@ -501,6 +501,14 @@ namespace Game.Tests
 			TestScene.Frames(1);
 			Assert.Equal(AIBehaviorType.PreparingToAct, spawned[0].GetCurrentBehaviorType());
 			Assert.IsType<Game.AI.AttackAction>(spawned[0].GetCurrentAction());
+
+			// The creature's team is hostile to the player's: it fights on past the forced attack until the player falls.
+			Health health = GameState.PlayerCharacter.GetComponent<Health>();
+			for (int i = 0; i < 600 && !health.IsDeadOrUnconscious; i++)
+			{
+				TestScene.Frames(1);
+			}
+			Assert.True(health.IsDeadOrUnconscious);
 			Assert.Equal(0, EngineHost.ExceptionCount);
 		}
 
