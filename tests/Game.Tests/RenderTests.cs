@@ -182,10 +182,12 @@ namespace Game.Tests
 			TestScene.Boot();
 			TestScene.Frames(3);
 			MapGameData harbor = Record<MapGameData>("00000000-0000-4000-8000-000000010001");
-			// The level-load steps of the scene loader.
-			GameState.Instance.HandleBeginLevelSwitch(harbor);
-			GameState.Instance.SetActiveScene("Harbor");
-			GameState.Instance.FinalizeLevelLoad();
+			GameState.ChangeLevel(harbor);
+			for (int i = 0; i < 200 && SceneLoadManager.Instance.IsSwitchingScenes(); i++)
+			{
+				TestScene.Frames(1);
+			}
+			Assert.Equal("Harbor", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
 			// The harbor's forecast has only fog, moderate (0.5) with the fog's 10 s: 5 s from clear.
 			AirConditionSetting.AirConditionTransition fog = (AirConditionSetting.AirConditionTransition)typeof(WeatherManager)
 				.GetField("m_airCondition", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(WeatherManager.Instance);
