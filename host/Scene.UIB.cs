@@ -99,6 +99,7 @@ namespace Host
 			BuildUIBStore(log);
 			BuildUIBJournal(log);
 			BuildUIBShip(log);
+			BuildUIBInteraction(log);
 			UIBRoot.SetActive(true);
 			log.WriteLine("ui-b: layout manager and " + UIBRoot.GetComponentsInChildren<UIHudWindow>(true).Length + " window(s)");
 		}

@@ -13,6 +13,7 @@ namespace Game.Tests
 		static readonly Guid WizardOnlyID = new Guid("00000000-0000-4000-8000-000000014202");
 		static readonly Guid GateID = new Guid("00000000-0000-4000-8000-000000014210");
 		static readonly Guid WeakenedID = new Guid("00000000-0000-4000-8000-000000014220");
+		static readonly Guid HatchID = new Guid("00000000-0000-4000-8000-000000014410");
 
 		static Equippable Item(Guid id)
 		{
@@ -30,22 +31,52 @@ namespace Game.Tests
 		/// <summary>The gate's conversation in the conversation window: run by a scripted interaction the player starts, or plain.</summary>
 		static UIConversationManager Gate(GameObject player, bool scripted)
 		{
+			return Interaction(player, GateID, scripted);
+		}
+
+		static UIConversationManager Interaction(GameObject player, Guid conversationID, bool scripted)
+		{
 			if (scripted)
 			{
-				ScriptedInteraction gate = new GameObject("Gate").AddComponent<ScriptedInteraction>();
-				gate.Conversation = new ConversationReference(GateID);
-				Assert.True(gate.StartInteraction(player));
+				ScriptedInteraction interaction = new GameObject("Interaction").AddComponent<ScriptedInteraction>();
+				interaction.Conversation = new ConversationReference(conversationID);
+				Assert.True(interaction.StartInteraction(player));
 			}
 			else
 			{
-				ConversationManager.Instance.StartConversation(GateID, player, false);
+				ConversationManager.Instance.StartConversation(conversationID, player, false);
 			}
 			return UIConversationManager.Instance;
 		}
 
+		static void Click(Component button)
+		{
+			button.gameObject.SendMessage("OnClick");
+		}
+
+		/// <summary>Picks the response; in a scripted interaction its checks' character, the player, is confirmed in the party picker first.</summary>
 		static void Respond(UIConversationManager window, int index)
 		{
 			window.PlayerBox.Responses.GetClone(index).GetComponent<UIConversationResponse>().SelectResponse();
+			if (ScriptedInteraction.ActiveInteraction != null)
+			{
+				UIScriptedInteractionManager picker = UIScriptedInteractionManager.Instance;
+				Assert.True(picker.IsVisible);
+				Click(picker.PartyPortraits[0].Frame);
+			}
+		}
+
+		static UIScriptedInteractionPartyPortrait PortraitOf(GameObject character)
+		{
+			return Array.Find(UIScriptedInteractionManager.Instance.PartyPortraits, p => p.SelectedObject == character.GetComponent<CharacterStats>());
+		}
+
+		static GameObject Companion()
+		{
+			GameObject companion = Host.Start.SpawnCharacter("Companion", Host.Start.PlayerCharacterID, false);
+			TestScene.Frames(2);
+			Assert.True(PartyManager.Instance.AddToParty(companion, PartyMemberType.Primary, PartyMemberStatus.Active));
+			return companion;
 		}
 
 		[Fact]
@@ -186,6 +217,29 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void CheckOnAPartyMemberAsksToConfirmOnlyThatMember()
+		{
+			Host.Start.Report report = TestScene.Boot();
+			GameObject companion = Companion();
+			UIConversationManager window = Gate(report.Player, true);
+			Click(window.PlayerBox.Responses.GetClone(0).GetComponent<UIConversationResponse>());
+			UIScriptedInteractionManager picker = UIScriptedInteractionManager.Instance;
+			Assert.True(picker.IsVisible);
+			Assert.False(PortraitOf(companion).IsAvailable);
+			// The player's portrait previews the might that the checks after the response test.
+			Assert.EndsWith(" 13", PortraitOf(report.Player).SkillsPreview.transform.Find("m_skillsLabel").GetComponent<TMPro.TMP_Text>().text);
+			Click(PortraitOf(companion).Frame);
+			Assert.EndsWith("rusted shut.", window.SpeakerBox.Text);
+			// Closed without a pick, the response waits for another click.
+			picker.HideWindow();
+			Assert.False(picker.InteractionManager.IsActive);
+			Assert.EndsWith("rusted shut.", window.SpeakerBox.Text);
+			Click(window.PlayerBox.Responses.GetClone(0).GetComponent<UIConversationResponse>());
+			Click(PortraitOf(report.Player).Frame);
+			Assert.EndsWith("It gives way.", window.SpeakerBox.Text);
+		}
+
+		[Fact]
 		public void OutsideScriptedInteractionNoCheckIsShown()
 		{
 			Host.Start.Report report = TestScene.Boot();
@@ -193,6 +247,45 @@ namespace Game.Tests
 			Respond(window, 0);
 			Assert.EndsWith("It gives way.", window.SpeakerBox.Text);
 			Assert.False(UIScriptedInteractionSuccessNotification.Instance.ScrollTweener.forward);
+		}
+
+		[Fact]
+		public void SelectPartyMemberResponseOpensThePickerWhosePickIsStoredAndMovesOn()
+		{
+			Host.Start.Report report = TestScene.Boot();
+			TestScene.Frames(1);
+			UIConversationManager window = Interaction(report.Player, HatchID, true);
+			Click(window.PlayerBox.Responses.GetClone(0).GetComponent<UIConversationResponse>());
+			UIScriptedInteractionManager picker = UIScriptedInteractionManager.Instance;
+			Assert.True(picker.IsVisible);
+			Assert.EndsWith("Who will try it?", window.SpeakerBox.Text);
+			// One portrait a party member: the player's, available and clickable.
+			UIScriptedInteractionPartyPortrait portrait = picker.PartyPortraits[0];
+			Assert.Same(report.Player.GetComponent<CharacterStats>(), portrait.SelectedObject);
+			Assert.True(portrait.IsAvailable);
+			Assert.False(picker.PartyPortraits[1].gameObject.activeSelf);
+			Click(portrait.Frame);
+			Assert.Equal(InstanceID.GetObjectID(report.Player), SpecialCharacterInstanceID.GetSkillCheckGuid(0));
+			Assert.False(picker.Visible);
+			Assert.EndsWith("The hatch creaks open.", window.SpeakerBox.Text);
+		}
+
+		[Fact]
+		public void ClassPickOffersOnlyMembersOfTheClass()
+		{
+			Host.Start.Report report = TestScene.Boot();
+			GameObject companion = Companion();
+			report.Player.GetComponent<CharacterStats>().SetClassLevel(CharacterClass.Wizard, 1);
+			UIConversationManager window = Interaction(report.Player, HatchID, true);
+			Click(window.PlayerBox.Responses.GetClone(1).GetComponent<UIConversationResponse>());
+			UIScriptedInteractionManager picker = UIScriptedInteractionManager.Instance;
+			// The companion, no wizard, can't be picked.
+			Assert.False(PortraitOf(companion).IsAvailable);
+			Click(PortraitOf(companion).Frame);
+			Assert.True(picker.IsVisible);
+			Click(PortraitOf(report.Player).Frame);
+			Assert.Equal(InstanceID.GetObjectID(report.Player), SpecialCharacterInstanceID.GetSkillCheckGuid(0));
+			Assert.EndsWith("The ward fades.", window.SpeakerBox.Text);
 		}
 
 		[Fact]

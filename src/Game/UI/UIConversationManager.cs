@@ -43,6 +43,11 @@ namespace Game.UI
 			{
 				return;
 			}
+			// A scripted interaction's conversation is shown in its style: its responses may ask for a party member.
+			if (PlayerBox != null)
+			{
+				PlayerBox.Responses.Style = ScriptedInteraction.ActiveInteraction != null ? UIConversationStyle.ScriptedInteraction : UIConversationStyle.Conversation;
+			}
 			ShowWindow();
 			Refresh();
 		}
