@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Text;
-using Newtonsoft.Json;
 using OEIFormats.FlowCharts;
 using OEIFormats.FlowCharts.Conversations;
 using UnityEngine;
@@ -37,11 +36,6 @@ namespace Game
         public static bool LocalizationDebuggingEnabled = false;
 
         /// <summary>
-        /// The conversation's lines by node ID, read the first time a line is asked for.
-        /// </summary>
-        private Dictionary<int, StringTableManager.StringTableEntry> m_text;
-
-        /// <summary>
         /// Loads by file name (with or without folder and extension).
         /// </summary>
         public override void Load(string filename)
@@ -67,7 +61,6 @@ namespace Game
                 ResourceManager.ConversationDataManager.FreeConversationData(ID);
                 Data = null;
             }
-            m_text = null;
         }
 
         /// <summary>
@@ -82,23 +75,7 @@ namespace Game
 
         private Dictionary<int, StringTableManager.StringTableEntry> GetTextTable()
         {
-            if (m_text == null)
-            {
-                m_text = new Dictionary<int, StringTableManager.StringTableEntry>();
-                string path = GetTextTablePath();
-                if (File.Exists(path))
-                {
-                    StringTableManager.StringTableFile file = JsonConvert.DeserializeObject<StringTableManager.StringTableFile>(File.ReadAllText(path));
-                    if (file != null && file.Entries != null)
-                    {
-                        for (int i = 0; i < file.Entries.Count; ++i)
-                        {
-                            m_text[file.Entries[i].ID] = file.Entries[i];
-                        }
-                    }
-                }
-            }
-            return m_text;
+            return StringTableManager.GetTable(GetTextTablePath());
         }
 
         /// <summary>

@@ -30,7 +30,7 @@ namespace Game
 		}
 
 		private static string s_languageFolder = "en";
-		private static Dictionary<StringTableType, Dictionary<int, StringTableEntry>> s_tables = new Dictionary<StringTableType, Dictionary<int, StringTableEntry>>();
+		private static Dictionary<string, Dictionary<int, StringTableEntry>> s_tables = new Dictionary<string, Dictionary<int, StringTableEntry>>();
 
 		/// <summary>
 		/// The folder of the current language under StreamingAssets/text. Setting it drops the
@@ -53,14 +53,22 @@ namespace Game
 
 		public static Dictionary<int, StringTableEntry> GetTable(StringTableType table)
 		{
+			return GetTable(GetTablePath(table));
+		}
+
+		/// <summary>
+		/// The entries of the string table file at the path by ID, read once and kept until the
+		/// language changes; empty when there is no such file.
+		/// </summary>
+		public static Dictionary<int, StringTableEntry> GetTable(string path)
+		{
 			Dictionary<int, StringTableEntry> entries;
-			if (s_tables.TryGetValue(table, out entries))
+			if (s_tables.TryGetValue(path, out entries))
 			{
 				return entries;
 			}
 
 			entries = new Dictionary<int, StringTableEntry>();
-			string path = GetTablePath(table);
 			if (File.Exists(path))
 			{
 				try
@@ -79,7 +87,7 @@ namespace Game
 					Debug.LogException(exception);
 				}
 			}
-			s_tables[table] = entries;
+			s_tables[path] = entries;
 			return entries;
 		}
 

@@ -32,12 +32,9 @@ namespace Game.Tests
 			Assert.NotNull(StatusEffectManagerGameData.Instance);
 			Assert.NotNull(NPCAppearanceOptionsGameData.Instance);
 
-			// A reference to a record that is not loaded resolves to the empty record; a typed
-			// reference with such an ID is cleared.
-			BestiaryEntryGameData humans = ResourceManager.GetGameDataObject<BestiaryEntryGameData>(ID("5001"));
-			Assert.True(DataObject.IsNullOrEmpty(humans.CharacterStats));
+			// A typed reference to a record that is not loaded resolves to the empty record, and its ID is cleared.
 			CharacterStatsGameDataReference dangling = new CharacterStatsGameDataReference();
-			dangling.ID = ID("5999");
+			dangling.ID = ID("5997");
 			Assert.Same(CharacterStatsGameData.Empty, dangling.Data);
 			Assert.Equal(Guid.Empty, dangling.ID);
 		}

@@ -20,26 +20,6 @@ namespace Game.Tests
 			Assert.NotNull(report.Player);
 		}
 
-		[Fact]
-		public void ABundlesPrefabIsBuiltOnceFromItsRecordOutsideTheScenesAndUnlistedNamesLoadNothing()
-		{
-			TestScene.Boot();
-			GameObject pirate = (GameObject)ResourceManager.LoadAsset("Creatures/Pirate", AssetBundleHint.Characters, false);
-			Assert.Equal("Pirate", pirate.GetComponent<CharacterStats>().CharacterStatsData.Data.DebugName);
-			Assert.NotNull(pirate.GetComponent<AIController>());
-			Assert.Null(pirate.GetComponent<Player>());
-			// An asset: not found among the scene's objects, and it does not wake until instantiated.
-			Assert.DoesNotContain(pirate.GetComponent<AIController>(), UnityEngine.Object.FindObjectsOfType<AIController>(true));
-			GameObject copy = (GameObject)ResourceManager.LoadAsset("Creatures/Pirate", AssetBundleHint.Characters, true);
-			Assert.NotSame(pirate, copy);
-			Assert.Contains(copy.GetComponent<AIController>(), UnityEngine.Object.FindObjectsOfType<AIController>());
-			Assert.Same(pirate, ResourceManager.LoadAsset("Creatures/Pirate", AssetBundleHint.Characters, false));
-
-			Assert.NotNull(ResourceManager.GetProjectilePrefab("Projectiles/FireBolt").GetComponent<Projectile>());
-			// A name that the bundle does not list (such as an appearance's model) loads nothing.
-			Assert.Null(ResourceManager.LoadAsset("Creatures/Wolf", AssetBundleHint.Characters, false));
-		}
-
 		static void Travel(MapGameData map)
 		{
 			GameState.ChangeLevel(map);

@@ -161,9 +161,9 @@ namespace Game.Tests
 			BestiaryEntryGameData guard = Entry<BestiaryEntryGameData>("5002");
 			BestiaryManager.Instance.RecordKill(guard);
 			// The group of a killed creature is listed; its click shows it and lists the creatures killed in it.
-			Click(journal.ScreenTabs[(int)UIJournalManager.JournalScreen.Bestiary], Entry<BestiaryEntryGameData>("5001"));
+			Click(journal.ScreenTabs[(int)UIJournalManager.JournalScreen.Bestiary], "Humans");
 			Assert.Same(Entry<BestiaryEntryGameData>("5001"), journal.CyclopediaCurrentBestiary);
-			Assert.Equal(new object[] { guard }, Entries().Select(e => e.Content));
+			Assert.Equal(new[] { "Town Guard" }, Entries().Select(e => e.Label.text));
 			Entries().First().gameObject.SendMessage("OnClick");
 			Assert.Same(guard, journal.CyclopediaCurrentBestiary);
 			Assert.Equal("Town guards keep the peace in the harbour towns.", journal.GetComponentInChildren<UIJournalSimpleBestiary>().Description.text);
@@ -171,7 +171,7 @@ namespace Game.Tests
 			// The tutorials are listed by category; a tutorial's click shows its title.
 			TutorialGameData levelUp = Entry<TutorialGameData>("10003");
 			UIMultiSpriteImageButton tutorials = journal.ScreenTabs[(int)UIJournalManager.JournalScreen.Tutorials];
-			Click(tutorials, new JournalTreeListTutorial { Category = TutorialCategoryEnum.Basic }.GetTreeListDisplayName());
+			Click(tutorials, "Basics");
 			Entries().First(e => e.Content == levelUp).gameObject.SendMessage("OnClick");
 			Assert.Equal(levelUp.GetTitle(), journal.TitleLabel.text);
 		}

@@ -142,13 +142,8 @@ namespace Game.Tests
 		public void WorldMapIconLockedUntilItsMapIsUnlocked()
 		{
 			TestScene.Boot();
-			GameObject iconObject = Child(new GameObject("WorldMap"), "Icon");
-			iconObject.SetActive(false);
-			UIMultiSpriteImageButton button = iconObject.AddComponent<UIMultiSpriteImageButton>();
-			UIWorldMapIcon icon = iconObject.AddComponent<UIWorldMapIcon>();
-			icon.MapType = Game.GameData.MapType.Harbor;
-			SetField(icon, "m_lockedSprite", Child(iconObject, "Locked").AddComponent<UISprite>());
-			iconObject.SetActive(true);
+			UIWorldMapIcon icon = System.Array.Find(UnityEngine.Object.FindObjectsOfType<UIWorldMapIcon>(true), i => i.MapType == Game.GameData.MapType.Harbor);
+			UIMultiSpriteImageButton button = icon.GetComponent<UIMultiSpriteImageButton>();
 			WorldMap worldMap = Onyx.SingletonBehavior<WorldMap>.Instance;
 			TestScene.Frames(1);
 			Assert.True(button.AppearDisabled);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Game.GameData;
-using Newtonsoft.Json;
 using OEIFormats.FlowCharts.Quests;
 using TMPro;
 using UnityEngine;
@@ -238,12 +237,7 @@ namespace Game.UI
 		private static bool QuestTextContains(QuestData quest, string text)
 		{
 			string path = Path.Combine(Path.Combine(Path.Combine(Path.Combine(Application.streamingAssetsPath, "text"), StringTableManager.LanguageFolder), "quests"), quest + ".stringtable.json");
-			if (!File.Exists(path))
-			{
-				return false;
-			}
-			StringTableManager.StringTableFile file = JsonConvert.DeserializeObject<StringTableManager.StringTableFile>(File.ReadAllText(path));
-			return file.Entries.Exists(entry => entry.DefaultText != null && entry.DefaultText.IndexOf(text, StringComparison.CurrentCultureIgnoreCase) >= 0);
+			return StringTableManager.GetTable(path).Values.Any(entry => entry.DefaultText != null && entry.DefaultText.IndexOf(text, StringComparison.CurrentCultureIgnoreCase) >= 0);
 		}
 
 		/// <summary>
