@@ -206,7 +206,8 @@ namespace Game
 
 		/// <summary>
 		/// The score of the state after the given number of turns, with the opponent taking its
-		/// highest-scoring action and the player its lowest.
+		/// highest-scoring action and the player its lowest. Of actions that score the same, the
+		/// one whose own result scores best is taken, so a gain now beats the same gain later.
 		/// </summary>
 		public static float Minimax(ShipDuelState state, int depth, out ShipDuelActionKey bestAction)
 		{
@@ -219,6 +220,7 @@ namespace Game
 			ShipDuelParticipant mover = state.WhoseTurn;
 			bool maximizing = mover == ShipDuelParticipant.Opponent;
 			float bestScore = maximizing ? float.MinValue : float.MaxValue;
+			float bestNow = 0f;
 
 			foreach (ShipDuelActionType actionType in System.Enum.GetValues(typeof(ShipDuelActionType)))
 			{
@@ -232,10 +234,12 @@ namespace Game
 					child.AdvanceTurn();
 					ShipDuelActionKey ignored;
 					float score = Minimax(child, depth - 1, out ignored);
+					float now = child.Evaluate();
 					ReleaseShipDuelState(child);
-					if (maximizing ? score > bestScore : score < bestScore)
+					if (maximizing ? score > bestScore || (score == bestScore && now > bestNow) : score < bestScore || (score == bestScore && now < bestNow))
 					{
 						bestScore = score;
+						bestNow = now;
 						bestAction = action;
 					}
 				}

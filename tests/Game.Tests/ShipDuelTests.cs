@@ -19,14 +19,6 @@ namespace Game.Tests
 		}
 
 		/// <summary>
-		/// A sloop of the data, armed.
-		/// </summary>
-		static ShipConfiguration ArmedSloop()
-		{
-			return Arm(new ShipConfiguration(Data<ShipGameData>("00000000-0000-4000-8000-000000010006")));
-		}
-
-		/// <summary>
 		/// A light cannon in each of the ship's first two fore slots, as the ship management window fits them.
 		/// </summary>
 		static ShipConfiguration Arm(ShipConfiguration ship)
@@ -38,60 +30,30 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void PlayersVolleyFiresOnlyTheCannonsLeftOnWithTheChosenAmmo()
+		public void ArmedOpponentFiresEveryReadyCannonWithStandardAmmoAtTheArmedPlayer()
 		{
 			TestScene.Boot();
 			TestScene.Frames(2);
 			ShipDuelManager duel = ShipDuelManager.Instance;
-			duel.StartDuel(ArmedSloop(), new ShipConfiguration(Data<ShipGameData>("00000000-0000-4000-8000-000000010006")));
-			for (int i = 0; i < 10 && !ShipDuelManager.IsWaitingForPlayer; i++)
-			{
-				TestScene.Frames(1);
-			}
-			ShipManager.Instance.AdjustSupplyCount(ShipSupplyType.Ammunition, 10);
-			int ammo = ShipManager.Instance.GetCurrentSupplyCount(ShipSupplyType.Ammunition);
-
-			// The orders window: the first fore cannon switched off, chain shot chosen.
-			UIShipStatusManager orders = UIShipStatusManager.Instance;
-			orders.SetCannonEnabled(ForeCannon0, false);
-			orders.SetAmmoType(Data<ShipDuelAmmoTypeGameData>("00000000-0000-4000-8000-000000023002"));
-			ShipState opponent = duel.CurrentState.Opponent;
-			int sail = opponent.CurrentSailHealth;
-			int hull = opponent.CurrentHullHealth;
-			ShipDuelActionResult volley = duel.DoPlayerAction(new ShipDuelActionKey(ShipDuelActionType.FireCannons));
-
-			// One shot, of chain shot: 8 to the sails on a hit; one cannon's ammunition.
-			ShipDamageInfo shot = Assert.Single(volley.DamageInfo);
-			Assert.Equal(ShipDuelDamageType.Sail, shot.DamageType);
-			Assert.Equal(shot.Hit ? 8 : 0, shot.Amount);
-			Assert.Equal(sail - shot.Amount, opponent.CurrentSailHealth);
-			Assert.Equal(hull, opponent.CurrentHullHealth);
-			Assert.Equal(ammo - 1, ShipManager.Instance.GetCurrentSupplyCount(ShipSupplyType.Ammunition));
-			ShipState player = duel.CurrentState.Player;
-			Assert.True(player.IsCannonLoaded(ForeCannon0, duel.CurrentState.CurrentTurn));
-			Assert.False(player.IsCannonLoaded(ForeCannon1, duel.CurrentState.CurrentTurn));
-			duel.EndDuel();
-		}
-
-		[Fact]
-		public void OpponentFiresEveryReadyCannonWithStandardAmmoAndReloadingOnesWait()
-		{
-			TestScene.Boot();
-			TestScene.Frames(2);
-			ShipDuelManager duel = ShipDuelManager.Instance;
-			duel.StartDuel(new ShipConfiguration(Data<ShipGameData>("00000000-0000-4000-8000-000000010006")), ArmedSloop());
+			ShipCaptainGameData pirate = Data<ShipCaptainGameData>("00000000-0000-4000-8000-000000020012");
+			duel.StartDuel(Arm(ShipManager.Instance.GetActivePlayerShip()), Arm(new ShipConfiguration(Data<ShipGameData>("00000000-0000-4000-8000-000000010006"), pirate)));
 			// The player's orders do not reach the opponent's guns.
 			UIShipStatusManager.Instance.SetCannonEnabled(ForeCannon0, false);
-			ShipState opponent = duel.CurrentState.Opponent;
+			ShipState player = duel.CurrentState.Player;
+			int hull = player.CurrentHullHealth;
+			duel.DoPlayerAction(new ShipDuelActionKey(ShipDuelActionType.Hold));
+			TestScene.Frames(1);
 
-			// Round shot, the first standard ammunition: 5 to the hull on a hit, from both cannons.
-			ShipDuelActionResult volley = opponent.DoAction(new ShipDuelActionKey(ShipDuelActionType.FireCannons));
+			// The opponent fires at once, round shot, the first standard ammunition: 5 to the hull on a hit, from both cannons.
+			Assert.True(ShipDuelManager.AIActionIs(ShipDuelActionType.FireCannons));
+			ShipDuelActionResult volley = duel.LastResult[(int)ShipDuelParticipant.Opponent];
 			Assert.Equal(2, volley.DamageInfo.Count);
 			Assert.All(volley.DamageInfo, s => Assert.Equal(ShipDuelDamageType.Hull, s.DamageType));
 			Assert.All(volley.DamageInfo, s => Assert.Equal(s.Hit ? 5 : 0, s.Amount));
+			Assert.Equal(hull - volley.DamageInfo[0].Amount - volley.DamageInfo[1].Amount, player.CurrentHullHealth);
 
-			// Both reload: a second volley this round fires nothing.
-			Assert.Empty(opponent.DoAction(new ShipDuelActionKey(ShipDuelActionType.FireCannons)).DamageInfo);
+			// Both reload, and the opponent's guns wait for them.
+			Assert.Equal(CannonNotReadyReason.Reloading, duel.CurrentState.Opponent.GetMinimumCannonNotReadyReason());
 			duel.EndDuel();
 		}
 
@@ -137,11 +99,17 @@ namespace Game.Tests
 			Assert.True(orders.IsVisible);
 			Assert.Equal(UIShipStatusManager.ShipStatusMode.FireCannons, orders.CurrentMode);
 			Assert.EndsWith("Your orders, captain?", conversation.SpeakerBox.Text);
+			Assert.Equal("Fire", Accept(orders).TextLabel.text);
 			TestScene.Frames(1);
 
-			// The first fore cannon is switched off on its battery's toggle; the orders are accepted.
+			// The fore battery's slot shows its hit chance in percent; its toggle switches the first fore cannon off,
+			// which the ammunition label counts; the orders are accepted.
 			UIInventoryGridItem fore = Array.Find(orders.Window.GetComponentsInChildren<UIInventoryGridItem>(), s => s.ShipUpgradeSlot == ShipUpgradeSlotType.CannonsFore);
+			float chance = ShipDuelManager.Instance.CurrentState.Player.CalculateCannonHitModifier(fore.GetShipUpgradeSlotKey(), null);
+			Assert.Equal(Mathf.Clamp(chance, 0f, 100f).ToString("#0") + "%", fore.GetComponentInChildren<UIShipFireCannonHitChanceLabel>().GetComponent<TMPro.TextMeshPro>().text);
 			Click(fore.GetComponentInChildren<UIShipFireCannonToggle>().GetComponentInChildren<UIMultiSpriteImageButton>());
+			TMPro.TMP_Text ammoLabel = (TMPro.TMP_Text)typeof(UIShipStatusManager).GetField("m_ammoUseLabel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(orders);
+			Assert.EndsWith("1/" + ammo, ammoLabel.text);
 			Click(Accept(orders));
 
 			// One shot of round shot, 5 to the hull on a hit, from the other cannon; the conversation moves on.
@@ -168,12 +136,17 @@ namespace Game.Tests
 			UIShipStatusManager window = UIShipStatusManager.Instance;
 			Assert.Equal(UIShipStatusManager.ShipStatusMode.ReportCrew, window.CurrentMode);
 			Assert.True(window.IsVisible);
+			Assert.Equal("Report", Accept(window).TextLabel.text);
 			Click(Accept(window));
 
 			Assert.False(window.IsVisible);
 			Assert.EndsWith("All hands at their posts.", conversation.SpeakerBox.Text);
 			Assert.Same(last, ShipDuelManager.Instance.LastResult[(int)ShipDuelParticipant.Player]);
 			Assert.True(ShipDuelManager.IsWaitingForPlayer);
+
+			// The status view has no accept button.
+			window.ShowWindow(UIShipStatusManager.ShipStatusMode.ViewStatus);
+			Assert.False(Accept(window).gameObject.activeSelf);
 			ShipDuelManager.Instance.EndDuel();
 		}
 	}

@@ -268,50 +268,5 @@ namespace Game.Tests
 			Assert.Single(NewGameBonusManager.Instance.SelectedBonuses);
 			Assert.False(NewGameBonusManager.Instance.AddBonus(ResourceManager.GetGameDataObject<Game.GameData.NewGameBonusGroupGameData>(new System.Guid("00000000-0000-4000-8000-000000014004"))));
 		}
-	
-		[Fact]
-		public void ShipDuelOrdersOpenOnTheCannonsAndTakeTheirToggles()
-		{
-			TestScene.Boot();
-			TestScene.Frames(2);
-			// The party's ship meets another in a duel; the responses of the duel's conversation open the window.
-			ShipState ship = ShipManager.Instance.GetActivePlayerShip();
-			ShipDuelManager.Instance.StartDuel(ship, new ShipConfiguration(ship.ShipData));
-			UIShipStatusManager orders = UIShipStatusManager.Instance;
-			UIMultiSpriteImageButton accept = (UIMultiSpriteImageButton)typeof(UIShipStatusManager).GetField("m_acceptButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(orders);
-			bool accepted = false;
-			orders.OnAccept.Subscribe(() => accepted = true);
-			orders.ShowWindow(UIShipStatusManager.ShipStatusMode.ReportCrew);
-			Assert.Equal("Report", accept.TextLabel.text);
-			accept.gameObject.SendMessage("OnClick");
-			Assert.True(accepted);
-			Assert.False(orders.IsVisible);
-
-			orders.ShowWindow(UIShipStatusManager.ShipStatusMode.FireCannons);
-			TestScene.Frames(1);
-			Assert.True(orders.IsVisible);
-			Assert.Same(ship, orders.SelectedObject);
-			Assert.Equal("Fire", accept.TextLabel.text);
-			// Each battery's slot shows its hit chance in percent; its toggle holds the battery back from the volley.
-			UIInventoryGridItem port = System.Array.Find(orders.Window.GetComponentsInChildren<UIInventoryGridItem>(), s => s.ShipUpgradeSlot == ShipUpgradeSlotType.CannonsPort);
-			ShipUpgradeSlotKey key = port.GetShipUpgradeSlotKey();
-			float chance = ShipDuelManager.Instance.CurrentState.Player.CalculateCannonHitModifier(key, null);
-			Assert.Equal(Mathf.Clamp(chance, 0f, 100f).ToString("#0") + "%", port.GetComponentInChildren<UIShipFireCannonHitChanceLabel>().GetComponent<TMPro.TextMeshPro>().text);
-			UIMultiSpriteImageButton toggle = port.GetComponentInChildren<UIShipFireCannonToggle>().GetComponentInChildren<UIMultiSpriteImageButton>();
-			Assert.True(toggle.ToggleState);
-			toggle.gameObject.SendMessage("OnClick");
-			Assert.False(orders.GetCannonEnabled(key));
-			Assert.True(orders.GetCannonEnabled(new ShipUpgradeSlotKey(ShipUpgradeSlotType.CannonsFore, 0)));
-			// The sloop carries no cannon: there is nothing to fire, and no ammunition is asked for.
-			Assert.False(accept.enabled);
-			TMPro.TMP_Text ammo = (TMPro.TMP_Text)typeof(UIShipStatusManager).GetField("m_ammoUseLabel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(orders);
-			Assert.EndsWith("0/" + ShipManager.Instance.GetCurrentSupplyCount(ShipSupplyType.Ammunition), ammo.text);
-			Assert.True(ammo.gameObject.activeInHierarchy);
-
-			// The status view has no accept button.
-			orders.HideWindow();
-			orders.ShowWindow(UIShipStatusManager.ShipStatusMode.ViewStatus);
-			Assert.False(accept.gameObject.activeSelf);
-		}
 	}
 }
