@@ -174,44 +174,32 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void PreparingToActRunsDecisionTreeAndPicksHostileTarget()
+		public void PartyMemberGivenTheFighterPresetSwingsAndAttacksWhileItsActionCoolsDown()
 		{
 			Host.Start.Report report = TestScene.Boot();
 			TestScene.Frames(2);
-			AIController npc = Host.Start.Npc.GetComponent<AIController>();
-			CustomAIBehavior preset = CustomAIBehaviorManager.GetBehavior(new Guid("00000000-0000-4000-8000-000000008205"));
-			npc.SetDecisionTrees(new[] { preset.GeneratedDecisionTree });
-			npc.BehaviorStack.PushBehavior(AIBehaviorManager.AllocateBehavior(AIBehaviorType.PreparingToAct));
+			AIController member = report.Player.GetComponent<AIController>();
+			Health health = Host.Start.Npc.GetComponent<Health>();
+			// The member has learnt the preset's power strike and is given the preset in the AI customizer.
+			member.CharacterStats.AddAbility(ResourceManager.GetGameDataObject<GenericAbilityGameData>(new Guid("00000000-0000-4000-8000-000000007021")), AbilitySource.Progression);
+			UIAiCustomizerManager customizer = UIAiCustomizerManager.Instance;
+			customizer.ShowWindow();
+			customizer.GetOrInitializePartyMemberBehaviorSettings(member.CharacterStats).Behaviors[0] = CustomAIBehaviorManager.GetBehavior(new Guid("00000000-0000-4000-8000-000000008205"));
+			customizer.HideWindow();
+			Host.Start.Npc.transform.position = report.Player.transform.position + new Vector3(1.5f, 0f, 0f);
+			TeamManager.Instance.SetRelationship(member.Faction.CurrentTeam, Host.Start.Npc.GetComponent<Faction>().CurrentTeam, Relationship.Hostile);
+			member.BehaviorStack.PushBehavior(AIBehaviorManager.AllocateBehavior(AIBehaviorType.PreparingToAct));
 			TestScene.Frames(1);
-			// Not hostile yet: the tree's hostile filter finds nobody.
-			PreparingToActParams combat = Assert.IsType<PreparingToActParams>(npc.BehaviorStack.CurrentBehavior.AIParams);
-			Assert.True(combat.WaitingToSelectAnAction);
-			Assert.Null(npc.CurrentTarget);
-
-			TeamManager.Instance.SetRelationship(report.Player.GetComponent<Faction>().CurrentTeam, npc.Faction.CurrentTeam, Relationship.Hostile);
-			npc.BehaviorStack.PopCurrentBehavior();
-			npc.BehaviorStack.PushBehavior(AIBehaviorManager.AllocateBehavior(AIBehaviorType.PreparingToAct));
-			TestScene.Frames(1);
-			Assert.True(npc.IsFighting);
-			Assert.Same(report.Player, npc.CurrentTarget);
-			CastAction action = Assert.IsType<CastAction>(npc.GetCurrentAction());
-			Assert.Equal(new Guid("00000000-0000-4000-8000-000000000051"), action.Ability.GenericAbilityData.ID);
-			Assert.Equal(2, action.NodeID);
-		}
-
-		[Fact]
-		public void NpcNoticesAHostileNearbyAndAttacksIt()
-		{
-			Host.Start.Report report = TestScene.Boot();
-			AIController npc = Host.Start.Npc.GetComponent<AIController>();
-			Health health = report.Player.GetComponent<Health>();
-			TestScene.Frames(2);
-			// The NPC patrols a few metres from the player, within its perception distance.
-			TeamManager.Instance.SetRelationship(report.Player.GetComponent<Faction>().CurrentTeam, npc.Faction.CurrentTeam, Relationship.Hostile);
-			TestScene.Frames(1);
-			Assert.True(npc.IsFighting);
-			Assert.Same(report.Player, npc.CurrentTarget);
-			TestScene.Frames(180);
+			CastAction strike = Assert.IsType<CastAction>(member.GetCurrentAction());
+			Assert.Equal("Ability_PowerStrike", strike.Ability.GenericAbilityData.DebugName);
+			Assert.Same(Host.Start.Npc, member.CurrentTarget);
+			// While the strike cools down for 2 s, the member swings its weapon.
+			for (int i = 0; i < 60 && !(member.GetCurrentAction() is AttackAction); i++)
+			{
+				TestScene.Frames(1);
+			}
+			Assert.Same(Host.Start.Npc, Assert.IsType<AttackAction>(member.GetCurrentAction()).GetTarget());
+			TestScene.Frames(60);
 			Assert.True(health.CurrentHealth < health.MaxHealth);
 		}
 
@@ -228,7 +216,11 @@ namespace Game.Tests
 			Assert.Equal(AIBehaviorType.Patrol, npc.GetCurrentBehaviorType());
 			Assert.Equal(health.MaxHealth, health.CurrentHealth);
 
+			// Within it, the NPC turns on the player at once and fights it until it falls.
 			Host.Start.Npc.transform.position = report.Player.transform.position + new Vector3(3f, 0f, 0f);
+			TestScene.Frames(1);
+			Assert.True(npc.IsFighting);
+			Assert.Same(report.Player, npc.CurrentTarget);
 			for (int i = 0; i < 1200 && !health.IsDeadOrUnconscious; i++)
 			{
 				TestScene.Frames(1);
@@ -246,17 +238,22 @@ namespace Game.Tests
 			Host.Start.Report report = TestScene.Boot();
 			AIController npc = Host.Start.Npc.GetComponent<AIController>();
 			TestScene.Frames(2);
-			npc.SetDecisionTrees(new[] { CustomAIBehaviorManager.GetBehavior(new Guid("00000000-0000-4000-8000-000000008205")).GeneratedDecisionTree });
+			// A copy of the preset uses a battle cry the NPC has learnt.
+			GenericAbilityGameData cry = ResourceManager.GetGameDataObject<GenericAbilityGameData>(new Guid("00000000-0000-4000-8000-000000007003"));
+			npc.CharacterStats.AddAbility(cry, AbilitySource.Progression);
+			CustomAIBehavior copy = CustomAIBehaviorManager.GetBehavior(new Guid("00000000-0000-4000-8000-000000008205")).Duplicate();
+			copy.ConditionalActionSets[0].ActionSets[0].SetAbility(cry);
+			npc.SetDecisionTrees(new[] { copy.GenerateDecisionTree() });
 			Host.Start.Npc.transform.position = report.Player.transform.position + new Vector3(1.5f, 0f, 0f);
 			TeamManager.Instance.SetRelationship(report.Player.GetComponent<Faction>().CurrentTeam, npc.Faction.CurrentTeam, Relationship.Hostile);
-			// The passive ability has no attack to wind up or follow through: the cast is popped.
+			// The battle cry has no attack to wind up or follow through: the cast is popped.
 			bool cast = false, backToPreparing = false, followThrough = false;
 			for (int i = 0; i < 20; i++)
 			{
 				TestScene.Frames(1);
 				cast |= npc.GetCurrentBehaviorType() == AIBehaviorType.Cast;
 				backToPreparing |= cast && npc.GetCurrentBehaviorType() == AIBehaviorType.PreparingToAct;
-				followThrough |= npc.BehaviorStack.CurrentBehavior.CurrentState is AttackFollowThroughState;
+				followThrough |= npc.GetCurrentBehaviorType() == AIBehaviorType.Cast && npc.BehaviorStack.CurrentBehavior.CurrentState is AttackFollowThroughState;
 			}
 			Assert.True(cast && backToPreparing);
 			Assert.False(followThrough);

@@ -354,20 +354,5 @@ namespace Game.Tests
 			Assert.False(cry.IsActive);
 			Assert.Equal(might, stats.CalculateAttribute(AttributeType.Might));
 		}
-
-		[Fact]
-		public void BarTogglesAModalAbilityThroughTheModalStack()
-		{
-			GameObject player = Player();
-			AIController ai = player.GetComponent<AIController>();
-			GenericAbility stance = player.GetComponent<AbilityList>().AddAbility(Data<GenericAbilityGameData>("000000007004"), AbilitySource.Native);
-			stance.TriggerFromUi(false);
-			Assert.True(ai.ModalStack.IsAbilityQueued(stance));
-			TestScene.Frames(2);
-			Assert.True(stance.IsActive);
-			Assert.False(ai.ModalStack.IsAbilityQueued(stance));
-			stance.TriggerFromUi(false);
-			Assert.False(stance.IsActive);
-		}
 	}
 }

@@ -258,21 +258,29 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void ActionBarShowsModalAbilityOfSelectedCharacter()
+		public void ActionBarTogglesModalAbilityOfSelectedCharacterThroughTheModalStack()
 		{
 			Host.Start.Report report = TestScene.Boot();
 			TestScene.Frames(1);
 			CharacterStats player = report.Player.GetComponent<CharacterStats>();
+			AIController ai = report.Player.GetComponent<AIController>();
 			UIGlobalSelectAPartyMember.Instance.SelectedObject = null;
 			player.AddAbility(Data<GenericAbilityGameData>(7004), AbilitySource.Progression);
 			// Selecting the character fills the bar: its one modal ability is a button of its own, which toggles it.
 			UIGlobalSelectAPartyMember.Instance.SelectedObject = player;
 			UIAbilityBarButton button = FindButton(UIAbilityBar.Instance.Rows[0], AbilityBarButtonType.CastAbility);
-			Assert.Equal("Ability_Stance", button.TargetAbility.GenericAbilityData.DebugName);
+			GenericAbility stance = button.TargetAbility;
+			Assert.Equal("Ability_Stance", stance.GenericAbilityData.DebugName);
 			TestScene.Frames(1);
 			button.SendMessage("OnClick");
+			Assert.True(ai.ModalStack.IsAbilityQueued(stance));
 			TestScene.Frames(5);
-			Assert.True(button.TargetAbility.IsActive);
+			Assert.True(stance.IsActive);
+			Assert.False(ai.ModalStack.IsAbilityQueued(stance));
+			// Once the modal recovery (1 s) is over, a second click turns it off.
+			TestScene.Frames(60);
+			button.SendMessage("OnClick");
+			Assert.False(stance.IsActive);
 		}
 
 		[Fact]

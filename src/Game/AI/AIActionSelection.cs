@@ -114,13 +114,10 @@ namespace Game.AI
 
 			// A character with no tree, or whose trees found nothing, attacks the forced target
 			// while it can be targeted (or else the nearest enemy) with its weapon.
-			if ( owner.DecisionTrees.Count == 0 )
-			{
-				bool forcedTargetable = forcedTarget != null && ( forcedTarget.Health == null || forcedTarget.Health.IsTargetable( DeathState.Alive ) );
-				Faction target = forcedTargetable ? forcedTarget : FindNearestEnemy( owner );
-				if ( target != null && owner.GetPrimaryAttack() != null )
-					return AIBehaviorManager.AllocateAttackAction( owner.gameObject, target.gameObject );
-			}
+			bool forcedTargetable = forcedTarget != null && ( forcedTarget.Health == null || forcedTarget.Health.IsTargetable( DeathState.Alive ) );
+			Faction target = forcedTargetable ? forcedTarget : FindNearestEnemy( owner );
+			if ( target != null && owner.GetPrimaryAttack() != null )
+				return AIBehaviorManager.AllocateAttackAction( owner.gameObject, target.gameObject );
 			return null;
 		}
 
