@@ -31,6 +31,7 @@ namespace Game
 
 		private static string s_languageFolder = "en";
 		private static Dictionary<string, Dictionary<int, StringTableEntry>> s_tables = new Dictionary<string, Dictionary<int, StringTableEntry>>();
+		private static Dictionary<StringTableType, Dictionary<int, StringTableEntry>> s_typedTables = new Dictionary<StringTableType, Dictionary<int, StringTableEntry>>();
 
 		/// <summary>
 		/// The folder of the current language under StreamingAssets/text. Setting it drops the
@@ -43,6 +44,7 @@ namespace Game
 			{
 				s_languageFolder = value;
 				s_tables.Clear();
+				s_typedTables.Clear();
 			}
 		}
 
@@ -53,7 +55,13 @@ namespace Game
 
 		public static Dictionary<int, StringTableEntry> GetTable(StringTableType table)
 		{
-			return GetTable(GetTablePath(table));
+			Dictionary<int, StringTableEntry> entries;
+			if (!s_typedTables.TryGetValue(table, out entries))
+			{
+				entries = GetTable(GetTablePath(table));
+				s_typedTables[table] = entries;
+			}
+			return entries;
 		}
 
 		/// <summary>
