@@ -138,13 +138,8 @@ namespace Game.Tests
 		public void CustomAIPresetsAndUserFilesLoadDuplicateGenerateAndSave()
 		{
 			TestScene.Boot();
-			if (Directory.Exists(CustomAIBehaviorManager.AISaveFolder))
-			{
-				Directory.Delete(CustomAIBehaviorManager.AISaveFolder, true);
-			}
-			CustomAIBehaviorManager.CustomAIBehaviors.Clear();
 			CustomAIBehaviorManager.AllPreDefinedAbilityPackages.Clear();
-			CustomAIBehaviorManager.LoadAllCustomBehaviors();
+			TestScene.ReloadPresetAIBehaviors();
 
 			CustomAIBehavior preset = CustomAIBehaviorManager.GetBehavior(new Guid("00000000-0000-4000-8000-000000008205"));
 			Assert.False(preset.CanEdit);
@@ -263,12 +258,7 @@ namespace Game.Tests
 		public void PresetShownInTheEditorStaysAsItIsAndItsCopyKeepsItsTargeting()
 		{
 			TestScene.Boot();
-			if (Directory.Exists(CustomAIBehaviorManager.AISaveFolder))
-			{
-				Directory.Delete(CustomAIBehaviorManager.AISaveFolder, true);
-			}
-			CustomAIBehaviorManager.CustomAIBehaviors.Clear();
-			CustomAIBehaviorManager.LoadAllCustomBehaviors();
+			TestScene.ReloadPresetAIBehaviors();
 			TestScene.Frames(1);
 			UIAIBehaviorEditor editor = UIAIBehaviorEditor.Instance;
 			Assert.True(editor.ShowWindow());

@@ -21,5 +21,18 @@ namespace Game.Tests
 				EngineHost.Step();
 			}
 		}
+
+		/// <summary>
+		/// Deletes the saved custom AI behaviours and loads the behaviours again: only the presets remain.
+		/// </summary>
+		public static void ReloadPresetAIBehaviors()
+		{
+			if (Directory.Exists(CustomAIBehaviorManager.AISaveFolder))
+			{
+				Directory.Delete(CustomAIBehaviorManager.AISaveFolder, true);
+			}
+			CustomAIBehaviorManager.CustomAIBehaviors.Clear();
+			CustomAIBehaviorManager.LoadAllCustomBehaviors();
+		}
 	}
 }

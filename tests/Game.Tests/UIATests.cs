@@ -46,12 +46,7 @@ namespace Game.Tests
 		public void BehaviorEditorCopiesRenamesSavesAndRemoves()
 		{
 			TestScene.Boot();
-			if (Directory.Exists(CustomAIBehaviorManager.AISaveFolder))
-			{
-				Directory.Delete(CustomAIBehaviorManager.AISaveFolder, true);
-			}
-			CustomAIBehaviorManager.CustomAIBehaviors.Clear();
-			CustomAIBehaviorManager.LoadAllCustomBehaviors();
+			TestScene.ReloadPresetAIBehaviors();
 			TestScene.Frames(1);
 			UIAIBehaviorEditor editor = UIAIBehaviorEditor.Instance;
 			Assert.True(editor.ShowWindow());
