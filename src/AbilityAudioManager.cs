@@ -73,7 +73,10 @@ public class AbilityAudioManager
     //-----------------------------------------------------------------
     public void PlayEndCastEarly(GenericAbility ability, GameObject caster)
     {
-        // Unlike the other play methods, this has no null check on the ability or its event list.
+        // Like the other play methods, this does nothing when the ability or its event list is missing.
+        if (ability == null || DataObject.IsNullOrEmpty(ability.AudioEventList))
+            return;
+
         SingletonBehavior<GlobalAudioManager>.Instance.StopGameDataEvents(ability.AudioEventList.CastingAudioEvents, caster);
     }
 
@@ -245,7 +248,10 @@ public class AbilityAudioManager
     //-----------------------------------------------------------------
     public void StopLoopingEvents(GenericAbility ability, GameObject target)
     {
-        // Unlike the other play methods, this has no null check on the ability or its event list.
+        // Like the other play methods, this does nothing when the ability or its event list is missing.
+        if (ability == null || DataObject.IsNullOrEmpty(ability.AudioEventList))
+            return;
+
         SingletonBehavior<GlobalAudioManager>.Instance.StopGameDataEvents(ability.AudioEventList.ActiveAudioEvents, target);
     }
 }
