@@ -16,6 +16,7 @@ namespace Ceto {
         public float maxAngularVelocity =.05f;
 
         void Awake () {
+            m_rigidBody = GetComponent<Rigidbody>();
             if(m_rigidBody==null)
                 m_rigidBody = gameObject.AddComponent<Rigidbody>();
 			
