@@ -779,7 +779,7 @@ namespace Game
                                 }
                             }
                             if (!addedAbility
-                                && !casterAbilities.HasAbility(ability))
+                                && !casterAbilities.HasAbility(ability.GenericAbilityData))
                             {
                                 newSpells.Add(ability.GenericAbilityData);
                             }
