@@ -1240,7 +1240,7 @@ namespace Game
                     // Without the queued check, the same ability would be pushed again every
                     // frame.
                     if (ability.Ready && ability.GenericAbilityData.ModalGroup.MustBeActive == true && GetActiveModal(ability.GenericAbilityData.ModalGroup) == null &&
-                        !m_aiController.ModalStack.IsAbilityQueued(ability.GenericAbilityData.ModalGroup))
+                        m_aiController != null && !m_aiController.ModalStack.IsAbilityQueued(ability.GenericAbilityData.ModalGroup))
                     {
                         ability.HideActivateEffects();
                         m_aiController.ModalStack.Push(ability);
