@@ -502,7 +502,7 @@ namespace Game
 			
 			for (int i = 0; i < count; i++)
 			{
-				ModalCooldownTimers.Add(tempModals[i], tempTimers[i]);
+				ModalCooldownTimers[tempModals[i]] = tempTimers[i];
 			}
 			// Talents are cleared for the same reason. Indexing into m_talents[i] below relies on
 			// the list starting empty.
@@ -560,7 +560,7 @@ namespace Game
 			
 			for ( int i = 0; i < modalCD_count; i++ )
 			{
-				this.ModalCooldownTimers.Add ( tempModalList[i], tempTimers[i] );
+				this.ModalCooldownTimers[ tempModalList[i] ] = tempTimers[i];
 			}
 			
 			m_talents.Clear();
