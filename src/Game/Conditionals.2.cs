@@ -682,7 +682,7 @@ namespace Game
 				}
 
 				// Proceed to the children of the children.
-				if (!AreChildNodesOffCooldown(cooldowns, childNode.NodeID))
+				if (childNode != null && !AreChildNodesOffCooldown(cooldowns, childNode.NodeID))
 				{
 					return false;
 				}
