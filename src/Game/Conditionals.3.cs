@@ -188,10 +188,14 @@ namespace Game
 			if (obj != null)
 			{
 				// The active party list includes the checked character when it is a party member,
-				// and its own distance is zero, so a positive distance then always yields false.
+				// so that entry is skipped rather than measured against itself.
 				List<PartyMember> list = PartyManager.Instance.GetActivePartyMembers();
 				for (int i = 0; i < list.Count; ++i)
 				{
+					if (list[i].gameObject == obj)
+					{
+						continue;
+					}
 					// Distance is measured in 2D and compared squared, so height differences are
 					// ignored; with the default 14, any party member closer than 196 squared units
 					// makes this false.
