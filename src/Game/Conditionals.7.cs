@@ -523,6 +523,7 @@ namespace Game
 		{
 			var genericAbilityData	= Scripts.GetGameDataByGuid<GameData.GenericAbilityGameData>(abilityGuid);
 			var characterStats		= Scripts.TryGetComponentByGuid<CharacterStats>(objectGuid);
+			if (!characterStats) return false;
 			var list				= characterStats.AbilityList.FindAbilityInstances(genericAbilityData);
 			
 			// Any returns false on an empty list, so a character without the ability reads as not
