@@ -450,7 +450,7 @@ namespace Game
 		/// @return If the consumable type is edible or drinkable.
 		static public bool IsIngestibleType(ConsumableType type)
 		{
-			return type == ConsumableType.Drug || IsFoodType(type);
+			return type == ConsumableType.Drug || type == ConsumableType.Potion || IsFoodType(type);
 		}
 		/// @brief Gets whether or not the consumable type is considered food.
 		/// This will return the same result for equipped consumables and consumable
