@@ -344,7 +344,7 @@ namespace Game
 					for ( int j = 0; j < expression.Components.Count; ++j )
 					{
 						(expression.Components[j] as ConditionalCall).Not = true;
-						expression.Operator = expression.Operator == LogicalOperator.And ? LogicalOperator.Or : LogicalOperator.And;
+						(expression.Components[j] as ConditionalCall).Operator = (expression.Components[j] as ConditionalCall).Operator == LogicalOperator.And ? LogicalOperator.Or : LogicalOperator.And;
 					}
 				}
 				
@@ -461,6 +461,7 @@ namespace Game
 							{
 								// Remove the entire conditional node
 								ConditionalActionSets.RemoveAt(i);
+								j = 0;
 							}
 						}
 					}
