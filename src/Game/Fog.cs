@@ -401,8 +401,8 @@ namespace Game
 
             Material material = FogMaterial;
 
-            // TransformVector maps the sun direction into camera space.
-            Vector3 sunLightDir = cam.transform.TransformVector(SunDir());
+            // InverseTransformDirection maps the sun direction into camera space.
+            Vector3 sunLightDir = cam.transform.InverseTransformDirection(SunDir());
             material.SetVector("_SunLightDirection", new Vector4(sunLightDir.x, sunLightDir.y, sunLightDir.z, lightRayLength));
 
             // Splits the light ray into six steps to match the six cone noise vectors. A ray
