@@ -332,6 +332,7 @@ namespace Game
 			for (int i = 0; i < m_persistentFormationManager.m_serializedCustomFormation1.Count; i++)
 			{
 				if (i != 0) PersistentUtils.WriteJsonComma(writer);
+				WriteJsonVector3Element(writer, m_persistentFormationManager.m_serializedCustomFormation1[i]);
 			}
 			PersistentUtils.WriteJsonArrayEnd(writer);
 			PersistentUtils.WriteJsonComma(writer);
@@ -339,8 +340,20 @@ namespace Game
 			for (int i = 0; i < m_persistentFormationManager.m_serializedCustomFormation2.Count; i++)
 			{
 				if (i != 0) PersistentUtils.WriteJsonComma(writer);
+				WriteJsonVector3Element(writer, m_persistentFormationManager.m_serializedCustomFormation2[i]);
 			}
 			PersistentUtils.WriteJsonArrayEnd(writer);
+		}
+
+		private static void WriteJsonVector3Element(StringBuilder writer, Vector3 value)
+		{
+			PersistentUtils.WriteJsonObjectBegin(writer);
+			PersistentUtils.WriteJsonFloat(writer, "x", value.x);
+			PersistentUtils.WriteJsonComma(writer);
+			PersistentUtils.WriteJsonFloat(writer, "y", value.y);
+			PersistentUtils.WriteJsonComma(writer);
+			PersistentUtils.WriteJsonFloat(writer, "z", value.z);
+			PersistentUtils.WriteJsonObjectEnd(writer);
 		}
 		#endregion
 
