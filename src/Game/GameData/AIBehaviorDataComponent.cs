@@ -96,6 +96,10 @@ namespace Game.GameData
 					{
 						AIParamsType = (AIParamsType)Enum.Parse( typeof(AIParamsType), jsonReader.ReadAsString() );
 					}
+					else
+					{
+						jsonReader.Skip();
+					}
 				}
 				else if ( jsonReader.TokenType == JsonToken.EndObject )
 				{
