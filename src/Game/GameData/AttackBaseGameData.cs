@@ -113,7 +113,7 @@ namespace Game.GameData
 			// Additional attacks are visited with a null instance, so the ability has to be
 			// resolved here and passed down. The caller's defenses array must be sized to hold
 			// every DefenseType value used as an index.
-			ability = ability ?? instance.AbilityOrigin;
+			ability = ability ?? (instance == null ? null : instance.AbilityOrigin);
 			if (DefendedBy != DefenseType.None)
 			{
 				defenses[(int)DefendedBy] = true;
