@@ -113,7 +113,8 @@ namespace Game.GameData
                     DurationAdjustment == 1 &&
                     BounceCountAdjustment == 0 &&
                     ProjectileCountAdjustment == 0 &&
-                    AccuracyAdjustment == 0; } }
+                    AccuracyAdjustment == 0 &&
+                    PenetrationAdjustment == 0; } }
 
         /// <summary>
         /// Damage and duration go through AdjustPercentValue, while counts, accuracy and
