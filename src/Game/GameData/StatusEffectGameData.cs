@@ -506,7 +506,7 @@ namespace Game.GameData
             var targetStats = target == null ? null : ComponentUtils.GetComponent<CharacterStats>(target.GetStatusEffectTargetGameObject());
 
             // Scale by power level
-            if (originAbility != null)
+            if (originAbility != null && (this.PowerLevelScaling == null || this.PowerLevelScaling.IsEmpty))
             {
                 value.BaseValue = (float)originAbility.AdjustDuration((AdjustedValue)value.BaseValue, originAbility.Owner, empowered, breakdown);
 
