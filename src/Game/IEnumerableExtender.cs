@@ -105,9 +105,12 @@ namespace Game
         {
             using (IEnumerator<T> enumerator = enumerable.GetEnumerator())
             {
-                while (enumerator.MoveNext() && (enumerator.Current != null))
+                while (enumerator.MoveNext())
                 {
-                    yield return enumerator.Current;
+                    if (enumerator.Current != null)
+                    {
+                        yield return enumerator.Current;
+                    }
                 }
             }
         }
