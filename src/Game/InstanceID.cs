@@ -463,7 +463,7 @@ namespace Game
 				else
 				{
 					GameObject extantObject = null;
-					// If the Guid is not in s_extantObjects, nothing is added here.
+					// If the Guid is not in s_extantObjects, it is added here unless it is a constant ID.
 					if (s_extantObjects.TryGetValue( Guid, out extantObject ))
 					{
 						if (extantObject == null)
@@ -474,6 +474,10 @@ namespace Game
 						{
 							AssignNewGUID( this );
 						}
+					}
+					else if (!s_constantGuidObjects.ContainsKey( Guid ))
+					{
+						s_extantObjects.Add( Guid, gameObject );
 					}
 				}
 			}
@@ -496,12 +500,6 @@ namespace Game
 		
 		public static void AssignConstantGUIDObjectGUID( InstanceID instID, Guid guid )
 		{
-			if (instID.Guid != guid || instID.GetUniqueIDString() != guid.ToString())
-			{
-				instID.Guid = guid;
-				SetDirty( instID );
-			}
-
 			GameObject extantObject = null;
 			// Keeps the first live holder of a constant ID. A later holder replaces it only if
 			// that one was destroyed.
@@ -515,6 +513,12 @@ namespace Game
 				{
 					s_constantGuidObjects[guid] = instID.gameObject;
 				}
+			}
+
+			if (instID.Guid != guid || instID.GetUniqueIDString() != guid.ToString())
+			{
+				instID.Guid = guid;
+				SetDirty( instID );
 			}
 		}
 
