@@ -608,10 +608,9 @@ namespace Game
 			// Grab the value (valid 4 bytes after var name and + 2 bytes after)
 			var varInfo = saveFileText.Substring(idx + globalVariableName.Length + 6, 4);
 
-			// ASCII turns each character above 127 into '?' (63), so any byte at or above 0x80 in
-			// the value is lost. For example, bytes 05 00 00 00 give 5, while a stored 200 comes
-			// back as 63.
-			var bytes = System.Text.Encoding.ASCII.GetBytes(varInfo);
+			// Latin-1 maps each character back to the single byte it was read from, so every byte
+			// value 0x00-0xFF is kept. For example, bytes 05 00 00 00 give 5, and C8 00 00 00 give 200.
+			var bytes = System.Text.Encoding.GetEncoding(28591).GetBytes(varInfo);
 
 			return System.BitConverter.ToInt32(bytes, 0);
 		}
@@ -642,7 +641,7 @@ namespace Game
 			var varInfo = saveFileTextStartingAtPlayerInfo.Substring(idx + nameType.Length + 6, 4);
 
 
-			var bytes = System.Text.Encoding.ASCII.GetBytes(varInfo);
+			var bytes = System.Text.Encoding.GetEncoding(28591).GetBytes(varInfo);
 
 			return System.BitConverter.ToInt32(bytes, 0);
 		}
@@ -699,7 +698,7 @@ namespace Game
 
 			// The whole file is loaded into one string because every lookup in it is a plain
 			// IndexOf search; the read buffer is 256 KB (262144 characters).
-			using(StreamReader sr = new StreamReader(File.OpenText(mobileObjectsPath).BaseStream, Encoding.Default, true, 262144))
+			using(StreamReader sr = new StreamReader(File.OpenText(mobileObjectsPath).BaseStream, Encoding.GetEncoding(28591), true, 262144))
 			{
 				char[] readBuffer = new char[262144];
 
