@@ -112,7 +112,9 @@ namespace Game
 			m_wetBufferMaterial.SetFloat("_DryingAmount", dryingAmount);
 			m_wetBufferMaterial.SetFloat("_EdgeFoamAttenuation", oceanInstance.edgeFoamAttenuation);
 			m_wetBufferMaterial.SetFloat("_FoamFadeAmount", foamFadeAmount);
-			m_wetBufferMaterial.SetTexture("_WetBuffer", Texture2D.blackTexture);
+			// Copy the previous result into buffer 1 so the pass can read it while writing buffer 0.
+			Graphics.Blit(m_wetBuffers[0], m_wetBuffers[1]);
+			m_wetBufferMaterial.SetTexture("_WetBuffer", m_wetBuffers[1]);
 
 			// Buffer 0 always ends up holding the result, because each Blur reads from 0, writes
 			// to 1, then writes back to 0.

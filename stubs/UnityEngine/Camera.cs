@@ -482,6 +482,7 @@ namespace UnityEngine
 		{
 			RenderTexture.active = rt;
 		}
+		public static void Blit(Texture source, RenderTexture dest) { }
 		public static void Blit(Texture source, RenderTexture dest, Material mat, int pass) { }
 		public static void DrawMeshNow(Mesh mesh, Matrix4x4 matrix) { }
 	}
