@@ -278,6 +278,11 @@ namespace Game
                 // Stopped on GameState because RegenerateAppearance started it there.
                 GameState.Instance.StopCoroutine(m_loadCharacterRoutine);
                 m_loadCharacterRoutine = null;
+                m_regenerating = false;
+                if (Paperdoll.Instance && Paperdoll.ActivePaperdollCharacter == this)
+                {
+                    Paperdoll.s_Camera.gameObject.SetActive(true);
+                }
             }
         }
 
