@@ -229,11 +229,6 @@ namespace Game
                 return true;
             }
 
-            if(m_mover.ReachedGoal)
-            {
-                return true;
-            }
-
             Vector3 pathDestination = GetDestination();
 
             // For a partial path, arrival is measured against the route's last point, since the
