@@ -12,8 +12,8 @@ namespace Game
     public class PathingDoorNetwork
     {
         /// <summary>
-        /// Caps start plus doors plus goal, so at most 18 active doors fit; a 19th door overruns
-        /// the node array during construction.
+        /// Initial pool size for start plus doors plus goal; the pool grows during construction
+        /// when more active doors exist.
         /// </summary>
         private const int MaxNodes = 20;
 
@@ -125,6 +125,17 @@ namespace Game
             }
 
             CollectDoors();
+
+            int requiredNodes = m_doorList.Count + 2;
+            if(m_nodes.Length < requiredNodes)
+            {
+                int oldLength = m_nodes.Length;
+                System.Array.Resize(ref m_nodes, requiredNodes);
+                for(int i = oldLength; i < m_nodes.Length; i++)
+                {
+                    m_nodes[i] = new Node();
+                }
+            }
 
             // 1 node for the starting position.
             Node startNode = m_nodes[0];
