@@ -21,9 +21,10 @@ namespace Game
 		private const int MaxLinks = 2 * MaxVertices;
 
 		/// <summary>
-		/// These pools are filled once by Initialize and reused on every path.
-		/// ConstructPathingNetwork writes into them by index without bounds checks, so a route plus
-		/// its obstacles and crossings must fit within MaxPathNodes, MaxVertices and MaxLinks.
+		/// These pools are filled by Initialize and reused on every path.
+		/// ConstructPathingNetwork writes into them by index without bounds checks, except that the
+		/// link pool grows for links between nodes, so a route plus its obstacles and crossings must
+		/// fit within MaxPathNodes, MaxVertices and MaxLinks before those links are made.
 		/// </summary>
 		private static PathingNetwork.Node[] s_nodes;
 		private static Vertex[] s_vertices;
@@ -159,6 +160,20 @@ namespace Game
 
 		public void DrawDebug()
 		{
+		}
+
+		private static Link GetLink(int index)
+		{
+			if (index >= s_links.Length)
+			{
+				int oldLength = s_links.Length;
+				Array.Resize(ref s_links, oldLength * 2);
+				for (int newIndex = oldLength; newIndex < s_links.Length; ++newIndex)
+				{
+					s_links[newIndex] = new Link();
+				}
+			}
+			return s_links[index];
 		}
 
 		/// <summary>
@@ -356,7 +371,7 @@ namespace Game
 						float linkWidth = Onyx.Math.Distance2D(startRight, startLeft);
 						// One sample is taken every 0.5 units across the crossing. For example, a
 						// width of 2 gives 4 samples at 0, 1/3, 2/3 and 1. A width of 0.5 or less
-						// gives one sample, where the division by zero makes the fraction NaN.
+						// gives one sample at 0.
 						int numVertices = Mathf.CeilToInt(linkWidth / 0.5f);
 
 						PathingNetwork.Node node = s_nodes[s_nodeCount];
@@ -365,8 +380,8 @@ namespace Game
 
 						for (int indexSampling = 0; indexSampling < numVertices; ++indexSampling)
 						{
-							Vector3 leftPosition = startLeft + (startRight - startLeft) * (indexSampling / (float)(numVertices - 1));
-							Vector3 rightPosition = endLeft + (endRight - endLeft) * (indexSampling / (float)(numVertices - 1));
+							Vector3 leftPosition = startLeft + (startRight - startLeft) * (indexSampling / (float)Mathf.Max(1, numVertices - 1));
+							Vector3 rightPosition = endLeft + (endRight - endLeft) * (indexSampling / (float)Mathf.Max(1, numVertices - 1));
 
 							PathingNetwork.Vertex leftVertex = s_vertices[nextVerticeIndex];
 							// Only the start-side vertex is flagged as a link vertex. The corner
@@ -451,7 +466,7 @@ namespace Game
 						if (node.Vertices[0].IsNavMeshLink)
 						{
 							// Force the link.
-							PathingNetwork.Link link = s_links[nextLinkIndex];
+							PathingNetwork.Link link = GetLink(nextLinkIndex);
 							link.Set(node.Vertices[0], otherNode.Vertices[0]);
 							node.Vertices[0].Links.Add(link);
 							otherNode.Vertices[0].Links.Add(link);
@@ -481,7 +496,7 @@ namespace Game
 									// 1. The manager's list of links.
 									// 2. The current node's list of links.
 									// 3. The other node's list of links.
-									PathingNetwork.Link link = s_links[nextLinkIndex];
+									PathingNetwork.Link link = GetLink(nextLinkIndex);
 									link.Set(node.Vertices[indexVertex1], otherNode.Vertices[indexVertex2]);
 									node.Vertices[indexVertex1].Links.Add(link);
 									otherNode.Vertices[indexVertex2].Links.Add(link);
