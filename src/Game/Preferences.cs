@@ -510,7 +510,13 @@ namespace Game
 		private static int? GetNumberOfTargetsInAOE(Faction target)
 		{
 			// Returns null when the ability has no area-of-effect data, so the target is skipped
-			// by the comparison instead of counting as zero.
+			// by the comparison instead of counting as zero. The same applies when no ability
+			// with an attack is selected.
+			if( ActionComponent == null || ActionComponent.Ability == null || ActionComponent.Ability.Attack == null )
+			{
+				return null;
+			}
+
 			AttackAOEGameData attackAOEGameData = ActionComponent.Ability.Attack.GetAttackAOEGameData();
 			if (attackAOEGameData == null)
 			{
