@@ -67,14 +67,13 @@ namespace Game
                     denominator = WorldTime.Instance.MinutesPerHour;
                     break;
                 case TimeUnit.HourHalfDay:
-                    // Hours are derived with a fixed 3600 seconds, independent of SecondsPerMinute
-                    // and MinutesPerHour.
-                    numerator = time / 3600.0f;
+                    // Hours are derived from SecondsPerMinute and MinutesPerHour.
+                    numerator = time / (WorldTime.Instance.SecondsPerMinute * WorldTime.Instance.MinutesPerHour);
 
                     denominator = WorldTime.Instance.HoursPerDay / 2;
                     break;
                 case TimeUnit.HourFullDay:
-                    numerator = time / 3600.0f;
+                    numerator = time / (WorldTime.Instance.SecondsPerMinute * WorldTime.Instance.MinutesPerHour);
 
                     denominator = WorldTime.Instance.HoursPerDay;
                     break;
