@@ -126,7 +126,7 @@ namespace Game
 			{
 				// Is the origins the same game data, but not the same game data instance
 				if (!DataObject.IsNullOrEmpty(statusEffect.CachedGameDataOrigin) && 
-					statusEffect.CachedDisplayNameOrigin == parent.CachedDisplayNameOrigin)
+					statusEffect.CachedGameDataOrigin == parent.CachedGameDataOrigin)
 				{
 					return true;
 				}
