@@ -190,7 +190,7 @@ namespace Game
 		{
 			if (statusEffect.StackedParent == null || statusEffect.GameData.StackedChildrenApplyEffects)
 			{
-				if (MatchesFilter(statusEffect, damageInfo) && !(damageInfo.Attacker == null) && damageInfo.AttackIsHostile)
+				if (MatchesFilter(statusEffect, damageInfo) && damageInfo != null && !(damageInfo.Attacker == null) && damageInfo.AttackIsHostile)
 				{
 					if (statusEffect.GameData.StatusEffectType == StatusEffectType.AttackEnemyOnEventWithChance)
 					{
