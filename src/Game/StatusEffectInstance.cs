@@ -1186,11 +1186,12 @@ namespace Game
                 target.StatusEffectManager.ClearWeakerAfflictions(this);
             }
 
-            // This subscription must use the same condition as the unsubscribe in OnClear, so both
-            // sides always agree.
-            if (GameData.EventValue == StatusEffectEventType.OnAllyKO
+            // This subscription uses the same event condition as the unsubscribe in OnClear, and is
+            // skipped when this instance was already destroyed during the add.
+            if (Destroyed == false
+                && (GameData.EventValue == StatusEffectEventType.OnAllyKO
                 || GameData.TriggerAdjustment.TriggerOnEvent == StatusEffectEventType.OnAllyKO
-                || GameData.TriggerAdjustment.TriggerOffEvent == StatusEffectEventType.OnAllyKO)
+                || GameData.TriggerAdjustment.TriggerOffEvent == StatusEffectEventType.OnAllyKO))
             {
                 TeamManager.Instance.OnTeamDeath += this.NotifyOnTeamDeath;
             }
@@ -2513,14 +2514,14 @@ namespace Game
             if (GameData.TriggerAdjustment.TriggerOnEvent == StatusEffectEventType.OnMovementStart)
             {
                 Mover mover = Target.GetStatusEffectTargetGameObject().GetComponent<Mover>();
-                if (mover.IsMoving)
+                if (mover != null && mover.IsMoving)
                     OnTrigger();
             }
             else if (GameData.TriggerAdjustment.TriggerOnEvent == StatusEffectEventType.OnMovementEnd)
             {
                 // only give trigger if you are not a move mover
                 Mover mover = Target.GetStatusEffectTargetGameObject().GetComponent<Mover>();
-                if (!mover.IsMoving)
+                if (mover == null || !mover.IsMoving)
                     OnTrigger();
             }
             else if (GameData.TriggerAdjustment.TriggerOnEvent == StatusEffectEventType.OnHealthPercentBelow)
@@ -2614,7 +2615,10 @@ namespace Game
             {
                 NotifyEvent(StatusEffectEventType.OnDamaged, takenDamage);
             }
-            CheckFireHealthThresholdEvents(args.Damage.TargetOriginalHealth);
+            if (takenDamage != null)
+            {
+                CheckFireHealthThresholdEvents(takenDamage.TargetOriginalHealth);
+            }
         }
 
         public void NotifyOnAttackEnter(GameObject sender, CombatEventArgs args)
