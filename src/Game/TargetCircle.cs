@@ -7,6 +7,7 @@ namespace Game
     public class TargetCircle : MonoBehaviour
     {
         List<LineRenderer> renderers = new List<LineRenderer>();
+        Faction subscribedFaction;
 
         void Start()
         {
@@ -55,12 +56,26 @@ namespace Game
         public void Set(MonoBehaviour owner)
         {
             Faction faction = owner.GetComponent<Faction>();
+            if (subscribedFaction != null)
+            {
+                subscribedFaction.OnSelectionCircleMaterialChanged -= SetSharedMaterial;
+            }
+            subscribedFaction = faction;
             if (faction)
             {
-                // The circle subscribes but never unsubscribes, so the faction keeps a reference
-                // to it.
+                // The circle unsubscribes when set again or destroyed, so the faction does not
+                // keep a reference to it.
                 faction.OnSelectionCircleMaterialChanged += SetSharedMaterial;
             }
+        }
+
+        void OnDestroy()
+        {
+            if (subscribedFaction != null)
+            {
+                subscribedFaction.OnSelectionCircleMaterialChanged -= SetSharedMaterial;
+            }
+            subscribedFaction = null;
         }
 
         public void SetSharedMaterial(Material mat)
