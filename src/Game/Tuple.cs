@@ -20,7 +20,7 @@ namespace Game
         {
             Tuple<A, B, C> tuple = obj as Tuple<A, B, C>;
             // Compares each field with the field's own Equals, called on the argument's values.
-            return ((((tuple != null) && tuple.First.Equals(this.First)) && tuple.Second.Equals(this.Second)) && tuple.Third.Equals(this.Third));
+            return ((((tuple != null) && object.Equals(tuple.First, this.First)) && object.Equals(tuple.Second, this.Second)) && object.Equals(tuple.Third, this.Third));
         }
 
         /// <summary>
@@ -28,6 +28,6 @@ namespace Game
         /// + 62 + 111 = 190. Overflow wraps unless compiled as checked.
         /// </summary>
         public override int GetHashCode() => 
-            ((((0x11 * this.First.GetHashCode()) + (0x1f * this.Second.GetHashCode())) + (0x25 * this.Third.GetHashCode())));
+            ((((0x11 * (this.First == null ? 0 : this.First.GetHashCode())) + (0x1f * (this.Second == null ? 0 : this.Second.GetHashCode()))) + (0x25 * (this.Third == null ? 0 : this.Third.GetHashCode()))));
     }
 }
