@@ -66,6 +66,18 @@ namespace Game.UI
         Type = (GameData.ProductPackage)Enum.Parse(typeof(GameData.ProductPackage), xmlElement.Value);
       }
 
+      xmlElement = parentXML.Element(XML_NAME_ID);
+      if (xmlElement != null)
+      {
+        int.TryParse(xmlElement.Value, out TitleId);
+      }
+
+      xmlElement = parentXML.Element(XML_DESC_ID);
+      if (xmlElement != null)
+      {
+        int.TryParse(xmlElement.Value, out DescId);
+      }
+
       xmlElement = parentXML.Element(XML_NAME);
       if (xmlElement != null)
       {
