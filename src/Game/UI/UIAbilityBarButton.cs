@@ -808,7 +808,7 @@ namespace Game.UI
 						// With a multiselection, the text depends on whether every selected member
 						// has auto-attack on.
 						bool allEnabled = this.ParentMultiselector.MultiselectedCharacters != null && this.ParentMultiselector.MultiselectedCharacters.Length > 0;
-						for ( int index = 0; index < this.ParentMultiselector.MultiselectedCharacters.Length; ++index )
+						for ( int index = 0; allEnabled && index < this.ParentMultiselector.MultiselectedCharacters.Length; ++index )
 						{
 							partyMember = ComponentUtils.GetComponent<PartyMember>( this.ParentMultiselector.MultiselectedCharacters[index] );
 							if ( partyMember && !partyMember.AutoAttackSettings.IsEnabled )
@@ -1157,6 +1157,7 @@ namespace Game.UI
 								{
 									// Unequips the current grimoire first so its slot can be
 									// reused for the one being equipped.
+									var grimSlot = quickInven.GetUiSlotFor( item );
 									Equippable removedGrim = equipment.UnEquip( EquipmentSlot.GrimoireOrTrinket );
 
 									Equippable newEquipment;
@@ -1175,7 +1176,7 @@ namespace Game.UI
 									{
 										// The old grimoire goes into the quickbar slot the new one
 										// came from.
-										quickInven.AddItem( removedGrim, quickInven.GetUiSlotFor( item ) );
+										quickInven.AddItem( removedGrim, grimSlot );
 									}
 
 									if ( newEquipment != null )
@@ -1220,7 +1221,7 @@ namespace Game.UI
 							partyMember.AutoAttackSettings.IsEnabled = !partyMember.AutoAttackSettings.IsEnabled;
 							partyMember.AIController.UpdateAutoAttackOfSummonedCreatures( true );
 						}
-						else if ( ParentMultiselector != null )
+						else if ( ParentMultiselector != null && ParentMultiselector.MultiselectedCharacters != null )
 						{
 							// For a multiselection the toggle turns everyone on unless all are
 							// already on, in which case it turns everyone off.
