@@ -22,7 +22,7 @@ namespace Game.UI
             // Runs one update first, then snaps alpha straight to 0 or 1, so enabling the button
             // never shows a partial fade.
             this.OnyxUpdate();
-            if (this.CanEmpower() && (this.ParentSelector.SelectedObject.EmpowerPoints > 0))
+            if (this.ParentSelector.SelectedObject && this.CanEmpower() && (this.ParentSelector.SelectedObject.EmpowerPoints > 0))
             {
                 this.IconSprite.alpha = 1f;
             }
