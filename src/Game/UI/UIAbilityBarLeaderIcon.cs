@@ -73,6 +73,8 @@ namespace Game.UI
 			Background.spriteName = sprite;
 			BackgroundGlow.spriteName = string.Empty;
 			Label.text = string.Empty;
+			((Behaviour)m_abilityTooltipTrigger).enabled = false;
+			((Behaviour)m_textTooltipTrigger).enabled = true;
 			m_textTooltipTrigger.SetText(tooltip);
 		}
 
@@ -123,6 +125,7 @@ namespace Game.UI
 				break;
 			}
 			// Refresh now so the label does not wait for the next update tick.
+			m_lastQuantity = (OnyxInt)(-1);
 			UpdateQuantityLabel();
 		}
 
