@@ -79,10 +79,16 @@ namespace Game.UI
 
             SelectedBehavior = behavior;
 
-            // Requires a selected party member and a Behaviors list with more than AIIndex
-            // entries, because the slot is written by index.
-            UIAiCustomizerManager.PartyMemberBehaviorSettings settings = UIAiCustomizerManager.Instance.GetOrInitializePartyMemberBehaviorSettings(m_selectedPartyMember.GetComponent<CharacterStats>());
-            settings.Behaviors[AIIndex] = behavior;
+            // Only stored when a party member is selected and its Behaviors list has more than
+            // AIIndex entries, because the slot is written by index.
+            if (m_selectedPartyMember)
+            {
+                UIAiCustomizerManager.PartyMemberBehaviorSettings settings = UIAiCustomizerManager.Instance.GetOrInitializePartyMemberBehaviorSettings(m_selectedPartyMember.GetComponent<CharacterStats>());
+                if (settings.Behaviors != null && settings.Behaviors.Count > AIIndex)
+                {
+                    settings.Behaviors[AIIndex] = behavior;
+                }
+            }
         }
 
 
