@@ -43,9 +43,9 @@ namespace Game.UI
         {
             gameObject.SetActive(true);
             m_sourceActionSetItem = source;
-            // The selection is cleared on each show, but m_selectedAbility, which Accept uses, is
-            // not.
+            // The selection is cleared on each show, including m_selectedAbility, which Accept uses.
             SelectedGenericAbility = null;
+            m_selectedAbility = null;
             m_deleteActionSetOnCancel = deleteActionSetOnCancel;
 
 
@@ -98,8 +98,10 @@ namespace Game.UI
 
         private void OnAcceptClicked(GameObject go)
         {
-            // Needs an ability to have been clicked before in this or an earlier session; until
-            // then m_selectedAbility is null.
+            // Needs an ability to have been clicked in this session; until then m_selectedAbility
+            // is null.
+            if (m_selectedAbility == null)
+                return;
             m_sourceActionSetItem.SetAbility(m_selectedAbility.Ability);
 
             Hide(false);
