@@ -45,6 +45,7 @@ namespace Game.UI
             gameObject.SetActive(true);
             m_sourceConditionalSetItem = source;
             m_deleteConditionalOnCancel = deleteConditionalOnCancel;
+            m_selectedScript = null;
         }
 
         /// <summary>
@@ -62,6 +63,7 @@ namespace Game.UI
             if (fromCancel && m_deleteConditionalOnCancel)
             {
                 m_sourceConditionalSetItem.Delete();
+                m_deleteConditionalOnCancel = false;
             }
 
             gameObject.SetActive(false);
@@ -82,8 +84,7 @@ namespace Game.UI
         public void OnScriptSelected(UIBehaviorConditionalScriptGridItem conditionalScript)
         {
             m_selectedScript = conditionalScript;
-            // A choice is applied at once and closes the window; Accept applies the same script
-            // again.
+            // A choice is applied at once and closes the window.
             m_sourceConditionalSetItem.SetConditional(m_selectedScript.ConditionalScriptData);
 
             Hide(false);
@@ -93,7 +94,11 @@ namespace Game.UI
 
         private void OnAcceptClicked(GameObject go)
         {
-            // Needs a script to have been picked before; m_selectedScript starts out null.
+            // Applies only if a script was picked since Show, which clears m_selectedScript.
+            if (m_selectedScript == null)
+            {
+                return;
+            }
             m_sourceConditionalSetItem.SetConditional(m_selectedScript.ConditionalScriptData);
 
             Hide(false);
@@ -101,11 +106,12 @@ namespace Game.UI
 
         private void OnCancelClicked(GameObject go)
         {
-            // The conditional is deleted here, and Hide(true) deletes it again because the flag is
-            // still set.
+            // The conditional is deleted here, and the flag is cleared so Hide(true) does not
+            // delete it again.
             if (m_deleteConditionalOnCancel)
             {
                 m_sourceConditionalSetItem.Delete();
+                m_deleteConditionalOnCancel = false;
             }
 
             Hide(true);
