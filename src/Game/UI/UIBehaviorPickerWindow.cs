@@ -26,6 +26,7 @@ namespace Game.UI
             // Must be set before any item is clicked, because OnScriptSelected and OnAcceptClicked
             // write to this slot.
             m_sourceSelectedBehaviorItem = source;
+            m_selectedBehavior = null;
         }
 
         public void Hide()
