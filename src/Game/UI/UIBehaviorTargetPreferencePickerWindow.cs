@@ -34,6 +34,7 @@ namespace Game.UI
         public void Show(UIBehaviorActionSetGridItem source)
         {
             m_sourceActionSetItem = source;
+            m_selectedTargetPreference = null;
             gameObject.SetActive(true);
         }
 
@@ -83,9 +84,10 @@ namespace Game.UI
 
         private void OnAcceptClicked(GameObject go)
         {
-            // Needs a preference to have been clicked earlier; m_selectedTargetPreference starts
-            // out null.
-            m_sourceActionSetItem.OnPreferenceChanged(m_selectedTargetPreference.TargetPreferenceData);
+            // Applies only if a preference was clicked since Show, which clears
+            // m_selectedTargetPreference.
+            if (m_selectedTargetPreference != null)
+                m_sourceActionSetItem.OnPreferenceChanged(m_selectedTargetPreference.TargetPreferenceData);
             Hide();
         }
 
