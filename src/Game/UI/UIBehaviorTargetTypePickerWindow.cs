@@ -37,6 +37,7 @@ namespace Game.UI
             // This window has no delete-on-cancel option; cancelling leaves the action set as it
             // is.
             m_sourceActionSetItem = source;
+            m_selectedTargetFilter = null;
             gameObject.SetActive(true);
         }
 
@@ -83,8 +84,11 @@ namespace Game.UI
 
         private void OnAcceptClicked(GameObject go)
         {
-            // Needs a filter to have been clicked earlier; m_selectedTargetFilter starts out null.
-            m_sourceActionSetItem.OnTargetingFilterChanged(m_selectedTargetFilter.TargetFilterData);
+            // Applies only if a filter was clicked since Show, which clears m_selectedTargetFilter.
+            if (m_selectedTargetFilter != null)
+            {
+                m_sourceActionSetItem.OnTargetingFilterChanged(m_selectedTargetFilter.TargetFilterData);
+            }
 
             Hide();
         }
