@@ -51,7 +51,7 @@ namespace Game.UI
       set
       {
         if ( value == null )
-          m_characterClass = CharacterClassGameData.Empty;
+          value = CharacterClassGameData.Empty;
 
         // Work runs only when the class actually changes. Assigning the same class again leaves
         // lines, populators and title untouched.
