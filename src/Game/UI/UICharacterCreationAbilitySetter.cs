@@ -111,6 +111,7 @@ namespace Game.UI
 
 					if(state.SelectedAbilities.Contains(SelectedObject)) {
 						DeselectAbility();
+						break;
 					} else if(state.Points == 1) { // If we only have a single point (like proficiencies), discard the existing selection.
 						state.SelectedAbilities.Clear();
 						state.SelectedAbilities.Add(SelectedObject);
