@@ -18,8 +18,11 @@ namespace Game.UI
 
         public override void SignalValueChanged(ValueType type)
         {
-            // Only subrace changes reach the base refresh and rebuild the list.
-            if (type == ValueType.Subrace)
+            // Subrace changes, and the first signal to a Major or Minor picker, reach the base refresh and rebuild the list.
+            if (type == ValueType.Subrace ||
+                ((PickerType == CharacterColorType.Major ||
+                PickerType == CharacterColorType.Minor) &&
+                m_initialized == false))
             {
                 base.SignalValueChanged(type);
 
