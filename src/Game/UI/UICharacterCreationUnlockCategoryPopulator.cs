@@ -181,9 +181,7 @@ namespace Game.UI {
 
 			// A category left with no entries hides its whole object rather than showing an empty
 			// section.
-			if(m_populator.ActiveChildCount == 0) {
-				this.gameObject.SetActive(false);
-			}
+			this.gameObject.SetActive(m_populator.ActiveChildCount != 0);
 
 			m_progressionTableChanged = false;
 		}
