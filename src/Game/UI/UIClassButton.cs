@@ -68,7 +68,7 @@ namespace Game.UI
 				m_button = GetComponent<UIMultiSpriteImageButton>();
 
 			// The toggle is down only when the parent's new selection equals this button's class.
-			m_button.SetToggleState(selection.Equals(SelectedObject));
+			m_button.SetToggleState(object.Equals(selection, SelectedObject));
 		}
 
 		public void SetEnable(bool enable)
