@@ -2,6 +2,7 @@ using Game;
 using TMPro;
 using UnityEngine;
 
+using Onyx;
 using GameData=Game.GameData;
 
 namespace Game.UI
@@ -21,6 +22,16 @@ namespace Game.UI
     #endregion
     
     #region General Functions
+    protected override void OnyxDestroy()
+    {
+      if (m_parentClassSelector != null)
+      {
+        OnyxEventUtility.UnsubscribeSafe(m_parentClassSelector.OnSelectedObjectChanged, NotifySelectionChanged);
+      }
+
+      base.OnyxDestroy();
+    }
+
     private void NotifySelectionChanged()
     {
       ReloadCharacter();
