@@ -67,8 +67,9 @@ namespace Game.UI
           if (ParentCreationSelector != null && ParentCreationSelector.SelectedObject.AllClassLevelData.TryGetValue(classSelection, out levelData))
           {
             currentPowerPoints = levelData.GetClassPowerPoints();
-            // Without IncludeLevelUpPrediction, levelUpPowerPoints stays 0 and the fill is
-            // computed from zero points.
+            levelUpPowerPoints = currentPowerPoints;
+            // Without IncludeLevelUpPrediction, levelUpPowerPoints stays at the earned points and the fill is
+            // computed from them.
             if (IncludeLevelUpPrediction)
             {
               levelUpPowerPoints = currentPowerPoints;
