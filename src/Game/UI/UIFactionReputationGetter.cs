@@ -69,6 +69,7 @@ namespace Game.UI
     protected override void NotifySelectionChanged(GameData.FactionGameData selection)
     {
       base.NotifySelectionChanged(selection);
+      m_factionSelection = selection;
       // The member is passed as null, so the faction branch is taken.
       NotifySelectionChanged(selection, null);
     }
