@@ -42,6 +42,16 @@ namespace Game.UI
             Reload(ParentGridItem);
         }
 
+        protected override void OnyxDestroy()
+        {
+            if (m_subscribedCrewmember != null)
+            {
+                m_subscribedCrewmember.OnEventAssignmentChanged.Unsubscribe(OnCrewEventAssignmentChanged);
+                m_subscribedCrewmember = null;
+            }
+            base.OnyxDestroy();
+        }
+
         protected override void Reload(UIInventoryBaseGridItem gridItem)
         {
             base.Reload(gridItem);
