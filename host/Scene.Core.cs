@@ -44,6 +44,11 @@ namespace Host
 			{
 				CreateManager<WeaponAudioManager>("WeaponAudioManager");
 			}
+			// The inventory plays an item's sound through the item audio manager when the item is used.
+			if (ItemAudioManager.Instance == null)
+			{
+				CreateManager<ItemAudioManager>("ItemAudioManager");
+			}
 			// The party's shared travel-fatigue timer, which the characters read when combat ends.
 			if (AfflictionData.Instance == null)
 			{

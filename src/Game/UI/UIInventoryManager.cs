@@ -240,7 +240,7 @@ namespace Game.UI
 					UIGlobalInventory.Instance.PostMessage(eventText, PaperdollRegion);
 					return;
 				}
-				else if (TryEquipDragged())
+				else if (!TryEquipDragged())
 				{
 				}
 				else if (!GameState.InCombat && item != null && item.Ability.Attack == null)
