@@ -148,6 +148,7 @@ namespace Game.UI
                 }
                 else if (phrase != null)
                 {
+                    ui.AbilityData = null;
                     ui.PhraseData = phrase;
                     SpriteKey spriteKey = phrase.GetSpriteIcon();
                     spriteKey.CopyDataToSprite(ui.Sprite);
