@@ -335,11 +335,11 @@ namespace Game.UI
         {
             InputField.gameObject.SetActive(state);
 
-            // Showing the search field resets it to the placeholder, but m_useTextFilter is left
-            // as it was.
+            // Showing the search field restores the accepted search text while the filter is
+            // active, otherwise the placeholder.
             if(state)
             {
-                InputField.text = GuiStringTable.GetText(4538);
+                InputField.text = m_useTextFilter ? m_searchText : GuiStringTable.GetText(4538);
             }
         }
     }
