@@ -30,7 +30,8 @@ namespace Game.UI
 
 			// Polled every frame. GetTargetWindow clears AllowTravel whenever the current map has
 			// a city, so that happens every frame too.
-			m_button.enabled = GetTargetWindow().CanShow();
+			UIHudWindow window = GetTargetWindow();
+			m_button.enabled = window != null && window.CanShow();
 		}
 
 		private void OnClick()
