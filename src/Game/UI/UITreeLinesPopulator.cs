@@ -17,7 +17,7 @@ namespace Game.UI
             float lineLength = offset.magnitude;
             offset.Normalize();
 
-            cloned.transform.localPosition = offset;
+            cloned.transform.localPosition = a;
             cloned.transform.localRotation = Quaternion.FromToRotation(new Vector3(0, -1, 0), offset);
             cloned.transform.localScale = new Vector3(cloned.transform.localScale.x, lineLength, 1);
                 
