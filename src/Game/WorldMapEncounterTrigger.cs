@@ -68,7 +68,7 @@ namespace Game
                         FireNextEncounter();
                     }
                 }
-                else if(TransitMode != GameData.WorldMapTransitMode.Any &&
+                else if(TransitMode == GameData.WorldMapTransitMode.Any ||
                         WorldMapController.Instance.Player.CurrentTransitMode == TransitMode)
                 {
                     m_playerInTriggerAndValidTransitMode = true;
