@@ -17,10 +17,12 @@ namespace Game
         #endregion
 
         /// <summary>
-        /// The value is static, so every fog decal scrolls in step and the speed adds up once per
-        /// decal per frame.
+        /// The value is static, so every fog decal scrolls in step, and it advances once per
+        /// frame.
         /// </summary>
         static float m_scrollAmount = 0f;
+
+        static int s_lastScrollFrame = -1;
 
         [RuntimeInitializeOnLoadMethod]
         static void InitializeShaderIDs()
@@ -33,7 +35,11 @@ namespace Game
         {
             base.OnyxUpdate();
 
-            m_scrollAmount += Time.deltaTime * WorldMapRender.Instance.RenderSettings.FogScrollSpeed;
+            if (s_lastScrollFrame != Time.frameCount)
+            {
+                s_lastScrollFrame = Time.frameCount;
+                m_scrollAmount += Time.deltaTime * WorldMapRender.Instance.RenderSettings.FogScrollSpeed;
+            }
 
             // Only mesh renderers get the scroll value. UITexture fog is not scrolled here.
             if (m_renderer)
