@@ -753,9 +753,9 @@ namespace Game
                 pathMoverToTestPos.Normalize();
                 if (Vector2.Dot(dirMoverToTestPos, pathMoverToTestPos) > 0.0f)
                 {
-                    // The magnitude of a normalized vector is 1. When the probe passes the corner
-                    // and the corner lies ahead, the probe distance therefore becomes 1 unit.
-                    testPosDistSqr = pathMoverToTestPos.magnitude;
+                    // When the probe passes the corner and the corner lies ahead, the probe
+                    // distance is limited to the distance to the corner.
+                    testPosDistSqr = pathMoverToCorner.magnitude;
                 }
             }
 
