@@ -452,6 +452,14 @@ public class GameRender : BaseRender
     static HashSet<int> m_disabledShadows = new HashSet<int>();
     static HashSet<int> m_disabledVegetation = new HashSet<int>();
 
+    private struct SavedShadowSettings
+    {
+        public UnityEngine.Rendering.LightProbeUsage lightProbeUsage;
+        public UnityEngine.Rendering.ShadowCastingMode shadowCastingMode;
+        public bool receiveShadows;
+    }
+    static Dictionary<int, SavedShadowSettings> m_savedShadowSettings = new Dictionary<int, SavedShadowSettings>();
+
     static string m_disableSceneName = string.Empty;
 
     static bool m_disableLights = false;
@@ -581,6 +589,7 @@ public class GameRender : BaseRender
         m_disabledLights.Clear();
         m_disabledParticles.Clear();
         m_disabledShadows.Clear();
+        m_savedShadowSettings.Clear();
         m_disabledVegetation.Clear();
     }
 
@@ -704,11 +713,16 @@ public class GameRender : BaseRender
             int id = renderer.gameObject.GetInstanceID();
             if (m_disableShadows)
             {
-                // Lighting-probe and shadow settings are overwritten without saving their old
-                // values. Re-enabling only forgets the ID and does not restore any property.
+                // Lighting-probe and shadow settings are saved before being overwritten, and
+                // re-enabling restores them.
                 if (!m_disabledShadows.Contains(id))
                 {
                     m_disabledShadows.Add(id);
+                    SavedShadowSettings saved = new SavedShadowSettings();
+                    saved.lightProbeUsage = renderer.lightProbeUsage;
+                    saved.shadowCastingMode = renderer.shadowCastingMode;
+                    saved.receiveShadows = renderer.receiveShadows;
+                    m_savedShadowSettings[id] = saved;
                     renderer.lightProbeUsage = UnityEngine.Rendering.LightProbeUsage.Off;
                     renderer.shadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.Off;
                     renderer.receiveShadows = false;
@@ -718,6 +732,14 @@ public class GameRender : BaseRender
             {
                 if (m_disabledShadows.Contains(id))
                 {
+                    SavedShadowSettings saved;
+                    if (m_savedShadowSettings.TryGetValue(id, out saved))
+                    {
+                        renderer.lightProbeUsage = saved.lightProbeUsage;
+                        renderer.shadowCastingMode = saved.shadowCastingMode;
+                        renderer.receiveShadows = saved.receiveShadows;
+                        m_savedShadowSettings.Remove(id);
+                    }
                     m_disabledShadows.Remove(id);
                 }
             }
@@ -796,9 +818,9 @@ public class GameRender : BaseRender
     {
         if (meshRenderer != null)
         {
-            // Renderer.material returns an instance material, which copies the shared material on
-            // first access for each renderer tested.
-            Material material = meshRenderer.material;
+            // Renderer.sharedMaterial is read, so no instance material is created for the
+            // renderers tested.
+            Material material = meshRenderer.sharedMaterial;
             if (material != null)
             {
                 if (material.shader.name.Contains("VegetationTrunk3D") || material.shader.name.Contains("VegetationCanopy3D"))
@@ -917,6 +939,10 @@ public class GameRender : BaseRender
 
     public void UpdateAmbientMapValues()
     {
+        if (m_cameraControl == null)
+        {
+            return;
+        }
         Camera camera = Camera.main;
         Vector3 frustumCorner00WS = camera.ScreenToWorldPoint( new Vector3( 0, 0, camera.nearClipPlane ) );
         Vector3 frustumAxisX = camera.ScreenToWorldPoint( new Vector3( camera.pixelWidth, 0, camera.nearClipPlane ) ) - frustumCorner00WS;
@@ -1238,6 +1264,20 @@ public class GameRender : BaseRender
         {
             // Removing a renderer that is not in the dictionary does nothing, so this is fine to
             // call every frame for opaque objects.
+            DrawRendererParams removedParams;
+            if (TransparentRenderers.TryGetValue(renderer, out removedParams) && removedParams.materials != null)
+            {
+                for (int i = 0; i < removedParams.materials.Length; i++)
+                {
+                    if (removedParams.materials[i] != null)
+                    {
+                        if (Application.isPlaying)
+                            Destroy(removedParams.materials[i]);
+                        else
+                            DestroyImmediate(removedParams.materials[i]);
+                    }
+                }
+            }
             TransparentRenderers.Remove(renderer);
         }
     }
