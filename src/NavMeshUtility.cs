@@ -590,7 +590,7 @@ public class NavMeshUtility : OnyxBehavior
 				normalizedFromGoalToCurMover /= curyMag;
 
 				// Law of cosines on getting the around between the mover and the goal
-				float xx = ((curyMag * curyMag) + (collisionSumRad * collisionSumRad) - (moverRadius * moverRadius)) / (2 * curyMag);
+				float xx = ((curyMag * curyMag) + ((collisionSumRad + moverRadius) * (collisionSumRad + moverRadius)) - ((moverRadius + curyMoverRadius) * (moverRadius + curyMoverRadius))) / (2 * curyMag);
 
 				// Get the angle of the first turn side (interesction of the line to the desired target mover to the target mover)
 				angleBetweenTwoVectors2d = Mathf.Deg2Rad * Vector2.Angle(normalizedDistanceFromGoalToMover, normalizedFromGoalToCurMover);
@@ -897,7 +897,7 @@ public class NavMeshUtility : OnyxBehavior
 
 						// Since we are already on a nav mesh, we should make sure that this position is reachable.
 						if(
-							NavMesh.CalculatePath(start, nextTryPosition, int.MaxValue, pathResults) &&
+							mover.NavMeshCalculatePath(start, nextTryPosition, pathResults) &&
 							pathResults.status == NavMeshPathStatus.PathComplete
 						)
 						{
