@@ -28,7 +28,7 @@ namespace Onyx
         {
             UniqueID = System.Guid.NewGuid();
             // Add throws on a duplicate key; a fresh Guid makes that practically impossible here.
-            s_allObjects.Add(UniqueID, new WeakReference(this));
+            lock (s_allObjects) s_allObjects.Add(UniqueID, new WeakReference(this));
             IncrementOnyxBehaviorCount();
         }
         
@@ -119,11 +119,14 @@ namespace Onyx
             if (m_persistentOnyxObject != null)
             {
                 WeakReference value = null;
-                // The entry is removed only if it still points at this object, because
+                // The entry is removed only if it points at this object or at nothing, because
                 // ChangeUniqueID may have handed this ID to a newer object whose entry must stay.
-                if (s_allObjects.TryGetValue(UniqueID, out value) && value != null && value.Target == this)
+                lock (s_allObjects)
                 {
-                    s_allObjects.Remove(UniqueID);
+                    if (s_allObjects.TryGetValue(UniqueID, out value) && value != null && (value.Target == null || value.Target == this))
+                    {
+                        s_allObjects.Remove(UniqueID);
+                    }
                 }
             }
             DecrementOnyxBehaviorCount();
@@ -134,26 +137,32 @@ namespace Onyx
         {
             // The old entry is dropped first so the object is no longer found under the ID it was
             // given at construction.
-            s_allObjects.Remove(UniqueID);
-            UniqueID = id;
-            // The indexer replaces any entry already under this ID, so a loaded object takes over
-            // the lookup from whatever held it before.
-            s_allObjects[id] = new WeakReference(this);
+            lock (s_allObjects)
+            {
+                s_allObjects.Remove(UniqueID);
+                UniqueID = id;
+                // The indexer replaces any entry already under this ID, so a loaded object takes over
+                // the lookup from whatever held it before.
+                s_allObjects[id] = new WeakReference(this);
+            }
         }
 
         public static void ClearInstanceList()
         {
             // Objects still alive afterwards can't be found until ChangeUniqueID registers them
             // again.
-            s_allObjects.Clear();
+            lock (s_allObjects) s_allObjects.Clear();
         }
 
         public static OnyxObject FindObjectByID(System.Guid id)
         {
             WeakReference value;
-            if (s_allObjects.TryGetValue(id, out value)) 
-                return value == null ? null : value.Target as OnyxObject;
-            else return null;
+            lock (s_allObjects)
+            {
+                if (s_allObjects.TryGetValue(id, out value)) 
+                    return value == null ? null : value.Target as OnyxObject;
+                else return null;
+            }
         }
 
         public bool IsUniqueID(System.Guid id)
