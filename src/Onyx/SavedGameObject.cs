@@ -227,7 +227,8 @@ namespace Onyx
 		public override int GetHashCode()
 		{
 			// Hashes the resolved object so that it agrees with the equality operators above.
-			return GameObject.GetHashCode();
+			GameObject resolved = GameObject;
+			return resolved != null ? resolved.GetHashCode() : 0;
 		}
 		
 		public bool Equals(SavedGameObject other)
