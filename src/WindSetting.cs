@@ -200,7 +200,7 @@ public class WindSetting : WeatherPropertySetting<WindSetting>
             m_currentSetting.m_turbulence = Mathf.Lerp(m_startSetting.m_turbulence, m_goalSetting.m_turbulence, progress);
             m_currentSetting.m_oceanWindSpeed = Mathf.Lerp(m_startSetting.m_oceanWindSpeed, m_goalSetting.m_oceanWindSpeed,
                 progress);
-            m_currentSetting.m_angle = Mathf.Lerp(m_startSetting.m_angle, m_goalSetting.m_angle, progress);
+            m_currentSetting.m_angle = Mathf.LerpAngle(m_startSetting.m_angle * Mathf.Rad2Deg, m_goalSetting.m_angle * Mathf.Rad2Deg, progress) * Mathf.Deg2Rad;
 
         }
     }
