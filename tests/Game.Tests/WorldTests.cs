@@ -365,7 +365,7 @@ namespace Game.Tests
 		{
 			TestScene.Boot();
 			GlobalVariables globals = UnityEngine.Object.FindObjectOfType<GlobalVariables>();
-			string[] names = { "n_Pillars1_Gold_Test", "n_Pillars1_Absent_Test", "b_Legacy_Marksman" };
+			string[] names = { "n_Pillars1_Gold_Test", "n_Pillars1_Absent_Test", "b_Legacy_Marksman", "n_Pillars1_Approval_Test", "n_Pillars1_Debt_Test" };
 			foreach (string name in names)
 			{
 				GlobalVariables.Metadata[name] = 0;
@@ -378,9 +378,12 @@ namespace Game.Tests
 				File.Delete(savePath);
 				using (System.IO.Compression.ZipArchive zip = System.IO.Compression.ZipFile.Open(savePath, System.IO.Compression.ZipArchiveMode.Create))
 				{
-					using (StreamWriter writer = new StreamWriter(zip.CreateEntry("MobileObjects.save").Open()))
+					// Latin-1 writes each character as the one byte of its code: C8 00 00 00 is 200, FE FF FF FF is -2.
+					using (StreamWriter writer = new StreamWriter(zip.CreateEntry("MobileObjects.save").Open(), System.Text.Encoding.Latin1))
 					{
 						writer.Write("header n_Pillars1_Gold_Test\u0001\u0002\u0003\u0004\u0005\u0006\u0007\u0000\u0000\u0000 Talent_Legacy_Marksman end");
+						writer.Write(" n_Pillars1_Approval_Test\u0001\u0002\u0003\u0004\u0005\u0006\u00C8\u0000\u0000\u0000");
+						writer.Write(" n_Pillars1_Debt_Test\u0001\u0002\u0003\u0004\u0005\u0006\u00FE\u00FF\u00FF\u00FF end");
 					}
 					using (StreamWriter writer = new StreamWriter(zip.CreateEntry("saveinfo.xml").Open()))
 					{
@@ -392,6 +395,8 @@ namespace Game.Tests
 				Assert.True(LegacySaveGameImporter.LegacyValuesValid);
 				LegacySaveGameImporter.CopyImportedValuesToCurrentGame();
 				Assert.Equal(7, globals.GetVariable("n_Pillars1_Gold_Test"));
+				Assert.Equal(200, globals.GetVariable("n_Pillars1_Approval_Test"));
+				Assert.Equal(-2, globals.GetVariable("n_Pillars1_Debt_Test"));
 				Assert.Equal(1, globals.GetVariable("b_Legacy_Marksman"));
 				Assert.Equal(0, globals.GetVariable("n_Pillars1_Absent_Test"));
 				Assert.False(LegacySaveGameImporter.LegacyValuesValid);
@@ -439,6 +444,13 @@ namespace Game.Tests
 			typeof(WorldMapEncounterTrigger).GetMethod("OnTriggerExit", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(trigger, new object[] { shipCollider });
 			TestScene.Frames(3);
 			Assert.Null(encounters.ActiveEncounter);
+
+			// A trigger for any transit mode fires for a walking party too.
+			trigger.TransitMode = WorldMapTransitMode.Any;
+			player.CurrentTransitMode = WorldMapTransitMode.Walking;
+			enter.Invoke(trigger, new object[] { shipCollider });
+			TestScene.Frames(2);
+			Assert.Equal(storm.GameData.ID, encounters.ActiveEncounter.ID);
 		}
 
 		static void Travel(Guid map)
