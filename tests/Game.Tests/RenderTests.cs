@@ -230,6 +230,23 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void BuoyantStructureDrivesTheRigidbodyItsObjectAlreadyCarries()
+		{
+			TestScene.Boot();
+			new GameObject("Ocean").AddComponent<Ceto.Ocean>();
+			GameObject boat = new GameObject("Boat");
+			boat.SetActive(false);
+			Rigidbody body = boat.AddComponent<Rigidbody>();
+			new GameObject("Hull").AddComponent<Ceto.Buoyancy>().transform.SetParent(boat.transform, false);
+			boat.AddComponent<Ceto.BuoyantStructure>();
+			boat.SetActive(true);
+			TestScene.Frames(2);
+
+			// The parts' lift reaches the object's own Rigidbody.
+			Assert.True(body.velocity.y > 0f);
+		}
+
+		[Fact]
 		public void BuoyantObjectsOptionHidesStructuresUnlessForcedOn()
 		{
 			TestScene.Boot();
