@@ -410,6 +410,29 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AbilityPickHeldForTwoLevelsDeselectsInOneClick()
+		{
+			Host.Start.Report report = TestScene.Boot();
+			TestScene.Frames(1);
+			UICharacterCreationManager creation = UICharacterCreationManager.Instance;
+			// A new character made at level 3 has a General point at level 1 and one at level 3.
+			creation.OpenCharacterCreation(UICharacterCreationManager.CharacterCreationType.NewPlayer, report.Player, 0, 3, 0, false);
+			CharacterCreationCharacter character = creation.ActiveCharacter;
+			character.Race = Data<RaceGameData>(30);
+			character.Subrace = Subrace.Meadow_Human;
+			character.RacialBodyType = Race.Human;
+			character.Personality = Data<PersonalityGameData>(13004);
+			character.HeadModel = "Head_01";
+			creation.MoveToController(System.Array.Find(creation.GetComponentsInChildren<UICharacterCreationController>(true), c => c.Type == UICharacterCreationController.ControllerType.Cre_AbilitiesClass1));
+			UICharacterCreationAbilitySetter line = AbilityLines(creation)[0];
+			Assert.Equal(2, character.AbilitySelectionStates.Count);
+			line.SendMessage("OnClick");
+			Assert.Contains(character.AbilitySelectionStates, state => state.SelectedAbilities.Contains(line.SelectedObject));
+			line.SendMessage("OnClick");
+			Assert.All(character.AbilitySelectionStates, state => Assert.Empty(state.SelectedAbilities));
+		}
+
+		[Fact]
 		public void PlayerLevelsUpFromCharacterSheetWithChosenSkills()
 		{
 			Host.Start.Report report = TestScene.Boot();
