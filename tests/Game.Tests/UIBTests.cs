@@ -111,6 +111,11 @@ namespace Game.Tests
 			Assert.Empty(journal.VisibleQuests);
 			journal.FilterManager.InputField.onSubmit.Invoke("STRAIT");
 			Assert.Single(journal.VisibleQuests);
+			// Back on Quests from another screen, the field shows the search that still filters the list.
+			journal.ChangeScreen(UIJournalManager.JournalScreen.Bestiary);
+			journal.ChangeScreen(UIJournalManager.JournalScreen.Quests);
+			Assert.Equal("STRAIT", journal.FilterManager.InputField.text);
+			Assert.Single(journal.VisibleQuests);
 		}
 	
 		[Fact]
