@@ -231,5 +231,20 @@ namespace Game.Tests
 			Assert.Same(spear, equipment.CurrentItems.GetWeaponInSlot(EquipmentSlot.PrimaryWeapon, equipment.CurrentItems.SelectedWeaponSet));
 			Assert.Null(SlotOf(stash, spear));
 		}
+
+		[Fact]
+		public void DropOnPaperdollUsesTheDraggedDrink()
+		{
+			UIInventoryItemGrid stash = OpenInventory();
+			ConsumableGameData drinkData = Data<ConsumableGameData>(new Guid("00000000-0000-4000-8000-000000009001"));
+			GameState.PlayerCharacter.Inventory.StashInventory.AddItems(drinkData, 1);
+			Consumable drink = (Consumable)stash.Inventory.ItemList[0];
+			Assert.Equal(2, drink.UsesRemaining);
+			SlotOf(stash, drink).gameObject.SendMessage("OnClick");
+			GameObject paperdoll = UIInventoryManager.Instance.PaperdollRegion.gameObject;
+			paperdoll.SendMessage("OnDrop", paperdoll);
+			// Out of combat the drink is used on the character: one of its two uses is spent.
+			Assert.Equal(1, ((Consumable)Assert.Single(stash.Inventory.ItemList)).UsesRemaining);
+		}
 	}
 }
