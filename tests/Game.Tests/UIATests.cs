@@ -84,6 +84,40 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void BehaviorEditorPickersAcceptedWithoutAPickChangeNothing()
+		{
+			TestScene.Boot();
+			TestScene.ReloadPresetAIBehaviors();
+			TestScene.Frames(1);
+			UIAIBehaviorEditor editor = UIAIBehaviorEditor.Instance;
+			editor.ShowWindow();
+			editor.CopyBehavior(editor.GetCurrentBehavior());
+			AIConditionalActionSet data = editor.GetCurrentBehavior().ConditionalActionSets[0];
+			AIActionSet action = data.ActionSets[0];
+			GenericAbilityGameData ability = action.AbilityReference;
+			CustomAITargetingFilterGameData filter = action.TargetingFilter;
+			AITargetingPreferenceGameData preference = action.TargetingPreference;
+			CustomAIConditionalScriptSetGameData script = data.ConditionalSets[0].ConditionalSet;
+			UIBehaviorConditionalActionSetGridItem setItem = editor.ConditionalActionSetGrid.GetClone(0).GetComponent<UIBehaviorConditionalActionSetGridItem>();
+			UIBehaviorActionSetGridItem actionItem = setItem.ActionSetItemGrid.GetClone(0).GetComponent<UIBehaviorActionSetGridItem>();
+
+			// Each picker opened from the copy's first action or conditional and accepted at once keeps what it had.
+			Click(actionItem.ActionButton);
+			Click(editor.AbilityListPickerWindow.AcceptButton);
+			Click(actionItem.TargetFilterButton);
+			Click(editor.TargetFilterPickerWindow.AcceptButton);
+			Click(actionItem.TargetPreferenceButton);
+			Click(editor.TargetPreferencePickerWindow.AcceptButton);
+			Click(setItem.ConditionalSetItemGrid.GetClone(0).GetComponent<UIBehaviorConditionalSetGridItem>().ConditionalButton);
+			Click(editor.ScriptPickerWindow.AcceptButton);
+			Assert.Equal(0, EngineHost.ExceptionCount);
+			Assert.Same(ability, action.AbilityReference);
+			Assert.Same(filter, action.TargetingFilter);
+			Assert.Same(preference, action.TargetingPreference);
+			Assert.Same(script, data.ConditionalSets[0].ConditionalSet);
+		}
+
+		[Fact]
 		public void AiCustomizerEditButtonOpensBehaviorEditorForSelectedMember()
 		{
 			Host.Start.Report report = TestScene.Boot();
