@@ -4,6 +4,7 @@ using System.IO;
 using Game.AI;
 using Game.GameData;
 using Game.UI;
+using Newtonsoft.Json.Linq;
 using Onyx;
 using UnityEngine;
 using UnityEngine.AI;
@@ -132,6 +133,11 @@ namespace Game.Tests
 			Vector3 right = line.GetPositionByIndex(2);
 			Assert.Equal(-left.x, right.x);
 			Assert.True(left.z < 0f);
+
+			// The JSON save holds each custom formation's positions.
+			Vector3 custom = formations.GetFormation(FormationManager.StandardFormationCount).GetPositionByIndex(1);
+			JObject json = JObject.Parse(SaveLoadManager.SaveJson(formations));
+			Assert.Equal(custom.z, (float)json["m_serializedCustomFormation1"][1]["z"]);
 		}
 
 		[Fact]
