@@ -100,6 +100,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AwayFromPartyMeasuresTheOtherMembers()
+		{
+			Boot();
+			GameObject player = GameState.PlayerCharacter.gameObject;
+			Guid id = InstanceID.GetObjectID(player);
+			Assert.True(Conditionals.IsAwayFromParty(id, 14f));
+			GameObject companion = Companion();
+			PartyManager.Instance.AddToParty(companion, PartyMemberType.Primary, PartyMemberStatus.Active);
+			companion.transform.position = player.transform.position + new Vector3(3f, 0f, 0f);
+			Assert.False(Conditionals.IsAwayFromParty(id, 14f));
+		}
+
+		[Fact]
 		public void SelectionFollowsOrders()
 		{
 			Boot();
