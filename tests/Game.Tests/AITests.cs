@@ -175,6 +175,29 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void UserBehaviourLoadsWithoutTheRuleWhoseDataIsGone()
+		{
+			TestScene.Boot();
+			TestScene.ReloadPresetAIBehaviors();
+			CustomAIBehavior copy = CustomAIBehaviorManager.GetBehavior(new Guid("00000000-0000-4000-8000-000000008205")).Duplicate();
+			// A rule whose two conditions and whose action no longer name any game data.
+			AIConditionalActionSet gone = new AIConditionalActionSet();
+			gone.ConditionalSets.Add(new AIConditionalSet());
+			gone.ConditionalSets.Add(new AIConditionalSet());
+			gone.ActionSets.Add(new AIActionSet());
+			copy.ConditionalActionSets.Add(gone);
+			CustomAIBehaviorManager.CustomAIBehaviors.Add(copy);
+			CustomAIBehaviorManager.SaveAllCustomBehaviors();
+
+			CustomAIBehaviorManager.CustomAIBehaviors.Clear();
+			CustomAIBehaviorManager.LoadAllCustomBehaviors();
+			Directory.Delete(CustomAIBehaviorManager.AISaveFolder, true);
+			CustomAIBehavior loaded = CustomAIBehaviorManager.GetBehavior(copy.Guid);
+			Assert.NotNull(loaded);
+			Assert.Single(loaded.ConditionalActionSets);
+		}
+
+		[Fact]
 		public void PartyMemberGivenTheFighterPresetSwingsAndAttacksWhileItsActionCoolsDown()
 		{
 			Host.Start.Report report = TestScene.Boot();
