@@ -393,6 +393,31 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void CombatPathIsFoundPastARingOfCharacters()
+		{
+			Host.Start.Report report = TestScene.Boot();
+			// Sixteen characters stand in a ring around the way, each in sight of most others.
+			for (int i = 0; i < 16; i++)
+			{
+				GameObject other = Host.Start.SpawnCharacter("Other " + i, Host.Start.PlayerCharacterID, false);
+				float angle = (i + 0.5f) * Mathf.PI / 8f;
+				other.transform.position = new Vector3(7f * Mathf.Sin(angle), 0f, 8f + 7f * Mathf.Cos(angle));
+			}
+			TestScene.Frames(2);
+			Mover mover = report.Player.GetComponent<Mover>();
+			GameState.InCombat = true;
+			AIBehavior move = AIBehaviorManager.AllocateBehavior(AIBehaviorType.Move);
+			move.AIParams.SetPosition(new Vector3(0f, 0f, 16f));
+			move.AIParams.SetRadius(0.2f);
+			report.Player.GetComponent<AIController>().BehaviorStack.PushBehavior(move);
+			int exceptions = EngineHost.ExceptionCount;
+			TestScene.Frames(1);
+			GameState.InCombat = false;
+			Assert.Equal(exceptions, EngineHost.ExceptionCount);
+			Assert.True(mover.HasGoal);
+		}
+
+		[Fact]
 		public void MoveOpensTheClosedDoorThatBlocksItsPath()
 		{
 			TestScene.Boot();
