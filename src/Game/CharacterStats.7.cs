@@ -870,8 +870,8 @@ namespace Game
 			{
 				return true;
 			}
-			// Abilities blocked only by their per-use limit, by being disabled, or by an invalid
-			// level still count as usable for scripts. Any other reason makes them unusable.
+			// Abilities out of uses, disabled or of an invalid level are unusable for scripts. Any
+			// other reason, such as recovery or combat state, does not matter to a script.
 			int reasonMask = GenericAbility.NotReadyMask(NotReadyValue.AtMaxPer) | GenericAbility.NotReadyMask(NotReadyValue.Disabled) | GenericAbility.NotReadyMask(NotReadyValue.InvalidLevel);
 			//If it's not ready because we're out of PER, we don't really care.
 			if ((ability.WhyNotReady & reasonMask) == 0)
