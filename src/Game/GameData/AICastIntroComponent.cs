@@ -42,6 +42,10 @@ namespace Game.GameData
                         // bool.Parse throw.
                         IsSecondaryAttack = bool.Parse(jsonReader.ReadAsString());
                     }
+                    else
+                    {
+                        JsonUtilities.DiscardNextBlock(jsonReader);
+                    }
                 }
                 else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject)
                 {

@@ -29,6 +29,10 @@ namespace Game.GameData
 					{
 						AIDecisionTree.ID = new Guid( jsonReader.ReadAsString() );
 					}
+					else
+					{
+						JsonUtilities.DiscardNextBlock( jsonReader );
+					}
 				}
 				else if ( jsonReader.TokenType == JsonToken.EndObject )
 				{

@@ -45,6 +45,10 @@ namespace Game.GameData
                     {
                         CastTimeParam = jsonReader.ReadAsString();
                     }
+                    else
+                    {
+                        JsonUtilities.DiscardNextBlock(jsonReader);
+                    }
                 }
                 else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject)
                 {

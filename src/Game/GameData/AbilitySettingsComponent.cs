@@ -90,9 +90,8 @@ namespace Game.GameData
         }
 
         /// <summary>
-        /// Reads tokens until the first EndObject and then returns. A new property holding a nested
-        /// object or array needs its own branch that consumes it, or that nested object's EndObject
-        /// would end this parse early. Unrecognised scalar properties are passed over.
+        /// Reads tokens until this object's EndObject and then returns. Unrecognised properties are
+        /// skipped together with their values.
         /// </summary>
         public override void Parse(JsonTextReader jsonReader)
         {
@@ -155,6 +154,8 @@ namespace Game.GameData
                         FizzleEffect = jsonReader.ReadAsString();
                     else if (prop.Equals("FizzleAttachPoint"))
                         FizzleAttachPoint = (EffectAttachType)System.Enum.Parse(typeof(EffectAttachType), jsonReader.ReadAsString());
+                    else
+                        JsonUtilities.DiscardNextBlock(jsonReader);
                 }
                 else if (jsonReader.TokenType == JsonToken.EndObject)
                 {
@@ -209,6 +210,8 @@ namespace Game.GameData
                         Value = (NotReadyValue)System.Enum.Parse(typeof(NotReadyValue), jsonReader.ReadAsString());
                     else if (prop.Equals("TooltipExplanation"))
                         TooltipExplanation = jsonReader.ReadAsInt32().Value;
+                    else
+                        JsonUtilities.DiscardNextBlock(jsonReader);
                 }
                 else if (jsonReader.TokenType == JsonToken.EndObject)
                 {
@@ -241,6 +244,8 @@ namespace Game.GameData
                         ClassType = (CharacterClass)System.Enum.Parse(typeof(CharacterClass), jsonReader.ReadAsString());
                     else if (prop.Equals("Ratio"))
                         Ratio = (float)jsonReader.ReadAsDecimal().Value;
+                    else
+                        JsonUtilities.DiscardNextBlock(jsonReader);
                 }
                 else if (jsonReader.TokenType == JsonToken.EndObject)
                 {

@@ -46,6 +46,8 @@ namespace Game.GameData
                     // Stays null when the property is missing or holds JSON null.
                     if(prop.Equals("AchievementAPIName"))
                         AchievementAPIName = jsonReader.ReadAsString();
+                    else
+                        JsonUtilities.DiscardNextBlock(jsonReader);
                 }
                 else if (jsonReader.TokenType == JsonToken.EndObject)
                 {

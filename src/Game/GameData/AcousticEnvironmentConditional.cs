@@ -38,6 +38,10 @@ namespace Game.GameData
                         // Left null if the entry has no condition.
                         EnvironmentCondition = Onyx.GameDataObject.ParseConditional(jsonReader);
                     }
+                    else
+                    {
+                        Onyx.JsonUtilities.DiscardNextBlock(jsonReader);
+                    }
                 }
                 else if (jsonReader.TokenType == JsonToken.EndObject) {
                     return;

@@ -32,6 +32,10 @@ namespace Game.GameData
 					{
 						StrengthSettings = GameDataObject.ParseArray<IndividualAirConditionTypeSettingsStruct>(jsonReader);
 					}
+					else
+					{
+						JsonUtilities.DiscardNextBlock(jsonReader);
+					}
 				}
 
 				else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject)
@@ -67,6 +71,10 @@ namespace Game.GameData
 					else if (propertyName.Equals("Strength"))
 					{
 						Strength = (float)jsonReader.ReadAsDecimal();
+					}
+					else
+					{
+						JsonUtilities.DiscardNextBlock(jsonReader);
 					}
 				}
 

@@ -55,6 +55,10 @@ namespace Game.GameData
                     else if (propertyName.Equals("TrackCondition")) {
                         TrackCondition = Onyx.GameDataObject.ParseConditional(jsonReader);
                     }
+                    else
+                    {
+                        Onyx.JsonUtilities.DiscardNextBlock(jsonReader);
+                    }
                 }
                 else if (jsonReader.TokenType == JsonToken.EndObject) {
                     // Stops at this item's closing brace so the caller can continue with the next

@@ -32,6 +32,10 @@ namespace Game.GameData
 					{
 						Controller = jsonReader.ReadAsString();
 					}
+					else
+					{
+						JsonUtilities.DiscardNextBlock(jsonReader);
+					}
 				}
 
 				else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject)

@@ -53,9 +53,8 @@ namespace Game.GameData {
       public bool ImmunityCorrode { get; private set; }
 
       /// <summary>
-      /// Reads properties until the closing brace of this object. Unknown property names are
-      /// skipped, but if an unknown property holds a nested object, its EndObject ends parsing
-      /// early.
+      /// Reads properties until the closing brace of this object. Unknown properties are skipped
+      /// together with their values.
       /// </summary>
       public override void Parse(JsonTextReader jsonReader) {
          while (jsonReader.Read()) {
@@ -109,6 +108,8 @@ namespace Game.GameData {
                   ImmunityShock = Boolean.Parse(jsonReader.ReadAsString());
                } else if (propertyName.Equals("ImmunityCorrode")) {
                   ImmunityCorrode = Boolean.Parse(jsonReader.ReadAsString());
+               } else {
+                  JsonUtilities.DiscardNextBlock(jsonReader);
                }
             } else if (jsonReader.TokenType == JsonToken.EndObject) {
                break;

@@ -22,8 +22,8 @@ namespace Game.GameData
         }
         /// <summary>
         /// Reads properties until this object's closing brace, so the reader is left just past this
-        /// item for the caller's array loop. Unknown property names are skipped without consuming
-        /// their values.
+        /// item for the caller's array loop. Unknown properties are skipped together
+        /// with their values.
         /// </summary>
         public override void  Parse(JsonTextReader jsonReader) {
             while (jsonReader.Read())
@@ -39,6 +39,10 @@ namespace Game.GameData
                     }
                     else if (propertyName.Equals("StateCondition")) {
                         StateCondition = Onyx.GameDataObject.ParseConditional(jsonReader);
+                    }
+                    else
+                    {
+                        Onyx.JsonUtilities.DiscardNextBlock(jsonReader);
                     }
                 }
                 else if (jsonReader.TokenType == JsonToken.EndObject) {

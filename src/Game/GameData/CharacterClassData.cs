@@ -66,6 +66,10 @@ namespace Game.GameData
 						// .Value throws when the level is JSON null.
 						ClassLevel = jsonReader.ReadAsInt32().Value;
 					}
+					else
+					{
+						JsonUtilities.DiscardNextBlock(jsonReader);
+					}
 				}
 
 				else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject)

@@ -74,8 +74,8 @@ namespace Game.GameData
                 {
                     string propertyName = jsonReader.Value as string;
 
-                        // Unknown property names are skipped without consuming their value; the
-                        // next Read then steps over it. A null numeric value makes .Value throw.
+                        // Unknown properties are skipped together with their values. A null
+                        // numeric value makes .Value throw.
                         if (propertyName.Equals("BasePlayerLevelCap")){BasePlayerLevelCap = jsonReader.ReadAsInt32().Value;}
                         else if (propertyName.Equals("MaxCharacterLevel")){MaxCharacterLevel = jsonReader.ReadAsInt32().Value;}
                         else if (propertyName.Equals("AttributeAverage")){AttributeAverage = jsonReader.ReadAsInt32().Value;}
@@ -106,6 +106,7 @@ namespace Game.GameData
                         else if (propertyName.Equals("PersonalInventorySize")){PersonalInventorySize = jsonReader.ReadAsInt32().Value;}
                         else if (propertyName.Equals("BaseQuickbarSize")){BaseQuickbarSize = jsonReader.ReadAsInt32().Value;}
                         else if (propertyName.Equals("BaseWeaponSets")){BaseWeaponSets = jsonReader.ReadAsInt32().Value;}
+                        else {JsonUtilities.DiscardNextBlock(jsonReader);}
                     }
                 else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject)
                 {
@@ -144,6 +145,7 @@ namespace Game.GameData
                     if (propertyName.Equals("Race")) { Race = (Race)Enum.Parse(typeof(Race), jsonReader.ReadAsString()); }
                     else if (propertyName.Equals("MaleScale")) { MaleScale = (float)jsonReader.ReadAsDecimal().Value; }
                     else if (propertyName.Equals("FemaleScale")) { FemaleScale = (float)jsonReader.ReadAsDecimal().Value; }
+                    else { JsonUtilities.DiscardNextBlock(jsonReader); }
                 }
                 else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject)
                 {

@@ -116,6 +116,7 @@ namespace Game.GameData
                     else if(propertyName.Equals("HideInCharacterCreation")){HideInCharacterCreation = bool.Parse(jsonReader.ReadAsString());}
                     else if(propertyName.Equals("Subclass")){Subclass = (CharacterSubClassEnum)Enum.Parse(typeof(CharacterSubClassEnum), jsonReader.ReadAsString());}
                     else if(propertyName.Equals("BannedSubclassesIDs")){BannedSubclassesIDs = GameDataObject.ParseGuidArray(jsonReader);}
+                    else {JsonUtilities.DiscardNextBlock(jsonReader);}
                 }
                 else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject)
                 {

@@ -39,6 +39,7 @@ namespace Game.GameData
 					
 					// CooldownSets stays null when the property is absent from the JSON.
 					if(propertyName.Equals("CooldownSets")){	CooldownSets = GameDataObject.ParseArray<ChatterCooldownSet>(jsonReader);}		
+					else {	JsonUtilities.DiscardNextBlock(jsonReader);}
 				}
 				else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject)
 				{
@@ -75,6 +76,7 @@ namespace Game.GameData
                     if (propertyName.Equals("DisplayName")) { DisplayName = jsonReader.ReadAsString(); }
                     else if (propertyName.Equals("MaxSimultaneousVOInGroup")) { MaxSimultaneousVOInGroup = jsonReader.ReadAsInt32().Value; }
                     else if (propertyName.Equals("ChatterEvents")) { ChatterEvents = GameDataObject.ParseArray<ChatterCooldownSettings>(jsonReader); }
+                    else { JsonUtilities.DiscardNextBlock(jsonReader); }
                 }
                 else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject)
                 {

@@ -40,6 +40,10 @@ namespace Game.GameData
 						// anything else, including null.
 						PlayIfOffScreen = bool.Parse(jsonReader.ReadAsString());
 					}
+					else
+					{
+						JsonUtilities.DiscardNextBlock(jsonReader);
+					}
 				}
 
 				else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject)

@@ -39,6 +39,7 @@ namespace Game.GameData
 					
 					// ChatterEvents stays null when the JSON has no such property.
 					if(propertyName.Equals("ChatterEvents")){	ChatterEvents = GameDataObject.ParseArray<ChatterEvent>(jsonReader);}		
+					else {	JsonUtilities.DiscardNextBlock(jsonReader);}
 				}
 				else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject)
 				{
@@ -90,6 +91,7 @@ namespace Game.GameData
                     else if (propertyName.Equals("OnQueued")) { OnQueued = (QueueType)Enum.Parse(typeof(QueueType), jsonReader.ReadAsString()); }
                     else if (propertyName.Equals("MaxWaitTime")) { MaxWaitTime = (float)jsonReader.ReadAsDecimal().Value; }
                     else if (propertyName.Equals("ChatterPrefix")) { ChatterPrefix = jsonReader.ReadAsString(); }
+                    else { JsonUtilities.DiscardNextBlock(jsonReader); }
                 }
                 else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject)
                 {

@@ -37,6 +37,7 @@ namespace Game.GameData
 					// A fresh event is parsed in place; Overrides stays null when the property is
 					// absent.
 					if(propertyName.Equals("Overrides")){	Overrides = new ChatterEvent(); GameDataStructure.Parse(jsonReader, Overrides);}		
+					else {	JsonUtilities.DiscardNextBlock(jsonReader);}
 				}
 				else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject)
 				{

@@ -61,6 +61,10 @@ namespace Game.GameData
                     else if (propertyName.Equals("TrackCondition")) {
                         TrackCondition = Onyx.GameDataObject.ParseConditional(jsonReader);
                     }
+                    else
+                    {
+                        Onyx.JsonUtilities.DiscardNextBlock(jsonReader);
+                    }
                 }
                 else if (jsonReader.TokenType == JsonToken.EndObject) {
                     // Ends at this object's own closing brace; nested objects must be fully

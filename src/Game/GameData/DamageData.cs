@@ -147,6 +147,8 @@ namespace Game.GameData {
                   Maximum = (float)jsonReader.ReadAsDecimal().Value;
                } else if (propertyName.Equals("DamageProcs")) {
                   DamageProcs = GameDataObject.ParseArray<DamageProc>(jsonReader);
+               } else {
+                  JsonUtilities.DiscardNextBlock(jsonReader);
                }
             } else if (jsonReader.TokenType == JsonToken.EndObject) {
                break;

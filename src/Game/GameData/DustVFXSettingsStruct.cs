@@ -31,6 +31,10 @@ namespace Game.GameData
 					{
 						StrengthSettings = GameDataObject.ParseArray<IndividualDustVFXSettingsStruct>(jsonReader);
 					}
+					else
+					{
+						JsonUtilities.DiscardNextBlock(jsonReader);
+					}
 				}
 
 				else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject)
@@ -93,6 +97,10 @@ namespace Game.GameData
 					else if (propertyName.Equals("DustMeshEmissionRate"))
 					{
 						DustMeshEmissionRate = (float)jsonReader.ReadAsDecimal();
+					}
+					else
+					{
+						JsonUtilities.DiscardNextBlock(jsonReader);
 					}
 				}
 

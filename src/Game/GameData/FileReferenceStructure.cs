@@ -25,6 +25,10 @@ namespace Game.GameData
 						// A JSON null or an absent property leaves FilenameReference null.
 						FilenameReference = jsonReader.ReadAsString();
 					}
+					else
+					{
+						JsonUtilities.DiscardNextBlock(jsonReader);
+					}
 				}
 
 				else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject)

@@ -30,6 +30,10 @@ namespace Game.GameData
 					{
 						StrengthSettings = GameDataObject.ParseArray<IndividualFogVFXSettingsStruct>(jsonReader);
 					}
+					else
+					{
+						JsonUtilities.DiscardNextBlock(jsonReader);
+					}
 				}
 
 				else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject)
@@ -84,6 +88,10 @@ namespace Game.GameData
 					else if (propertyName.Equals("VolumeFogWindSpeed"))
 					{
 						VolumeFogWindSpeed = (float)jsonReader.ReadAsDecimal();
+					}
+					else
+					{
+						JsonUtilities.DiscardNextBlock(jsonReader);
 					}
 				}
 

@@ -54,6 +54,10 @@ namespace Game.GameData
 					{
 						MeshType = (EffectMeshType)Enum.Parse( typeof( EffectMeshType ), jsonReader.ReadAsString() );
 					}
+					else
+					{
+						JsonUtilities.DiscardNextBlock( jsonReader );
+					}
 				}
 				else if ( jsonReader.TokenType == JsonToken.EndObject )
 				{

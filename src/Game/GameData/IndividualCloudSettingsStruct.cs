@@ -52,6 +52,10 @@ namespace Game.GameData
 					{
 						Speed = (float)jsonReader.ReadAsDecimal();
 					}
+					else
+					{
+						JsonUtilities.DiscardNextBlock(jsonReader);
+					}
 				}
 
 				else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject)

@@ -36,6 +36,10 @@ namespace Game.GameData
 					{
 						MaxTimeBetween = (float)jsonReader.ReadAsDecimal();
 					}
+					else
+					{
+						JsonUtilities.DiscardNextBlock(jsonReader);
+					}
 				}
 
 				else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject)

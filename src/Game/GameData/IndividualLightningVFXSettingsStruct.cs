@@ -58,6 +58,10 @@ namespace Game.GameData
 					{
 						ThunderVsLightningProbability = (float)jsonReader.ReadAsDecimal();
 					}
+					else
+					{
+						JsonUtilities.DiscardNextBlock(jsonReader);
+					}
 				}
 
 				else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject)

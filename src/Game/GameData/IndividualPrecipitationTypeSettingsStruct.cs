@@ -39,6 +39,10 @@ namespace Game.GameData
                         // nearest float.
                         Strength = (float)jsonReader.ReadAsDecimal().Value;
                     }
+                    else
+                    {
+                        Onyx.JsonUtilities.DiscardNextBlock(jsonReader);
+                    }
                 }
                 else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject)
                 {

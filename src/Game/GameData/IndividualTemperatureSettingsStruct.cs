@@ -37,6 +37,10 @@ namespace Game.GameData
                         // float, e.g. 25.000000 becomes 25f.
                         Temperature = (float)jsonReader.ReadAsDecimal().Value;
                     }
+                    else
+                    {
+                        Onyx.JsonUtilities.DiscardNextBlock(jsonReader);
+                    }
                 }
                 else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject)
                 {

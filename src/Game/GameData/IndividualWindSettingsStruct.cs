@@ -52,6 +52,10 @@ namespace Game.GameData
                         // A null value throws at .Value. The decimal is narrowed to float.
                         OceanWindSpeed = (float)jsonReader.ReadAsDecimal().Value;
                     }
+                    else
+                    {
+                        Onyx.JsonUtilities.DiscardNextBlock(jsonReader);
+                    }
                 }
                 else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject)
                 {

@@ -55,6 +55,8 @@ namespace Game.GameData
                         KeywordAID = new Guid(jsonReader.ReadAsString());
                     else if(prop.Equals("KeywordBID"))
                         KeywordBID = new Guid(jsonReader.ReadAsString());
+                    else
+                        JsonUtilities.DiscardNextBlock(jsonReader);
                 }
                 else if (jsonReader.TokenType == JsonToken.EndObject)
                 {

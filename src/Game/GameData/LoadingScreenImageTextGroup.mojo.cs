@@ -42,6 +42,9 @@ namespace Game.GameData
         // TipTexts stays null when the property is absent; the same applies to Images.
         TipTexts = Onyx.GameDataObject.ParseArray<LoadingScreenTipText>(jsonReader);
     }
+    else {
+        Onyx.JsonUtilities.DiscardNextBlock(jsonReader);
+    }
           }
         else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject)
           {

@@ -66,6 +66,9 @@ namespace Game.GameData
     else if (propValue.Equals("DescriptionText")) {
         DescriptionText = jsonReader.ReadAsInt32().Value;
         }
+    else {
+        Onyx.JsonUtilities.DiscardNextBlock(jsonReader);
+        }
           }
         else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject)
           {

@@ -42,6 +42,9 @@ namespace Game.GameData
         // A null value throws at .Value. Any other property in the object is passed over.
         String = jsonReader.ReadAsInt32().Value;
         }
+    else {
+        Onyx.JsonUtilities.DiscardNextBlock(jsonReader);
+        }
           }
         else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject)
           {

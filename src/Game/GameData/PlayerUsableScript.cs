@@ -102,12 +102,16 @@ namespace Game.GameData
                         // Stays null when the object has no ConditionalScript property.
                         ConditionalScript = Onyx.GameDataObject.ParseConditional(jsonReader);
                     }
+                    else
+                    {
+                        JsonUtilities.DiscardNextBlock(jsonReader);
+                    }
                     
                 }
                 else if (jsonReader.TokenType == JsonToken.EndObject)
                 {
-                    // Parsing stops at the first EndObject token. Unknown property names are
-                    // skipped without reading their values.
+                    // Parsing stops at the first EndObject token. Unknown properties are
+                    // skipped together with their values.
                     break;
                 }
             }

@@ -55,7 +55,7 @@ namespace Game.GameData
         public override void Parse(JsonTextReader jsonReader)
         {
             // Reads tokens until the EndObject of this component; property names other than
-            // "PlayerSpeakers" are skipped, and their values are stepped over as ordinary tokens.
+            // "PlayerSpeakers" are skipped together with their values.
             while(jsonReader.Read())
             {
                 if(jsonReader.TokenType == JsonToken.PropertyName)
@@ -65,6 +65,10 @@ namespace Game.GameData
                     {
                         PlayerSpeakers = Onyx.GameDataObject.ParseArray<
                             PlayerVoiceSetStructure>(jsonReader);
+                    }
+                    else
+                    {
+                        Onyx.JsonUtilities.DiscardNextBlock(jsonReader);
                     }
                 }
                 else if(jsonReader.TokenType == JsonToken.EndObject)
@@ -160,6 +164,10 @@ namespace Game.GameData
                     else if(propertyName.Equals("Conditionals"))
                     {
                         Conditionals = Onyx.GameDataObject.ParseConditional(jsonReader);
+                    }
+                    else
+                    {
+                        Onyx.JsonUtilities.DiscardNextBlock(jsonReader);
                     }
                 }
                 else if(jsonReader.TokenType == JsonToken.EndObject)

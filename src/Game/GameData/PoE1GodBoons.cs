@@ -41,6 +41,10 @@ namespace Game.GameData
                     {
                         Boons = Onyx.GameDataObject.ParseArray<PoE1GodBoonStructure>(jsonReader);
                     }
+                    else
+                    {
+                        Onyx.JsonUtilities.DiscardNextBlock(jsonReader);
+                    }
                 }
                 else if(jsonReader.TokenType == JsonToken.EndObject)
                 {
@@ -99,6 +103,10 @@ namespace Game.GameData
                     {
                         // The value must be a JSON integer; a null throws on .Value.
                         String = jsonReader.ReadAsInt32().Value;
+                    }
+                    else
+                    {
+                        Onyx.JsonUtilities.DiscardNextBlock(jsonReader);
                     }
                 }
                 else if(jsonReader.TokenType == JsonToken.EndObject)

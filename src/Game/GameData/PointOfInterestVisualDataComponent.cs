@@ -82,6 +82,10 @@ namespace Game.GameData
                     {
                         UseFriendlyColorForIcon = bool.Parse(jsonReader.ReadAsString());
                     }
+                    else
+                    {
+                        Onyx.JsonUtilities.DiscardNextBlock(jsonReader);
+                    }
                 }
                 else if(jsonReader.TokenType == JsonToken.EndObject)
                 {

@@ -114,6 +114,10 @@ namespace Game.GameData
                     {
                         BlunderbussEffectDuration = (float)jsonReader.ReadAsDecimal().Value;
                     }
+                    else
+                    {
+                        Onyx.JsonUtilities.DiscardNextBlock(jsonReader);
+                    }
                 }
                 else if(jsonReader.TokenType == JsonToken.EndObject)
                 {

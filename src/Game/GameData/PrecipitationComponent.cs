@@ -60,6 +60,10 @@ namespace Game.GameData
                         // A missing property leaves the strength at 0.
                         PrecipitationStrength = (float)jsonReader.ReadAsDecimal().Value;
                     }
+                    else
+                    {
+                        Onyx.JsonUtilities.DiscardNextBlock(jsonReader);
+                    }
                 }
                 else if(jsonReader.TokenType == JsonToken.EndObject)
                 {

@@ -51,6 +51,10 @@ namespace Game.GameData
                         VFXSettings = new PrecipitationVFXSettingsStruct();
                         Onyx.GameDataStructure.Parse(jsonReader, VFXSettings);
                     }
+                    else
+                    {
+                        Onyx.JsonUtilities.DiscardNextBlock(jsonReader);
+                    }
                 }
                 else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject)
                 {

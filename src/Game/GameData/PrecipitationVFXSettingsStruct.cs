@@ -107,6 +107,10 @@ namespace Game.GameData
                     {
                         HeavyMeshPrecipitationMaxEmissionRate = (float)jsonReader.ReadAsDecimal().Value;
                     }
+                    else
+                    {
+                        Onyx.JsonUtilities.DiscardNextBlock(jsonReader);
+                    }
                 }
                 else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject)
                 {

@@ -63,6 +63,10 @@ namespace Game.GameData
                     {
                         DeityID = new System.Guid(jsonReader.ReadAsString());
                     }
+                    else
+                    {
+                        Onyx.JsonUtilities.DiscardNextBlock(jsonReader);
+                    }
                 }
                 else if(jsonReader.TokenType == JsonToken.EndObject)
                 {

@@ -35,6 +35,10 @@ namespace Game.GameData
                         // The explicit cast from int? throws if the JSON value is null.
                         MinimumPowerLevel = (int)jsonReader.ReadAsInt32();
                     }
+                    else
+                    {
+                        Onyx.JsonUtilities.DiscardNextBlock(jsonReader);
+                    }
                 }
                 else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject)
                 {

@@ -127,6 +127,10 @@ namespace Game.GameData
                     {
                         CharacterCreationBaseStat = jsonReader.ReadAsInt32().Value;
                     }
+                    else
+                    {
+                        Onyx.JsonUtilities.DiscardNextBlock(jsonReader);
+                    }
                 }
                 else if(jsonReader.TokenType == JsonToken.EndObject)
                 {

@@ -134,6 +134,10 @@ namespace Game.GameData
                     {
                         TableID = new System.Guid(jsonReader.ReadAsString());
                     }
+                    else
+                    {
+                        Onyx.JsonUtilities.DiscardNextBlock(jsonReader);
+                    }
                 }
                 else if(jsonReader.TokenType == JsonToken.EndObject)
                 {

@@ -58,6 +58,10 @@ namespace Game.GameData
                         Onyx.GameDataStructure.Parse(jsonReader,
                                                      PromotionalItemCollections);
                     }
+                    else
+                    {
+                        Onyx.JsonUtilities.DiscardNextBlock(jsonReader);
+                    }
                 }
                 else if(jsonReader.TokenType == JsonToken.EndObject)
                 {
@@ -104,6 +108,10 @@ namespace Game.GameData
 
                         PromotionalItemCollection = Onyx.GameDataObject.ParseArray<
                             PromotionalItemCollectionItem>(jsonReader);
+                    }
+                    else
+                    {
+                        Onyx.JsonUtilities.DiscardNextBlock(jsonReader);
                     }
                 }
                 else if(jsonReader.TokenType == JsonToken.EndObject)

@@ -56,6 +56,10 @@ namespace Game.GameData
                         // The cast from int? throws if Quantity is null in the JSON.
                         Quantity = (int)jsonReader.ReadAsInt32();
                     }
+                    else
+                    {
+                        Onyx.JsonUtilities.DiscardNextBlock(jsonReader);
+                    }
                 }
                 else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject)
                 {

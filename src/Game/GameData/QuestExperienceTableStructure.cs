@@ -58,6 +58,10 @@ namespace Game.GameData
                         // case-sensitive.
                         OriginRegion = (RegionEnum)Enum.Parse( typeof( RegionEnum ), jsonReader.ReadAsString() );
                     }
+                    else
+                    {
+                        Onyx.JsonUtilities.DiscardNextBlock( jsonReader );
+                    }
                 }
                 else if( jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject )
                 {

@@ -62,6 +62,10 @@ namespace Game.GameData
                         // The Guid constructor throws on a malformed or null string.
                         WeatherConditionID = new Guid(jsonReader.ReadAsString());
                     }
+                    else
+                    {
+                        Onyx.JsonUtilities.DiscardNextBlock(jsonReader);
+                    }
                 }
                 else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject)
                 {

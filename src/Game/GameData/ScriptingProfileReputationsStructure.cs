@@ -34,6 +34,10 @@ namespace Game.GameData
                     {
                         TikawaraHuana = (int)jsonReader.ReadAsInt32();
                     }
+                    else
+                    {
+                        Onyx.JsonUtilities.DiscardNextBlock(jsonReader);
+                    }
                 }
                 else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject)
                 {

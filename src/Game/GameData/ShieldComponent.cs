@@ -113,6 +113,10 @@ namespace Game.GameData
 							AnimationStance = new StanceSetting((int)(Game.AnimationStance)Enum.Parse(typeof(Game.AnimationStance), stance));
 						}
 					}
+					else
+					{
+						JsonUtilities.DiscardNextBlock(jsonReader);
+					}
 				}
 				else if (jsonReader.TokenType == JsonToken.EndObject)
 				{

@@ -32,6 +32,10 @@ namespace Game.GameData
                     {
                         this.Image = jsonReader.ReadAsString();
                     }
+                    else
+                    {
+                        JsonUtilities.DiscardNextBlock(jsonReader);
+                    }
                 } else if (jsonReader.TokenType == JsonToken.EndObject)
                 {
                     break;

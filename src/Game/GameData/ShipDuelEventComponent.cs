@@ -166,6 +166,10 @@ namespace Game.GameData
                         // places may lose precision.
                         this.AudioEventLoopFadeOut = (float)jsonReader.ReadAsDecimal().Value;
                     }
+                    else
+                    {
+                        JsonUtilities.DiscardNextBlock(jsonReader);
+                    }
                 } else if (jsonReader.TokenType == JsonToken.EndObject)
                 {
                     break;

@@ -41,6 +41,10 @@ namespace Game.GameData
                         // Throws if the JSON value is null rather than leaving the -1 default.
                         this.FormatString = jsonReader.ReadAsInt32().Value;
                     }
+                    else
+                    {
+                        JsonUtilities.DiscardNextBlock(jsonReader);
+                    }
                 } else if (jsonReader.TokenType == JsonToken.EndObject)
                 {
                     break;

@@ -32,6 +32,10 @@ namespace Game.GameData
                     {
                         this.Chance = (float)jsonReader.ReadAsDecimal().Value;
                     }
+                    else
+                    {
+                        JsonUtilities.DiscardNextBlock(jsonReader);
+                    }
                 } else if (jsonReader.TokenType == JsonToken.EndObject)
                 {
                     break;

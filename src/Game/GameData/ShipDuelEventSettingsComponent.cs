@@ -44,6 +44,10 @@ namespace Game.GameData
                     {
                         this.EventTypeData = GameDataObject.ParseArray<ShipDuelEventData>(jsonReader);
                     }
+                    else
+                    {
+                        JsonUtilities.DiscardNextBlock(jsonReader);
+                    }
                 } else if (jsonReader.TokenType == JsonToken.EndObject)
                 {
                     break;

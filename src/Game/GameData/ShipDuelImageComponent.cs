@@ -56,6 +56,10 @@ namespace Game.GameData
                     {
                         this.Distances = (ShipDistance)System.Enum.Parse(typeof(ShipDistance), jsonReader.ReadAsString());
                     }
+                    else
+                    {
+                        JsonUtilities.DiscardNextBlock(jsonReader);
+                    }
                 } else if (jsonReader.TokenType == JsonToken.EndObject)
                 {
                     break;

@@ -34,8 +34,8 @@ namespace Game.GameData
 
         public override void Parse(JsonTextReader jsonReader)
         {
-            // Reading stops at the first EndObject. A nested object in an unknown property would
-            // end parsing early, but ParseConditional consumes its own value.
+            // Reading stops at this object's EndObject. Unknown properties are skipped together with
+            // their values, and ParseConditional consumes its own value.
             while (jsonReader.Read())
             {
                 if (jsonReader.TokenType == JsonToken.PropertyName)
@@ -50,6 +50,10 @@ namespace Game.GameData
                     else if (propertyName.Equals("HostilityConditionals"))
                     {
                         HostilityConditionals = Onyx.GameDataObject.ParseConditional(jsonReader);
+                    }
+                    else
+                    {
+                        JsonUtilities.DiscardNextBlock(jsonReader);
                     }
                 }
                 else if (jsonReader.TokenType == JsonToken.EndObject)

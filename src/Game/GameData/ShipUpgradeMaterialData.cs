@@ -29,6 +29,10 @@ namespace Game.GameData
                     {
                         NewMaterial = jsonReader.ReadAsString();
                     }
+                    else
+                    {
+                        Onyx.JsonUtilities.DiscardNextBlock(jsonReader);
+                    }
                 }
                 else if(jsonReader.TokenType == JsonToken.EndObject)
                 {

@@ -70,6 +70,8 @@ namespace Game.GameData {
                         Parse(jsonReader, Prerequisites);
                     } else if (propertyName.Equals("Conditional")) {
                         Conditional = Onyx.GameDataObject.ParseConditional(jsonReader);
+                    } else {
+                        JsonUtilities.DiscardNextBlock(jsonReader);
                     }
                 } else if (jsonReader.TokenType == JsonToken.EndObject) {
                     return;

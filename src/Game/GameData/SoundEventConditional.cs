@@ -20,8 +20,8 @@ namespace Game.GameData
         }
         
         /// <summary>
-        /// Reads until this object's EndObject; unrecognized properties are skipped and leave their
-        /// values unread.
+        /// Reads until this object's EndObject; unrecognized properties are skipped together
+        /// with their values.
         /// </summary>
         public override void  Parse(JsonTextReader jsonReader) {
             while (jsonReader.Read())
@@ -36,6 +36,10 @@ namespace Game.GameData
                     else if (propertyName.Equals("SoundEventCondition")) {
                         // The condition stays null when the property is absent.
                         SoundEventCondition = Onyx.GameDataObject.ParseConditional(jsonReader);
+                    }
+                    else
+                    {
+                        Onyx.JsonUtilities.DiscardNextBlock(jsonReader);
                     }
                 }
                 else if (jsonReader.TokenType == JsonToken.EndObject) {

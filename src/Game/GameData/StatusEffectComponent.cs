@@ -867,6 +867,10 @@ namespace Game.GameData
 					{
 						BedRestDaysMaximum = jsonReader.ReadAsInt32().Value;
 					}
+					else
+					{
+						JsonUtilities.DiscardNextBlock( jsonReader );
+					}
 				}
 				else if( jsonReader.TokenType == JsonToken.EndObject )
 				{

@@ -92,6 +92,10 @@ namespace Game.GameData
 					{
 						Operator = ( StatusEffectStatModOperatorType )System.Enum.Parse( typeof( StatusEffectStatModOperatorType ), jsonReader.ReadAsString() );
 					}
+					else
+					{
+						JsonUtilities.DiscardNextBlock( jsonReader );
+					}
 				}
 				else if( jsonReader.TokenType == JsonToken.EndObject )
 				{

@@ -171,6 +171,10 @@ namespace Game.GameData
 						// Stored exactly as read. This parser applies no clamping or range check.
 						ChanceToTrigger = ( float )jsonReader.ReadAsDecimal();
 					}
+					else
+					{
+						JsonUtilities.DiscardNextBlock(jsonReader);
+					}
 				}
 				else if (jsonReader.TokenType == JsonToken.EndObject)
 				{

@@ -71,6 +71,10 @@ namespace Game.GameData
 					{
 						WildcardString = jsonReader.ReadAsInt32().Value;
 					}
+					else
+					{
+						JsonUtilities.DiscardNextBlock( jsonReader );
+					}
 				}
 				else if ( jsonReader.TokenType == JsonToken.EndObject )
 				{

@@ -21,6 +21,10 @@ namespace Game.GameData
                     {
                         Filename = jsonReader.ReadAsString();
                     }
+                    else
+                    {
+                        JsonUtilities.DiscardNextBlock(jsonReader);
+                    }
 
                     continue;
                 }

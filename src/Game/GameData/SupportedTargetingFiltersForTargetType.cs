@@ -77,6 +77,10 @@ namespace Game.GameData
                     {
                         this.SupportedTargetingFiltersIDs = GameDataObject.ParseGuidArray(jsonReader);
                     }
+                    else
+                    {
+                        JsonUtilities.DiscardNextBlock(jsonReader);
+                    }
                 }
                 else if (jsonReader.TokenType == JsonToken.EndObject)
                 {

@@ -87,6 +87,10 @@ namespace Game.GameData
 						{
 							IsMutuallyExclusiveUpgrade = jsonReader.ReadAsBoolean().Value;
 						}
+						else
+						{
+							JsonUtilities.DiscardNextBlock( jsonReader );
+						}
 					}
 					else if ( jsonReader.TokenType == JsonToken.EndObject )
 					{
@@ -138,6 +142,10 @@ namespace Game.GameData
 					{
 						Prerequisites = new UnlockPrerequisites();
 						Parse( jsonReader, Prerequisites );
+					}
+					else
+					{
+						JsonUtilities.DiscardNextBlock( jsonReader );
 					}
 				}
 				else if ( jsonReader.TokenType == JsonToken.EndObject )

@@ -40,6 +40,10 @@ namespace Game.GameData
                         // Same rule as Visible elsewhere: only "true" or "false", case ignored.
                         Looping = bool.Parse(jsonReader.ReadAsString());
                     }
+                    else
+                    {
+                        JsonUtilities.DiscardNextBlock(jsonReader);
+                    }
 
                     continue;
                 }

@@ -41,6 +41,10 @@ namespace Game.GameData
                         // for a name not defined in VisualStateEffectEvent.
                         Event = (VisualStateEffectEvent)System.Enum.Parse(typeof(VisualStateEffectEvent), jsonReader.ReadAsString());
                     }
+                    else
+                    {
+                        JsonUtilities.DiscardNextBlock(jsonReader);
+                    }
 
                     continue;
                 }

@@ -17,8 +17,8 @@ namespace Game.GameData
         public float LeaveCoverMaxDelay { get; private set; }
 
         /// <summary>
-        /// Reads property tokens until the first EndObject, so a nested object would end parsing
-        /// early. Unknown keys are skipped.
+        /// Reads property tokens until this object's EndObject. Unknown keys are skipped together
+        /// with their values.
         /// </summary>
         public override void Parse(JsonTextReader jsonReader)
         {
@@ -49,6 +49,10 @@ namespace Game.GameData
                     else if (token.Equals("LeaveCoverMaxDelay"))
                     {
                         LeaveCoverMaxDelay = (float)jsonReader.ReadAsDecimal().Value;
+                    }
+                    else
+                    {
+                        JsonUtilities.DiscardNextBlock(jsonReader);
                     }
                 }
 				else if (jsonReader.TokenType == JsonToken.EndObject)

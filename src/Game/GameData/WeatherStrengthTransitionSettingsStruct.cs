@@ -45,6 +45,10 @@ namespace Game.GameData
                     {
                         HeavyStrength = (float)jsonReader.ReadAsDecimal();
                     }
+                    else
+                    {
+                        JsonUtilities.DiscardNextBlock(jsonReader);
+                    }
 
                     continue;
                 }

@@ -27,6 +27,10 @@ namespace Game.GameData
                     {
                         AudioEvent = jsonReader.ReadAsString();
                     }
+                    else
+                    {
+                        JsonUtilities.DiscardNextBlock(jsonReader);
+                    }
 
                     continue;
                 }

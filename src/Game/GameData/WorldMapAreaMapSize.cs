@@ -36,6 +36,10 @@ namespace Game.GameData
                     {
                         Size = GameDataObject.ParseVector2(jsonReader);
                     }
+                    else
+                    {
+                        JsonUtilities.DiscardNextBlock(jsonReader);
+                    }
 
                     continue;
                 }
