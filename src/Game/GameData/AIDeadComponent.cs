@@ -31,10 +31,11 @@ namespace Game.GameData
             {
                 if (jsonReader.TokenType == JsonToken.PropertyName)
                 {
+                    JsonUtilities.DiscardNextBlock(jsonReader);
                 }
                 else if (jsonReader.TokenType == JsonToken.EndObject)
                 {
-                    // Property values are never read; the loop ends at the first EndObject token.
+                    // Property values are skipped; the loop ends at the first EndObject token.
                     break;
                 }
             }

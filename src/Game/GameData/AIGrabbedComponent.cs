@@ -31,10 +31,11 @@ namespace Game.GameData
             {
                 if (jsonReader.TokenType == JsonToken.PropertyName)
                 {
+                    JsonUtilities.DiscardNextBlock(jsonReader);
                 }
                 else if (jsonReader.TokenType == JsonToken.EndObject)
                 {
-                    // No values are read; the loop stops at the first EndObject token or at end of
+                    // Values are skipped; the loop stops at the first EndObject token or at end of
                     // input.
                     break;
                 }

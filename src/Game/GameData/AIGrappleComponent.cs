@@ -31,6 +31,7 @@ namespace Game.GameData
             {
                 if (jsonReader.TokenType == JsonToken.PropertyName)
                 {
+                    JsonUtilities.DiscardNextBlock(jsonReader);
                 }
                 else if (jsonReader.TokenType == JsonToken.EndObject)
                 {

@@ -8,8 +8,8 @@ namespace Game.GameData
 		public GameTimeInterval() { }
 
 		/// <summary>
-		/// No properties are read. Tokens are skipped up to the first EndObject, so the reader ends
-		/// on this object's closing brace.
+		/// No properties are read. Each value is skipped whole, so the reader ends on this object's
+		/// closing brace.
 		/// </summary>
 		public override void Parse(JsonTextReader jsonReader)
 		{
@@ -17,6 +17,7 @@ namespace Game.GameData
 			{
 				if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.PropertyName)
 				{
+					JsonUtilities.DiscardNextBlock(jsonReader);
 				}
 
 				else if (jsonReader.TokenType == Newtonsoft.Json.JsonToken.EndObject)

@@ -31,10 +31,11 @@ namespace Game.GameData
         {
             while(jsonReader.Read())
             {
-                // Property names are ignored; their values are read as ordinary tokens until the
-                // closing EndObject.
+                // Properties are ignored; each value is skipped whole, up to the closing
+                // EndObject.
                 if(jsonReader.TokenType == JsonToken.PropertyName)
                 {
+                    Onyx.JsonUtilities.DiscardNextBlock(jsonReader);
                 }
                 else if(jsonReader.TokenType == JsonToken.EndObject)
                 {
