@@ -191,6 +191,10 @@ namespace Game
 					{
 						RealWorldPlayTime = (float)jsonReader.ReadAsDouble().Value;
 					}
+					else
+					{
+						JsonUtilities.DiscardNextBlock(jsonReader);
+					}
 				}
 				else if (jsonReader.TokenType == JsonToken.EndObject)
 				{
