@@ -96,6 +96,8 @@ namespace Game.GameData
                         AccuracyAdjustment = jsonReader.ReadAsInt32().Value;
                     else if (prop.Equals("PenetrationAdjustment"))
                         PenetrationAdjustment = (float)jsonReader.ReadAsDecimal().Value;
+                    else
+                        JsonUtilities.DiscardNextBlock(jsonReader);
                 }
                 else if (jsonReader.TokenType == JsonToken.EndObject)
                 {
