@@ -4,6 +4,7 @@ using System.IO;
 using Game.AI;
 using Game.GameData;
 using Game.UI;
+using Newtonsoft.Json.Linq;
 using Onyx;
 using UnityEngine;
 using UnityEngine.AI;
@@ -132,6 +133,11 @@ namespace Game.Tests
 			Vector3 right = line.GetPositionByIndex(2);
 			Assert.Equal(-left.x, right.x);
 			Assert.True(left.z < 0f);
+
+			// The JSON save holds each custom formation's positions.
+			Vector3 custom = formations.GetFormation(FormationManager.StandardFormationCount).GetPositionByIndex(1);
+			JObject json = JObject.Parse(SaveLoadManager.SaveJson(formations));
+			Assert.Equal(custom.z, (float)json["m_serializedCustomFormation1"][1]["z"]);
 		}
 
 		[Fact]
@@ -166,6 +172,29 @@ namespace Game.Tests
 			Assert.Equal(4, loaded.GeneratedDecisionTree.Nodes.Count);
 			Assert.Equal(2, CustomAIBehaviorManager.CustomAIBehaviors.Count);
 			Directory.Delete(CustomAIBehaviorManager.AISaveFolder, true);
+		}
+
+		[Fact]
+		public void UserBehaviourLoadsWithoutTheRuleWhoseDataIsGone()
+		{
+			TestScene.Boot();
+			TestScene.ReloadPresetAIBehaviors();
+			CustomAIBehavior copy = CustomAIBehaviorManager.GetBehavior(new Guid("00000000-0000-4000-8000-000000008205")).Duplicate();
+			// A rule whose two conditions and whose action no longer name any game data.
+			AIConditionalActionSet gone = new AIConditionalActionSet();
+			gone.ConditionalSets.Add(new AIConditionalSet());
+			gone.ConditionalSets.Add(new AIConditionalSet());
+			gone.ActionSets.Add(new AIActionSet());
+			copy.ConditionalActionSets.Add(gone);
+			CustomAIBehaviorManager.CustomAIBehaviors.Add(copy);
+			CustomAIBehaviorManager.SaveAllCustomBehaviors();
+
+			CustomAIBehaviorManager.CustomAIBehaviors.Clear();
+			CustomAIBehaviorManager.LoadAllCustomBehaviors();
+			Directory.Delete(CustomAIBehaviorManager.AISaveFolder, true);
+			CustomAIBehavior loaded = CustomAIBehaviorManager.GetBehavior(copy.Guid);
+			Assert.NotNull(loaded);
+			Assert.Single(loaded.ConditionalActionSets);
 		}
 
 		[Fact]
@@ -364,6 +393,31 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void CombatPathIsFoundPastARingOfCharacters()
+		{
+			Host.Start.Report report = TestScene.Boot();
+			// Sixteen characters stand in a ring around the way, each in sight of most others.
+			for (int i = 0; i < 16; i++)
+			{
+				GameObject other = Host.Start.SpawnCharacter("Other " + i, Host.Start.PlayerCharacterID, false);
+				float angle = (i + 0.5f) * Mathf.PI / 8f;
+				other.transform.position = new Vector3(7f * Mathf.Sin(angle), 0f, 8f + 7f * Mathf.Cos(angle));
+			}
+			TestScene.Frames(2);
+			Mover mover = report.Player.GetComponent<Mover>();
+			GameState.InCombat = true;
+			AIBehavior move = AIBehaviorManager.AllocateBehavior(AIBehaviorType.Move);
+			move.AIParams.SetPosition(new Vector3(0f, 0f, 16f));
+			move.AIParams.SetRadius(0.2f);
+			report.Player.GetComponent<AIController>().BehaviorStack.PushBehavior(move);
+			int exceptions = EngineHost.ExceptionCount;
+			TestScene.Frames(1);
+			GameState.InCombat = false;
+			Assert.Equal(exceptions, EngineHost.ExceptionCount);
+			Assert.True(mover.HasGoal);
+		}
+
+		[Fact]
 		public void MoveOpensTheClosedDoorThatBlocksItsPath()
 		{
 			TestScene.Boot();
@@ -398,6 +452,37 @@ namespace Game.Tests
 			Assert.True(walker.transform.position.z < -1f);
 			TestScene.Frames(150);
 			Assert.True(Distance2D(walker.transform.position, new Vector3(-6f, 0f, 6f)) < 0.5f);
+		}
+
+		[Fact]
+		public void MoveFindsTheBlockingDoorAmongNineteenDoors()
+		{
+			TestScene.Boot();
+			// Eighteen doors far away and one in the way.
+			for (int i = 0; i < 18; i++)
+			{
+				new GameObject("Far Door " + i).AddComponent<Door>().transform.position = new Vector3(20f + 3f * i, 0f, 20f);
+			}
+			GameObject doorObject = new GameObject("Door");
+			doorObject.SetActive(false);
+			doorObject.transform.position = new Vector3(-6f, 0f, 3f);
+			NavMeshObstacle obstacle = doorObject.AddComponent<NavMeshObstacle>();
+			obstacle.carving = true;
+			obstacle.size = new Vector3(2f, 2f, 0.2f);
+			Door door = doorObject.AddComponent<Door>();
+			door.UseRadius = 2.5f;
+			door.InteractionObject = new GameObject("Door Handle");
+			door.InteractionObject.transform.position = new Vector3(-6f, 0f, 2f);
+			doorObject.SetActive(true);
+			GameObject walker = Host.Start.SpawnCharacter("Walker", Host.Start.PlayerCharacterID, false);
+			walker.transform.position = new Vector3(-6f, 0f, -4f);
+			TestScene.Frames(2);
+			AIBehavior move = AIBehaviorManager.AllocateBehavior(AIBehaviorType.Move);
+			move.AIParams.SetPosition(new Vector3(-6f, 0f, 6f));
+			move.AIParams.SetRadius(0.2f);
+			walker.GetComponent<AIController>().BehaviorStack.PushBehavior(move);
+			TestScene.Frames(1);
+			Assert.Same(door, walker.GetComponent<Mover>().BlockedByDoor);
 		}
 
 		[Fact]

@@ -84,6 +84,40 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void BehaviorEditorPickersAcceptedWithoutAPickChangeNothing()
+		{
+			TestScene.Boot();
+			TestScene.ReloadPresetAIBehaviors();
+			TestScene.Frames(1);
+			UIAIBehaviorEditor editor = UIAIBehaviorEditor.Instance;
+			editor.ShowWindow();
+			editor.CopyBehavior(editor.GetCurrentBehavior());
+			AIConditionalActionSet data = editor.GetCurrentBehavior().ConditionalActionSets[0];
+			AIActionSet action = data.ActionSets[0];
+			GenericAbilityGameData ability = action.AbilityReference;
+			CustomAITargetingFilterGameData filter = action.TargetingFilter;
+			AITargetingPreferenceGameData preference = action.TargetingPreference;
+			CustomAIConditionalScriptSetGameData script = data.ConditionalSets[0].ConditionalSet;
+			UIBehaviorConditionalActionSetGridItem setItem = editor.ConditionalActionSetGrid.GetClone(0).GetComponent<UIBehaviorConditionalActionSetGridItem>();
+			UIBehaviorActionSetGridItem actionItem = setItem.ActionSetItemGrid.GetClone(0).GetComponent<UIBehaviorActionSetGridItem>();
+
+			// Each picker opened from the copy's first action or conditional and accepted at once keeps what it had.
+			Click(actionItem.ActionButton);
+			Click(editor.AbilityListPickerWindow.AcceptButton);
+			Click(actionItem.TargetFilterButton);
+			Click(editor.TargetFilterPickerWindow.AcceptButton);
+			Click(actionItem.TargetPreferenceButton);
+			Click(editor.TargetPreferencePickerWindow.AcceptButton);
+			Click(setItem.ConditionalSetItemGrid.GetClone(0).GetComponent<UIBehaviorConditionalSetGridItem>().ConditionalButton);
+			Click(editor.ScriptPickerWindow.AcceptButton);
+			Assert.Equal(0, EngineHost.ExceptionCount);
+			Assert.Same(ability, action.AbilityReference);
+			Assert.Same(filter, action.TargetingFilter);
+			Assert.Same(preference, action.TargetingPreference);
+			Assert.Same(script, data.ConditionalSets[0].ConditionalSet);
+		}
+
+		[Fact]
 		public void AiCustomizerEditButtonOpensBehaviorEditorForSelectedMember()
 		{
 			Host.Start.Report report = TestScene.Boot();
@@ -407,6 +441,29 @@ namespace Game.Tests
 			character.CoreData.KnownUnlockables.Add(lines[0].SelectedObject.AddAbility);
 			lines[0].SendMessage("OnClick");
 			Assert.Empty(state.SelectedAbilities);
+		}
+
+		[Fact]
+		public void AbilityPickHeldForTwoLevelsDeselectsInOneClick()
+		{
+			Host.Start.Report report = TestScene.Boot();
+			TestScene.Frames(1);
+			UICharacterCreationManager creation = UICharacterCreationManager.Instance;
+			// A new character made at level 3 has a General point at level 1 and one at level 3.
+			creation.OpenCharacterCreation(UICharacterCreationManager.CharacterCreationType.NewPlayer, report.Player, 0, 3, 0, false);
+			CharacterCreationCharacter character = creation.ActiveCharacter;
+			character.Race = Data<RaceGameData>(30);
+			character.Subrace = Subrace.Meadow_Human;
+			character.RacialBodyType = Race.Human;
+			character.Personality = Data<PersonalityGameData>(13004);
+			character.HeadModel = "Head_01";
+			creation.MoveToController(System.Array.Find(creation.GetComponentsInChildren<UICharacterCreationController>(true), c => c.Type == UICharacterCreationController.ControllerType.Cre_AbilitiesClass1));
+			UICharacterCreationAbilitySetter line = AbilityLines(creation)[0];
+			Assert.Equal(2, character.AbilitySelectionStates.Count);
+			line.SendMessage("OnClick");
+			Assert.Contains(character.AbilitySelectionStates, state => state.SelectedAbilities.Contains(line.SelectedObject));
+			line.SendMessage("OnClick");
+			Assert.All(character.AbilitySelectionStates, state => Assert.Empty(state.SelectedAbilities));
 		}
 
 		[Fact]

@@ -96,6 +96,8 @@ namespace Game.GameData
                         AccuracyAdjustment = jsonReader.ReadAsInt32().Value;
                     else if (prop.Equals("PenetrationAdjustment"))
                         PenetrationAdjustment = (float)jsonReader.ReadAsDecimal().Value;
+                    else
+                        JsonUtilities.DiscardNextBlock(jsonReader);
                 }
                 else if (jsonReader.TokenType == JsonToken.EndObject)
                 {
@@ -113,7 +115,8 @@ namespace Game.GameData
                     DurationAdjustment == 1 &&
                     BounceCountAdjustment == 0 &&
                     ProjectileCountAdjustment == 0 &&
-                    AccuracyAdjustment == 0; } }
+                    AccuracyAdjustment == 0 &&
+                    PenetrationAdjustment == 0; } }
 
         /// <summary>
         /// Damage and duration go through AdjustPercentValue, while counts, accuracy and
