@@ -53,7 +53,7 @@ namespace Host
 
 			// The world map overview window: an icon for each map that is a location on the world map,
 			// locked until the map is unlocked.
-			UICityMapManager overview = AddWired<UICityMapManager>(UIBRoot, "UIWorldMapOverview");
+			UICityMapManager overview = AddWired<UICityMapManager>(HudRoot, "UIWorldMapOverview");
 			overview.WindowType = WindowType.WorldMapOverview;
 			List<MapGameData> maps = new List<MapGameData>();
 			ResourceManager.GetGameDataObjects(maps);

@@ -36,8 +36,8 @@ namespace Host
 		static partial void BuildAbilities(Report report, TextWriter log);
 		static partial void BuildParty(Report report, TextWriter log);
 		static partial void BuildWorld(Report report, TextWriter log);
-		static partial void BuildUIA(Report report, TextWriter log);
-		static partial void BuildUIB(Report report, TextWriter log);
+		static partial void BuildUI(Report report, TextWriter log);
+		static partial void BuildHud(Report report, TextWriter log);
 		static partial void AddComponentsCore(GameObject character, bool isPlayer);
 		static partial void AddComponentsRender(GameObject character, bool isPlayer);
 		static partial void AddComponentsScript(GameObject character, bool isPlayer);
@@ -46,8 +46,8 @@ namespace Host
 		static partial void AddComponentsAbilities(GameObject character, bool isPlayer);
 		static partial void AddComponentsParty(GameObject character, bool isPlayer);
 		static partial void AddComponentsWorld(GameObject character, bool isPlayer);
-		static partial void AddComponentsUIA(GameObject character, bool isPlayer);
-		static partial void AddComponentsUIB(GameObject character, bool isPlayer);
+		static partial void AddComponentsUI(GameObject character, bool isPlayer);
+		static partial void AddComponentsHud(GameObject character, bool isPlayer);
 		static partial void AfterPlayerCore(Report report, TextWriter log);
 		static partial void AfterPlayerRender(Report report, TextWriter log);
 		static partial void AfterPlayerScript(Report report, TextWriter log);
@@ -56,8 +56,8 @@ namespace Host
 		static partial void AfterPlayerAbilities(Report report, TextWriter log);
 		static partial void AfterPlayerParty(Report report, TextWriter log);
 		static partial void AfterPlayerWorld(Report report, TextWriter log);
-		static partial void AfterPlayerUIA(Report report, TextWriter log);
-		static partial void AfterPlayerUIB(Report report, TextWriter log);
+		static partial void AfterPlayerUI(Report report, TextWriter log);
+		static partial void AfterPlayerHud(Report report, TextWriter log);
 
 		/// <summary>
 		/// Boots the game as its first scene would, runs the given number of frames and tells what ran.
@@ -100,8 +100,8 @@ namespace Host
 			BuildAbilities(report, log);
 			BuildParty(report, log);
 			BuildWorld(report, log);
-			BuildUIA(report, log);
-			BuildUIB(report, log);
+			BuildUI(report, log);
+			BuildHud(report, log);
 			report.Player = SpawnCharacter("Player", PlayerCharacterID, true);
 			log.WriteLine("player: " + report.Player.name);
 			AfterPlayerCore(report, log);
@@ -112,8 +112,8 @@ namespace Host
 			AfterPlayerAbilities(report, log);
 			AfterPlayerParty(report, log);
 			AfterPlayerWorld(report, log);
-			AfterPlayerUIA(report, log);
-			AfterPlayerUIB(report, log);
+			AfterPlayerUI(report, log);
+			AfterPlayerHud(report, log);
 			// The first scene's objects are the game's global ones: they outlive the level loads.
 			foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>(true))
 			{
@@ -169,8 +169,8 @@ namespace Host
 			AddComponentsAbilities(go, isPlayer);
 			AddComponentsParty(go, isPlayer);
 			AddComponentsWorld(go, isPlayer);
-			AddComponentsUIA(go, isPlayer);
-			AddComponentsUIB(go, isPlayer);
+			AddComponentsUI(go, isPlayer);
+			AddComponentsHud(go, isPlayer);
 		}
 
 		/// <summary>

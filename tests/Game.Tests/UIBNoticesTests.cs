@@ -295,7 +295,7 @@ namespace Game.Tests
 			StatusEffectManager effects = report.Player.GetComponent<StatusEffectManager>();
 			effects.AddNewEffect(ResourceManager.GetGameDataObject<StatusEffectGameData>(WeakenedID), null);
 			StatusEffectBundle bundle = effects.StatusEffectBundles[0];
-			UIStatusEffectBundleLine line = Host.Start.UIBRoot.GetComponentInChildren<UIStatusEffectBundleLine>(true);
+			UIStatusEffectBundleLine line = Host.Start.HudRoot.GetComponentInChildren<UIStatusEffectBundleLine>(true);
 			line.Load(bundle);
 			TMPro.TextMeshPro name = line.transform.Find("m_nameLabel").GetComponent<TMPro.TextMeshPro>();
 			float left = bundle.GetMaxDurationLeft();
@@ -315,7 +315,7 @@ namespace Game.Tests
 			StatusEffectManager effects = report.Player.GetComponent<StatusEffectManager>();
 			effects.AddNewEffect(ResourceManager.GetGameDataObject<StatusEffectGameData>(WeakenedID), null);
 			effects.AddNewEffect(ResourceManager.GetGameDataObject<StatusEffectGameData>(new Guid("00000000-0000-4000-8000-000000006004")), null);
-			UIStatusEffectBundleLine line = Host.Start.UIBRoot.GetComponentInChildren<UIStatusEffectBundleLine>(true);
+			UIStatusEffectBundleLine line = Host.Start.HudRoot.GetComponentInChildren<UIStatusEffectBundleLine>(true);
 			UIPopulator afflictions = line.GetComponentInChildren<UIPopulator>(true);
 			line.Load(effects.StatusEffectBundles[0]);
 			Assert.Equal(1, afflictions.ActiveChildCount);

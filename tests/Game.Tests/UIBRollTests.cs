@@ -124,7 +124,7 @@ namespace Game.Tests
 		{
 			TestScene.Boot();
 			TestScene.Frames(2);
-			UIVersionNumber overlay = Host.Start.UIBRoot.GetComponentInChildren<UIVersionNumber>();
+			UIVersionNumber overlay = Host.Start.HudRoot.GetComponentInChildren<UIVersionNumber>();
 			// The overlay is blank while the game scene is up; it shows in the front end.
 			Assert.Equal(string.Empty, overlay.GetComponent<IUIText>().text);
 			UnityEngine.Object.DestroyImmediate(GameUtilities.Instance.gameObject);

@@ -625,7 +625,7 @@ namespace Game.Tests
 				Assert.Same(state, GameState.Instance);
 				Assert.Same(party, PartyManager.Instance);
 				Assert.Contains(report.Player.GetComponent<PartyMember>(), party.GetActivePartyMembers());
-				Assert.True(Host.Start.UIARoot != null && Host.Start.UIBRoot != null);
+				Assert.True(Host.Start.UIWindowsRoot != null && Host.Start.HudRoot != null);
 				Assert.NotNull(GameAudioManager.Instance);
 				Assert.NotSame(used, reloaded);
 				Assert.Equal(3, reloaded.OnUsedCount);

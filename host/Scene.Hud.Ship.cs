@@ -1,4 +1,4 @@
-// The UI part B's scene objects for the Ship windows: the ship status window's three modes (crew report, status
+// The HUD part's scene objects for the Ship windows: the ship status window's three modes (crew report, status
 // view, cannon orders) with their content and accept button labels, and in the cannon orders one slot a battery,
 // each with its fire toggle and ammunition icon, its reload count and its hit chance.
 using System.IO;
@@ -18,9 +18,9 @@ namespace Host
 		/// <summary>The accept button's label of each mode, in ShipStatusMode order (-1: no button).</summary>
 		static readonly int[] ShipStatusButtonStrings = new int[] { 91002, -1, 91001 };
 
-		static void BuildUIBShip(TextWriter log)
+		static void BuildHudShip(TextWriter log)
 		{
-			UIShipStatusManager status = UIBRoot.GetComponentInChildren<UIShipStatusManager>(true);
+			UIShipStatusManager status = HudRoot.GetComponentInChildren<UIShipStatusManager>(true);
 			if (status == null)
 			{
 				return;
@@ -63,7 +63,7 @@ namespace Host
 				AddWired<UIShipCannonReloadWidget>(slot.gameObject, "Reload");
 				Label<UIShipFireCannonHitChanceLabel>(slot.gameObject, "HitChance");
 			}
-			log.WriteLine("ui-b ship: status window with " + modes.Length + " modes");
+			log.WriteLine("hud ship: status window with " + modes.Length + " modes");
 		}
 	}
 }

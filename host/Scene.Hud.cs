@@ -1,7 +1,7 @@
-// The UI part B's scene objects: the layout manager that repositions dirty layouts, the in-game HUD, the shared
+// The HUD part's scene objects: the layout manager that repositions dirty layouts, the in-game HUD, the shared
 // inventory state and the windows of this part (inventory, journal, tutorial box and notifications, package news
 // popup, crafting), each with the child widgets that the UI scene wires into its fields.
-// The UI root and window manager are part A's (Scene.UIA.cs); these windows go under it when it is there.
+// The UI root and window manager are the UI part's (Scene.UI.cs); these windows go under it when it is there.
 using System;
 using System.IO;
 using Game;
@@ -13,20 +13,20 @@ namespace Host
 {
 	public static partial class Start
 	{
-		/// <summary>The UI root of part B's windows.</summary>
-		public static GameObject UIBRoot;
+		/// <summary>The root of the HUD part's windows, under the UI root.</summary>
+		public static GameObject HudRoot;
 
-		static partial void BuildUIB(Report report, TextWriter log)
+		static partial void BuildHud(Report report, TextWriter log)
 		{
-			UIBRoot = new GameObject("UIRootB");
-			UIBRoot.SetActive(false);
-			if (UIARoot != null)
+			HudRoot = new GameObject("HudRoot");
+			HudRoot.SetActive(false);
+			if (UIWindowsRoot != null)
 			{
-				UIBRoot.transform.SetParent(UIARoot.transform, false);
+				HudRoot.transform.SetParent(UIWindowsRoot.transform, false);
 			}
 			if (UILayoutManager.Instance == null)
 			{
-				AddWired<UILayoutManager>(UIBRoot, "UILayoutManager");
+				AddWired<UILayoutManager>(HudRoot, "UILayoutManager");
 			}
 			// The world map's state, which the world map's icons read; the scene holds one if no other part brought it.
 			if (SingletonBehavior<WorldMap>.Instance == null)
@@ -93,15 +93,15 @@ namespace Host
 			{
 				Wire(crafting.RecipeList.Table.RootItem, 1);
 			}
-			BuildUIBLevel(log);
-			BuildUIBNotices(log);
-			BuildUIBRoll(log);
-			BuildUIBStore(log);
-			BuildUIBJournal(log);
-			BuildUIBShip(log);
-			BuildUIBInteraction(log);
-			UIBRoot.SetActive(true);
-			log.WriteLine("ui-b: layout manager and " + UIBRoot.GetComponentsInChildren<UIHudWindow>(true).Length + " window(s)");
+			BuildHudLevel(log);
+			BuildHudNotices(log);
+			BuildHudRoll(log);
+			BuildHudStore(log);
+			BuildHudJournal(log);
+			BuildHudShip(log);
+			BuildHudInteraction(log);
+			HudRoot.SetActive(true);
+			log.WriteLine("hud: layout manager and " + HudRoot.GetComponentsInChildren<UIHudWindow>(true).Length + " window(s)");
 		}
 
 		/// <summary>
@@ -111,11 +111,11 @@ namespace Host
 		{
 			try
 			{
-				return AddWired<T>(UIBRoot, name);
+				return AddWired<T>(HudRoot, name);
 			}
 			catch (Exception e)
 			{
-				log.WriteLine("ui-b: " + name + " failed: " + e.GetType().Name + ": " + e.Message);
+				log.WriteLine("hud: " + name + " failed: " + e.GetType().Name + ": " + e.Message);
 				return null;
 			}
 		}

@@ -1,4 +1,4 @@
-// The UI part B's scene objects for the Roll windows: the text roll window (credits, epilogues), with the fade
+// The HUD part's scene objects for the Roll windows: the text roll window (credits, epilogues), with the fade
 // and scripted-music managers it hands back to, and the version overlay label.
 using System.IO;
 using Game;
@@ -11,7 +11,7 @@ namespace Host
 {
 	public static partial class Start
 	{
-		static void BuildUIBRoll(TextWriter log)
+		static void BuildHudRoll(TextWriter log)
 		{
 			// The screen fade and the scripted music that a text roll uses; the scene holds one of each.
 			if (SingletonBehavior<FadeManager>.Instance == null)
@@ -34,7 +34,7 @@ namespace Host
 				capitular.CapitalLabels = roll.CapitularLabels;
 			}
 			// The version overlay: a text label that shows the build's version.
-			Label<UIVersionNumber>(UIBRoot, "UIVersionNumber");
+			Label<UIVersionNumber>(HudRoot, "UIVersionNumber");
 		}
 
 		/// <summary>

@@ -1,4 +1,4 @@
-// The UI part B's scene objects for the Level windows: the level-up summary on the character creation window's
+// The HUD part's scene objects for the Level windows: the level-up summary on the character creation window's
 // summary page and the companion class choice with its three option buttons (the option picker is the notices').
 using System.IO;
 using Game.UI;
@@ -8,7 +8,7 @@ namespace Host
 {
 	public static partial class Start
 	{
-		static void BuildUIBLevel(TextWriter log)
+		static void BuildHudLevel(TextWriter log)
 		{
 			// The level-up summary: an element of the creation window's summary page, which tells what the character gained.
 			UICharacterCreationManager creation = UICharacterCreationManager.Instance;

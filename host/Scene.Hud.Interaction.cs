@@ -1,4 +1,4 @@
-// The UI part B's scene objects for the party picker of scripted interactions: the window with one portrait a
+// The HUD part's scene objects for the party picker of scripted interactions: the window with one portrait a
 // primary party member, each with its clickable frame and its emphasis tween, the portrait texture (drawn through a
 // material that desaturates an unavailable member), the list of the member's abilities to pick from, its status
 // icon and the preview of the stats that the response's checks test.
@@ -11,7 +11,7 @@ namespace Host
 {
 	public static partial class Start
 	{
-		static void BuildUIBInteraction(TextWriter log)
+		static void BuildHudInteraction(TextWriter log)
 		{
 			UIScriptedInteractionManager picker = TryWire<UIScriptedInteractionManager>(log, "UIScriptedInteractionManager");
 			if (picker == null)
@@ -28,7 +28,7 @@ namespace Host
 				portrait.AbilitySelector.RootPopulatedObject = Template<UIIconDisplay>(portrait.AbilitySelector.gameObject, "AbilityIcon");
 				picker.PartyPortraits[i] = portrait;
 			}
-			log.WriteLine("ui-b interaction: party picker with " + picker.PartyPortraits.Length + " portraits");
+			log.WriteLine("hud interaction: party picker with " + picker.PartyPortraits.Length + " portraits");
 		}
 	}
 }

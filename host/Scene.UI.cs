@@ -1,4 +1,4 @@
-// The UI part A's scene objects: the UI root with the window manager, the shared party-member selection and the
+// The UI part's scene objects: the UI root with the window manager, the shared party-member selection and the
 // windows of this part (character sheet, character creation, AI customizer and behaviour editor, conversation,
 // action bar), each with the child widgets that the UI scene wires into its fields.
 using System;
@@ -14,22 +14,22 @@ namespace Host
 {
 	public static partial class Start
 	{
-		/// <summary>The UI root of part A's windows.</summary>
-		public static GameObject UIARoot;
+		/// <summary>The UI root: the UI camera, the window manager and the UI part's windows.</summary>
+		public static GameObject UIWindowsRoot;
 
-		static partial void BuildUIA(Report report, TextWriter log)
+		static partial void BuildUI(Report report, TextWriter log)
 		{
 			// The root is built inactive and woken once every window is wired, as a loaded scene is.
-			UIARoot = new GameObject("UIRootA");
-			UIARoot.SetActive(false);
+			UIWindowsRoot = new GameObject("UIWindowsRoot");
+			UIWindowsRoot.SetActive(false);
 			// The UI root's camera: the NGUI event camera that draws the UI and places its widgets on screen.
 			GameObject uiCamera = new GameObject("UICamera");
-			uiCamera.transform.SetParent(UIARoot.transform, false);
+			uiCamera.transform.SetParent(UIWindowsRoot.transform, false);
 			uiCamera.AddComponent<Camera>();
 			uiCamera.AddComponent<UICamera>();
 			if (UIWindowManager.Instance == null)
 			{
-				AddWired<UIWindowManager>(UIARoot, "UIWindowManager");
+				AddWired<UIWindowManager>(UIWindowsRoot, "UIWindowManager");
 			}
 			// The game scene's utilities object: the party windows open only while the game scene is up.
 			if (!GameUtilities.InstanceExists)
@@ -39,9 +39,9 @@ namespace Host
 			UIGlobalSelectAPartyMember globalSelection = UIGlobalSelectAPartyMember.Instance;
 			if (globalSelection == null)
 			{
-				globalSelection = AddWired<UIGlobalSelectAPartyMember>(UIARoot, "UIGlobalSelectAPartyMember");
+				globalSelection = AddWired<UIGlobalSelectAPartyMember>(UIWindowsRoot, "UIGlobalSelectAPartyMember");
 			}
-			UICharacterSheetManager sheet = AddWired<UICharacterSheetManager>(UIARoot, "UICharacterSheetManager");
+			UICharacterSheetManager sheet = AddWired<UICharacterSheetManager>(UIWindowsRoot, "UICharacterSheetManager");
 			// The sheet's labels: the selected character's class and level, and its name and attributes.
 			Label<UICharacterClassNameGetter>(sheet.Window, "ClassLabel");
 			Label<UICharacterStringGetter>(sheet.Window, "StatsLabel").HardFormatString = "{0:Name}, level {0:Level}";
@@ -59,8 +59,8 @@ namespace Host
 			proficiencies.RootPopulatedObject = Template<UICharacterProficiencyLine>(proficiencies.gameObject, "ProficiencyLine");
 			UICharacterAccruedPowerSourcePopulator resources = AddWired<UICharacterAccruedPowerSourcePopulator>(sheet.Window, "Resources");
 			resources.RootPopulatedObject = Template<UICharacterAccruedPowerSourceQuantityLabel>(resources.gameObject, "Resource");
-			AddWired<UIAiCustomizerManager>(UIARoot, "UIAiCustomizerManager");
-			UIAIBehaviorEditor editor = AddWired<UIAIBehaviorEditor>(UIARoot, "UIAIBehaviorEditor");
+			AddWired<UIAiCustomizerManager>(UIWindowsRoot, "UIAiCustomizerManager");
+			UIAIBehaviorEditor editor = AddWired<UIAIBehaviorEditor>(UIWindowsRoot, "UIAIBehaviorEditor");
 			// The behaviour grid's and the conditional action set grid's item templates.
 			editor.CustomBehaviorsGrid.RootPopulatedObject = Template<UIBehaviorGridItem>(editor.CustomBehaviorsGrid.gameObject, "BehaviorItem");
 			UIBehaviorConditionalActionSetGridItem setItem = AddWired<UIBehaviorConditionalActionSetGridItem>(editor.ConditionalActionSetGrid.gameObject, "ConditionalActionSetItem");
@@ -68,7 +68,7 @@ namespace Host
 			setItem.ConditionalSetItemGrid.RootPopulatedObject = Template<UIBehaviorConditionalSetGridItem>(setItem.ConditionalSetItemGrid.gameObject, "ConditionalItem");
 			setItem.ActionSetItemGrid.RootPopulatedObject = Template<UIBehaviorActionSetGridItem>(setItem.ActionSetItemGrid.gameObject, "ActionItem");
 			// The character creation window: its pages in flow order, creation pages then level-up pages.
-			UICharacterCreationManager creation = AddWired<UICharacterCreationManager>(UIARoot, "UICharacterCreationManager");
+			UICharacterCreationManager creation = AddWired<UICharacterCreationManager>(UIWindowsRoot, "UICharacterCreationManager");
 			// The preview character: a character with the player's record, its mutable stats and appearance.
 			GameObject preview = creation.PreviewCharacter.gameObject;
 			preview.SetActive(false);
@@ -157,7 +157,7 @@ namespace Host
 			}
 
 			// The conversation window: the speaker's box shows the line, the player's box lists the responses.
-			UIConversationManager conversation = AddWired<UIConversationManager>(UIARoot, "UIConversationManager");
+			UIConversationManager conversation = AddWired<UIConversationManager>(UIWindowsRoot, "UIConversationManager");
 			UnityEngine.Object.DestroyImmediate(conversation.SpeakerBox.Responses.gameObject);
 			conversation.SpeakerBox.Responses = null;
 			UIConversationResponses responses = conversation.PlayerBox.Responses;
@@ -180,7 +180,7 @@ namespace Host
 			}
 			// The ability tree window (level-up picks and class previews): a background row a power level, and the
 			// tree that its node populator fills with one node a pickable ability of the class, under a frame hidden while empty.
-			UIAbilitySelectionManager selection = AddWired<UIAbilitySelectionManager>(UIARoot, "UIAbilitySelectionManager");
+			UIAbilitySelectionManager selection = AddWired<UIAbilitySelectionManager>(UIWindowsRoot, "UIAbilitySelectionManager");
 			UICharacterCreationAbilityTree abilityTree = selection.AbilityTree;
 			abilityTree.transform.SetParent(selection.Window.transform, false);
 			UICharacterCreationAbilityTreeRowPopulator rows = (UICharacterCreationAbilityTreeRowPopulator)GetField(abilityTree, "m_rowPopulator");
@@ -204,11 +204,11 @@ namespace Host
 			}
 			node.GetComponent<UITreeNode>().Lines.RootPopulatedObject = Template<UITreeLine>(node.GetComponent<UITreeNode>().Lines.gameObject, "Line");
 			tree.RootPopulatedObject = node;
-			UIARoot.SetActive(true);
-			log.WriteLine("ui-a: window manager and " + UIARoot.GetComponentsInChildren<UIHudWindow>(true).Length + " window(s)");
+			UIWindowsRoot.SetActive(true);
+			log.WriteLine("ui: window manager and " + UIWindowsRoot.GetComponentsInChildren<UIHudWindow>(true).Length + " window(s)");
 		}
 
-		static partial void AddComponentsUIA(GameObject character, bool isPlayer)
+		static partial void AddComponentsUI(GameObject character, bool isPlayer)
 		{
 			// The portrait of the player's record, which the creation and level-up windows read (CharacterCreationCharacter.GetFrom).
 			if (character.GetComponent<CharacterStats>().CharacterStatsData.ID == PlayerCharacterID)

@@ -1,4 +1,4 @@
-// The UI part B's scene objects for the notices: the inspect window with its soulbind button, the message box and
+// The HUD part's scene objects for the notices: the inspect window with its soulbind button, the message box and
 // the selector window that the soulbinding messages open, the success notice of scripted interactions with its stat check icons, and a status effect line
 // with its affliction labels.
 using System.IO;
@@ -9,7 +9,7 @@ namespace Host
 {
 	public static partial class Start
 	{
-		static void BuildUIBNotices(TextWriter log)
+		static void BuildHudNotices(TextWriter log)
 		{
 			// The message box that UIWindowManager.ShowMessageBox reuses (title, text and its three buttons).
 			TryWire<UIMessageBox>(log, "UIMessageBox");

@@ -1,4 +1,4 @@
-// The UI part B's scene objects for the Store windows: the inventory window's party and stash grids, equipment slots
+// The HUD part's scene objects for the Store windows: the inventory window's party and stash grids, equipment slots
 // and weapon set slots (the drag and drop targets of its items), and the store window with its goods page, whose grids show
 // the vendor's and the party's items, each slot with its price, and the tabs that pick the party's inventory or stash.
 using System.IO;
@@ -11,9 +11,9 @@ namespace Host
 {
 	public static partial class Start
 	{
-		static void BuildUIBStore(TextWriter log)
+		static void BuildHudStore(TextWriter log)
 		{
-			UIInventoryManager inventory = UIBRoot.GetComponentInChildren<UIInventoryManager>(true);
+			UIInventoryManager inventory = HudRoot.GetComponentInChildren<UIInventoryManager>(true);
 			if (inventory != null)
 			{
 				// The window's panel, faded in once the paperdoll is ready.

@@ -1,4 +1,4 @@
-// The UI part B's scene objects for the Journal windows: the bestiary page (the selected entry's picture and
+// The HUD part's scene objects for the Journal windows: the bestiary page (the selected entry's picture and
 // description, its image, its abilities and its immunities) and the cyclopedia page (an entry's text and image),
 // both in the journal's content, the tabs of the pages and the entry list, and the cyclopedia's hand-written entry
 // list that the cyclopedia manager holds.
@@ -14,7 +14,7 @@ namespace Host
 		/// <summary>The cyclopedia's hand-written entries: title and text rows of the cyclopedia string table.</summary>
 		static readonly int[][] CyclopediaEntryStrings = new int[][] { new int[] { 530, 531 }, new int[] { 532, 533 } };
 
-		static void BuildUIBJournal(TextWriter log)
+		static void BuildHudJournal(TextWriter log)
 		{
 			if (CyclopediaManager.Instance != null && CyclopediaManager.Instance.EntryList == null)
 			{
@@ -28,8 +28,8 @@ namespace Host
 				}
 				CyclopediaManager.Instance.EntryList = entries;
 			}
-			// The journal window, not awake yet: its singleton is set as the UI B root wakes.
-			UIJournalManager journal = UIBRoot.GetComponentInChildren<UIJournalManager>(true);
+			// The journal window, not awake yet: its singleton is set as the HUD root wakes.
+			UIJournalManager journal = HudRoot.GetComponentInChildren<UIJournalManager>(true);
 			if (journal == null)
 			{
 				return;
@@ -63,7 +63,7 @@ namespace Host
 			journal.EntryList.transform.SetParent(journal.Window.transform, false);
 			journal.EntryTemplate.transform.SetParent(journal.EntryList.transform, false);
 			journal.EntryTemplate.gameObject.SetActive(false);
-			log.WriteLine("ui-b journal: bestiary and cyclopedia pages");
+			log.WriteLine("hud journal: bestiary and cyclopedia pages");
 		}
 
 		/// <summary>
