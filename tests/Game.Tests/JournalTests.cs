@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class UIBJournalTests
+	public class JournalTests
 	{
 		static T Entry<T>(string id) where T : Onyx.GameDataObject
 		{

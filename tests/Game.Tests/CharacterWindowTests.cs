@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class UIATests
+	public class CharacterWindowTests
 	{
 		private static T Data<T>(int id) where T : GameDataObject
 		{

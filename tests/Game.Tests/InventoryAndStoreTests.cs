@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class UIBStoreTests
+	public class InventoryAndStoreTests
 	{
 		static readonly Guid SwordID = new Guid("00000000-0000-4000-8000-000000000060");
 		static readonly Guid SpearID = new Guid("00000000-0000-4000-8000-000000014002");

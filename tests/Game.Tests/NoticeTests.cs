@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class UIBNoticesTests
+	public class NoticeTests
 	{
 		static readonly Guid PlayerOnlyID = new Guid("00000000-0000-4000-8000-000000014201");
 		static readonly Guid WizardOnlyID = new Guid("00000000-0000-4000-8000-000000014202");

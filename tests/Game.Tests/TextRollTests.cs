@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class UIBRollTests
+	public class TextRollTests
 	{
 		const string First = "hen the storm passed, the fleet sailed home.";
 		const string Second = "The islands were quiet again.";

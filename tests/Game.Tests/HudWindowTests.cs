@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class UIBTests
+	public class HudWindowTests
 	{
 		static GameObject Child(GameObject parent, string name)
 		{

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-	public class UIBLevelTests
+	public class LevelUpTests
 	{
 		static readonly Guid MercenaryID = new Guid("00000000-0000-4000-8000-000000014101");
 		static readonly Guid SellswordID = new Guid("00000000-0000-4000-8000-000000014102");
