@@ -949,21 +949,20 @@ public class GameRender : BaseRender
         Vector3 frustumAxisY = camera.ScreenToWorldPoint( new Vector3( 0, camera.pixelHeight, camera.nearClipPlane ) ) - frustumCorner00WS;
 
 
-        // Despite the rcp names these hold lengths; dividing by them maps world distances into
-        // 0..1 across the map bounds.
-        float rcpLengthX = m_cameraControl.CamNearWorldBoundsX.magnitude;
-        float rcpLengthY = m_cameraControl.CamNearWorldBoundsY.magnitude;
+        // Dividing by these lengths maps world distances into 0..1 across the map bounds.
+        float lengthX = m_cameraControl.CamNearWorldBoundsX.magnitude;
+        float lengthY = m_cameraControl.CamNearWorldBoundsY.magnitude;
         Vector3 mapBoundsAxisX = m_cameraControl.CamNearWorldBoundsX;
         Vector3 mapBoundsAxisY = m_cameraControl.CamNearWorldBoundsY;
         mapBoundsAxisX.Normalize();
         mapBoundsAxisY.Normalize();
 
-        float frustumCorner00_2d_x = Vector3.Dot( mapBoundsAxisX, frustumCorner00WS - m_cameraControl.CamNearWorldBoundsOrigin ) / rcpLengthX;
+        float frustumCorner00_2d_x = Vector3.Dot( mapBoundsAxisX, frustumCorner00WS - m_cameraControl.CamNearWorldBoundsOrigin ) / lengthX;
         // Adds frustumAxisY to measure from the top edge, because the ambient shadow map's Y axis
         // runs the other way; its Y scale is negated below to match.
-        float frustumCorner00_2d_y = Vector3.Dot( mapBoundsAxisY, frustumCorner00WS - m_cameraControl.CamNearWorldBoundsOrigin + frustumAxisY ) / rcpLengthY;
-        float frustumAxisX_2d = frustumAxisX.magnitude / rcpLengthX;
-        float frustumAxisY_2d = frustumAxisY.magnitude / rcpLengthY;
+        float frustumCorner00_2d_y = Vector3.Dot( mapBoundsAxisY, frustumCorner00WS - m_cameraControl.CamNearWorldBoundsOrigin + frustumAxisY ) / lengthY;
+        float frustumAxisX_2d = frustumAxisX.magnitude / lengthX;
+        float frustumAxisY_2d = frustumAxisY.magnitude / lengthY;
 
         ResourceManager.SetGlobalShaderVector( "Game_AmbientShadowMapOffsets", new Vector4( frustumCorner00_2d_x, frustumCorner00_2d_y, frustumAxisX_2d, -frustumAxisY_2d ) );
         // The global map uses the bottom corner (the top minus the height) and a positive Y scale,

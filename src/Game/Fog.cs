@@ -622,13 +622,13 @@ namespace Game
         /// </summary>
         Vector4 ComputeFogPlaneRay( Camera cam, float x, float y, Plane highPlane )
         {
-            Vector3 farClipPos = cam.ScreenToWorldPoint(new Vector3(x, y, cam.nearClipPlane));
+            Vector3 nearClipPos = cam.ScreenToWorldPoint(new Vector3(x, y, cam.nearClipPlane));
 
-            Ray fogRay = new Ray(farClipPos, m_cameraDirection);
+            Ray fogRay = new Ray(nearClipPos, m_cameraDirection);
             float dist = 0.0f;
 
             highPlane.Raycast(fogRay, out dist);
-            Vector4 highIntersect = new Vector4(farClipPos.x, farClipPos.y, farClipPos.z, dist);
+            Vector4 highIntersect = new Vector4(nearClipPos.x, nearClipPos.y, nearClipPos.z, dist);
 
             return highIntersect;
         }

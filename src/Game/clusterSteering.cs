@@ -744,10 +744,8 @@ namespace Game
             Vector2 pathMoverToCorner = nextCorner - patherPos;
 
             Vector2 dirMoverToTestPos = pathMoverToTestPos.normalized;
-            // Despite the name, this holds a distance, not a squared value. It is squared at the
-            // comparison below.
-            float testPosDistSqr = pathMoverToTestPos.magnitude;
-            if (testPosDistSqr * testPosDistSqr > pathMoverToCorner.sqrMagnitude)
+            float testPosDist = pathMoverToTestPos.magnitude;
+            if (testPosDist * testPosDist > pathMoverToCorner.sqrMagnitude)
             {
                 pathMoverToTestPos = nextCorner - patherPos;
                 pathMoverToTestPos.Normalize();
@@ -755,13 +753,13 @@ namespace Game
                 {
                     // When the probe passes the corner and the corner lies ahead, the probe
                     // distance is limited to the distance to the corner.
-                    testPosDistSqr = pathMoverToCorner.magnitude;
+                    testPosDist = pathMoverToCorner.magnitude;
                 }
             }
 
             Vector3 dirOnPath3D = Math.ToVector3(dirMoverToTestPos);
             Vector3 moverPos3D = Math.ToVector3(patherPos);
-            Vector3 testPos3D = moverPos3D + dirOnPath3D * testPosDistSqr;
+            Vector3 testPos3D = moverPos3D + dirOnPath3D * testPosDist;
 
             // Have the vertical distance be as tight as possible.  We need
             // the vertical separately because we test against the NavMesh
