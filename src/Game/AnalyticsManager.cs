@@ -660,7 +660,7 @@ namespace Game
     
             buildType = standardBuildType;
 
-            msg.ID = 19;
+            msg.ID = (uint)ETelemetry.ApplicationSessionBegin;
             msg.Version = VERSION;
             msg.Name = ETelemetry.ApplicationSessionBegin.ToString();
             AddGuid(ref msg, "ApplicationSessionGuid", m_applicationSessionGuid);
@@ -727,7 +727,7 @@ namespace Game
                     break;
             }
 
-            msg.ID = 20;
+            msg.ID = (uint)ETelemetry.ApplicationSessionEnd;
             msg.Version = VERSION;
             msg.Name = ETelemetry.ApplicationSessionEnd.ToString();
             AddGuid(ref msg, "ApplicationSessionGuid", m_applicationSessionGuid);
@@ -920,9 +920,7 @@ namespace Game
             
             PartyStateEvent();
 
-            // Message IDs are written as literals and must equal the ETelemetry values, which
-            // start at 1. 16 is GameSessionBegin.
-            msg.ID = 16;
+            msg.ID = (uint)ETelemetry.GameSessionBegin;
             msg.Version = VERSION;
             msg.Name = ETelemetry.GameSessionBegin.ToString();
             AddInt(ref msg, "MasterStateId", m_global_MasterStateId);
@@ -985,7 +983,7 @@ namespace Game
                     break;
             }
 
-            msg.ID = 17;
+            msg.ID = (uint)ETelemetry.GameSessionEnd;
             msg.Version = VERSION;
             msg.Name = ETelemetry.GameSessionEnd.ToString();
             AddInt(ref msg, "MasterStateId", m_global_MasterStateId);
@@ -1027,7 +1025,7 @@ namespace Game
             float avgCombatFPS = 0.0f;
             GetFPSStats(out avgFPS, out avgCombatFPS);
 
-            msg.ID = 3;
+            msg.ID = (uint)ETelemetry.MapEnter;
             msg.Version = VERSION;
             msg.Name = ETelemetry.MapEnter.ToString();
             AddInt(ref msg, "MasterStateId", m_global_MasterStateId);
@@ -1063,7 +1061,7 @@ namespace Game
             if (msg == null)
                 return;
 
-            msg.ID = 4;
+            msg.ID = (uint)ETelemetry.SavedGame;
             msg.Version = VERSION;
             msg.Name = ETelemetry.SavedGame.ToString();
             AddInt(ref msg, "MasterStateId", m_global_MasterStateId);
@@ -1095,7 +1093,7 @@ namespace Game
             // death and kill events use it as SourceId.
             m_attackIdTracker[attackerGuid] = m_characterAttackId;
 
-            msg.ID = 18;
+            msg.ID = (uint)ETelemetry.CharacterAttack;
             msg.Version = VERSION;
             msg.Name = ETelemetry.CharacterAttack.ToString();
             AddInt(ref msg, "MasterStateId", m_global_MasterStateId);
@@ -1133,7 +1131,7 @@ namespace Game
             // session. Otherwise it is the attack id of that attacker's latest attack.
             int sourceId = GetAttackSourceId(sourceGuid);
 
-            msg.ID = 22;
+            msg.ID = (uint)ETelemetry.CharacterDamaged;
             msg.Version = VERSION;
             msg.Name = ETelemetry.CharacterDamaged.ToString();
             AddInt(ref msg, "MasterStateId", m_global_MasterStateId);
@@ -1167,7 +1165,7 @@ namespace Game
 
             int sourceId = GetAttackSourceId(sourceGuid);
 
-            msg.ID = 23;
+            msg.ID = (uint)ETelemetry.CharacterReceiveInjury;
             msg.Version = VERSION;
             msg.Name = ETelemetry.CharacterReceiveInjury.ToString();
             AddInt(ref msg, "MasterStateId", m_global_MasterStateId);
@@ -1226,7 +1224,7 @@ namespace Game
             m_attackIdTracker[abilityUserGuid] = m_characterAttackId;
             int empowered = ability.Empowered ? 1 : 0;
 
-            msg.ID = 24;
+            msg.ID = (uint)ETelemetry.CombatAbilityUsed;
             msg.Version = VERSION;
             msg.Name = ETelemetry.CombatAbilityUsed.ToString();
             AddInt(ref msg, "MasterStateId", m_global_MasterStateId);
@@ -1271,7 +1269,7 @@ namespace Game
 
             Vector3 playerPosition = GameState.PlayerCharacter.transform.position;
 
-            msg.ID = 25;
+            msg.ID = (uint)ETelemetry.CombatStatusChanged;
             msg.Version = VERSION;
             msg.Name = ETelemetry.CombatStatusChanged.ToString();
             AddInt(ref msg, "MasterStateId", m_global_MasterStateId);
@@ -1306,7 +1304,7 @@ namespace Game
 
             int changeType = pause ? 1 : 0;
 
-            msg.ID = 26;
+            msg.ID = (uint)ETelemetry.CombatPauseChanged;
             msg.Version = VERSION;
             msg.Name = ETelemetry.CombatPauseChanged.ToString();
             AddInt(ref msg, "MasterStateId", m_global_MasterStateId);
@@ -1339,7 +1337,7 @@ namespace Game
             if (msg == null)
                 return;
 
-            msg.ID = 27;
+            msg.ID = (uint)ETelemetry.PlayerMoved;
             msg.Version = VERSION;
             msg.Name = ETelemetry.PlayerMoved.ToString();
             AddInt(ref msg, "MasterStateId", m_global_MasterStateId);
@@ -1414,7 +1412,7 @@ namespace Game
             if (msg == null)
                 return;
 
-            msg.ID = 6;
+            msg.ID = (uint)ETelemetry.CheatsEnabled;
             msg.Version = VERSION;
             msg.Name = ETelemetry.CheatsEnabled.ToString();
             AddInt(ref msg, "MasterStateId", m_global_MasterStateId);
@@ -1454,7 +1452,7 @@ namespace Game
 
             int sourceId = GetAttackSourceId(killerGuid);
 
-            msg.ID = 7;
+            msg.ID = (uint)ETelemetry.CharacterUnconscious;
             msg.Version = VERSION;
             msg.Name = ETelemetry.CharacterUnconscious.ToString();
             AddInt(ref msg, "MasterStateId", m_global_MasterStateId);
@@ -1507,7 +1505,7 @@ namespace Game
                 characterState = "PartyMemberDead";
             }
 
-            msg.ID = 9;
+            msg.ID = (uint)ETelemetry.CharacterDeath;
             msg.Version = VERSION; 
             msg.Name = ETelemetry.CharacterDeath.ToString();
             AddInt(ref msg, "MasterStateId", m_global_MasterStateId);
@@ -1550,7 +1548,7 @@ namespace Game
 
             int sourceId = GetAttackSourceId(killerGuid);
 
-            msg.ID = 11;
+            msg.ID = (uint)ETelemetry.KillCreature;
             msg.Version = VERSION;
             msg.Name = ETelemetry.KillCreature.ToString();
             AddInt(ref msg, "MasterStateId", m_global_MasterStateId);
@@ -1621,7 +1619,7 @@ namespace Game
                     break;
             }
 
-            msg.ID = 21;
+            msg.ID = (uint)ETelemetry.QuestUpdated;
             msg.Version = VERSION;
             msg.Name = ETelemetry.QuestUpdated.ToString();
             AddInt(ref msg, "MasterStateId", m_global_MasterStateId);
@@ -1662,7 +1660,7 @@ namespace Game
 
             int playerDeadCode = playerDead ? 1 : 0;
 
-            msg.ID = 15;
+            msg.ID = (uint)ETelemetry.PartyDeath;
             msg.Version = VERSION;
             msg.Name = ETelemetry.PartyDeath.ToString();
             AddInt(ref msg, "MasterStateId", m_global_MasterStateId);
@@ -1692,7 +1690,7 @@ namespace Game
             Guid itemGuid = item.GetUniqueID();
             Vector3 playerPosition = GameState.PlayerCharacter.transform.position;
 
-            msg.ID = 28;
+            msg.ID = (uint)ETelemetry.ItemAcquired;
             msg.Version = VERSION;
             msg.Name = ETelemetry.ItemAcquired.ToString();
             AddInt(ref msg, "MasterStateId", m_global_MasterStateId);
@@ -1726,7 +1724,7 @@ namespace Game
             Vector3 targetPosition = target.transform.position;
             int combatStatus = m_inCombat ? 1 : 0;
 
-            msg.ID = 29;
+            msg.ID = (uint)ETelemetry.ItemUsed;
             msg.Version = VERSION;
             msg.Name = ETelemetry.ItemUsed.ToString();
             AddInt(ref msg, "MasterStateId", m_global_MasterStateId);
@@ -1762,7 +1760,7 @@ namespace Game
             string name = gameObject.name.Replace("(Clone)", String.Empty);
             Vector3 playerPosition = gameObject.transform.position;
 
-            msg.ID = 30;
+            msg.ID = (uint)ETelemetry.PartyChange;
             msg.Version = VERSION;
             msg.Name = ETelemetry.PartyChange.ToString();
             AddInt(ref msg, "MasterStateId", m_global_MasterStateId);
@@ -1828,7 +1826,7 @@ namespace Game
                 state = "conv_end";
             }
 
-            msg.ID = 31;
+            msg.ID = (uint)ETelemetry.ConversationState;
             msg.Version = VERSION;
             msg.Name = ETelemetry.ConversationState.ToString();
             AddInt(ref msg, "MasterStateId", m_global_MasterStateId);
@@ -1849,7 +1847,7 @@ namespace Game
             if (msg == null)
                 return;
 
-            msg.ID = 32;
+            msg.ID = (uint)ETelemetry.ConversationResponse;
             msg.Version = VERSION;
             msg.Name = ETelemetry.ConversationResponse.ToString();
             AddInt(ref msg, "MasterStateId", m_global_MasterStateId);
@@ -2115,7 +2113,7 @@ namespace Game
             int openId = open ? m_hudOpenId : GetHudOpenId(windowTypeName);
 
             string eventType = open ? "open_ui" : "close_ui";
-            msg.ID = 33;
+            msg.ID = (uint)ETelemetry.UIHudInteraction;
             msg.Version = VERSION;
             msg.Name = ETelemetry.UIHudInteraction.ToString();
             AddInt(ref msg, "MasterStateId", m_global_MasterStateId);
@@ -2168,7 +2166,7 @@ namespace Game
 
             GetPrimarySecondaryClassesHelper(userStats, out primaryString, out primarySubString, out secondaryString, out secondarySubString);
 
-            msg.ID = 35;
+            msg.ID = (uint)ETelemetry.EmpowerClassResources;
             msg.Version = VERSION;
             msg.Name = ETelemetry.EmpowerClassResources.ToString();
             AddInt(ref msg, "MasterStateId", m_global_MasterStateId);
@@ -2195,7 +2193,7 @@ namespace Game
 
             int isRestore = isFullRestore ? 1 : 0;
 
-            msg.ID = 37;
+            msg.ID = (uint)ETelemetry.PlayerResting;
             msg.Version = VERSION;
             msg.Name = ETelemetry.PlayerResting.ToString();
             AddInt(ref msg, "MasterStateId", m_global_MasterStateId);
@@ -2347,7 +2345,7 @@ namespace Game
 
             ShipConfiguration activeShip = ShipManager.Instance.GetActivePlayerShip();
 
-            msg.ID = 12;
+            msg.ID = (uint)ETelemetry.WorldMapShipState;
             msg.Version = VERSION;
             msg.Name = ETelemetry.WorldMapShipState.ToString();
             AddInt(ref msg, "MasterStateId", m_global_MasterStateId);
@@ -2366,7 +2364,7 @@ namespace Game
             if (msg == null)
                 return;
 
-            msg.ID = 13;
+            msg.ID = (uint)ETelemetry.WorldMapEncounter;
             msg.Version = VERSION;
             msg.Name = ETelemetry.WorldMapEncounter.ToString();
             AddInt(ref msg, "MasterStateId", m_global_MasterStateId);
@@ -2385,7 +2383,7 @@ namespace Game
             if (msg == null)
                 return;
 
-            msg.ID = 14;
+            msg.ID = (uint)ETelemetry.WorldMapMovement;
             msg.Version = VERSION;
             msg.Name = ETelemetry.WorldMapMovement.ToString();
             AddInt(ref msg, "MasterStateId", m_global_MasterStateId);
@@ -2410,7 +2408,7 @@ namespace Game
             if (msg == null)
                 return;
 
-            msg.ID = 44;
+            msg.ID = (uint)ETelemetry.ShipChange;
             msg.Version = VERSION;
             msg.Name = ETelemetry.ShipChange.ToString();
             AddInt(ref msg, "MasterStateId", m_global_MasterStateId);
@@ -2428,7 +2426,7 @@ namespace Game
             if (msg == null)
                 return;
 
-            msg.ID = 10;
+            msg.ID = (uint)ETelemetry.ShipCombatResult;
             msg.Version = VERSION;
             msg.Name = ETelemetry.ShipCombatResult.ToString();
             AddInt(ref msg, "MasterStateId", m_global_MasterStateId);
@@ -2481,7 +2479,7 @@ namespace Game
             if (msg == null)
                 return;
 
-            msg.ID = 42;
+            msg.ID = (uint)ETelemetry.StateEvent_Master;
             msg.Version = VERSION;
             msg.Name = ETelemetry.StateEvent_Master.ToString();
             AddGuid(ref msg, "GameSessionGuid", m_gameSessionGuid);
@@ -2502,7 +2500,7 @@ namespace Game
             if (msg == null)
                 return;
 
-            msg.ID = 41;
+            msg.ID = (uint)ETelemetry.StateEvent_Party;
             msg.Version = VERSION;
             msg.Name = ETelemetry.StateEvent_Party.ToString();
             AddGuid(ref msg, "GameSessionGuid", m_gameSessionGuid);
@@ -2604,7 +2602,7 @@ namespace Game
                 }
             }
 
-            msg.ID = 38;
+            msg.ID = (uint)ETelemetry.StateEvent_Member;
             msg.Version = VERSION;
             msg.Name = ETelemetry.StateEvent_Member.ToString();
             AddGuid(ref msg, "GameSessionGuid", m_gameSessionGuid);
@@ -2650,7 +2648,7 @@ namespace Game
             if (msg == null)
                 return;
 
-            msg.ID = 40;
+            msg.ID = (uint)ETelemetry.StateEvent_Weapon;
             msg.Version = VERSION;
             msg.Name = ETelemetry.StateEvent_Weapon.ToString();
             AddGuid(ref msg, "GameSessionGuid", m_gameSessionGuid);
@@ -2734,7 +2732,7 @@ namespace Game
             if (msg == null)
                 return;
 
-            msg.ID = 39;
+            msg.ID = (uint)ETelemetry.StateEvent_Armor;
             msg.Version = VERSION;
             msg.Name = ETelemetry.StateEvent_Armor.ToString();
             AddGuid(ref msg, "GameSessionGuid", m_gameSessionGuid);
@@ -2842,7 +2840,7 @@ namespace Game
             if (msg == null)
                 return;
 
-            msg.ID = 43;
+            msg.ID = (uint)ETelemetry.StateEvent_Pet;
             msg.Version = VERSION;
             msg.Name = ETelemetry.StateEvent_Pet.ToString();
             AddGuid(ref msg, "GameSessionGuid", m_gameSessionGuid);
@@ -3080,7 +3078,7 @@ namespace Game
                     break;
             }
 
-            msg.ID = 5;
+            msg.ID = (uint)ETelemetry.StateEvent_CharacterUpdate;
             msg.Version = VERSION;
             msg.Name = ETelemetry.StateEvent_CharacterUpdate.ToString();
             AddGuid(ref msg, "GameSessionGuid", m_gameSessionGuid);
@@ -3195,7 +3193,7 @@ namespace Game
             if (msg == null)
                 return;
 
-            msg.ID = 36;
+            msg.ID = (uint)ETelemetry.StateEvent_Options;
             msg.Version = VERSION;
             msg.Name = ETelemetry.StateEvent_Options.ToString();
             AddGuid(ref msg, "GameSessionGuid", m_gameSessionGuid);
@@ -3328,7 +3326,7 @@ namespace Game
             if (msg == null)
                 return;
 
-            msg.ID = 34;
+            msg.ID = (uint)ETelemetry.StateEvent_Progression;
             msg.Version = VERSION;
             msg.Name = ETelemetry.StateEvent_Progression.ToString();
             AddGuid(ref msg, "GameSessionGuid", m_gameSessionGuid);
@@ -3461,7 +3459,7 @@ namespace Game
             if (msg == null)
                 return;
 
-            msg.ID = 8;
+            msg.ID = (uint)ETelemetry.StateEvent_Ship;
             msg.Version = VERSION;
             msg.Name = ETelemetry.StateEvent_Ship.ToString();
             AddGuid(ref msg, "GameSessionGuid", m_gameSessionGuid);

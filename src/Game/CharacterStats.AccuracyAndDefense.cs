@@ -48,7 +48,7 @@ namespace Game
             if (type == Game.GameData.DamageType.All)
             {
                 // For GameData.DamageType.All, just hit every normal damage type starting at Slash.
-                for (Game.GameData.DamageType damageType = Game.GameData.DamageType.Slash; (int)damageType < 8; ++damageType)
+                for (Game.GameData.DamageType damageType = Game.GameData.DamageType.Slash; damageType < Game.GameData.DamageType.All; ++damageType)
                     this.ArmorRatingsKnown[(int)damageType] = true;
             }
             else

@@ -41,7 +41,7 @@ namespace Game
 		{
 			// Covers the class enum values from None up to 11. Only classes that have points spent
 			// raise OnPowerPoolChanged, so listeners are not notified when nothing changed.
-			for (Game.GameData.CharacterClass characterClass = Game.GameData.CharacterClass.None; (int)characterClass < 12; characterClass++)
+			for (Game.GameData.CharacterClass characterClass = Game.GameData.CharacterClass.None; characterClass < Game.GameData.CharacterClass.Count; characterClass++)
 			{
 				if (this.m_classAbilityPoolPointsUsed[characterClass] != 0)
 				{

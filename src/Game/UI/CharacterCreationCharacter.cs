@@ -393,7 +393,7 @@ namespace Game.UI
             IsMulticlassCharacter = CoreData.IsMulticlassed();
             // Walks class enum values from Fighter up to, but not including, 12, assuming they are
             // contiguous and every one has an entry in the class level data.
-            for (CharacterClass i = CharacterClass.Fighter; (int)i < 12; ++i)
+            for (CharacterClass i = CharacterClass.Fighter; i < CharacterClass.Count; ++i)
             {
                 if (allClDatas[i].HasClass())
                 {

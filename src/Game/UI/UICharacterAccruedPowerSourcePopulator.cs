@@ -18,7 +18,7 @@ namespace Game.UI
             if (ParentSelector.SelectedObject)
             { 
                 // keep it simple and just go through every character type.
-                for (CharacterClass c = CharacterClass.None; (int)c < 12; ++c)
+                for (CharacterClass c = CharacterClass.None; c < CharacterClass.Count; ++c)
                 {
                     // Covers class values from None up to 11. Values of 12 or above never get a
                     // counter.
