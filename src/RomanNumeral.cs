@@ -17,29 +17,29 @@ public static class RomanNumeral
 		for (int i = 0; i < text.Length; i++)
 		{
 			// Place of this digit counted from the right; 1 is units.
-			int num = text.Length - i;
-			if (num == 1)
+			int place = text.Length - i;
+			if (place == 1)
 			{
 				stringBuilder.Append(Digit(text[i], "I", "V", "X"));
 				continue;
 			}
-			if (num == 2)
+			if (place == 2)
 			{
 				stringBuilder.Append(Digit(text[i], "X", "L", "C"));
 				continue;
 			}
-			if (num == 3)
+			if (place == 3)
 			{
 				stringBuilder.Append(Digit(text[i], "C", "D", "M"));
 				continue;
 			}
 			// Subtracting '0' (48) gives the digit's value.
-			int num2 = text[i] - 48;
-			for (int k = 4; k < num; k++)
+			int thousands = text[i] - 48;
+			for (int k = 4; k < place; k++)
 			{
-				num2 *= 10;
+				thousands *= 10;
 			}
-			for (int j = 0; j < num2; j++)
+			for (int j = 0; j < thousands; j++)
 			{
 				stringBuilder.Append("M");
 			}

@@ -379,7 +379,7 @@ public static partial class StatusEffectUtility
 			// missing, and Not fails if any keyword is present.
 			if (!ICollectionUtils.IsNullOrEmpty(attackFilter.Keywords))
 			{
-				bool flag = false;
+				bool keywordFound = false;
 				// With And, a match on the first keyword breaks out of the loop. Later keywords
 				// are not checked against FilterAttack.
 				if (StatusEffectUtility.FilterAttack != null)
@@ -388,7 +388,7 @@ public static partial class StatusEffectUtility
 					{
 						if (StatusEffectUtility.FilterAttack.HasKeyword(attackFilter.Keywords[i]))
 						{
-							flag = true;
+							keywordFound = true;
 							break;
 						}
 						if (attackFilter.KeywordLogic == LogicalOperator.And)
@@ -405,7 +405,7 @@ public static partial class StatusEffectUtility
 					{
 						if (StatusEffectUtility.FilterAttackData.HasKeyword(attackFilter.Keywords[j]))
 						{
-							flag = true;
+							keywordFound = true;
 							break;
 						}
 						if (attackFilter.KeywordLogic == LogicalOperator.And)
@@ -418,11 +418,11 @@ public static partial class StatusEffectUtility
 				{
 					return false;
 				}
-				if (!flag && attackFilter.KeywordLogic == LogicalOperator.Or)
+				if (!keywordFound && attackFilter.KeywordLogic == LogicalOperator.Or)
 				{
 					return false;
 				}
-				if (flag && attackFilter.KeywordLogic == LogicalOperator.Not)
+				if (keywordFound && attackFilter.KeywordLogic == LogicalOperator.Not)
 				{
 					return false;
 				}
@@ -455,14 +455,14 @@ public static partial class StatusEffectUtility
 				// source places no restriction.
 				if ( PartyManager.Instance.IsActivePartyMember( gameObject ) )
 				{
-					StatusEffectManager component = ComponentUtils.GetComponent<StatusEffectManager>( gameObject );
+					StatusEffectManager statusEffectManager = ComponentUtils.GetComponent<StatusEffectManager>( gameObject );
 					Weapon weapon = ( StatusEffectUtility.FilterAttack == null ) ? null : StatusEffectUtility.FilterAttack.WeaponOrigin;
 					AttackMelee attackMelee = StatusEffectUtility.FilterAttack as AttackMelee;
 					// Unarmed melee checks proficiency with the Unarmed weapon type instead of a
 					// weapon.
 					if ( attackMelee != null && attackMelee.AttackMeleeData.IsUnarmed )
 					{
-						if ( !component.HasStatusEffect( StatusEffectType.WeaponProficiency, new StatusEffectQueryParams
+						if ( !statusEffectManager.HasStatusEffect( StatusEffectType.WeaponProficiency, new StatusEffectQueryParams
 						{
 							WeaponType = WeaponType.Unarmed
 						} ) )
@@ -470,7 +470,7 @@ public static partial class StatusEffectUtility
 							return false;
 						}
 					}
-					else if ( weapon == null || ( !weapon.IsUniversalType && !component.HasStatusEffect( StatusEffectType.WeaponProficiency, new StatusEffectQueryParams
+					else if ( weapon == null || ( !weapon.IsUniversalType && !statusEffectManager.HasStatusEffect( StatusEffectType.WeaponProficiency, new StatusEffectQueryParams
 					{
 						WeaponType = weapon.EquipmentType
 					} ) ) )
@@ -485,12 +485,12 @@ public static partial class StatusEffectUtility
 				// source.
 				if ( PartyManager.Instance.IsActivePartyMember( gameObject ) )
 				{
-					StatusEffectManager component2 = ComponentUtils.GetComponent<StatusEffectManager>( gameObject );
-					Weapon weapon2 = ( StatusEffectUtility.FilterAttack == null ) ? null : StatusEffectUtility.FilterAttack.WeaponOrigin;
-					AttackMelee attackMelee2 = StatusEffectUtility.FilterAttack as AttackMelee;
-					if ( attackMelee2 != null && attackMelee2.AttackMeleeData.IsUnarmed )
+					StatusEffectManager statusEffectManager = ComponentUtils.GetComponent<StatusEffectManager>( gameObject );
+					Weapon weapon = ( StatusEffectUtility.FilterAttack == null ) ? null : StatusEffectUtility.FilterAttack.WeaponOrigin;
+					AttackMelee attackMelee = StatusEffectUtility.FilterAttack as AttackMelee;
+					if ( attackMelee != null && attackMelee.AttackMeleeData.IsUnarmed )
 					{
-						if ( component2.HasStatusEffect( StatusEffectType.WeaponProficiency, new StatusEffectQueryParams
+						if ( statusEffectManager.HasStatusEffect( StatusEffectType.WeaponProficiency, new StatusEffectQueryParams
 						{
 							WeaponType = WeaponType.Unarmed
 						} ) )
@@ -498,9 +498,9 @@ public static partial class StatusEffectUtility
 							return false;
 						}
 					}
-					else if ( weapon2 == null || weapon2.IsUniversalType || component2.HasStatusEffect( StatusEffectType.WeaponProficiency, new StatusEffectQueryParams
+					else if ( weapon == null || weapon.IsUniversalType || statusEffectManager.HasStatusEffect( StatusEffectType.WeaponProficiency, new StatusEffectQueryParams
 					{
-						WeaponType = weapon2.EquipmentType
+						WeaponType = weapon.EquipmentType
 					} ) )
 					{
 						return false;
@@ -555,10 +555,10 @@ public static partial class StatusEffectUtility
 
 			if ( attackFilter.Stealthed )
 			{
-				CharacterStats component3 = ComponentUtils.GetComponent<CharacterStats>( gameObject );
+				CharacterStats characterStats = ComponentUtils.GetComponent<CharacterStats>( gameObject );
 				// The stealth check uses the attack's owner, but the invisibility check uses this
 				// effect's target.
-				if ( StatusEffectUtility.FilterAttack == null || component3 == null || ( !Stealth.IsInStealthMode( StatusEffectUtility.FilterAttack.Owner, attackFilter.UseStealthLinger ) && !component3.IsInvisible( attackFilter.UseStealthLinger ) ) )
+				if ( StatusEffectUtility.FilterAttack == null || characterStats == null || ( !Stealth.IsInStealthMode( StatusEffectUtility.FilterAttack.Owner, attackFilter.UseStealthLinger ) && !characterStats.IsInvisible( attackFilter.UseStealthLinger ) ) )
 				{
 					return false;
 				}
@@ -584,8 +584,8 @@ public static partial class StatusEffectUtility
 			// With no attack set, the attack hostility check is skipped and does not fail.
 			if ( attackFilter.AttackHostility != HostilityType.All && StatusEffectUtility.FilterAttack != null )
 			{
-				bool flag2 = StatusEffectUtility.FilterAttack.IsHostile( StatusEffectUtility.FilterAttack.TargetObject );
-				if ( ( flag2 && attackFilter.AttackHostility == HostilityType.NonHostile ) || ( !flag2 && attackFilter.AttackHostility == HostilityType.Hostile ) )
+				bool attackIsHostile = StatusEffectUtility.FilterAttack.IsHostile( StatusEffectUtility.FilterAttack.TargetObject );
+				if ( ( attackIsHostile && attackFilter.AttackHostility == HostilityType.NonHostile ) || ( !attackIsHostile && attackFilter.AttackHostility == HostilityType.Hostile ) )
 				{
 					return false;
 				}
@@ -596,20 +596,20 @@ public static partial class StatusEffectUtility
 			if ( StatusEffectUtility.FilterAttack != null )
 			{
 				StatusEffectAttackTargetFilter attackTargetFilter = statusEffect.GameData.AttackTargetFilter;
-				CharacterStats component4 = ComponentUtils.GetComponent<CharacterStats>( StatusEffectUtility.FilterAttack.CurrentTarget );
+				CharacterStats targetStats = ComponentUtils.GetComponent<CharacterStats>( StatusEffectUtility.FilterAttack.CurrentTarget );
 				// A target keyword is found either on the character or on any of its status
 				// effects. The same And, Or and Not rules apply as for attack keywords. A target
 				// with no CharacterStats fails Or, passes Not, and passes And.
 				if ( !ICollectionUtils.IsNullOrEmpty( attackTargetFilter.Keywords ) )
 				{
-					bool flag3 = false;
-					if ( component4 != null )
+					bool targetKeywordFound = false;
+					if ( targetStats != null )
 					{
 						for ( int j = 0; j < attackTargetFilter.Keywords.Count; j++ )
 						{
-							if ( component4.HasKeyword( attackTargetFilter.Keywords[ j ] ) || component4.StatusEffectManager.HasStatusEffectWithKeyword( attackTargetFilter.Keywords[ j ] ) )
+							if ( targetStats.HasKeyword( attackTargetFilter.Keywords[ j ] ) || targetStats.StatusEffectManager.HasStatusEffectWithKeyword( attackTargetFilter.Keywords[ j ] ) )
 							{
-								flag3 = true;
+								targetKeywordFound = true;
 								break;
 							}
 							if ( attackTargetFilter.KeywordLogic == LogicalOperator.And )
@@ -619,11 +619,11 @@ public static partial class StatusEffectUtility
 						}
 					}
 
-					if ( !flag3 && attackTargetFilter.KeywordLogic == LogicalOperator.Or )
+					if ( !targetKeywordFound && attackTargetFilter.KeywordLogic == LogicalOperator.Or )
 					{
 						return false;
 					}
-					if ( flag3 && attackTargetFilter.KeywordLogic == LogicalOperator.Not )
+					if ( targetKeywordFound && attackTargetFilter.KeywordLogic == LogicalOperator.Not )
 					{
 						return false;
 					}
@@ -631,7 +631,7 @@ public static partial class StatusEffectUtility
 				
 				if ( attackTargetFilter.Race != Race.Universal )
 				{
-					if ( component4 == null || attackTargetFilter.Race != component4.CharacterRace )
+					if ( targetStats == null || attackTargetFilter.Race != targetStats.CharacterRace )
 					{
 						return false;
 					}
@@ -642,8 +642,8 @@ public static partial class StatusEffectUtility
 				{
 					// The Health component is looked up on the target's CharacterStats, so a
 					// target without CharacterStats fails here.
-					Health component5 = ComponentUtils.GetComponent<Health>( (Component)component4 );
-					if ( component5 == null || !Conditionals.CompareFloat( component5.CurrentHealthRatio, attackTargetFilter.HealthPercentage, attackTargetFilter.HealthOperator ) )
+					Health targetHealth = ComponentUtils.GetComponent<Health>( (Component)targetStats );
+					if ( targetHealth == null || !Conditionals.CompareFloat( targetHealth.CurrentHealthRatio, attackTargetFilter.HealthPercentage, attackTargetFilter.HealthOperator ) )
 					{
 						return false;
 					}
@@ -651,27 +651,27 @@ public static partial class StatusEffectUtility
 
 				if ( attackTargetFilter.Distance > 0f )
 				{
-					if ( component4 == null )
+					if ( targetStats == null )
 					{
 						return false;
 					}
 					// Both movers' radii are added so the distance is measured edge to edge. For
 					// example, Distance 2 with radii 0.5 and 0.5 gives an effective distance of 3,
 					// compared as 9 against the squared 2D distance.
-					float num = 0f;
-					Mover component6 = StatusEffectUtility.FilterAttack.Owner.GetComponent<Mover>();
-					if ( component6 )
+					float radiusSum = 0f;
+					Mover ownerMover = StatusEffectUtility.FilterAttack.Owner.GetComponent<Mover>();
+					if ( ownerMover )
 					{
-						num += component6.Radius;
+						radiusSum += ownerMover.Radius;
 					}
-					Mover component7 = StatusEffectUtility.FilterAttack.CurrentTarget.GetComponent<Mover>();
-					if ( component7 )
+					Mover targetMover = StatusEffectUtility.FilterAttack.CurrentTarget.GetComponent<Mover>();
+					if ( targetMover )
 					{
-						num += component7.Radius;
+						radiusSum += targetMover.Radius;
 					}
-					float num2 = attackTargetFilter.Distance + num;
+					float effectiveDistance = attackTargetFilter.Distance + radiusSum;
 					float sqr = Onyx.Math.Distance2DSquared( StatusEffectUtility.FilterAttack.Owner.transform.position, StatusEffectUtility.FilterAttack.CurrentTarget.transform.position );
-					if ( !Conditionals.CompareFloat( sqr, num2 * num2, attackTargetFilter.DistanceOperator ) )
+					if ( !Conditionals.CompareFloat( sqr, effectiveDistance * effectiveDistance, attackTargetFilter.DistanceOperator ) )
 					{
 						return false;
 					}
@@ -679,32 +679,32 @@ public static partial class StatusEffectUtility
 
 				// With HasDOT, a target with no CharacterStats or no damage-over-time effect
 				// fails.
-				if ( attackTargetFilter.HasDOT && ( component4 == null || !component4.StatusEffectManager.HasStatusEffect( IsStatusEffectDOT ) ) )
+				if ( attackTargetFilter.HasDOT && ( targetStats == null || !targetStats.StatusEffectManager.HasStatusEffect( IsStatusEffectDOT ) ) )
 				{
 					return false;
 				}
 
 				if ( attackTargetFilter.IsMarked )
 				{
-					bool flag4 = false;
-					if ( component4 != null )
+					bool isMarkedByAttacker = false;
+					if ( targetStats != null )
 					{
 						// A mark counts only if it came from the attacker itself or from the
 						// attacker's master.
-						using ( IEnumerator<StatusEffectInstance> enumerator = component4.StatusEffectManager.FindStatusEffectsByType( StatusEffectType.MarkedPrey ).GetEnumerator() )
+						using ( IEnumerator<StatusEffectInstance> enumerator = targetStats.StatusEffectManager.FindStatusEffectsByType( StatusEffectType.MarkedPrey ).GetEnumerator() )
 						{
 							while ( enumerator.MoveNext() )
 							{
 								StatusEffectInstance statusEffectInstance = enumerator.Current;
 								if ( statusEffectInstance.Origin.GetStatusEffectOriginGameObjectOwner() == StatusEffectUtility.FilterAttack.Owner || statusEffectInstance.Origin.GetStatusEffectOriginGameObjectOwner() == GameUtilities.FindMaster( StatusEffectUtility.FilterAttack.Owner, false ) )
 								{
-									flag4 = true;
+									isMarkedByAttacker = true;
 									break;
 								}
 							}
 						}
 					}
-					if ( !flag4 )
+					if ( !isMarkedByAttacker )
 					{
 						return false;
 					}
@@ -712,15 +712,15 @@ public static partial class StatusEffectUtility
 
 				if ( attackTargetFilter.TargetHostility != HostilityType.All )
 				{
-					Game.Faction component8 = StatusEffectUtility.FilterAttack.Owner.GetComponent<Game.Faction>();
-					Game.Faction component9 = StatusEffectUtility.FilterAttack.CurrentTarget.GetComponent<Game.Faction>();
+					Game.Faction ownerFaction = StatusEffectUtility.FilterAttack.Owner.GetComponent<Game.Faction>();
+					Game.Faction targetFaction = StatusEffectUtility.FilterAttack.CurrentTarget.GetComponent<Game.Faction>();
 					// The target hostility check fails if either side has no Faction component.
-					if ( component8 == null || component9 == null )
+					if ( ownerFaction == null || targetFaction == null )
 					{
 						return false;
 					}
-					bool flag5 = component8.GetRelationship( component9 ) == Relationship.Hostile;
-					if ( ( flag5 && attackTargetFilter.TargetHostility == HostilityType.NonHostile ) || ( !flag5 && attackTargetFilter.TargetHostility == HostilityType.Hostile ) )
+					bool targetIsHostile = ownerFaction.GetRelationship( targetFaction ) == Relationship.Hostile;
+					if ( ( targetIsHostile && attackTargetFilter.TargetHostility == HostilityType.NonHostile ) || ( !targetIsHostile && attackTargetFilter.TargetHostility == HostilityType.Hostile ) )
 					{
 						return false;
 					}

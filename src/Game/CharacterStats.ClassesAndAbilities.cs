@@ -330,9 +330,9 @@ namespace Game
 			AnimalCompanionManager component = ComponentUtils.GetComponent<AnimalCompanionManager>(base.gameObject);
 			if (component)
 			{
-				foreach (Game.GameData.GenericAbilityGameData item2 in component.Abilities)
+				foreach (Game.GameData.GenericAbilityGameData ability in component.Abilities)
 				{
-					coreData.KnownUnlockables.Add(item2);
+					coreData.KnownUnlockables.Add(ability);
 				}
 			}
 			return coreData;

@@ -94,9 +94,9 @@ namespace Game
             }
             if ((length % 2) == 0)
             {
-                float num3 = array[(length / 2) - 1];
-                float num4 = array[length / 2];
-                return ((num3 + num4) / 2f);
+                float lowerMiddle = array[(length / 2) - 1];
+                float upperMiddle = array[length / 2];
+                return ((lowerMiddle + upperMiddle) / 2f);
             }
             return array[length / 2];
         }

@@ -20,15 +20,15 @@ namespace Game
 			if (effect.GameData.ApplicationType == StatusEffectApplyType.ApplyOnTick)
 			{
 				StatBreakdown.SetBaseValue(breakdown, effect.GameData.BaseValue);
-				float num = (float)effect.CalculateValue(origin, null, empowered, breakdown);
-				float num2 = (float)effect.GetDurationLeft(origin, ComponentUtils.GetComponent<IStatusEffectTarget>(character)) / effect.GameData.IntervalRate.Interval;
-				num *= num2;
+				float total = (float)effect.CalculateValue(origin, null, empowered, breakdown);
+				float ticksLeft = (float)effect.GetDurationLeft(origin, ComponentUtils.GetComponent<IStatusEffectTarget>(character)) / effect.GameData.IntervalRate.Interval;
+				total *= ticksLeft;
 				if (breakdown != null)
 				{
-					breakdown.BaseValue *= num2;
-					breakdown.Total = num;
+					breakdown.BaseValue *= ticksLeft;
+					breakdown.Total = total;
 				}
-				return num;
+				return total;
 			}
 			return (float)effect.CalculateValue(origin, null, empowered, null);
 		}

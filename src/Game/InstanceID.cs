@@ -630,18 +630,18 @@ namespace Game
 			{
 				return null;
 			}
-			GameObject obj2 = null;
-			if (s_specialGuidObjects.TryGetValue(instId.Guid, out obj2))
+			GameObject foundObject = null;
+			if (s_specialGuidObjects.TryGetValue(instId.Guid, out foundObject))
 			{
-				return obj2;
+				return foundObject;
 			}
-			if (s_extantObjects.TryGetValue(instId.Guid, out obj2))
+			if (s_extantObjects.TryGetValue(instId.Guid, out foundObject))
 			{
-				return obj2;
+				return foundObject;
 			}
-			if (s_constantGuidObjects.TryGetValue(instId.Guid, out obj2))
+			if (s_constantGuidObjects.TryGetValue(instId.Guid, out foundObject))
 			{
-				return obj2;
+				return foundObject;
 			}
 			return null;
 		}

@@ -28,9 +28,9 @@ namespace Game
         {
             // Two values are passed in order: casts remaining first, then the cast maximum for
             // this level.
-            string text1 = GuiStringTable.Format(0x1c3, new object[] { this.Character.GetSpellCastsRemaining((Game.GameData.CharacterClass) this.CharacterClass, this.SpellLevel), SingletonBehavior<SpellMax>.Instance.GetSpellCastMax(this.Character, this.CharacterClass.Type, this.SpellLevel) });
+            string castsText = GuiStringTable.Format(0x1c3, new object[] { this.Character.GetSpellCastsRemaining((Game.GameData.CharacterClass) this.CharacterClass, this.SpellLevel), SingletonBehavior<SpellMax>.Instance.GetSpellCastMax(this.Character, this.CharacterClass.Type, this.SpellLevel) });
             // The power level shown is the class power level plus any status-effect bonuses.
-            return ("" + GuiStringTable.Format(0x11d9, new object[] { this.CharacterClass.GetDisplayName() }) + "\n" + StatBlockUtils.FormatPropertyWC(GuiStringTable.GetText(0xbfb), StatBlockUtils.StringKeyColors.Default, new object[] { IHasCharacterClassesUtility.GetClassPowerLevel(this.Character, (Game.GameData.CharacterClass) this.CharacterClass) + this.Character.GetStatusEffectPowerLevelBonuses() }) + "\n" + TextTagging.CreateColorTag(ColorUtilities.Color(this.CharacterClass.LightColor)) + "<align=\"center\">" + text1 + "</align></color>");
+            return ("" + GuiStringTable.Format(0x11d9, new object[] { this.CharacterClass.GetDisplayName() }) + "\n" + StatBlockUtils.FormatPropertyWC(GuiStringTable.GetText(0xbfb), StatBlockUtils.StringKeyColors.Default, new object[] { IHasCharacterClassesUtility.GetClassPowerLevel(this.Character, (Game.GameData.CharacterClass) this.CharacterClass) + this.Character.GetStatusEffectPowerLevelBonuses() }) + "\n" + TextTagging.CreateColorTag(ColorUtilities.Color(this.CharacterClass.LightColor)) + "<align=\"center\">" + castsText + "</align></color>");
         }
 
         /// <summary>

@@ -568,10 +568,10 @@ namespace Game
                 var maxWeaponSets = stats.MaxWeaponSets;
                 for (int i = maxWeaponSets; i < equipment.CurrentItems.WeaponSets.Length; i++)
                 {
-                    Equippable item = equipment.UnEquip(EquipmentSlot.PrimaryWeapon, i);
-                    PartyManager.Instance.PartyAddItem(item, target);
-                    Equippable item2 = equipment.UnEquip(EquipmentSlot.SecondaryWeapon, i);
-                    PartyManager.Instance.PartyAddItem(item2, target);
+                    Equippable primaryWeapon = equipment.UnEquip(EquipmentSlot.PrimaryWeapon, i);
+                    PartyManager.Instance.PartyAddItem(primaryWeapon, target);
+                    Equippable secondaryWeapon = equipment.UnEquip(EquipmentSlot.SecondaryWeapon, i);
+                    PartyManager.Instance.PartyAddItem(secondaryWeapon, target);
                 }
             }
         }

@@ -152,9 +152,9 @@ namespace Game
 					{
 						// The roll must fall below the computed value, so a value of 0.25 applies
 						// the effects only for rolls under 0.25.
-						float num = OEIRandom.FloatValue();
-						float num2 = (float)statusEffect.CalculateValue();
-						if (num >= num2)
+						float roll = OEIRandom.FloatValue();
+						float chance = (float)statusEffect.CalculateValue();
+						if (roll >= chance)
 						{
 							return;
 						}
@@ -194,9 +194,9 @@ namespace Game
 				{
 					if (statusEffect.GameData.StatusEffectType == StatusEffectType.AttackEnemyOnEventWithChance)
 					{
-						float num = OEIRandom.FloatValue();
-						float num2 = (float)statusEffect.CalculateValue();
-						if (num >= num2)
+						float roll = OEIRandom.FloatValue();
+						float chance = (float)statusEffect.CalculateValue();
+						if (roll >= chance)
 						{
 							return;
 						}
@@ -365,11 +365,11 @@ namespace Game
 			}
 			if (damageInfo.HitType != 0 && !(damageInfo.FinalAdjustedDamage <= 0f) && StatusEffectUtility.IsStatusEffectDamageType(statusEffect, damageInfo.DamageType) && StatusEffectUtility.DoesStatusEffectAttackFilterMatch(statusEffect, damageInfo.Attack, damageInfo.AttackData))
 			{
-				float num = (float)statusEffect.CalculateValue();
+				float healingRatio = (float)statusEffect.CalculateValue();
 				// Flips the hit to a negative amount scaled by the value: 40 damage at 0.5 becomes
 				// -20, and the message shows 20.
-				float num2 = (damageInfo.FinalAdjustedDamage = (0f - damageInfo.FinalAdjustedDamage) * num);
-				Console.AddBatchedMessage(Console.Format(GuiStringTable.GetTextWithLinks(3362), IDisplayNameUtilities.GetName(statusEffect), (0f - num2).ToString("#0")), statusEffect.Target.GetStatusEffectTargetGameObject(), Color.white, new Console.BatchedAttackData(damageInfo));
+				float convertedDamage = (damageInfo.FinalAdjustedDamage = (0f - damageInfo.FinalAdjustedDamage) * healingRatio);
+				Console.AddBatchedMessage(Console.Format(GuiStringTable.GetTextWithLinks(3362), IDisplayNameUtilities.GetName(statusEffect), (0f - convertedDamage).ToString("#0")), statusEffect.Target.GetStatusEffectTargetGameObject(), Color.white, new Console.BatchedAttackData(damageInfo));
 			}
 		}
 
@@ -392,15 +392,15 @@ namespace Game
 			}
 			if (MatchesFilter(statusEffect, damageInfo))
 			{
-				float num = OEIRandom.FloatValue();
-				float num2 = (float)statusEffect.CalculateValue();
-				if (!(num >= num2))
+				float roll = OEIRandom.FloatValue();
+				float chance = (float)statusEffect.CalculateValue();
+				if (!(roll >= chance))
 				{
 					// The extra value caps the total owner power level reflected, and 0 means no
 					// cap. Example: with a cap of 10 and attacks of power 4, reflections happen at
 					// tracker 0, 4 and 8; the third brings it to 12 and removes the effect.
-					float num3 = statusEffect.CalculateExtraValue();
-					if (num3 == 0f || statusEffect.GeneralTracker < num3)
+					float powerLevelCap = statusEffect.CalculateExtraValue();
+					if (powerLevelCap == 0f || statusEffect.GeneralTracker < powerLevelCap)
 					{
 						// The original hit becomes a miss with its effects negated. The clone,
 						// with the effect's target as its reflected owner, resolves against the
@@ -415,7 +415,7 @@ namespace Game
 						attackBase.ResolveImmediately(damageInfo.Attacker);
 						int ownerRelatedPowerLevel = damageInfo.Attack.GetOwnerRelatedPowerLevel();
 						statusEffect.GeneralTracker += ownerRelatedPowerLevel;
-						if (num3 != 0f && statusEffect.GeneralTracker >= num3)
+						if (powerLevelCap != 0f && statusEffect.GeneralTracker >= powerLevelCap)
 						{
 							statusEffect.Remove();
 						}

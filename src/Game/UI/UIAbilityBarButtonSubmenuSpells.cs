@@ -37,7 +37,7 @@ namespace Game.UI
         /// </summary>
         private void RefreshLabels()
         {
-            int num = 0;
+            int counterIndex = 0;
             if (this.ParentSelector.SelectedObject != null)
             {
                 // Classes come highest level first, so the highest-level spellcasting class takes
@@ -58,27 +58,27 @@ namespace Game.UI
                         {
                             continue;
                         }
-                        this.Counters[num].SetActive(true);
-                        this.Labels[num].color = ColorUtilities.Color(characterClassGameDataObject.LightColor);
+                        this.Counters[counterIndex].SetActive(true);
+                        this.Labels[counterIndex].color = ColorUtilities.Color(characterClassGameDataObject.LightColor);
                         // With a target index of zero or less, the label text is left as it was
                         // and only its colour and background change.
                         if (this.m_targetIndex > 0)
                         {
-                            OnyxInt num2;
+                            OnyxInt count;
                             if (characterClassGameDataObject.HasAccruedResource)
                             {
-                                num2 = this.ParentSelector.SelectedObject.GetAccruedResource(enumerator.Current);
+                                count = this.ParentSelector.SelectedObject.GetAccruedResource(enumerator.Current);
                             }
                             else
                             {
-                                num2 = this.ParentSelector.SelectedObject.GetSpellCastsRemaining(enumerator.Current, this.m_targetIndex);
+                                count = this.ParentSelector.SelectedObject.GetSpellCastsRemaining(enumerator.Current, this.m_targetIndex);
                             }
-                            this.Labels[num].text = num2.ToStringLocal();
+                            this.Labels[counterIndex].text = count.ToStringLocal();
                         }
-                        (this.Backgrounds[num] as UISprite).spriteName = "HUD_TabNugget_" + enumerator.Current.ToString();
-                        num++;
+                        (this.Backgrounds[counterIndex] as UISprite).spriteName = "HUD_TabNugget_" + enumerator.Current.ToString();
+                        counterIndex++;
                         // Any spellcasting classes beyond the number of counters are not shown.
-                        if (num >= this.Counters.Length)
+                        if (counterIndex >= this.Counters.Length)
                         {
                             break;
                         }
@@ -90,10 +90,10 @@ namespace Game.UI
                 }
             }
             // Hides every slot not filled above, including all of them when nothing is selected.
-            while (num < this.Counters.Length)
+            while (counterIndex < this.Counters.Length)
             {
-                this.Counters[num].SetActive(false);
-                num++;
+                this.Counters[counterIndex].SetActive(false);
+                counterIndex++;
             }
         }
     }

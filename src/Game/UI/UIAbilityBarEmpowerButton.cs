@@ -80,19 +80,19 @@ namespace Game.UI
         /// </summary>
         private bool CanEmpower()
         {
-            AIController component = this.ParentSelector.SelectedObject.GetComponent<AIController>();
-            CharacterStats component2 = null;
-            if (component != null)
+            AIController aiController = this.ParentSelector.SelectedObject.GetComponent<AIController>();
+            CharacterStats masterStats = null;
+            if (aiController != null)
             {
-                if ((component.SummonType == AISummonType.AnimalCompanion) || (component.SummonType == AISummonType.Summoned))
+                if ((aiController.SummonType == AISummonType.AnimalCompanion) || (aiController.SummonType == AISummonType.Summoned))
                 {
-                    if (component.SummonType == AISummonType.AnimalCompanion)
+                    if (aiController.SummonType == AISummonType.AnimalCompanion)
                     {
-                        component2 = ComponentUtils.GetComponent<CharacterStats>(GameUtilities.FindMaster(this.ParentSelector.SelectedObject.gameObject, false));
+                        masterStats = ComponentUtils.GetComponent<CharacterStats>(GameUtilities.FindMaster(this.ParentSelector.SelectedObject.gameObject, false));
                     }
                 }
             }
-            return ((component2 && component2.CanEmpower) || (!component2 && this.ParentSelector.SelectedObject.CanEmpower));
+            return ((masterStats && masterStats.CanEmpower) || (!masterStats && this.ParentSelector.SelectedObject.CanEmpower));
         }
 
         public override void TriggerHover(bool over)

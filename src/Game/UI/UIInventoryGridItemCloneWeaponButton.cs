@@ -141,11 +141,11 @@ namespace Game.UI
             if (equippable != null)
             {
                 bool isItemGhosted = uIInventoryGridItem.IsItemGhosted;
-                bool flag = m_isSelfHovered || m_isSlotHovered;
+                bool hovered = m_isSelfHovered || m_isSlotHovered;
                 // && binds before ||, so a ghosted item shows even during a drag. Hovered while
                 // dragging and not ghosted gives hidden. Not hovered but ghosted gives shown.
-                bool flag2 = flag && !Onyx.SingletonBehavior<UIGlobalInventory>.Instance.IsDraggingItem || isItemGhosted;
-                m_sprite.alpha = ((!flag2) ? 0f : 1f);
+                bool visible = hovered && !Onyx.SingletonBehavior<UIGlobalInventory>.Instance.IsDraggingItem || isItemGhosted;
+                m_sprite.alpha = ((!visible) ? 0f : 1f);
                 m_sprite.spriteName = (isItemGhosted ? m_isLinked.SpriteName : m_notLinked.SpriteName);
             }
             else

@@ -85,8 +85,8 @@ namespace Game.UI
                     m_hideWidget.enabled = true;
                 }
             }
-            bool flag = false;
-            bool flag2 = false;
+            bool isInjured = false;
+            bool isOccupied = false;
             // Combat state is used only with a ship selector, a duel manager in a combat encounter
             // and a current state. Otherwise only severe injuries are checked.
             if (m_parentShipSelector != null && (bool)Onyx.SingletonBehavior<ShipDuelManager>.Instance && ShipDuelManager.IsInCombatEncounter() && Onyx.SingletonBehavior<ShipDuelManager>.Instance.CurrentState != null)
@@ -94,17 +94,17 @@ namespace Game.UI
                 ShipState ship = Onyx.SingletonBehavior<ShipDuelManager>.Instance.CurrentState.GetShip(m_parentShipSelector.SelectedObject);
                 if (ship != null)
                 {
-                    flag = ship.IsCrewMemberInjured(shipCrewMember);
+                    isInjured = ship.IsCrewMemberInjured(shipCrewMember);
                     // Inside an event view, its own assigned crew are not marked occupied.
-                    flag2 = ship.IsCrewMemberAssignedToEvent(shipCrewMember) && !m_isEvent;
+                    isOccupied = ship.IsCrewMemberAssignedToEvent(shipCrewMember) && !m_isEvent;
                 }
             }
             else
             {
-                flag = shipCrewMember != null && Onyx.SingletonBehavior<SevereInjuryManager>.Instance.CharacterHasInjury(shipCrewMember);
+                isInjured = shipCrewMember != null && Onyx.SingletonBehavior<SevereInjuryManager>.Instance.CharacterHasInjury(shipCrewMember);
             }
             // Injured takes precedence over occupied.
-            if (flag)
+            if (isInjured)
             {
                 m_sprite.enabled = true;
                 m_sprite.spriteName = "ic_crew_injured";
@@ -113,7 +113,7 @@ namespace Game.UI
                     m_hideWidget.enabled = false;
                 }
             }
-            else if (flag2)
+            else if (isOccupied)
             {
                 m_sprite.enabled = true;
                 m_sprite.spriteName = "ic_crew_occupied";

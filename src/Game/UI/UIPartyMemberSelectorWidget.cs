@@ -87,18 +87,18 @@ namespace Game.UI
             // results window. Loot wins when both are open.
             if (UISingletonHudWindow<UILootManager>.Instance.WindowActive())
             {
-                BaseInventory component = SelectedObject.GetComponent<Inventory>();
-                if ((bool)component)
+                BaseInventory inventory = SelectedObject.GetComponent<Inventory>();
+                if ((bool)inventory)
                 {
-                    UISingletonHudWindow<UILootManager>.Instance.TakeAll(component);
+                    UISingletonHudWindow<UILootManager>.Instance.TakeAll(inventory);
                 }
             }
             else if (UISingletonHudWindow<UIShipDuelResultsManager>.Instance.WindowActive())
             {
-                BaseInventory component2 = SelectedObject.GetComponent<Inventory>();
-                if ((bool)component2)
+                BaseInventory inventory = SelectedObject.GetComponent<Inventory>();
+                if ((bool)inventory)
                 {
-                    UISingletonHudWindow<UIShipDuelResultsManager>.Instance.TakeAll(component2);
+                    UISingletonHudWindow<UIShipDuelResultsManager>.Instance.TakeAll(inventory);
                 }
             }
         }
