@@ -113,7 +113,7 @@ namespace Game
 					}
 				}
 				// Reveal armor rating ?
-				if (IsPartyMember && (bool)enemyCS)
+				if (IsPartyMember && enemyCS)
 				{
 					enemyCS.RevealArmorRating(damage.DamageType);
 					foreach (DamageProc proc in damage.GetDamageProcs())
@@ -205,7 +205,7 @@ namespace Game
 			calculatedValue += GetAttributeCultureBonus(attribute, breakdown);
 
 			// NPC scaling
-			if (!IsPartyMember && (bool)m_scaledContent)
+			if (!IsPartyMember && m_scaledContent)
 			{
 				calculatedValue += DifficultyScaling.Instance.GetScaleAdditive(
 					m_scaledContent, scaleData => scaleData.CreatureAttributeBonus, breakdown);

@@ -173,7 +173,7 @@ namespace Game {
     public static bool IsAttributeScoreValue( Guid objectGuid, AttributeType attributeScore, Operator comparisonOperator, int attributeValue, bool hideNotificationIfFailure )
     {
       CharacterStats component = Scripts.TryGetComponentByGuid<CharacterStats>( objectGuid );
-      if ( (bool) component )
+      if ( component )
       {
         // The breakdown is created before the calculation so that CalculateAttribute can fill it
         // in, and the same object is then passed to the notification to show how the score was
@@ -207,7 +207,7 @@ namespace Game {
       CharacterStats component = Scripts.TryGetComponentByGuid<CharacterStats>( objectGuid );
       // Missing CharacterStats makes the check false, whatever operator is chosen, so "LessThan"
       // cannot pass for an object without stats.
-      return (bool) component && CompareInt( component.CalculateDefense( defenseType ), defenseValue, comparisonOperator );
+      return component && CompareInt( component.CalculateDefense( defenseType ), defenseValue, comparisonOperator );
     }
 
     [ConditionalScript( "Is Armor Rating", "Conditionals\\RPG" ),
@@ -219,7 +219,7 @@ namespace Game {
       CharacterStats component = Scripts.TryGetComponentByGuid<CharacterStats>( objectGuid );
       // Armor rating is a float, so it is compared with CompareFloat. The null arguments mean no
       // particular attack context is supplied to CalculateArmorRating.
-      return (bool) component && CompareFloat( component.CalculateArmorRating( damageType, null, null, null ), damageValue, comparisonOperator );
+      return component && CompareFloat( component.CalculateArmorRating( damageType, null, null, null ), damageValue, comparisonOperator );
     }
 
     [ConditionalScript( "Is Skill Value", "Conditionals\\RPG" )]
@@ -329,7 +329,7 @@ namespace Game {
     public static bool HasClass( Guid objectGuid, CharacterClass characterClass )
     {
       CharacterStats component = Scripts.TryGetComponentByGuid<CharacterStats>( objectGuid );
-      return (bool) component && IHasCharacterClassesUtility.HasClass( component, characterClass );
+      return component && IHasCharacterClassesUtility.HasClass( component, characterClass );
     }
 
     [ConditionalScript( "Has SubClass", "Conditionals\\RPG" )]
@@ -342,7 +342,7 @@ namespace Game {
       CharacterSubClassGameData gameDataByGuid = Scripts.GetGameDataByGuid<CharacterSubClassGameData>( characterSubClass );
       // The subclass data is looked up even when the component is missing, but it is only used
       // after the component check succeeds.
-      return (bool) component && component.HasSubClass( gameDataByGuid );
+      return component && component.HasSubClass( gameDataByGuid );
     }
 
     [ConditionalScript( "Is Race", "Conditionals\\RPG" )]

@@ -881,7 +881,7 @@ namespace Game
             ProcessSceneLoadStarting();
 
             // Scene load debug
-            if (s_showDebugInfo && (bool)UIDebug.Instance)
+            if (s_showDebugInfo && UIDebug.Instance)
             {
                 UIDebug.Instance.SetText("SceneLoadDebug", GetSceneLoadDebugString(), Color.green);
             }

@@ -178,7 +178,7 @@ namespace Game.UI
 			{
 				m_HoveredSprite.color = manager.ItemNormalColor;
 			}
-			else if ((bool)SingletonBehavior<UIGlobalInventory>.Instance && SingletonBehavior<UIGlobalInventory>.Instance.IsDraggingItem)
+			else if (SingletonBehavior<UIGlobalInventory>.Instance && SingletonBehavior<UIGlobalInventory>.Instance.IsDraggingItem)
 			{
 				m_HoveredSprite.color = CanDropDragged() ? manager.ItemValidDropColor : manager.ItemInvalidDropColor;
 			}
@@ -212,7 +212,7 @@ namespace Game.UI
 				return;
 			}
 			UIBaseTooltip.GlobalHide();
-			if ((bool)SingletonBehavior<UIGlobalInventory>.Instance && SingletonBehavior<UIGlobalInventory>.Instance.IsDraggingItem)
+			if (SingletonBehavior<UIGlobalInventory>.Instance && SingletonBehavior<UIGlobalInventory>.Instance.IsDraggingItem)
 			{
 				TryDropItem(Input.GetKey(KeyCode.LeftShift) || Input.GetKey(KeyCode.RightShift));
 			}

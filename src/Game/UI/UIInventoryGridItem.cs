@@ -120,7 +120,7 @@ namespace Game.UI
 			UIInventoryManager manager = UISingletonHudWindow<UIInventoryManager>.Instance;
 			if (!IsEmpty && !Blocked && manager != null && manager.WindowActive())
 			{
-				if ((bool)SingletonBehavior<UIGlobalInventory>.Instance && SingletonBehavior<UIGlobalInventory>.Instance.IsDraggingItem)
+				if (SingletonBehavior<UIGlobalInventory>.Instance && SingletonBehavior<UIGlobalInventory>.Instance.IsDraggingItem)
 				{
 					SingletonBehavior<UIGlobalInventory>.Instance.CancelDrag();
 				}

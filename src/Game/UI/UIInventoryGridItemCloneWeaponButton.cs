@@ -43,7 +43,7 @@ namespace Game.UI
             base.OnyxDisable();
             // Unity's bool check skips the unsubscribe when the inventory singleton is already
             // destroyed.
-            if ((bool)Onyx.SingletonBehavior<UIGlobalInventory>.Instance)
+            if (Onyx.SingletonBehavior<UIGlobalInventory>.Instance)
             {
                 Onyx.SingletonBehavior<UIGlobalInventory>.Instance.OnDraggingChanged -= OnItemDragChange;
             }
@@ -93,7 +93,7 @@ namespace Game.UI
             if (!Onyx.SingletonBehavior<UIGlobalInventory>.Instance.IsDraggingItem)
             {
                 UIInventoryGridItem component = ParentGridItem as UIInventoryGridItem;
-                if ((bool)component)
+                if (component)
                 {
                     Onyx.SingletonBehavior<UIGlobalInventory>.Instance.BeginDragGhost(ParentGridItem, false);
                 }
@@ -137,7 +137,7 @@ namespace Game.UI
                 m_sprite = GetComponent<UISprite>();
             }
             UIInventoryGridItem uIInventoryGridItem = ParentGridItem as UIInventoryGridItem;
-            Equippable equippable = ((bool)uIInventoryGridItem) ? (uIInventoryGridItem.Item as Equippable) : null;
+            Equippable equippable = uIInventoryGridItem ? (uIInventoryGridItem.Item as Equippable) : null;
             if (equippable != null)
             {
                 bool isItemGhosted = uIInventoryGridItem.IsItemGhosted;

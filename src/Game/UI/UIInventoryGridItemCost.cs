@@ -58,7 +58,7 @@ namespace Game.UI
         protected override void Reload(UIInventoryBaseGridItem item)
         {
             // A missing or empty item clears the label instead of showing zero money.
-            if ((bool)item && !item.IsEmpty)
+            if (item && !item.IsEmpty)
             {
                 Label.text = GuiStringTable.FormatMoney(Cost);
             }

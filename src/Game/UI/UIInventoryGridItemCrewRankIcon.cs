@@ -49,7 +49,7 @@ namespace Game.UI
             Item item = (!uIInventoryGridItem) ? null : uIInventoryGridItem.Item;
             if (item == null)
             {
-                item = (bool)uIInventoryGridReferenceItem ? uIInventoryGridReferenceItem.ItemReference : null;
+                item = uIInventoryGridReferenceItem ? uIInventoryGridReferenceItem.ItemReference : null;
             }
             if (item is ShipCrewMember)
             {

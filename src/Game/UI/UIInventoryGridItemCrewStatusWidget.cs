@@ -60,7 +60,7 @@ namespace Game.UI
             Item item = (!uIInventoryGridItem) ? null : uIInventoryGridItem.Item;
             if (item == null)
             {
-                item = (bool)uIInventoryGridReferenceItem ? uIInventoryGridReferenceItem.ItemReference : null;
+                item = uIInventoryGridReferenceItem ? uIInventoryGridReferenceItem.ItemReference : null;
             }
             ShipCrewMember shipCrewMember = item as ShipCrewMember;
             // Holds at most one crew subscription, so only the shown member's assignment changes
@@ -80,7 +80,7 @@ namespace Game.UI
             if (shipCrewMember == null)
             {
                 m_sprite.enabled = false;
-                if ((bool)m_hideWidget)
+                if (m_hideWidget)
                 {
                     m_hideWidget.enabled = true;
                 }
@@ -89,7 +89,7 @@ namespace Game.UI
             bool isOccupied = false;
             // Combat state is used only with a ship selector, a duel manager in a combat encounter
             // and a current state. Otherwise only severe injuries are checked.
-            if (m_parentShipSelector != null && (bool)Onyx.SingletonBehavior<ShipDuelManager>.Instance && ShipDuelManager.IsInCombatEncounter() && Onyx.SingletonBehavior<ShipDuelManager>.Instance.CurrentState != null)
+            if (m_parentShipSelector != null && Onyx.SingletonBehavior<ShipDuelManager>.Instance && ShipDuelManager.IsInCombatEncounter() && Onyx.SingletonBehavior<ShipDuelManager>.Instance.CurrentState != null)
             {
                 ShipState ship = Onyx.SingletonBehavior<ShipDuelManager>.Instance.CurrentState.GetShip(m_parentShipSelector.SelectedObject);
                 if (ship != null)
@@ -108,7 +108,7 @@ namespace Game.UI
             {
                 m_sprite.enabled = true;
                 m_sprite.spriteName = "ic_crew_injured";
-                if ((bool)m_hideWidget)
+                if (m_hideWidget)
                 {
                     m_hideWidget.enabled = false;
                 }
@@ -117,7 +117,7 @@ namespace Game.UI
             {
                 m_sprite.enabled = true;
                 m_sprite.spriteName = "ic_crew_occupied";
-                if ((bool)m_hideWidget)
+                if (m_hideWidget)
                 {
                     m_hideWidget.enabled = false;
                 }
@@ -125,7 +125,7 @@ namespace Game.UI
             else
             {
                 m_sprite.enabled = false;
-                if ((bool)m_hideWidget)
+                if (m_hideWidget)
                 {
                     m_hideWidget.enabled = true;
                 }

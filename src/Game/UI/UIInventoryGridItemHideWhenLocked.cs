@@ -35,7 +35,7 @@ namespace Game.UI
             {
                 flag = !flag;
             }
-            if ((bool)m_button)
+            if (m_button)
             {
                 m_button.enabled = !flag;
             }

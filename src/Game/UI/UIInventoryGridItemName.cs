@@ -23,7 +23,7 @@ namespace Game.UI
         {
             // A filled slot shows the content's display name. Otherwise EmptyText is used only
             // when valid, and the label is blank if it is not.
-            if ((bool)item && !item.IsEmpty)
+            if (item && !item.IsEmpty)
             {
                 Label.text = IDisplayNameUtilities.GetName(item.InspectableContent);
             }

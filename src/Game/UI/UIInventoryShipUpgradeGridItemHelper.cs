@@ -58,10 +58,10 @@ namespace Game.UI
         private void UpdateEquipmentIcon()
         {
             Transform transform = base.transform.Find("GSI_EquipmentIcon");
-            if ((bool)transform)
+            if (transform)
             {
                 UISprite component = transform.GetComponent<UISprite>();
-                if ((bool)component && (bool)Onyx.SingletonBehavior<UIAtlasManager>.Instance)
+                if (component && Onyx.SingletonBehavior<UIAtlasManager>.Instance)
                 {
                     component.atlas = Onyx.SingletonBehavior<UIAtlasManager>.Instance.GameSystemIcons;
                     // All cannon slot types share one icon and Sails has its own. Any other type

@@ -41,7 +41,7 @@ namespace Game.UI
                 base.gameObject.SetActive(m_selectedObject != null);
                 // Drops on this entry target the character's inventory and are tied back to this
                 // widget and its selector.
-                if ((bool)Reciever)
+                if (Reciever)
                 {
                     Reciever.Reciever = ComponentUtils.GetComponent<Inventory>(m_selectedObject);
                     Reciever.PartyMemberSelectWidget = this;
@@ -64,7 +64,7 @@ namespace Game.UI
         protected override void OnyxStart()
         {
             base.OnyxStart();
-            if ((bool)Collider)
+            if (Collider)
             {
                 // Hooked in Start, so Collider must be assigned by then.
                 UIEventListener.Get(Collider).onDoubleClick += OnDoubleClick;
@@ -88,7 +88,7 @@ namespace Game.UI
             if (UISingletonHudWindow<UILootManager>.Instance.WindowActive())
             {
                 BaseInventory inventory = SelectedObject.GetComponent<Inventory>();
-                if ((bool)inventory)
+                if (inventory)
                 {
                     UISingletonHudWindow<UILootManager>.Instance.TakeAll(inventory);
                 }
@@ -96,7 +96,7 @@ namespace Game.UI
             else if (UISingletonHudWindow<UIShipDuelResultsManager>.Instance.WindowActive())
             {
                 BaseInventory inventory = SelectedObject.GetComponent<Inventory>();
-                if ((bool)inventory)
+                if (inventory)
                 {
                     UISingletonHudWindow<UIShipDuelResultsManager>.Instance.TakeAll(inventory);
                 }
