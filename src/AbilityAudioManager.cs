@@ -167,13 +167,13 @@ public class AbilityAudioManager
         if (ability.AudioEventList.ScriptedInteractionAudioEvents != null && ability.AudioEventList.ScriptedInteractionAudioEvents.Length > 0)
         {
             // Played with no game object, so the sound is not positioned on any object.
-            SingletonBehavior<GlobalAudioManager>.Instance.PlayGameDataEvents(ability.AudioEventList.ScriptedInteractionAudioEvents, (GameObject)null);
+            SingletonBehavior<GlobalAudioManager>.Instance.PlayGameDataEvents(ability.AudioEventList.ScriptedInteractionAudioEvents, null);
         }
         else
         {
             // Falls back to the activate target sounds when the list has no scripted-interaction
             // sounds.
-            SingletonBehavior<GlobalAudioManager>.Instance.PlayGameDataEvents(ability.AudioEventList.ActivateTargetAudioEvents, (GameObject)null);
+            SingletonBehavior<GlobalAudioManager>.Instance.PlayGameDataEvents(ability.AudioEventList.ActivateTargetAudioEvents, null);
         }
     }
 

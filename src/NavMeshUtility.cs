@@ -302,7 +302,7 @@ public class NavMeshUtility : OnyxBehavior
 		RaycastHit raycastHit;
 		// Can  we find a location under the source position on the mover layer
 		if (GameUtilities.Raycast(origin + Vector3.up * maxHeight, Vector3.down, out raycastHit, maxDistance,
-			!(OnyxBehavior)mover ? LayerUtility.WalkableLayersMask : mover.NavMeshLayerMask) &&
+			!mover ? LayerUtility.WalkableLayersMask : mover.NavMeshLayerMask) &&
 			raycastHit.rigidbody == null)
 		{
 			groundPosition = raycastHit.point;
@@ -407,7 +407,7 @@ public class NavMeshUtility : OnyxBehavior
 		{
 			Mover curyMover = rangeManager.GetMover(i);
 			// Ignore the asking mover or null movers
-			if ((OnyxBehavior)curyMover == null || (OnyxBehavior)curyMover == mover || !curyMover.gameObject.activeInHierarchy)
+			if (curyMover == null || curyMover == mover || !curyMover.gameObject.activeInHierarchy)
 				continue;
 
 			if (!curyMover.IsPathingObstacle())

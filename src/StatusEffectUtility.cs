@@ -642,7 +642,7 @@ public static partial class StatusEffectUtility
 				{
 					// The Health component is looked up on the target's CharacterStats, so a
 					// target without CharacterStats fails here.
-					Health targetHealth = ComponentUtils.GetComponent<Health>( (Component)targetStats );
+					Health targetHealth = ComponentUtils.GetComponent<Health>( targetStats );
 					if ( targetHealth == null || !Conditionals.CompareFloat( targetHealth.CurrentHealthRatio, attackTargetFilter.HealthPercentage, attackTargetFilter.HealthOperator ) )
 					{
 						return false;

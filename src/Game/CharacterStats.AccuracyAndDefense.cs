@@ -411,7 +411,7 @@ namespace Game
         /// <returns>This character's actual to hit.</returns>
         public int CalculateAccuracy(StatBreakdown breakdown = null)
         {
-            return this.CalculateAccuracy((StatusEffectContext)null, (GenericAbility)null, (AttackBase)null, (Game.GameData.AttackBaseGameData)null, (GameObject)null, breakdown);
+            return this.CalculateAccuracy(null, null, null, null, null, breakdown);
         }
 
         /// <summary>
@@ -420,7 +420,7 @@ namespace Game
         /// <returns>This character's actual to hit.</returns>
         public int CalculateAccuracy(AttackBase attack, GameObject enemy, StatBreakdown breakdown = null)
         {
-            return this.CalculateAccuracy((StatusEffectContext)null, (GenericAbility)null, attack, attack == null ? null : attack.AttackData, enemy, breakdown);
+            return this.CalculateAccuracy(null, null, attack, attack == null ? null : attack.AttackData, enemy, breakdown);
         }
 
         /// <summary>
@@ -429,7 +429,7 @@ namespace Game
         /// <returns>This character's actual to hit.</returns>
         public int CalculateAccuracy(StatusEffectContext context, AttackBase attack, GameObject enemy, StatBreakdown breakdown = null)
         {
-            return this.CalculateAccuracy(context, (GenericAbility)null, attack, attack == null ? null : attack.AttackData, enemy, breakdown);
+            return this.CalculateAccuracy(context, null, attack, attack == null ? null : attack.AttackData, enemy, breakdown);
         }
 
         /// <summary>

@@ -182,7 +182,7 @@ namespace Game
 
 		public int GetStatusEffectPowerLevelBonuses()
 		{
-			return (int)this.StatusEffectManager.CalculateValueForStat(Game.GameData.StatusEffectType.PowerLevel, (StatBreakdown)null);
+			return (int)this.StatusEffectManager.CalculateValueForStat(Game.GameData.StatusEffectType.PowerLevel, null);
 		}
 
 		public int GetRelatedPowerLevel(AttackBase attack, bool empowered = false)

@@ -76,7 +76,7 @@ namespace Game
                 coreData.Culture = this.Culture;
                 coreData.Background = this.Background;
                 coreData.Speaker = this.Speaker;
-                coreData.KnownUnlockables = new List<GameDataObject>((IEnumerable<GameDataObject>) this.KnownUnlockables);
+                coreData.KnownUnlockables = new List<GameDataObject>(this.KnownUnlockables);
                 coreData.IsPlayerCharacter = this.IsPlayerCharacter;
                 coreData.IsHiredAdventurer = this.IsHiredAdventurer;
                 coreData.IsPartyMember = this.IsPartyMember;
@@ -469,7 +469,7 @@ namespace Game
             }
             // The event is raised even when damageInfo is null, with a null attacker in that case.
             if (!testing && this.OnApplyPenetrationRatio != null)
-                this.OnApplyPenetrationRatio(this.gameObject, new CombatEventArgs(damageInfo, damageInfo == null ? (GameObject) null : damageInfo.Attacker, this.gameObject));
+                this.OnApplyPenetrationRatio(this.gameObject, new CombatEventArgs(damageInfo, damageInfo == null ? null : damageInfo.Attacker, this.gameObject));
             if (!testing && (damageInfo == null || !damageInfo.IsMiss) && this.IsImmuneToDamageType(dmgType))
                 UIPopcornTextManager.ShowNotice(GuiStringTable.GetText(2188), this.gameObject, 1f);
             return (float)amount;

@@ -326,7 +326,7 @@ namespace Game
             AdjustedValue multOfWholeAfter = GetBaseMaxHealth(breakdown);
             // Constitution scaling applies to the base before any status-effect multiplier. Each
             // factor is also written to the breakdown so the tooltip can list its contribution.
-            multOfWholeAfter.Multiply(StatBreakdown.AddMultiplicativeBonus(breakdown, StatHealthMultiplier, (IDisplayName)CustomGameDataLookup.GetAttributeGameDataObject(Game.GameData.AttributeType.Constitution)));
+            multOfWholeAfter.Multiply(StatBreakdown.AddMultiplicativeBonus(breakdown, StatHealthMultiplier, CustomGameDataLookup.GetAttributeGameDataObject(Game.GameData.AttributeType.Constitution)));
 
             // Any Status Effect with the max hp scaling value, will increase the max health stat
             multOfWholeAfter.Multiply(this.StatusEffectManager.CalculateValueForStat(Game.GameData.StatusEffectType.MaxHealthMultiplier, breakdown));

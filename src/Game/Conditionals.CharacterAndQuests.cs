@@ -47,7 +47,7 @@ namespace Game {
     [ConditionalScript( "(Progression Table) Is Race", "Conditionals\\Progression Table" )]
     [ScriptParam0( "Race", "The race to check.", "", "00fef633-262a-46a3-91bd-b4a0d0b84bc3", Scripts.BrowserType.GameData )]
     public static bool ProgressionTableIsRace( Guid val ) {
-      return ProgressionTableThis != null && (Onyx.DataObject)Scripts.GetGameDataByGuid<RaceGameData>( val ) == ProgressionTableThis.Race;
+      return ProgressionTableThis != null && Scripts.GetGameDataByGuid<RaceGameData>( val ) == ProgressionTableThis.Race;
     }
 
     [ConditionalScript( "(Progression Table) Is Subrace", "Conditionals\\Progression Table" )]
@@ -59,7 +59,7 @@ namespace Game {
     [ConditionalScript( "(Progression Table) Is Background", "Conditionals\\Progression Table" )]
     [ScriptParam0( "Background", "The background to check.", "", "ee60e785-dd39-48ee-a8b1-a63c6a6be146", Scripts.BrowserType.GameData )]
     public static bool ProgressionTableIsBackground( Guid val ) {
-      return ProgressionTableThis != null && (Onyx.DataObject)Scripts.GetGameDataByGuid<BackgroundGameData>( val ) == ProgressionTableThis.Background;
+      return ProgressionTableThis != null && Scripts.GetGameDataByGuid<BackgroundGameData>( val ) == ProgressionTableThis.Background;
     }
 
     [ConditionalScript( "(Progression Table) Is Subclass", "Conditionals\\Progression Table" )]
@@ -101,7 +101,7 @@ namespace Game {
     [ConditionalScript( "(Progression Table) Is Culture", "Conditionals\\Progression Table" )]
     [ScriptParam0( "Culture", "The culture to check.", "", "f825c334-8f97-44a2-bb5e-da1178af67c1", Scripts.BrowserType.GameData )]
     public static bool ProgressionTableIsCulture( Guid val) {
-      return ProgressionTableThis != null && (Onyx.DataObject)Scripts.GetGameDataByGuid<CultureGameData>( val ) == ProgressionTableThis.Culture;
+      return ProgressionTableThis != null && Scripts.GetGameDataByGuid<CultureGameData>( val ) == ProgressionTableThis.Culture;
     }
 
     [ConditionalScript( "(Progression Table) Is Party Member", "Conditionals\\Progression Table" )]
@@ -178,7 +178,7 @@ namespace Game {
         // The breakdown is created before the calculation so that CalculateAttribute can fill it
         // in, and the same object is then passed to the notification to show how the score was
         // reached.
-        StatBreakdown statBreakdown = new StatBreakdown( (IDisplayName) CustomGameDataLookup.GetAttributeGameDataObject( attributeScore ) );
+        StatBreakdown statBreakdown = new StatBreakdown( CustomGameDataLookup.GetAttributeGameDataObject( attributeScore ) );
         bool condition = CompareInt( component.CalculateAttribute( attributeScore, statBreakdown ), attributeValue, comparisonOperator );
         // The attribute check is reported when it succeeds, and also when it fails unless the
         // script asks to hide failures. A hidden failure still returns false; only the
@@ -187,7 +187,7 @@ namespace Game {
         {
           // Only active party members produce a notification, so checks run against other
           // characters stay silent while still returning their result.
-          if ( SingletonBehavior<PartyManager>.Instance.IsActivePartyMember( (MonoBehaviour) component ) )
+          if ( SingletonBehavior<PartyManager>.Instance.IsActivePartyMember( component ) )
           {
             UIScriptedInteractionSuccessNotification.ReportAttributeCheck( component, attributeScore, attributeValue, statBreakdown, comparisonOperator );
           }
@@ -275,7 +275,7 @@ namespace Game {
         // Each member is tested without assistance (false), so the count reflects individual
         // scores and one member cannot help another pass. The hide-failure flag is passed through,
         // so each member's check may still produce its own notification.
-        if ( (OnyxBehavior)component != (OnyxBehavior)null && Conditionals.IsSkillValue( component, skillGuid, comparisonOperator, skillValue, false, hideNotificationIfFailure ) ) {
+        if ( component != null && Conditionals.IsSkillValue( component, skillGuid, comparisonOperator, skillValue, false, hideNotificationIfFailure ) ) {
           ++num;
         }
       }
@@ -383,7 +383,7 @@ namespace Game {
       CharacterStats component = Scripts.TryGetComponentByGuid<CharacterStats>(objectGuid);
       // An object without CharacterStats never has the ability. The lookup of the unlockable
       // happens first and does not depend on the object.
-      return (bool)(OnyxBehavior)component && BaseProgressionTableGameData.CharacterHasAbility(gameDataByGuid, component);
+      return component && BaseProgressionTableGameData.CharacterHasAbility(gameDataByGuid, component);
     }
 
     [ConditionalScript( "Is Deity", "Conditionals\\RPG" )]
@@ -393,7 +393,7 @@ namespace Game {
     public static bool IsDeity( Guid objectGuid, Guid deityId) {
       // Equals is called on the GetDeity result, so the deity is compared by its data object. The
       // same pattern is used for the paladin order below.
-      return GetDeity( objectGuid ).Equals((Onyx.DataObject)ResourceManager.GetGameDataObject( deityId ));
+      return GetDeity( objectGuid ).Equals(ResourceManager.GetGameDataObject( deityId ));
     }
 
     [ConditionalScript( "Is Paladin Order", "Conditionals\\RPG" )]
@@ -401,7 +401,7 @@ namespace Game {
     [ScriptParam0( "Object", "Object to test.", "b1a8e901-0000-0000-0000-000000000000", Scripts.BrowserType.ObjectGuid )]
     [ScriptParam1( "Paladin Order", "Paladin order to test.", "", "f72d034d-2e70-408f-99dd-d1091dbf9cb4", Scripts.BrowserType.GameData )]
     public static bool IsPaladinOrder( Guid objectGuid, Guid paladinOrderId) {
-      return GetPaladinOrder( objectGuid).Equals((Onyx.DataObject)ResourceManager.GetGameDataObject( paladinOrderId ));
+      return GetPaladinOrder( objectGuid).Equals(ResourceManager.GetGameDataObject( paladinOrderId ));
     }
 
     [ConditionalScript( "Is Culture", "Conditionals\\RPG" )]
@@ -412,7 +412,7 @@ namespace Game {
     {
       // Both sides are cast to DataObject so that the comparison uses its equality operator rather
       // than a plain reference comparison on the game data types.
-      return (Onyx.DataObject)GetCulture( objectGuid ) == (Onyx.DataObject)Scripts.GetGameDataByGuid<CultureGameData>(culture);
+      return GetCulture( objectGuid ) == Scripts.GetGameDataByGuid<CultureGameData>(culture);
     }
 
     [ConditionalScript( "Is Background", "Conditionals\\RPG" )]
@@ -434,7 +434,7 @@ namespace Game {
       var component = Scripts.TryGetComponentByGuid<CharacterStats>( objectGuid);
       // CanUseAbilityForScript decides usability for script purposes. A missing stats component
       // means the ability can never be used.
-      return (OnyxBehavior)component != (OnyxBehavior)null && component.CanUseAbilityForScript( (GameDataObject)ability );
+      return component != null && component.CanUseAbilityForScript( ability );
     }
 
     [ConditionalScript( "Can Use Phrase", "Conditionals\\RPG" )]
@@ -445,7 +445,7 @@ namespace Game {
     {
       var phrase = Scripts.GetGameDataByGuid<PhraseGameData>( phraseGuid );
       var component = Scripts.TryGetComponentByGuid<CharacterStats>( objectGuid );
-      return (OnyxBehavior)component != (OnyxBehavior)null && component.CanUseAbilityForScript( (GameDataObject)phrase );
+      return component != null && component.CanUseAbilityForScript( phrase );
     }
 
     [ConditionalScript( "Party Has Ability, Talent, or Phrase", "Conditionals\\RPG" )]

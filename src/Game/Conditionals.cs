@@ -29,7 +29,7 @@ namespace Game
         /// </summary>
         private static Predicate<Faction> s_hasTargetPredicate = delegate (Faction faction)
         {
-            return (UnityEngine.Object)faction.RecentAIController.HatredTarget == (UnityEngine.Object)Conditionals.s_hasTargetTarget;
+            return faction.RecentAIController.HatredTarget == Conditionals.s_hasTargetTarget;
         };
         private static GameObject s_hasTargetTarget;
 

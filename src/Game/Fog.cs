@@ -473,7 +473,7 @@ namespace Game
             // to 1, in steps of 1/15 for 16 frames.
             m_frameCounter = (m_frameCounter + 1) % numTemporalFrames;
             // 64 steps and 16 frames give 64, 0.015625, 1024 and about 0.000977.
-            material.SetVector("_RayParams", new Vector4((int)numRaySteps, 1.0f / numRaySteps, (int)(numRaySteps * numTemporalFrames), 1.0f / (numRaySteps * numTemporalFrames)));
+            material.SetVector("_RayParams", new Vector4(numRaySteps, 1.0f / numRaySteps, numRaySteps * numTemporalFrames, 1.0f / (numRaySteps * numTemporalFrames)));
             material.SetTexture("_PrevFogTex", m_fogRT[1 - m_currentBufferIndex]);
             material.SetVector("_TemporalControls", new Vector4(temporalAlpha, (float)m_frameCounter / (numTemporalFrames - 1), numTemporalFrames, enableTemporalSampling ? 1.0f : 0.0f));
 

@@ -286,7 +286,7 @@ namespace Game
                 {
                     multiplier = AnimationSpeed / AnimationWalkSpeed;
                 }
-                float scale = (float)gameObject.transform.localScale.x;
+                float scale = gameObject.transform.localScale.x;
                 if (scale > 0)
                 {
                     multiplier /= scale;

@@ -1623,20 +1623,20 @@ namespace Game
                     RootObjectContainer RootObjectContainer = RootObjectContainer.GetRootObjectContainer(RootObjectContainer.ContainerType.Temporary);
                     // GameObjects and components are created under the Temporary container first.
                     // They are then reparented below to the container the caller asked for.
-                    instance = (T)UnityEngine.Object.Instantiate(original, position, rotation, RootObjectContainer.gameObject.transform);
+                    instance = UnityEngine.Object.Instantiate(original, position, rotation, RootObjectContainer.gameObject.transform);
                 }
                 else
                 {
                     // Outside play mode there is no container, so the copy is created at the scene
                     // root.
-                    instance = (T)UnityEngine.Object.Instantiate(original, position, rotation);
+                    instance = UnityEngine.Object.Instantiate(original, position, rotation);
                 }
             }
             else
             {
                 // Assets that are neither GameObjects nor components, such as materials, are
                 // copied without a transform or parent.
-                instance = (T)UnityEngine.Object.Instantiate(original);
+                instance = UnityEngine.Object.Instantiate(original);
             }
 
             // Give it a new GUID, because it's getting instantiated

@@ -31,7 +31,7 @@ namespace Game
                 // The format is read as "name:specifier", for example "value:0.0". Only the first
                 // two parts are used, and "value" is matched case-insensitively.
                 var splitFormatSpecifiers = format.Split(':');
-                var specifier = ((splitFormatSpecifiers.Length >= 2) ? (splitFormatSpecifiers[1] as string) : string.Empty);
+                var specifier = ((splitFormatSpecifiers.Length >= 2) ? splitFormatSpecifiers[1] : string.Empty);
 
                 switch (splitFormatSpecifiers[0].ToLowerInvariant())
                 {

@@ -471,7 +471,7 @@ namespace Game
 		{
 			if (breakdown != null)
 			{
-				breakdown.BaseValue = (float)value;
+				breakdown.BaseValue = value;
 			}
 			return value;
 		}
@@ -489,7 +489,7 @@ namespace Game
 		{
 			if (breakdown != null)
 			{
-				breakdown.Total = (float)value;
+				breakdown.Total = value;
 			}
 			return value;
 		}
@@ -547,7 +547,7 @@ namespace Game
 		{
 			if (breakdown != null)
 			{
-				breakdown.AddAdditiveBonus(source, (float)bonusValue, false, StatBreakdown.BonusState.Active);
+				breakdown.AddAdditiveBonus(source, bonusValue, false, StatBreakdown.BonusState.Active);
 			}
 			return bonusValue;
 		}
@@ -556,7 +556,7 @@ namespace Game
 		{
 			if (breakdown != null)
 			{
-				breakdown.AddAdditiveBonus(StringTableManager.GetText(sourceStringTable, sourceStringId), (float)bonusValue, false, StatBreakdown.BonusState.Active);
+				breakdown.AddAdditiveBonus(StringTableManager.GetText(sourceStringTable, sourceStringId), bonusValue, false, StatBreakdown.BonusState.Active);
 			}
 			return bonusValue;
 		}
@@ -574,7 +574,7 @@ namespace Game
 		{
 			if (breakdown != null)
 			{
-				breakdown.AddAdditiveBonus(StatBreakdown.GetStatusEffectInstanceString(statusEffect), (float)bonusValue, statusEffect.GameData.IsHostile, state);
+				breakdown.AddAdditiveBonus(StatBreakdown.GetStatusEffectInstanceString(statusEffect), bonusValue, statusEffect.GameData.IsHostile, state);
 			}
 			return bonusValue;
 		}
@@ -583,7 +583,7 @@ namespace Game
 		{
 			if (breakdown != null)
 			{
-				breakdown.AddAdditiveBonus(origin.GetName(), (float)bonusValue, false, StatBreakdown.BonusState.Active);
+				breakdown.AddAdditiveBonus(origin.GetName(), bonusValue, false, StatBreakdown.BonusState.Active);
 			}
 			return bonusValue;
 		}

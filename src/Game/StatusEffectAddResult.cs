@@ -11,7 +11,7 @@ namespace Game
 		/// <summary>
 		/// The result for an effect that could not even be created.
 		/// </summary>
-		public static readonly StatusEffectAddResult Invalid = new StatusEffectAddResult( StatusEffectAddResultType.Invalid, (StatusEffectInstance)null );
+		public static readonly StatusEffectAddResult Invalid = new StatusEffectAddResult( StatusEffectAddResultType.Invalid, null );
 
 		public StatusEffectAddResultType ResultType { get; private set; }
 

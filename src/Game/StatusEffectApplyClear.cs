@@ -1213,7 +1213,7 @@ namespace Game
                 StatusEffectInstance currentInstance = instance.Target.StatusEffectManager.StatusEffects[i];
                 // Casting to DataObject makes the comparison use DataObject's equality rather than
                 // a more specific one.
-                if (currentInstance.IsAffliction && (DataObject)currentInstance.AfflictionType == (DataObject)instance.GameData.AfflictionTypeValue)
+                if (currentInstance.IsAffliction && currentInstance.AfflictionType == instance.GameData.AfflictionTypeValue)
                 {
                     currentInstance.RemoveWithAllStacks();
                 }
@@ -1848,12 +1848,12 @@ namespace Game
                                 return;
                             }
                             var parms = behavior.AIParams as PreparingToActParams;
-                            Game.AI.Action action = parms.CurrentAction != null ? (Game.AI.Action)parms.CurrentAction : (Game.AI.Action)parms.ForcedAction;
+                            Game.AI.Action action = parms.CurrentAction != null ? parms.CurrentAction : parms.ForcedAction;
                             if (action is AttackAction)
                             {
                                 // A forced hostile target takes precedence over the AI's current
                                 // target.
-                                var hostileAI = parms.ForcedHostileTarget ? ((OnyxBehavior)parms.ForcedHostileTarget).gameObject : aiController.CurrentTarget;
+                                var hostileAI = parms.ForcedHostileTarget ? parms.ForcedHostileTarget.gameObject : aiController.CurrentTarget;
                                 aiController.BehaviorStack.PopCurrentBehavior();
 
                                 if (hostileAI != null)

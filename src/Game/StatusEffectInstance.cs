@@ -1062,7 +1062,7 @@ namespace Game
 
                 if (CachedDisplayNameOrigin == null)
                 {
-                    IDisplayName nameOrigin = origin as IDisplayName;
+                    IDisplayName nameOrigin = origin;
                     if (nameOrigin != null)
                     {
                         CachedDisplayNameOrigin = nameOrigin;

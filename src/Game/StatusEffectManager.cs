@@ -187,7 +187,7 @@ namespace Game
         /// </summary>
         private static StatusEffectInstance Allocate(StatusEffectGameData statusEffectGameData)
         {
-            if ((StatusEffectGameData)statusEffectGameData == null)
+            if (statusEffectGameData == null)
             {
                 Debug.LogError("Attempted to allocate a status effect with a null game data object.");
                 return null;
@@ -227,7 +227,7 @@ namespace Game
             CharacterObjectManager.Instance.OnCharacterDestroyed.Subscribe(HandleOnCharacterDestroyed);
 
             Health health = GetComponent<Health>();
-            if ((OnyxBehavior)health != null)
+            if (health != null)
             {
                 health.OnDeath += HandleOnDeath;
                 health.OnUnconscious += HandleOnUnconscious;
@@ -237,14 +237,14 @@ namespace Game
             }
 
             Mover mover = GetComponent<Mover>();
-            if ((OnyxBehavior)mover != null)
+            if (mover != null)
             {
                 mover.OnMovementStarted.Subscribe(HandleOnMovementStarted);
                 mover.OnMovementStopped.Subscribe(HandleOnMovementStopped);
             }
 
             CharacterStats stats = GetComponent<CharacterStats>();
-            if ((OnyxBehavior)stats != null)
+            if (stats != null)
             {
                 stats.OnAttackEnter += HandleOnAttackEnter;
                 stats.OnAttackHitFrame += HandleOnAttackLaunch;
@@ -264,7 +264,7 @@ namespace Game
             }
 
             Equipment equipment = GetComponent<Equipment>();
-            if ((OnyxBehavior)equipment != null)
+            if (equipment != null)
                 equipment.OnEquipmentChanged += HandleOnEquipmentChanged;
 
             AIController controller = GetComponent<AIController>();
@@ -475,14 +475,14 @@ namespace Game
 
             OnyxEventUtility.UnsubscribeSafe<Action>(GameState.OnCombatEnd, HandleOnCombatEnd);
 
-            if ((OnyxBehavior)CharacterObjectManager.Instance)
+            if (CharacterObjectManager.Instance)
                 CharacterObjectManager.Instance.OnCharacterDestroyed.Unsubscribe(HandleOnCharacterDestroyed);
 
-            if ((OnyxBehavior)WorldTime.Instance)
+            if (WorldTime.Instance)
                 WorldTime.Instance.OnTimeJump -= HandleOnTimeJump;
 
             Health health = GetComponent<Health>();
-            if ((OnyxBehavior)health != null)
+            if (health != null)
             {
                 health.OnDeath -= HandleOnDeath;
                 health.OnUnconscious -= HandleOnUnconscious;
@@ -492,14 +492,14 @@ namespace Game
             }
 
             Mover mover = GetComponent<Mover>();
-            if ((OnyxBehavior)mover != null)
+            if (mover != null)
             {
                 OnyxEventUtility.UnsubscribeSafe<Action<Mover>>(mover.OnMovementStarted, HandleOnMovementStarted);
                 OnyxEventUtility.UnsubscribeSafe<Action<Mover>>(mover.OnMovementStopped, HandleOnMovementStopped);
             }
 
             CharacterStats stats = GetComponent<CharacterStats>();
-            if ((OnyxBehavior)stats != null)
+            if (stats != null)
             {
                 stats.OnAttackEnter -= HandleOnAttackEnter;
                 stats.OnAttackHitFrame -= HandleOnAttackLaunch;
@@ -519,7 +519,7 @@ namespace Game
             }
 
             Equipment equipment = GetComponent<Equipment>();
-            if ((OnyxBehavior)equipment != null)
+            if (equipment != null)
                 equipment.OnEquipmentChanged -= HandleOnEquipmentChanged;
 
             AIController controller = GetComponent<AIController>();
@@ -602,7 +602,7 @@ namespace Game
             {
                 if (m_context == null)
                 {
-                    m_context = new StatusEffectContext((IStatusEffectContextSource)this);
+                    m_context = new StatusEffectContext(this);
                 }
                 return m_context;
             }
@@ -824,7 +824,7 @@ namespace Game
             // not dead or unconscious.
             if (newStatusEffect.IsTypedAffliction)
             {
-                if ((OnyxBehavior)health != null && !health.IsDeadOrUnconscious)
+                if (health != null && !health.IsDeadOrUnconscious)
                 {
                     UI.UIPopcornTextManager.ShowEffectBeginText(newStatusEffect.GetName(), Target.GetStatusEffectTargetGameObject());
 
@@ -1069,7 +1069,7 @@ namespace Game
                 // null, and only while the target is alive and conscious.
                 if (baseInstance.IsTypedAffliction && baseInstance.StackedParent == null)
                 {
-                    if ((OnyxBehavior)health != null && !health.IsDeadOrUnconscious)
+                    if (health != null && !health.IsDeadOrUnconscious)
                     {
                         UI.UIPopcornTextManager.ShowEffectEndText(baseInstance.GetName(), isCounter, Target.GetStatusEffectTargetGameObject());
                     }
@@ -2101,7 +2101,7 @@ namespace Game
         /// </summary>
         public static implicit operator StatusEffectContext(StatusEffectManager manager)
         {
-            return (OnyxBehavior)manager != null ? manager.Context : null;
+            return manager != null ? manager.Context : null;
         }
 
         #endregion

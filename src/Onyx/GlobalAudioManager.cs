@@ -53,7 +53,7 @@ namespace Onyx
 		//
 		public uint PlayEvent(string eventName)
 		{
-			return PlayEvent(eventName, (GameObject)null);
+			return PlayEvent(eventName, null);
 		}
 
 		/// <summary>

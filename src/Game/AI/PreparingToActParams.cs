@@ -141,7 +141,7 @@ namespace Game.AI
 			}
 			
 			Mover mover = ComponentUtils.GetComponent<Mover>( GetTargetObject() );
-			if ( (bool)(OnyxBehavior)mover )
+			if ( mover )
 			{
 				distance += mover.Radius;
 			}

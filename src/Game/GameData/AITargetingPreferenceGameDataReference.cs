@@ -32,7 +32,7 @@ namespace Game.GameData
 
     protected override GameDataObject GetGameDataObject()
     {
-      return (GameDataObject) this.Data;
+      return this.Data;
     }
 
     public AITargetingPreferenceGameData Data
@@ -40,7 +40,7 @@ namespace Game.GameData
       get
       {
         // Compared as DataObject so the base type's equality is used rather than this class's.
-        if ((DataObject) this.m_data != (DataObject) null)
+        if (this.m_data != null)
           return this.m_data;
         this.AssignReference();
         return this.m_data;
@@ -55,7 +55,7 @@ namespace Game.GameData
     {
       base.AssignReference();
       this.m_data = ResourceManager.GetGameDataObject(this.ID) as AITargetingPreferenceGameData;
-      if ((DataObject) this.m_data != (DataObject) null)
+      if (this.m_data != null)
         return;
       this.m_data = AITargetingPreferenceGameData.Empty;
       // In the editor the unresolved ID is kept so authoring data is not wiped.
@@ -68,7 +68,7 @@ namespace Game.GameData
     {
       get
       {
-        if ((DataObject) this.m_data != (DataObject) null)
+        if (this.m_data != null)
           return this.m_data.AITargetingPreferenceComponent;
         this.AssignReference();
         return this.m_data.AITargetingPreferenceComponent;

@@ -30,14 +30,14 @@ namespace Game.GameData
 
     protected override GameDataObject GetGameDataObject()
     {
-      return (GameDataObject) this.Data;
+      return this.Data;
     }
 
     public AbilityAudioEventListGameData Data
     {
       get
       {
-        if ((DataObject) this.m_data != (DataObject) null)
+        if (this.m_data != null)
           return this.m_data;
         this.AssignReference();
         return this.m_data;
@@ -52,7 +52,7 @@ namespace Game.GameData
     {
       base.AssignReference();
       this.m_data = ResourceManager.GetGameDataObject(this.ID) as AbilityAudioEventListGameData;
-      if ((DataObject) this.m_data != (DataObject) null)
+      if (this.m_data != null)
         return;
       this.m_data = AbilityAudioEventListGameData.Empty;
       // Outside play mode the ID is left intact so editor data keeps its link.
@@ -68,7 +68,7 @@ namespace Game.GameData
     {
       get
       {
-        if ((DataObject) this.m_data != (DataObject) null)
+        if (this.m_data != null)
           return this.m_data.AbilityAudioEventListComponent;
         this.AssignReference();
         return this.m_data.AbilityAudioEventListComponent;
@@ -83,7 +83,7 @@ namespace Game.GameData
     {
       get
       {
-        if ((DataObject) this.m_data != (DataObject) null)
+        if (this.m_data != null)
           return this.m_data.AudioEventListComponent;
         this.AssignReference();
         return this.m_data.AudioEventListComponent;

@@ -30,14 +30,14 @@ namespace Game.GameData
 
     protected override GameDataObject GetGameDataObject()
     {
-      return (GameDataObject) this.Data;
+      return this.Data;
     }
 
     public AbilityModGameData Data
     {
       get
       {
-        if ((DataObject) this.m_data != (DataObject) null)
+        if (this.m_data != null)
           return this.m_data;
         this.AssignReference();
         return this.m_data;
@@ -51,7 +51,7 @@ namespace Game.GameData
     {
       base.AssignReference();
       this.m_data = ResourceManager.GetGameDataObject(this.ID) as AbilityModGameData;
-      if ((DataObject) this.m_data != (DataObject) null)
+      if (this.m_data != null)
         return;
       this.m_data = AbilityModGameData.Empty;
       if (!UnityEngine.Application.isPlaying)
@@ -63,7 +63,7 @@ namespace Game.GameData
     {
       get
       {
-        if ((DataObject) this.m_data != (DataObject) null)
+        if (this.m_data != null)
           return this.m_data.AbilityModComponent;
         this.AssignReference();
         return this.m_data.AbilityModComponent;

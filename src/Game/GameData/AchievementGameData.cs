@@ -20,7 +20,7 @@ namespace Game.GameData
     {
       get
       {
-        if (s_empty == (AchievementGameData) null)
+        if (s_empty == null)
         {
           s_empty = new AchievementGameData();
           s_empty.InitEmptyGameDataObject();

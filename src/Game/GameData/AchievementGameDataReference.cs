@@ -29,14 +29,14 @@ namespace Game.GameData
 
     protected override GameDataObject GetGameDataObject()
     {
-      return (GameDataObject) this.Data;
+      return this.Data;
     }
 
     public AchievementGameData Data
     {
       get
       {
-        if ((DataObject) this.m_data != (DataObject) null)
+        if (this.m_data != null)
           return this.m_data;
         this.AssignReference();
         return this.m_data;
@@ -50,7 +50,7 @@ namespace Game.GameData
     {
       base.AssignReference();
       this.m_data = ResourceManager.GetGameDataObject(this.ID) as AchievementGameData;
-      if ((DataObject) this.m_data != (DataObject) null)
+      if (this.m_data != null)
         return;
       this.m_data = AchievementGameData.Empty;
       if (!UnityEngine.Application.isPlaying)
@@ -65,7 +65,7 @@ namespace Game.GameData
     {
       get
       {
-        if ((DataObject) this.m_data != (DataObject) null)
+        if (this.m_data != null)
           return this.m_data.ChallengeComponent;
         this.AssignReference();
         return this.m_data.ChallengeComponent;
@@ -76,7 +76,7 @@ namespace Game.GameData
     {
       get
       {
-        if ((DataObject) this.m_data != (DataObject) null)
+        if (this.m_data != null)
           return this.m_data.AchievementComponent;
         this.AssignReference();
         return this.m_data.AchievementComponent;

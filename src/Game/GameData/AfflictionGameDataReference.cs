@@ -26,14 +26,14 @@ namespace Game.GameData
 
     protected override GameDataObject GetGameDataObject()
     {
-      return (GameDataObject) this.Data;
+      return this.Data;
     }
 
     public AfflictionGameData Data
     {
       get
       {
-        if (this.m_data != (AfflictionGameData) null)
+        if (this.m_data != null)
           return this.m_data;
         this.AssignReference();
         return this.m_data;
@@ -47,7 +47,7 @@ namespace Game.GameData
     {
       base.AssignReference();
       this.m_data = ResourceManager.GetGameDataObject(this.ID) as AfflictionGameData;
-      if (this.m_data != (AfflictionGameData) null)
+      if (this.m_data != null)
         return;
       this.m_data = AfflictionGameData.Empty;
       if (!UnityEngine.Application.isPlaying)
@@ -59,7 +59,7 @@ namespace Game.GameData
     {
       get
       {
-        if (this.m_data != (AfflictionGameData) null)
+        if (this.m_data != null)
           return this.m_data.AfflictionComponent;
         this.AssignReference();
         return this.m_data.AfflictionComponent;
@@ -73,7 +73,7 @@ namespace Game.GameData
     {
       get
       {
-        if (this.m_data != (AfflictionGameData) null)
+        if (this.m_data != null)
           return this.m_data.StatusEffectComponent;
         this.AssignReference();
         return this.m_data.StatusEffectComponent;

@@ -27,14 +27,14 @@ namespace Game.GameData
 
     protected override GameDataObject GetGameDataObject()
     {
-      return (GameDataObject) this.Data;
+      return this.Data;
     }
 
     public AfflictionTypeGameData Data
     {
       get
       {
-        if (this.m_data != (AfflictionTypeGameData) null)
+        if (this.m_data != null)
           return this.m_data;
         this.AssignReference();
         return this.m_data;
@@ -49,7 +49,7 @@ namespace Game.GameData
     {
       base.AssignReference();
       this.m_data = ResourceManager.GetGameDataObject(this.ID) as AfflictionTypeGameData;
-      if (this.m_data != (AfflictionTypeGameData) null)
+      if (this.m_data != null)
         return;
       this.m_data = AfflictionTypeGameData.Empty;
       if (!UnityEngine.Application.isPlaying)
@@ -61,7 +61,7 @@ namespace Game.GameData
     {
       get
       {
-        if (this.m_data != (AfflictionTypeGameData) null)
+        if (this.m_data != null)
           return this.m_data.AfflictionTypeComponent;
         this.AssignReference();
         return this.m_data.AfflictionTypeComponent;

@@ -63,7 +63,7 @@ namespace Game.GameData {
 
       public override AdjustedValue GetTotalAttackDistance(GameObject caster, AttackBase instance, StatBreakdown breakdown = null) {
          AdjustedValue adjusted = base.GetTotalAttackDistance(caster, instance, breakdown);
-         CharacterStats casterStats = ((CharacterStats)ComponentUtils.GetComponent<CharacterStats>(caster));
+         CharacterStats casterStats = ComponentUtils.GetComponent<CharacterStats>(caster);
          if (casterStats != null) {
             adjusted.Multiply(
                casterStats.StatusEffectManager.CalculateStatValueForAttack(StatusEffectType.RangedAttackDistanceMultiplier, instance, this, breakdown)
@@ -151,7 +151,7 @@ namespace Game.GameData {
       /// </summary>
       public int GetProjectileCount(GameObject caster, GenericAbilityGameData ability, bool empowered, StatBreakdown breakdown = null) {
          int projectileCount = StatBreakdown.SetBaseValue(breakdown, ProjectileCount);
-         CharacterStats casterStats = ((CharacterStats)ComponentUtils.GetComponent<CharacterStats>(caster));
+         CharacterStats casterStats = ComponentUtils.GetComponent<CharacterStats>(caster);
          if (casterStats != null) {
             if (!DataObject.IsNullOrEmpty(ability)) {
                projectileCount = (int)(float)ability.AdjustProjectileCount((AdjustedValue)projectileCount, casterStats.GetRelatedPowerLevel(ability, empowered), breakdown);

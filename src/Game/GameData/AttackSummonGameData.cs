@@ -25,7 +25,7 @@ namespace Game.GameData
 				// The cast makes this null check use DataObject's equality operator, since
 				// operators are chosen by static type. The shared empty instance is built only
 				// once.
-				if( (DataObject)s_empty == null )
+				if( s_empty == null )
 				{
 					s_empty = new AttackSummonGameData();
 					s_empty.InitEmptyGameDataObject();

@@ -37,7 +37,7 @@ public class CharacterClassGameData
 				s_empty = new CharacterClassGameData();
 				s_empty.InitEmptyGameDataObject();
 			}
-			return (CharacterClassGameData)s_empty;
+			return s_empty;
 		}
 	}
 	#endregion //Static Members

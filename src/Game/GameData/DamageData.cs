@@ -17,7 +17,7 @@ namespace Game.GameData {
       }
 
       public float GetMinimum(GameObject owner, AttackBase attack, StatBreakdown breakdown = null) {
-         var comp = (StatusEffectManager)ComponentUtils.GetComponent<StatusEffectManager>(owner);
+         var comp = ComponentUtils.GetComponent<StatusEffectManager>(owner);
          if (comp) {
             return GetMinimum(owner, comp.Context, attack, breakdown);
          }
@@ -75,7 +75,7 @@ namespace Game.GameData {
       /// Gets the value that the given character caps damage roll quality at.
       /// </summary>
       public float GetMaximum(GameObject owner, AttackBase attack, StatBreakdown breakdown = null) {
-         var comp = (StatusEffectManager)ComponentUtils.GetComponent<StatusEffectManager>(owner);
+         var comp = ComponentUtils.GetComponent<StatusEffectManager>(owner);
          if (comp) {
             return GetMaximum(owner, comp.Context, attack, breakdown);
          }

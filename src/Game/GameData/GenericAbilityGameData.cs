@@ -618,7 +618,7 @@ namespace Game.GameData
 
 			if (!DataObject.IsNullOrEmpty(Attack))
 			{
-				string attackString = Attack.GetString(attack, owner, stringEffects, (StatusEffectContext)null, color);
+				string attackString = Attack.GetString(attack, owner, stringEffects, null, color);
 				if (!string.IsNullOrEmpty(attackString))
 				{
 					stringBuilder.AppendLine(attackString);

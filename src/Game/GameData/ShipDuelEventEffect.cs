@@ -114,7 +114,7 @@ namespace Game.GameData
         {
             // The format string is looked up by this effect's type in the global settings, and the
             // effect itself is passed as the format argument.
-            string str = Onyx.StringUtility.Format((System.IFormatProvider)ShipDuelEventEffectFormatProvider.Default, ShipDuelSettingsGameData.Instance.GetEventData(this.EventType).GetFormatString(), this);
+            string str = Onyx.StringUtility.Format(ShipDuelEventEffectFormatProvider.Default, ShipDuelSettingsGameData.Instance.GetEventData(this.EventType).GetFormatString(), this);
 
             // Only chances under 1 get a percent suffix. For example, 0.25 wraps the text with
             // "25%", and values outside 0–1 are clamped before display.

@@ -38,7 +38,7 @@ namespace Game.GameData
 
 			public override void UpdateReferences( IGameDataProvider gameDataManager )
 			{
-				RequiresAbility = gameDataManager.GetGameDataObject( RequiresAbilityID ) as GameDataObject;
+				RequiresAbility = gameDataManager.GetGameDataObject( RequiresAbilityID );
 				RequiresSubClass = gameDataManager.GetGameDataObject( RequiresSubClassID ) as CharacterSubClassGameData;
 				if ( RequiresSubClass == null )
 				{

@@ -41,7 +41,7 @@ namespace Game.GameData
 				return string.Empty;
 			}
 			Equippable equippable = item as Equippable;
-			return Attack.GetString(equippable != null ? equippable.Attack : null, true, owner, null, (StatusEffectContext)null, StatBlockUtils.StringKeyColors.Default);
+			return Attack.GetString(equippable != null ? equippable.Attack : null, true, owner, null, null, StatBlockUtils.StringKeyColors.Default);
 		}
 
 		/// <summary>

@@ -462,7 +462,7 @@ namespace Game.UI
             {
                 // Cast to OnyxBehavior so the null check treats a destroyed Unity component as
                 // null as well.
-                if ((OnyxBehavior)(portrait) != null)
+                if ((portrait) != null)
                 {
                     portrait.SetTextures(CharacterPortraitSmallPath);
                 }
@@ -579,7 +579,7 @@ namespace Game.UI
                 }
 
                 AnimationController animController = character.GetComponent<AnimationController>();
-                if ((OnyxBehavior)(animController) != null)
+                if ((animController) != null)
                 {
                     animController.BindComponents();
                 }
@@ -598,7 +598,7 @@ namespace Game.UI
                 type == UICharacterCreationElement.ValueType.Personality)
             {
                 AnimationController animController = character.GetComponent<AnimationController>();
-                if ((OnyxBehavior)(animController) != null)
+                if ((animController) != null)
                 {
                     animController.InitBodyType();
                 }

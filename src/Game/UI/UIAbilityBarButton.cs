@@ -554,7 +554,7 @@ namespace Game.UI
 					else
 					{
 						// Uses left is floored at 0 for display.
-						CountLabel.text = OnyxInt.Max( 0, (OnyxInt) ability.UsesLeft() ).ToStringLocal();
+						CountLabel.text = OnyxInt.Max( 0, ability.UsesLeft() ).ToStringLocal();
 						CountLabel.alpha = 1;
 					}
 				}

@@ -50,8 +50,8 @@ namespace Game.UI
 			base.OnyxAwake();
 			// Background must already carry the text tooltip trigger; the content trigger is added
 			// when absent.
-			m_textTooltipTrigger = ((Component)Background).GetComponent<UIActionBarTooltipTrigger>();
-			m_abilityTooltipTrigger = ResourceManager.GetOrAddComponent<UITooltipContentTrigger>(((Component)Background).gameObject);
+			m_textTooltipTrigger = Background.GetComponent<UIActionBarTooltipTrigger>();
+			m_abilityTooltipTrigger = ResourceManager.GetOrAddComponent<UITooltipContentTrigger>(Background.gameObject);
 		}
 
 		protected override void OnyxUpdate()
@@ -101,27 +101,27 @@ namespace Game.UI
 			switch (mode)
 			{
 			case Mode.Accrued:
-				((Behaviour)m_abilityTooltipTrigger).enabled = false;
-				((Behaviour)m_textTooltipTrigger).enabled = true;
+				m_abilityTooltipTrigger.enabled = false;
+				m_textTooltipTrigger.enabled = true;
 				m_textTooltipTrigger.SetText(characterClassGameDataObject.CharacterClassComponent.AccruedResourceNameStringTable, characterClassGameDataObject.AccruedResourceName);
-				((Graphic)Label).color = ColorUtilities.Color(characterClassGameDataObject.LightColor);
+				Label.color = ColorUtilities.Color(characterClassGameDataObject.LightColor);
 				break;
 			case Mode.ClassPool:
-				((Behaviour)m_abilityTooltipTrigger).enabled = true;
-				((Behaviour)m_textTooltipTrigger).enabled = false;
+				m_abilityTooltipTrigger.enabled = true;
+				m_textTooltipTrigger.enabled = false;
 				m_abilityTooltipTrigger.SetTooltipContent(new ClassPool(characterClassGameDataObject, ParentSelector.SelectedObject));
-				((Graphic)Label).color = ColorUtilities.Color(characterClassGameDataObject.LightColor);
+				Label.color = ColorUtilities.Color(characterClassGameDataObject.LightColor);
 				break;
 			case Mode.Spellcasts:
-				((Behaviour)m_abilityTooltipTrigger).enabled = true;
-				((Behaviour)m_textTooltipTrigger).enabled = false;
+				m_abilityTooltipTrigger.enabled = true;
+				m_textTooltipTrigger.enabled = false;
 				m_abilityTooltipTrigger.SetTooltipContent(new SpellcastsTooltip(characterClassGameDataObject, ParentSelector.SelectedObject, spellLevel));
-				((Graphic)Label).color = ColorUtilities.Color(characterClassGameDataObject.LightColor);
+				Label.color = ColorUtilities.Color(characterClassGameDataObject.LightColor);
 				break;
 			default:
-				((Behaviour)m_abilityTooltipTrigger).enabled = false;
-				((Behaviour)m_textTooltipTrigger).enabled = false;
-				((Graphic)Label).color = Color.white;
+				m_abilityTooltipTrigger.enabled = false;
+				m_textTooltipTrigger.enabled = false;
+				Label.color = Color.white;
 				break;
 			}
 			// Refresh now so the label does not wait for the next update tick.
@@ -132,7 +132,7 @@ namespace Game.UI
 		private void UpdateQuantityLabel()
 		{
 			OnyxInt val;
-			if ((OnyxBehavior)(object)ParentSelector.SelectedObject == (OnyxBehavior)null)
+			if (ParentSelector.SelectedObject == null)
 			{
 				// With nothing selected the count shows 0.
 				val = (OnyxInt)0;
@@ -141,8 +141,8 @@ namespace Game.UI
 			{
 				CharacterStats val2 = ParentSelector.SelectedObject;
 				// A character with a master shows the master's counts.
-				GameObject val3 = GameUtilities.FindMaster(((Component)ParentSelector.SelectedObject).gameObject, false);
-				if ((UnityEngine.Object)val3 != (UnityEngine.Object)null)
+				GameObject val3 = GameUtilities.FindMaster(ParentSelector.SelectedObject.gameObject, false);
+				if (val3 != null)
 				{
 					val2 = ComponentUtils.GetComponent<CharacterStats>(val3);
 				}

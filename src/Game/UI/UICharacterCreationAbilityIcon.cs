@@ -23,7 +23,7 @@ namespace Game.UI
 		private void OnChildRightClick ( GameObject sender ) {
 			// A right-click does nothing until Set has supplied an ability.
 			if ( m_Ability != null ) {
-				UIItemInspectManager.Examine( (IInspectable)m_Ability, UISingletonHudWindow<UICharacterCreationManager>.Instance.TargetCharacter, false );
+				UIItemInspectManager.Examine( m_Ability, UISingletonHudWindow<UICharacterCreationManager>.Instance.TargetCharacter, false );
 			}
 		}
 

@@ -71,7 +71,7 @@ namespace Game.UI
 			// A parent creation selector that has a selection takes precedence over this
 			// listener's own character object.
 			if(ParentCreationSelector != null && ParentCreationSelector.SelectedObject != null)
-				characterClasses = ParentCreationSelector.SelectedObject as IHasCharacterClasses;
+				characterClasses = ParentCreationSelector.SelectedObject;
 
 			// Outside level-up, or without class data, rows use the defaults: power 10, no power
 			// increase, not multiclassed.

@@ -109,7 +109,7 @@ namespace Game.UI
 
 		private void SetClassLabel(CharacterClassGameData classData, CharacterSubClassGameData subclassData, TextMeshPro label, bool showSubclass)
 		{
-			if ((DataObject)classData == null)
+			if (classData == null)
 				return;
 
 			// Format 3504 takes the class and subclass names. It is used only for a real subclass,

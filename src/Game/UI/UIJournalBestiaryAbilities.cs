@@ -112,7 +112,7 @@ namespace Game.UI
 
         private GameObject AddClone(int index, GameObject prefab, GameObject parent)
         {
-            GameObject newClone = Instantiate(prefab, parent.transform) as GameObject;
+            GameObject newClone = Instantiate(prefab, parent.transform);
             newClone.layer = parent.layer;
 
             // Suffixes the index with three digits, e.g. index 7 adds "007".

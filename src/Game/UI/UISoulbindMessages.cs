@@ -24,7 +24,7 @@ namespace Game.UI
 		{
 			if ( soulbind.IsBound )
 			{
-				Item item = soulbind.Equippable as Item;
+				Item item = soulbind.Equippable;
 				if ( item == null )	// Only items can be unbound from a character right now.
 				{ // This shouldn't happen!
 					return;

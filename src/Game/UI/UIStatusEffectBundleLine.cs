@@ -138,7 +138,7 @@ namespace Game.UI
             // Sets the text right away, because Update skips it when ShowDuration is off.
             RefreshDynamic();
 
-            InGameHUD.SetWidgetIcon((UITexture)null, m_icon, (IIcon)bundle);
+            InGameHUD.SetWidgetIcon(null, m_icon, bundle);
         }
     }
 }

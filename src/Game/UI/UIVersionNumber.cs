@@ -13,7 +13,7 @@ namespace Game.UI
 		/// </summary>
 		static public void UpdateAll()
 		{
-			UIVersionNumber[] allGameObjects = FindObjectsOfType<UIVersionNumber>() as UIVersionNumber[];
+			UIVersionNumber[] allGameObjects = FindObjectsOfType<UIVersionNumber>();
 			foreach (var go in allGameObjects)
 			{
 				go.UpdateText();
