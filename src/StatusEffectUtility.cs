@@ -26,9 +26,9 @@ public static partial class StatusEffectUtility
 		float statusEffectDefaultValue = StatusEffectUtility.GetStatusEffectDefaultValue(stat);
 		// Holds the best above-default non-stacking effect seen so far. A null StatusEffect means
 		// none has been seen yet.
-		StatusEffectUtility.StackingStatusEffectData stackingStatusEffectData = default(StatusEffectUtility.StackingStatusEffectData);
+		StatusEffectUtility.StackingStatusEffectData bestBonus = default(StatusEffectUtility.StackingStatusEffectData);
 		// Holds the lowest below-default non-stacking effect seen so far.
-		StatusEffectUtility.StackingStatusEffectData stackingStatusEffectData2 = default(StatusEffectUtility.StackingStatusEffectData);
+		StatusEffectUtility.StackingStatusEffectData strongestPenalty = default(StatusEffectUtility.StackingStatusEffectData);
 		using (List<StatusEffectInstance>.Enumerator enumerator = statusEffectList.GetEnumerator())
 		{
 			while (enumerator.MoveNext())
@@ -36,12 +36,12 @@ public static partial class StatusEffectUtility
 				StatusEffectInstance statusEffectInstance = enumerator.Current;
 				if (statusEffectInstance.GameData.StatusEffectType == stat)
 				{
-					float num = (float)statusEffectInstance.CalculateValue(null);
+					float effectValue = (float)statusEffectInstance.CalculateValue(null);
 					// An effect that is present but not applied still shows in the breakdown as
 					// suspended, but it never changes the value.
 					if (!statusEffectInstance.IsApplied)
 					{
-						StatusEffectUtility.AddInactiveEffectToBreakdown(statusEffectInstance, num, breakdown, StatBreakdown.BonusState.SuspendedByEffect);
+						StatusEffectUtility.AddInactiveEffectToBreakdown(statusEffectInstance, effectValue, breakdown, StatBreakdown.BonusState.SuspendedByEffect);
 					}
 					else
 					{
@@ -61,50 +61,50 @@ public static partial class StatusEffectUtility
 								{
 									continue;
 								}
-								StatusEffectUtility.AddInactiveEffectToBreakdown(statusEffectInstance, num, breakdown, StatBreakdown.BonusState.ConditionalFailed);
+								StatusEffectUtility.AddInactiveEffectToBreakdown(statusEffectInstance, effectValue, breakdown, StatBreakdown.BonusState.ConditionalFailed);
 							}
 						}
 						else if (!statusEffectInstance.ShouldStack)
 						{
 							// A value exactly equal to the default is neither a bonus nor a
 							// penalty. It is ignored and never reaches the breakdown.
-							if (num > (float)statusEffectDefaultValue)
+							if (effectValue > (float)statusEffectDefaultValue)
 							{
 								// Ties keep the first effect found, because the comparison is
 								// strictly greater.
-								if (stackingStatusEffectData.StatusEffect == null || num > stackingStatusEffectData.Value)
+								if (bestBonus.StatusEffect == null || effectValue > bestBonus.Value)
 								{
-									if (stackingStatusEffectData.StatusEffect != null)
+									if (bestBonus.StatusEffect != null)
 									{
 										// The effect being replaced is recorded as suppressed. Its
 										// value is recalculated here rather than taken from the
 										// stored Value.
-										StatusEffectUtility.AddInactiveEffectToBreakdown(stackingStatusEffectData.StatusEffect, (float)stackingStatusEffectData.StatusEffect.CalculateValue(null), breakdown, StatBreakdown.BonusState.SuppressedByStackingRules);
+										StatusEffectUtility.AddInactiveEffectToBreakdown(bestBonus.StatusEffect, (float)bestBonus.StatusEffect.CalculateValue(null), breakdown, StatBreakdown.BonusState.SuppressedByStackingRules);
 									}
-									stackingStatusEffectData.StatusEffect = statusEffectInstance;
-									stackingStatusEffectData.Value = num;
+									bestBonus.StatusEffect = statusEffectInstance;
+									bestBonus.Value = effectValue;
 								}
 								else
 								{
-									StatusEffectUtility.AddInactiveEffectToBreakdown(statusEffectInstance, num, breakdown, StatBreakdown.BonusState.SuppressedByStackingRules);
+									StatusEffectUtility.AddInactiveEffectToBreakdown(statusEffectInstance, effectValue, breakdown, StatBreakdown.BonusState.SuppressedByStackingRules);
 								}
 							}
-							else if (num < (float)statusEffectDefaultValue)
+							else if (effectValue < (float)statusEffectDefaultValue)
 							{
 								// Ties keep the first effect found, because the comparison is
 								// strictly less.
-								if (stackingStatusEffectData2.StatusEffect == null || num < stackingStatusEffectData2.Value)
+								if (strongestPenalty.StatusEffect == null || effectValue < strongestPenalty.Value)
 								{
-									if (stackingStatusEffectData2.StatusEffect != null)
+									if (strongestPenalty.StatusEffect != null)
 									{
-										StatusEffectUtility.AddInactiveEffectToBreakdown(stackingStatusEffectData2.StatusEffect, (float)stackingStatusEffectData2.StatusEffect.CalculateValue(null), breakdown, StatBreakdown.BonusState.SuppressedByStackingRules);
+										StatusEffectUtility.AddInactiveEffectToBreakdown(strongestPenalty.StatusEffect, (float)strongestPenalty.StatusEffect.CalculateValue(null), breakdown, StatBreakdown.BonusState.SuppressedByStackingRules);
 									}
-									stackingStatusEffectData2.StatusEffect = statusEffectInstance;
-									stackingStatusEffectData2.Value = num;
+									strongestPenalty.StatusEffect = statusEffectInstance;
+									strongestPenalty.Value = effectValue;
 								}
 								else
 								{
-									StatusEffectUtility.AddInactiveEffectToBreakdown(statusEffectInstance, num, breakdown, StatBreakdown.BonusState.SuppressedByStackingRules);
+									StatusEffectUtility.AddInactiveEffectToBreakdown(statusEffectInstance, effectValue, breakdown, StatBreakdown.BonusState.SuppressedByStackingRules);
 								}
 							}
 						}
@@ -112,7 +112,7 @@ public static partial class StatusEffectUtility
 						{
 							// Stacking effects are applied right away, in list order. The
 							// non-stacking winners are applied after the loop ends.
-							statValue = StatusEffectUtility.CalculateValueForStatusEffect(statValue, statusEffectInstance, num, breakdown);
+							statValue = StatusEffectUtility.CalculateValueForStatusEffect(statValue, statusEffectInstance, effectValue, breakdown);
 						}
 					}
 				}
@@ -120,13 +120,13 @@ public static partial class StatusEffectUtility
 		}
 		// The non-stacking bonus and penalty are applied only after every stacking effect. The
 		// order matters when Add and Multiply effects are mixed on one stat.
-		if (stackingStatusEffectData.StatusEffect != null)
+		if (bestBonus.StatusEffect != null)
 		{
-			statValue = StatusEffectUtility.CalculateValueForStatusEffect(statValue, stackingStatusEffectData.StatusEffect, stackingStatusEffectData.Value, breakdown);
+			statValue = StatusEffectUtility.CalculateValueForStatusEffect(statValue, bestBonus.StatusEffect, bestBonus.Value, breakdown);
 		}
-		if (stackingStatusEffectData2.StatusEffect != null)
+		if (strongestPenalty.StatusEffect != null)
 		{
-			statValue = StatusEffectUtility.CalculateValueForStatusEffect(statValue, stackingStatusEffectData2.StatusEffect, stackingStatusEffectData2.Value, breakdown);
+			statValue = StatusEffectUtility.CalculateValueForStatusEffect(statValue, strongestPenalty.StatusEffect, strongestPenalty.Value, breakdown);
 		}
 		return statValue;
 	}

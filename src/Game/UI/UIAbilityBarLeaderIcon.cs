@@ -131,31 +131,31 @@ namespace Game.UI
 
 		private void UpdateQuantityLabel()
 		{
-			OnyxInt val;
+			OnyxInt quantity;
 			if (ParentSelector.SelectedObject == null)
 			{
 				// With nothing selected the count shows 0.
-				val = (OnyxInt)0;
+				quantity = (OnyxInt)0;
 			}
 			else
 			{
-				CharacterStats val2 = ParentSelector.SelectedObject;
+				CharacterStats stats = ParentSelector.SelectedObject;
 				// A character with a master shows the master's counts.
-				GameObject val3 = GameUtilities.FindMaster(ParentSelector.SelectedObject.gameObject, false);
-				if (val3 != null)
+				GameObject master = GameUtilities.FindMaster(ParentSelector.SelectedObject.gameObject, false);
+				if (master != null)
 				{
-					val2 = ComponentUtils.GetComponent<CharacterStats>(val3);
+					stats = ComponentUtils.GetComponent<CharacterStats>(master);
 				}
 				switch (ResourceMode)
 				{
 				case Mode.Accrued:
-					val = val2.GetAccruedResource(CharacterClass);
+					quantity = stats.GetAccruedResource(CharacterClass);
 					break;
 				case Mode.ClassPool:
-					val = val2.GetClassPowerPoolPointsAvailable(CharacterClass);
+					quantity = stats.GetClassPowerPoolPointsAvailable(CharacterClass);
 					break;
 				case Mode.Spellcasts:
-					val = val2.GetSpellCastsRemaining(CharacterClass, SpellLevel);
+					quantity = stats.GetSpellCastsRemaining(CharacterClass, SpellLevel);
 					break;
 				default:
 					// None leaves the label as it is.
@@ -163,18 +163,18 @@ namespace Game.UI
 				}
 			}
 			// The label is rewritten only on a change, sparing a text rebuild every frame.
-			if (m_lastQuantity != val)
+			if (m_lastQuantity != quantity)
 			{
 				if (ResourceMode == Mode.Spellcasts)
 				{
 					// Spell casts read as a multiplier, e.g. 3 becomes "×3".
-					Label.text = '×'.ToString() + val;
+					Label.text = '×'.ToString() + quantity;
 				}
 				else
 				{
-					Label.text = val.ToString();
+					Label.text = quantity.ToString();
 				}
-				m_lastQuantity = val;
+				m_lastQuantity = quantity;
 			}
 		}
 	}

@@ -152,13 +152,13 @@ namespace Game.UI
             TargetingFilterDropdown.Options = CustomAIBehaviorManager.GetSupportedTargetingFiltersForAbility(genericAbilityGameData).ToArray();
             TargetingFilterDropdown.SelectedItem = m_actionSet.TargetingFilter;
             TargetFilterButton.TextLabel.text = m_actionSet.TargetingFilter.GetDisplayString();
-            UITooltipContentTrigger tooltip = ResourceManager.GetOrAddComponent<UITooltipContentTrigger>(TargetFilterButton.gameObject);
-            tooltip.SetTooltipContent(m_actionSet.TargetingFilter);
+            UITooltipContentTrigger filterTooltip = ResourceManager.GetOrAddComponent<UITooltipContentTrigger>(TargetFilterButton.gameObject);
+            filterTooltip.SetTooltipContent(m_actionSet.TargetingFilter);
             PreferenceDropdown.Options = CustomAIBehaviorManager.GetSupportedTargetingPreferencesForTargetingType(m_actionSet.TargetingFilter).ToArray();
             PreferenceDropdown.SelectedItem = m_actionSet.TargetingPreference;
             TargetPreferenceButton.TextLabel.text = m_actionSet.TargetingPreference.GetDisplayString();
-            UITooltipContentTrigger tooltip2 = ResourceManager.GetOrAddComponent<UITooltipContentTrigger>(TargetPreferenceButton.gameObject);
-            tooltip2.SetTooltipContent(m_actionSet.TargetingPreference);
+            UITooltipContentTrigger preferenceTooltip = ResourceManager.GetOrAddComponent<UITooltipContentTrigger>(TargetPreferenceButton.gameObject);
+            preferenceTooltip.SetTooltipContent(m_actionSet.TargetingPreference);
         }
 
         public void SetAbilityPackage(CustomAIAbilityPackageGameData abilityPackageGameData)
@@ -180,13 +180,13 @@ namespace Game.UI
             TargetingFilterDropdown.Options = CustomAIBehaviorManager.GetSupportedTargetingFiltersForAbility(abilityPackageGameData.BaseAbilityReference).ToArray();
             TargetingFilterDropdown.SelectedItem = m_actionSet.TargetingFilter;
             TargetFilterButton.TextLabel.text = m_actionSet.TargetingFilter.GetDisplayString();
-            UITooltipContentTrigger tooltip = ResourceManager.GetOrAddComponent<UITooltipContentTrigger>(TargetFilterButton.gameObject);
-            tooltip.SetTooltipContent(m_actionSet.TargetingFilter);
+            UITooltipContentTrigger filterTooltip = ResourceManager.GetOrAddComponent<UITooltipContentTrigger>(TargetFilterButton.gameObject);
+            filterTooltip.SetTooltipContent(m_actionSet.TargetingFilter);
             PreferenceDropdown.Options = CustomAIBehaviorManager.GetSupportedTargetingPreferencesForTargetingType(m_actionSet.TargetingFilter).ToArray();
             PreferenceDropdown.SelectedItem = m_actionSet.TargetingPreference;
             TargetPreferenceButton.TextLabel.text = m_actionSet.TargetingPreference.GetDisplayString();
-            UITooltipContentTrigger tooltip2 = ResourceManager.GetOrAddComponent<UITooltipContentTrigger>(TargetPreferenceButton.gameObject);
-            tooltip2.SetTooltipContent(m_actionSet.TargetingPreference);
+            UITooltipContentTrigger preferenceTooltip = ResourceManager.GetOrAddComponent<UITooltipContentTrigger>(TargetPreferenceButton.gameObject);
+            preferenceTooltip.SetTooltipContent(m_actionSet.TargetingPreference);
         }
 
         public void OnPreferenceChanged(object preference)
@@ -194,8 +194,8 @@ namespace Game.UI
             m_actionSet.TargetingPreference = (AITargetingPreferenceGameData)preference;
             PreferenceDropdown.SelectedItem = m_actionSet.TargetingPreference;
             TargetPreferenceButton.TextLabel.text = m_actionSet.TargetingPreference.GetDisplayString();
-            UITooltipContentTrigger tooltip2 = ResourceManager.GetOrAddComponent<UITooltipContentTrigger>(TargetPreferenceButton.gameObject);
-            tooltip2.SetTooltipContent(m_actionSet.TargetingPreference);
+            UITooltipContentTrigger preferenceTooltip = ResourceManager.GetOrAddComponent<UITooltipContentTrigger>(TargetPreferenceButton.gameObject);
+            preferenceTooltip.SetTooltipContent(m_actionSet.TargetingPreference);
 
             // Validation runs after the preference has been stored and shown, so any correction it
             // makes to the action set is not reflected in the controls updated above.
