@@ -57,8 +57,7 @@ namespace Game
 			{
 				for (int i = 0; i < keyValuePair.Value.Length; i++)
 				{
-					KeyValuePair<Game.GameData.CharacterClass, int[]> keyValuePair2 = keyValuePair;
-					keyValuePair2.Value[i] = 0;
+					keyValuePair.Value[i] = 0;
 					// The event reports spell levels as 1-based, while the array index is 0-based.
 					this.OnSpellcastsChanged.Trigger(keyValuePair.Key, i + 1);
 				}

@@ -420,8 +420,7 @@ namespace Game
 				StatBreakdown.MultiplicativeBonusInfo multiplicativeBonusInfo = this.MultiplicativeBonuses[i];
 				if (multiplicativeBonusInfo.State == StatBreakdown.BonusState.Active)
 				{
-					StatBreakdown.MultiplicativeBonusInfo multiplicativeBonusInfo2 = this.MultiplicativeBonuses[i];
-					if (multiplicativeBonusInfo2.Stage == stage)
+					if (multiplicativeBonusInfo.Stage == stage)
 					{
 						num += Onyx.Math.MultiplierToSteps(this.MultiplicativeBonuses[i].Value);
 					}
