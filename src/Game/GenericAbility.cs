@@ -162,7 +162,7 @@ namespace Game
 
         public override int GetSaveVersion()
         {
-            return 3;
+            return SaveVersion;
         }
 
         #region Private Properties
