@@ -68,7 +68,7 @@ public static partial class StatusEffectUtility
 						{
 							// A value exactly equal to the default is neither a bonus nor a
 							// penalty. It is ignored and never reaches the breakdown.
-							if (effectValue > (float)statusEffectDefaultValue)
+							if (effectValue > statusEffectDefaultValue)
 							{
 								// Ties keep the first effect found, because the comparison is
 								// strictly greater.
@@ -89,7 +89,7 @@ public static partial class StatusEffectUtility
 									StatusEffectUtility.AddInactiveEffectToBreakdown(statusEffectInstance, effectValue, breakdown, StatBreakdown.BonusState.SuppressedByStackingRules);
 								}
 							}
-							else if (effectValue < (float)statusEffectDefaultValue)
+							else if (effectValue < statusEffectDefaultValue)
 							{
 								// Ties keep the first effect found, because the comparison is
 								// strictly less.
