@@ -18,12 +18,12 @@ namespace Game
 
 		public int GetMaxPowerPoolPoints(Game.GameData.CharacterClass characterClass, StatBreakdown breakdown = null)
 		{
-			int num = StatBreakdown.SetBaseValue(breakdown, this.GetBaseMaxPowerPoolPoints(characterClass));
-			num += (int)this.StatusEffectManager.CalculateValueForStat(Game.GameData.StatusEffectType.AbilityPowerPoolMaximum, new StatusEffectQueryParams
+			int maxPoints = StatBreakdown.SetBaseValue(breakdown, this.GetBaseMaxPowerPoolPoints(characterClass));
+			maxPoints += (int)this.StatusEffectManager.CalculateValueForStat(Game.GameData.StatusEffectType.AbilityPowerPoolMaximum, new StatusEffectQueryParams
             {
 				Class = characterClass
 			}, breakdown);
-			return num;
+			return maxPoints;
 		}
 
 		public OnyxInt GetClassPowerPoolPointsAvailable(Game.GameData.CharacterClass characterClass)
@@ -213,23 +213,23 @@ namespace Game
 		{
 			if (ability != null)
 			{
-				int num = this.GetClassPowerLevel(ability.AbilityClass);
+				int powerLevel = this.GetClassPowerLevel(ability.AbilityClass);
 				// Abilities with no class, held by a character with no class power level, fall
 				// back to the power level implied by the total character level.
-				if (ability.AbilityClass == Game.GameData.CharacterClass.None && num == 0)
+				if (ability.AbilityClass == Game.GameData.CharacterClass.None && powerLevel == 0)
 				{
-					num = Game.GameData.CharacterProgressionGameData.Instance.GetClassPowerLevel(false, this.Level);
+					powerLevel = Game.GameData.CharacterProgressionGameData.Instance.GetClassPowerLevel(false, this.Level);
 				}
-				num += (int)this.StatusEffectManager.CalculateValueForStat(Game.GameData.StatusEffectType.PowerLevel, new StatusEffectQueryParams
+				powerLevel += (int)this.StatusEffectManager.CalculateValueForStat(Game.GameData.StatusEffectType.PowerLevel, new StatusEffectQueryParams
                 {
 					Class = ability.AbilityClass,
 					KeywordSource = ability
 				}, null);
 				if (empowered)
 				{
-					num += Game.GameData.GlobalGameSettingsGameData.Instance.CombatSettingsComponent.EmpowerLevelBonus;
+					powerLevel += Game.GameData.GlobalGameSettingsGameData.Instance.CombatSettingsComponent.EmpowerLevelBonus;
 				}
-				return num;
+				return powerLevel;
 			}
 			return 0;
 		}
@@ -406,20 +406,20 @@ namespace Game
 			{
 				this.StartRecovery(null, adjustedValue);
 			}
-			string text = string.Empty;
-			bool flag = false;
+			string currentActionName = string.Empty;
+			bool hasCurrentAction = false;
 			if (this.m_aiController != null)
 			{
 				this.m_aiController.CancelAllThreatsAndDelayReengagement();
 				if (this.m_aiController.GetCurrentAbility() != null)
 				{
-					flag = true;
-					text = this.m_aiController.GetCurrentAbility().GetName();
+					hasCurrentAction = true;
+					currentActionName = this.m_aiController.GetCurrentAbility().GetName();
 				}
 				else if (this.m_aiController.GetCurrentAttack() != null)
 				{
-					flag = true;
-					text = this.m_aiController.GetCurrentAttack().GetName();
+					hasCurrentAction = true;
+					currentActionName = this.m_aiController.GetCurrentAttack().GetName();
 				}
 				if (this.m_aiController.CancelAndLoseCurrentAction())
 				{
@@ -434,11 +434,11 @@ namespace Game
 			if (damageInfo != null)
 			{
 				string arg = string.Empty;
-				if (flag)
+				if (hasCurrentAction)
 				{
 					arg = GuiStringTable.Format(1731, new object[]
                     {
-						text
+						currentActionName
 					});
 				}
 				Console.AddBatchedMessage(Console.Format(GuiStringTable.GetTextWithLinks(3236, Game.GameData.Gender.Neuter), new object[]

@@ -13,7 +13,7 @@ namespace Game
         /// </summary>
         public static bool AnyX<T>(this IEnumerable<T> enumerable, int target)
         {
-            int num = 0;
+            int count = 0;
             using (IEnumerator<T> enumerator = enumerable.GetEnumerator())
             {
                 while (true)
@@ -22,8 +22,8 @@ namespace Game
                     {
                         break;
                     }
-                    num++;
-                    if (num >= target)
+                    count++;
+                    if (count >= target)
                     {
                         return true;
                     }
@@ -37,15 +37,15 @@ namespace Game
         /// </summary>
         public static bool AnyX<T>(this IEnumerable<T> enumerable, Predicate<T> predicate, int target)
         {
-            int num = 0;
+            int count = 0;
             using (IEnumerator<T> enumerator = enumerable.GetEnumerator())
             {
                 while (enumerator.MoveNext())
                 {
                     if (predicate(enumerator.Current))
                     {
-                        num++;
-                        if (num >= target)
+                        count++;
+                        if (count >= target)
                         {
                             return true;
                         }
@@ -64,13 +64,13 @@ namespace Game
             {
                 return (collection.Count <= targetCount);
             }
-            int num = 0;
+            int count = 0;
             using (IEnumerator<T> enumerator = enumerable.GetEnumerator())
             {
                 while (enumerator.MoveNext())
                 {
-                    num++;
-                    if (num > targetCount)
+                    count++;
+                    if (count > targetCount)
                     {
                         return false;
                     }

@@ -137,16 +137,16 @@ namespace Game
 		{
 			get
 			{
-				float num = 0f;
+				float total = 0f;
 				for (int i = 0; i < this.AdditiveBonuses.Count; i++)
 				{
 					StatBreakdown.AdditiveBonusInfo additiveBonusInfo = this.AdditiveBonuses[i];
 					if (additiveBonusInfo.State == StatBreakdown.BonusState.Active)
 					{
-						num += this.AdditiveBonuses[i].Value;
+						total += this.AdditiveBonuses[i].Value;
 					}
 				}
-				return num;
+				return total;
 			}
 		}
 
@@ -268,8 +268,8 @@ namespace Game
 			// multipliers and at least one post-add multiplier exists. Otherwise it would repeat
 			// the base value or the final total. The has-checks count entries in any state, not
 			// only active ones.
-			bool flag = this.HasAdditiveBonus() || this.HasMultiplierAtStage(StatBreakdown.MultiplyStage.Multiply);
-			if (flag && this.HasMultiplierAtStage(StatBreakdown.MultiplyStage.MultiplyPostAdd))
+			bool hasEarlierBonuses = this.HasAdditiveBonus() || this.HasMultiplierAtStage(StatBreakdown.MultiplyStage.Multiply);
+			if (hasEarlierBonuses && this.HasMultiplierAtStage(StatBreakdown.MultiplyStage.MultiplyPostAdd))
 			{
 				// With a newline delimiter, the total goes on its own line. With other delimiters
 				// it follows inline after a space.
@@ -396,16 +396,16 @@ namespace Game
 
 		public float GetAdditiveBonus()
 		{
-			float num = 0f;
+			float total = 0f;
 			for (int i = 0; i < this.AdditiveBonuses.Count; i++)
 			{
 				StatBreakdown.AdditiveBonusInfo additiveBonusInfo = this.AdditiveBonuses[i];
 				if (additiveBonusInfo.State == StatBreakdown.BonusState.Active)
 				{
-					num += this.AdditiveBonuses[i].Value;
+					total += this.AdditiveBonuses[i].Value;
 				}
 			}
-			return num;
+			return total;
 		}
 
 		/// <summary>
@@ -414,7 +414,7 @@ namespace Game
 		/// </summary>
 		public float GetMultiplier(StatBreakdown.MultiplyStage stage)
 		{
-			float num = 0f;
+			float steps = 0f;
 			for (int i = 0; i < this.MultiplicativeBonuses.Count; i++)
 			{
 				StatBreakdown.MultiplicativeBonusInfo multiplicativeBonusInfo = this.MultiplicativeBonuses[i];
@@ -422,11 +422,11 @@ namespace Game
 				{
 					if (multiplicativeBonusInfo.Stage == stage)
 					{
-						num += Onyx.Math.MultiplierToSteps(this.MultiplicativeBonuses[i].Value);
+						steps += Onyx.Math.MultiplierToSteps(this.MultiplicativeBonuses[i].Value);
 					}
 				}
 			}
-			return Onyx.Math.StepsToMultiplier(num);
+			return Onyx.Math.StepsToMultiplier(steps);
 		}
 
 		public void AddAdditiveBonus(string source, float value, bool isHostile, StatBreakdown.BonusState state = StatBreakdown.BonusState.Active)

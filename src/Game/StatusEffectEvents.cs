@@ -236,20 +236,20 @@ namespace Game
 				// Sums the damage of the effect's damage types. Example: 20 armor-adjusted main
 				// damage plus 5 matching proc damage gives 25; with a computed value of 0.5, each
 				// applied effect gets an override of 12.5.
-				float num = 0f;
+				float matchingDamage = 0f;
 				if (StatusEffectUtility.IsStatusEffectDamageType(statusEffect, damageInfo.DamageType))
 				{
-					num = damageInfo.ArmorAdjustedDamage;
+					matchingDamage = damageInfo.ArmorAdjustedDamage;
 				}
 				// ProcDamage is indexed by DamageType, so index i is the amount of damage type i.
 				for (int i = 0; i < damageInfo.ProcDamage.Length; i++)
 				{
 					if (damageInfo.ProcDamage[i] != 0f && StatusEffectUtility.IsStatusEffectDamageType(statusEffect, (DamageType)i))
 					{
-						num += damageInfo.ProcDamage[i];
+						matchingDamage += damageInfo.ProcDamage[i];
 					}
 				}
-				if (num != 0f)
+				if (matchingDamage != 0f)
 				{
 					StatusEffectManager statusEffectManager = null;
 					// DamageDealt-to-enemy and DamageRecieved-to-self both apply to the hit's
@@ -266,7 +266,7 @@ namespace Game
 					{
 						for (int j = 0; j < statusEffect.GameData.StatusEffectsValue.Count; j++)
 						{
-							statusEffectManager.AddNewEffectWithValueOverride(statusEffect.GameData.StatusEffectsValue[j], statusEffect, (float)statusEffect.CalculateValue() * num, statusEffect.Empowered, false);
+							statusEffectManager.AddNewEffectWithValueOverride(statusEffect.GameData.StatusEffectsValue[j], statusEffect, (float)statusEffect.CalculateValue() * matchingDamage, statusEffect.Empowered, false);
 						}
 					}
 				}
@@ -283,12 +283,12 @@ namespace Game
 			{
 				// Effects always go to the hit's target and carry the hit's damage type as an
 				// override.
-				StatusEffectManager component = ComponentUtils.GetComponent<StatusEffectManager>(damageInfo.Target);
-				if (component != null)
+				StatusEffectManager statusEffectManager = ComponentUtils.GetComponent<StatusEffectManager>(damageInfo.Target);
+				if (statusEffectManager != null)
 				{
 					for (int i = 0; i < statusEffect.GameData.StatusEffectsValue.Count; i++)
 					{
-						component.AddNewEffectWithDamageTypeOverride(statusEffect.GameData.StatusEffectsValue[i], statusEffect, damageInfo.DamageType, statusEffect.Empowered, false);
+						statusEffectManager.AddNewEffectWithDamageTypeOverride(statusEffect.GameData.StatusEffectsValue[i], statusEffect, damageInfo.DamageType, statusEffect.Empowered, false);
 					}
 				}
 			}
@@ -308,11 +308,11 @@ namespace Game
 			// Runs before damage calculation, so the raw DamageAmount is what must be positive.
 			if (damageInfo.HitType != 0 && !((float)damageInfo.DamageAmount <= 0f) && StatusEffectUtility.IsStatusEffectDamageType(statusEffect, damageInfo.DamageType) && StatusEffectUtility.DoesStatusEffectAttackFilterMatch(statusEffect, damageInfo.Attack, damageInfo.AttackData))
 			{
-				float num = (float)(statusEffect.CalculateValue() - statusEffect.GeneralTracker);
+				float capacityLeft = (float)(statusEffect.CalculateValue() - statusEffect.GeneralTracker);
 				float finalAdjustedDamage = damageInfo.FinalAdjustedDamage;
 				// A hit equal to or above the capacity left takes the else branch. It is reduced
 				// by that capacity and the shield is removed; an exact match leaves zero damage.
-				if (finalAdjustedDamage < num)
+				if (finalAdjustedDamage < capacityLeft)
 				{
 					Console.AddBatchedMessage(Console.Format(GuiStringTable.GetTextWithLinks(1330), IDisplayNameUtilities.GetName(statusEffect), finalAdjustedDamage.ToString("#0")), statusEffect.Target.GetStatusEffectTargetGameObject(), Color.white, new Console.BatchedAttackData(damageInfo));
 					damageInfo.FinalAdjustedDamage = 0f;
@@ -320,8 +320,8 @@ namespace Game
 				}
 				else
 				{
-					Console.AddBatchedMessage(Console.Format(GuiStringTable.GetTextWithLinks(1331), IDisplayNameUtilities.GetName(statusEffect), num.ToString("#0")), statusEffect.Target.GetStatusEffectTargetGameObject(), Color.white, new Console.BatchedAttackData(damageInfo));
-					damageInfo.FinalAdjustedDamage -= num;
+					Console.AddBatchedMessage(Console.Format(GuiStringTable.GetTextWithLinks(1331), IDisplayNameUtilities.GetName(statusEffect), capacityLeft.ToString("#0")), statusEffect.Target.GetStatusEffectTargetGameObject(), Color.white, new Console.BatchedAttackData(damageInfo));
+					damageInfo.FinalAdjustedDamage -= capacityLeft;
 					statusEffect.Remove();
 				}
 				// The tracker grows by the whole hit in both branches, not only by the part
@@ -344,14 +344,14 @@ namespace Game
 				GameObject statusEffectOriginGameObjectOwner = statusEffect.GetStatusEffectOriginGameObjectOwner();
 				if (statusEffectOriginGameObjectOwner != null)
 				{
-					Health component = statusEffectOriginGameObjectOwner.GetComponent<Health>();
-					if (component != null && !component.IsUnconscious && !component.IsDead)
+					Health ownerHealth = statusEffectOriginGameObjectOwner.GetComponent<Health>();
+					if (ownerHealth != null && !ownerHealth.IsUnconscious && !ownerHealth.IsDead)
 					{
-						float num = (float)statusEffect.CalculateValue();
-						float value = damageInfo.FinalAdjustedDamage * (1f - num);
-						damageInfo.FinalAdjustedDamage *= num;
-						damageInfo.ArmorAdjustedDamage *= num;
-						component.DoDamage(value, statusEffect.GameData.DamageTypeValue, statusEffect);
+						float keptShare = (float)statusEffect.CalculateValue();
+						float transferredDamage = damageInfo.FinalAdjustedDamage * (1f - keptShare);
+						damageInfo.FinalAdjustedDamage *= keptShare;
+						damageInfo.ArmorAdjustedDamage *= keptShare;
+						ownerHealth.DoDamage(transferredDamage, statusEffect.GameData.DamageTypeValue, statusEffect);
 					}
 				}
 			}
