@@ -479,11 +479,11 @@ namespace Game
         {
             // The skill bonus, the all-skills bonus and the class/background bonus are each
             // truncated to int separately before summing.
-            int num = baseValue + (int) this.StatusEffectManager.CalculateValueForStat(StatusEffectType.Skill, new StatusEffectQueryParams()
+            int skillValue = baseValue + (int) this.StatusEffectManager.CalculateValueForStat(StatusEffectType.Skill, new StatusEffectQueryParams()
             {
                 Skill = skill
             }, breakdown) + (int) this.StatusEffectManager.CalculateValueForStat(StatusEffectType.SkillAll, breakdown) + this.GetClassBackgroundSkillBonus(skill, breakdown);
-            return num;
+            return skillValue;
         }
 
         private static float fatigueSoundDelay = 180f;

@@ -72,17 +72,17 @@ using Onyx;
 
 		public static int GetDefenseBonusFromLevel(int level)
 		{
-			int mathfMax;
+			int clampedLevel;
 			// Levels below 1 count as level 1, so level 1 and below give no defense bonus.
 			if (level < 1)
 			{
-				mathfMax = 1;
+				clampedLevel = 1;
 			}
 			else
 			{
-				mathfMax = level;
+				clampedLevel = level;
 			}
-			int num = mathfMax;
+			int num = clampedLevel;
 			int defensePerLevel =GlobalGameSettingsGameData.Instance.DefensePerLevel;
 			
 			// Example: level 5 with DefensePerLevel 3 gives (5 - 1) * 3 = 12.

@@ -267,21 +267,21 @@ namespace Game {
     public static bool IsPartySkillValueCount( Guid skillGuid, Operator comparisonOperator, int skillValue, Operator partyOperator, int partyValue, bool hideNotificationIfFailure )
     {
       var instance = Onyx.SingletonBehavior<PartyManager>.Instance;
-      int num = 0;
+      int passedCount = 0;
       // Only active primary party members are counted. Members without CharacterStats are skipped
       // and do not count as failures.
       foreach( var primaryPartyMember in instance.GetActivePrimaryPartyMembers() ) {
-        var component = ComponentUtils.GetComponent<CharacterStats>( primaryPartyMember );
+        var memberStats = ComponentUtils.GetComponent<CharacterStats>( primaryPartyMember );
         // Each member is tested without assistance (false), so the count reflects individual
         // scores and one member cannot help another pass. The hide-failure flag is passed through,
         // so each member's check may still produce its own notification.
-        if ( component != null && Conditionals.IsSkillValue( component, skillGuid, comparisonOperator, skillValue, false, hideNotificationIfFailure ) ) {
-          ++num;
+        if ( memberStats != null && Conditionals.IsSkillValue( memberStats, skillGuid, comparisonOperator, skillValue, false, hideNotificationIfFailure ) ) {
+          ++passedCount;
         }
       }
       // The number of members who passed is compared against partyValue. With the default EqualTo
       // and 0, the result is true only when nobody passes.
-      return CompareInt(num, partyValue, partyOperator);
+      return CompareInt(passedCount, partyValue, partyOperator);
     }
 
     [ConditionalScript( "Is Character Using S.I.", "Conditionals\\RPG" )]

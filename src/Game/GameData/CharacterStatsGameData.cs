@@ -232,9 +232,9 @@ namespace Game.GameData
 		{
 			int value = (!instance) ? CalculateBaseAttribute(attribute) : instance.CalculateAttribute(attribute);
 
-			int num = StatBreakdown.AddAdditiveBonus(breakdown, CharacterStatsUtility.GetStatDefenseTypeBonus(value), StringTableType.Gui, GuiStringTable.GetAttributeTypeID(attribute));
+			int bonus = StatBreakdown.AddAdditiveBonus(breakdown, CharacterStatsUtility.GetStatDefenseTypeBonus(value), StringTableType.Gui, GuiStringTable.GetAttributeTypeID(attribute));
 
-			return num;
+			return bonus;
 		}
 
 		/// <summary>

@@ -29,21 +29,21 @@ namespace Game.UI
                     m_baseAlpha = 1f;
                 }
             }
-            bool flag = item.Blocked;
+            bool hidden = item.Blocked;
             // With Invert set, the widget shows only while the slot is blocked.
             if (Invert)
             {
-                flag = !flag;
+                hidden = !hidden;
             }
             if (m_button)
             {
-                m_button.enabled = !flag;
+                m_button.enabled = !hidden;
             }
-            m_widget.alpha = ((!flag) ? m_baseAlpha : 0f);
+            m_widget.alpha = ((!hidden) ? m_baseAlpha : 0f);
             // Sprite colouring is turned off while hidden.
             if (m_button is UIImageButtonRevised)
             {
-                ((UIImageButtonRevised)m_button).ColorSprite = !flag;
+                ((UIImageButtonRevised)m_button).ColorSprite = !hidden;
             }
         }
     }

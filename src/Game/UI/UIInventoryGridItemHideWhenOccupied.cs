@@ -31,16 +31,16 @@ namespace Game.UI
             }
             // Blocked slots count as occupied, so locked empty slots hide too. Invert shows the
             // widget only when the slot is filled or blocked.
-            bool flag = !item.IsEmpty || item.Blocked;
+            bool hidden = !item.IsEmpty || item.Blocked;
             if (Invert)
             {
-                flag = !flag;
+                hidden = !hidden;
             }
             if (m_button)
             {
-                m_button.enabled = !flag;
+                m_button.enabled = !hidden;
             }
-            m_widget.alpha = ((!flag) ? m_baseAlpha : 0f);
+            m_widget.alpha = ((!hidden) ? m_baseAlpha : 0f);
         }
     }
 }
