@@ -82,11 +82,10 @@ using Onyx;
 			{
 				clampedLevel = level;
 			}
-			int num = clampedLevel;
 			int defensePerLevel =GlobalGameSettingsGameData.Instance.DefensePerLevel;
 			
 			// Example: level 5 with DefensePerLevel 3 gives (5 - 1) * 3 = 12.
-			return ((num - 1) * (defensePerLevel));
+			return ((clampedLevel - 1) * (defensePerLevel));
 		}
 		
 		public static int GetAccuracyBonusFromLevel(int level)
