@@ -421,6 +421,11 @@ namespace Game.Tests
 		public void MoveOpensTheClosedDoorThatBlocksItsPath()
 		{
 			TestScene.Boot();
+			// Eighteen doors far away and one in the way: the door network holds them all.
+			for (int i = 0; i < 18; i++)
+			{
+				new GameObject("Far Door " + i).AddComponent<Door>().transform.position = new Vector3(20f + 3f * i, 0f, 20f);
+			}
 			GameObject doorObject = new GameObject("Door");
 			doorObject.SetActive(false);
 			doorObject.transform.position = new Vector3(-6f, 0f, 3f);
@@ -452,37 +457,6 @@ namespace Game.Tests
 			Assert.True(walker.transform.position.z < -1f);
 			TestScene.Frames(150);
 			Assert.True(Distance2D(walker.transform.position, new Vector3(-6f, 0f, 6f)) < 0.5f);
-		}
-
-		[Fact]
-		public void MoveFindsTheBlockingDoorAmongNineteenDoors()
-		{
-			TestScene.Boot();
-			// Eighteen doors far away and one in the way.
-			for (int i = 0; i < 18; i++)
-			{
-				new GameObject("Far Door " + i).AddComponent<Door>().transform.position = new Vector3(20f + 3f * i, 0f, 20f);
-			}
-			GameObject doorObject = new GameObject("Door");
-			doorObject.SetActive(false);
-			doorObject.transform.position = new Vector3(-6f, 0f, 3f);
-			NavMeshObstacle obstacle = doorObject.AddComponent<NavMeshObstacle>();
-			obstacle.carving = true;
-			obstacle.size = new Vector3(2f, 2f, 0.2f);
-			Door door = doorObject.AddComponent<Door>();
-			door.UseRadius = 2.5f;
-			door.InteractionObject = new GameObject("Door Handle");
-			door.InteractionObject.transform.position = new Vector3(-6f, 0f, 2f);
-			doorObject.SetActive(true);
-			GameObject walker = Host.Start.SpawnCharacter("Walker", Host.Start.PlayerCharacterID, false);
-			walker.transform.position = new Vector3(-6f, 0f, -4f);
-			TestScene.Frames(2);
-			AIBehavior move = AIBehaviorManager.AllocateBehavior(AIBehaviorType.Move);
-			move.AIParams.SetPosition(new Vector3(-6f, 0f, 6f));
-			move.AIParams.SetRadius(0.2f);
-			walker.GetComponent<AIController>().BehaviorStack.PushBehavior(move);
-			TestScene.Frames(1);
-			Assert.Same(door, walker.GetComponent<Mover>().BlockedByDoor);
 		}
 
 		[Fact]
