@@ -406,13 +406,13 @@ namespace Game.Tests
 			return creation.GetCurrentController().GetComponentsInChildren<UICharacterCreationAbilitySetter>();
 		}
 
-		[Fact]
-		public void AbilityPageSelectsAndDeselectsWithinItsPoints()
+		/// <summary>Opens the creation of a new player character of the given level on its first ability page.</summary>
+		private static UICharacterCreationManager OpenAbilityPage(int level)
 		{
 			Host.Start.Report report = TestScene.Boot();
 			TestScene.Frames(1);
 			UICharacterCreationManager creation = UICharacterCreationManager.Instance;
-			creation.OpenCharacterCreation(UICharacterCreationManager.CharacterCreationType.NewPlayer, report.Player, 0, 1, 0, false);
+			creation.OpenCharacterCreation(UICharacterCreationManager.CharacterCreationType.NewPlayer, report.Player, 0, level, 0, false);
 			CharacterCreationCharacter character = creation.ActiveCharacter;
 			character.Race = Data<RaceGameData>(30);
 			character.Subrace = Subrace.Meadow_Human;
@@ -420,6 +420,14 @@ namespace Game.Tests
 			character.Personality = Data<PersonalityGameData>(13004);
 			character.HeadModel = "Head_01";
 			creation.MoveToController(System.Array.Find(creation.GetComponentsInChildren<UICharacterCreationController>(true), c => c.Type == UICharacterCreationController.ControllerType.Cre_AbilitiesClass1));
+			return creation;
+		}
+
+		[Fact]
+		public void AbilityPageSelectsAndDeselectsWithinItsPoints()
+		{
+			UICharacterCreationManager creation = OpenAbilityPage(1);
+			CharacterCreationCharacter character = creation.ActiveCharacter;
 			UICharacterCreationController page = creation.GetCurrentController();
 			Assert.Equal(UICharacterCreationController.ControllerType.Cre_AbilitiesClass1, page.Type);
 			Assert.False(page.IsComplete());
@@ -446,18 +454,9 @@ namespace Game.Tests
 		[Fact]
 		public void AbilityPickHeldForTwoLevelsDeselectsInOneClick()
 		{
-			Host.Start.Report report = TestScene.Boot();
-			TestScene.Frames(1);
-			UICharacterCreationManager creation = UICharacterCreationManager.Instance;
 			// A new character made at level 3 has a General point at level 1 and one at level 3.
-			creation.OpenCharacterCreation(UICharacterCreationManager.CharacterCreationType.NewPlayer, report.Player, 0, 3, 0, false);
+			UICharacterCreationManager creation = OpenAbilityPage(3);
 			CharacterCreationCharacter character = creation.ActiveCharacter;
-			character.Race = Data<RaceGameData>(30);
-			character.Subrace = Subrace.Meadow_Human;
-			character.RacialBodyType = Race.Human;
-			character.Personality = Data<PersonalityGameData>(13004);
-			character.HeadModel = "Head_01";
-			creation.MoveToController(System.Array.Find(creation.GetComponentsInChildren<UICharacterCreationController>(true), c => c.Type == UICharacterCreationController.ControllerType.Cre_AbilitiesClass1));
 			UICharacterCreationAbilitySetter line = AbilityLines(creation)[0];
 			Assert.Equal(2, character.AbilitySelectionStates.Count);
 			line.SendMessage("OnClick");
