@@ -449,16 +449,14 @@ public class GameRender : BaseRender
 
     static HashSet<int> m_disabledLights = new HashSet<int>();
     static HashSet<int> m_disabledParticles = new HashSet<int>();
-    static HashSet<int> m_disabledShadows = new HashSet<int>();
-    static HashSet<int> m_disabledVegetation = new HashSet<int>();
-
     private struct SavedShadowSettings
     {
         public UnityEngine.Rendering.LightProbeUsage lightProbeUsage;
         public UnityEngine.Rendering.ShadowCastingMode shadowCastingMode;
         public bool receiveShadows;
     }
-    static Dictionary<int, SavedShadowSettings> m_savedShadowSettings = new Dictionary<int, SavedShadowSettings>();
+    static Dictionary<int, SavedShadowSettings> m_disabledShadows = new Dictionary<int, SavedShadowSettings>();
+    static HashSet<int> m_disabledVegetation = new HashSet<int>();
 
     static string m_disableSceneName = string.Empty;
 
@@ -589,7 +587,6 @@ public class GameRender : BaseRender
         m_disabledLights.Clear();
         m_disabledParticles.Clear();
         m_disabledShadows.Clear();
-        m_savedShadowSettings.Clear();
         m_disabledVegetation.Clear();
     }
 
@@ -715,14 +712,13 @@ public class GameRender : BaseRender
             {
                 // Lighting-probe and shadow settings are saved before being overwritten, and
                 // re-enabling restores them.
-                if (!m_disabledShadows.Contains(id))
+                if (!m_disabledShadows.ContainsKey(id))
                 {
-                    m_disabledShadows.Add(id);
                     SavedShadowSettings saved = new SavedShadowSettings();
                     saved.lightProbeUsage = renderer.lightProbeUsage;
                     saved.shadowCastingMode = renderer.shadowCastingMode;
                     saved.receiveShadows = renderer.receiveShadows;
-                    m_savedShadowSettings[id] = saved;
+                    m_disabledShadows.Add(id, saved);
                     renderer.lightProbeUsage = UnityEngine.Rendering.LightProbeUsage.Off;
                     renderer.shadowCastingMode = UnityEngine.Rendering.ShadowCastingMode.Off;
                     renderer.receiveShadows = false;
@@ -730,16 +726,12 @@ public class GameRender : BaseRender
             }
             else
             {
-                if (m_disabledShadows.Contains(id))
+                SavedShadowSettings saved;
+                if (m_disabledShadows.TryGetValue(id, out saved))
                 {
-                    SavedShadowSettings saved;
-                    if (m_savedShadowSettings.TryGetValue(id, out saved))
-                    {
-                        renderer.lightProbeUsage = saved.lightProbeUsage;
-                        renderer.shadowCastingMode = saved.shadowCastingMode;
-                        renderer.receiveShadows = saved.receiveShadows;
-                        m_savedShadowSettings.Remove(id);
-                    }
+                    renderer.lightProbeUsage = saved.lightProbeUsage;
+                    renderer.shadowCastingMode = saved.shadowCastingMode;
+                    renderer.receiveShadows = saved.receiveShadows;
                     m_disabledShadows.Remove(id);
                 }
             }
