@@ -106,14 +106,7 @@ namespace Game.UI
 
         private void OnCancelClicked(GameObject go)
         {
-            // The conditional is deleted here, and the flag is cleared so Hide(true) does not
-            // delete it again.
-            if (m_deleteConditionalOnCancel)
-            {
-                m_sourceConditionalSetItem.Delete();
-                m_deleteConditionalOnCancel = false;
-            }
-
+            // Hide(true) deletes a conditional that was added just for this pick.
             Hide(true);
         }
         #endregion //#region Button Methods
