@@ -67,13 +67,8 @@ namespace Game.UI
           if (ParentCreationSelector != null && ParentCreationSelector.SelectedObject.AllClassLevelData.TryGetValue(classSelection, out levelData))
           {
             currentPowerPoints = levelData.GetClassPowerPoints();
+            // With or without IncludeLevelUpPrediction, the fill is computed from the earned points.
             levelUpPowerPoints = currentPowerPoints;
-            // Without IncludeLevelUpPrediction, levelUpPowerPoints stays at the earned points and the fill is
-            // computed from them.
-            if (IncludeLevelUpPrediction)
-            {
-              levelUpPowerPoints = currentPowerPoints;
-            }
           }
         }
       }
