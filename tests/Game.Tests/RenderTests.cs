@@ -98,6 +98,18 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void IndependentColorTweenKeepsItsColorOffTheLight()
+		{
+			TestScene.Boot();
+			Light sun = GameObject.Find("Sun").GetComponent<Light>();
+			Color before = sun.color;
+			UITweener tween = TweenColorIndependent.Begin(sun.gameObject, 0f, Color.red);
+			Assert.IsType<TweenColorIndependent>(tween);
+			Assert.Equal(Color.red, ((TweenColorIndependent)tween).color);
+			Assert.Equal(before, sun.color);
+		}
+
+		[Fact]
 		public void InteriorLevelTakesIdentityColorGradeAndExteriorTintsTheSun()
 		{
 			TestScene.Boot();
