@@ -25,7 +25,7 @@ namespace Game
 
         /// <summary>
         /// Static, so it is shared by every node; it keeps two adventurer nodes from spawning the
-        /// same player-made character. RemoveCompanion takes the entry out again.
+        /// same player-made character. Joining the party or RemoveCompanion takes the entry out again.
         /// </summary>
         private static List<Guid> s_spawnedAdventurers = new List<Guid>();
         
@@ -55,6 +55,7 @@ namespace Game
             // OnDestroy would destroy a party member.
             if (add && partyMember == CompanionObj)
             {
+                s_spawnedAdventurers.Remove(InstanceID.GetObjectID(CompanionObj));
                 CompanionObj = null;
             }
             else if (!add)

@@ -100,6 +100,32 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void CompanionNodeLetsGoOfAMemberThatJoins()
+		{
+			Boot();
+			PartyManager party = PartyManager.Instance;
+			GameObject first = Companion();
+			GameObject second = Companion();
+			party.AddToParty(first, PartyMemberType.Primary, PartyMemberStatus.Active);
+			party.AddToParty(second, PartyMemberType.Primary, PartyMemberStatus.Active);
+			PartyMemberData firstData = party.GetPartyMemberData(first);
+			PartyMemberData secondData = party.GetPartyMemberData(second);
+			firstData.IsPlayerMade = true;
+			secondData.IsPlayerMade = true;
+			CompanionNode node = new GameObject("Node").AddComponent<CompanionNode>();
+			node.UseForAdventurer = true;
+			TestScene.Frames(1);
+
+			// A player-made character that joins from the node and leaves again can stand there again.
+			party.SaveAndRemovePartyMember(firstData);
+			Assert.Same(first, node.CompanionObj);
+			party.RestorePartyMember(firstData, false);
+			Assert.Null(node.CompanionObj);
+			party.SaveAndRemovePartyMember(firstData);
+			Assert.Same(first, node.CompanionObj);
+		}
+
+		[Fact]
 		public void AwayFromPartyMeasuresTheOtherMembers()
 		{
 			Boot();
