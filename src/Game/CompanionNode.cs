@@ -51,10 +51,15 @@ namespace Game
         
         private void OnActivePartyMembersChanged(GameObject partyMember, bool add)
         {
-            // The companion joined the party, so drop the reference; otherwise RemoveCompanion in
-            // OnDestroy would destroy a party member.
+            // The companion joined the party, so drop the reference and the death handler;
+            // otherwise RemoveCompanion in OnDestroy would destroy a party member.
             if (add && partyMember == CompanionObj)
             {
+                Health health = CompanionObj.GetComponent<Health>();
+                if (health)
+                {
+                    health.OnDeath -= HandleOnDeath;
+                }
                 s_spawnedAdventurers.Remove(InstanceID.GetObjectID(CompanionObj));
                 CompanionObj = null;
             }
@@ -153,8 +158,8 @@ namespace Game
                 Health health = obj.GetComponent<Health>();
                 if (health)
                 {
-                    // If the companion dies, it is taken out of the party and the node lets go of
-                    // it.
+                    // If the companion dies while the node holds it, it is taken out of the party
+                    // and the node lets go of it.
                     health.OnDeath += HandleOnDeath;
                 }
                 

@@ -123,6 +123,14 @@ namespace Game.Tests
 			Assert.Null(node.CompanionObj);
 			party.SaveAndRemovePartyMember(firstData);
 			Assert.Same(first, node.CompanionObj);
+
+			// Once it joined, its death leaves the node's next companion alone.
+			party.RestorePartyMember(firstData, false);
+			party.SaveAndRemovePartyMember(secondData);
+			Assert.Same(second, node.CompanionObj);
+			first.GetComponent<Health>().Kill(null, null, false);
+			Assert.Same(second, node.CompanionObj);
+			Assert.Equal(PartyMemberStatus.InactiveAvailable, party.GetPartyMemberStatus(second));
 		}
 
 		[Fact]
