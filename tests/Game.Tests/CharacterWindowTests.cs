@@ -118,6 +118,38 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void BehaviorEditorRowsShowTheTargetingAFilterLeavesAndKeepTheCooldownOnBadText()
+		{
+			TestScene.Boot();
+			TestScene.ReloadPresetAIBehaviors();
+			TestScene.Frames(1);
+			UIAIBehaviorEditor editor = UIAIBehaviorEditor.Instance;
+			editor.ShowWindow();
+			editor.CopyBehavior(editor.GetCurrentBehavior());
+			TestScene.Frames(1);
+			AIConditionalActionSet data = editor.GetCurrentBehavior().ConditionalActionSets[0];
+			UIBehaviorConditionalActionSetGridItem setItem = editor.ConditionalActionSetGrid.GetClone(0).GetComponent<UIBehaviorConditionalActionSetGridItem>();
+			UIBehaviorActionSetGridItem actionItem = setItem.ActionSetItemGrid.GetClone(0).GetComponent<UIBehaviorActionSetGridItem>();
+
+			// The self filter does not take the "any" preference: the preference put in its place is the one shown.
+			actionItem.SetAbility(Data<GenericAbilityGameData>(7020));
+			actionItem.TargetingFilterDropdown.Select(Data<CustomAITargetingFilterGameData>(13002));
+			Assert.Same(Data<AITargetingPreferenceGameData>(13003), data.ActionSets[0].TargetingPreference);
+			Assert.Same(data.ActionSets[0].TargetingPreference, actionItem.TargetPreferenceButton.GetComponent<UITooltipContentTrigger>().Tooltippable);
+
+			// A number sets the cooldown; a cleared field or other text keeps it and shows it again.
+			setItem.CooldownField.onEndEdit.Invoke("4");
+			Assert.Equal(4f, data.Cooldown);
+			foreach (string text in new string[] { "", "soon" })
+			{
+				setItem.CooldownField.text = text;
+				setItem.CooldownField.onEndEdit.Invoke(text);
+				Assert.Equal(4f, data.Cooldown);
+				Assert.Equal("4", setItem.CooldownField.text);
+			}
+		}
+
+		[Fact]
 		public void AiCustomizerEditButtonOpensBehaviorEditorForSelectedMember()
 		{
 			Host.Start.Report report = TestScene.Boot();

@@ -218,6 +218,9 @@ namespace Game.UI
             // targeting filter.
             PreferenceDropdown.Options = CustomAIBehaviorManager.GetSupportedTargetingPreferencesForTargetingType(m_actionSet.TargetingFilter).ToArray();
             PreferenceDropdown.SelectedItem = m_actionSet.TargetingPreference;
+            TargetPreferenceButton.TextLabel.text = m_actionSet.TargetingPreference.GetDisplayString();
+            UITooltipContentTrigger preferenceTooltip = ResourceManager.GetOrAddComponent<UITooltipContentTrigger>(TargetPreferenceButton.gameObject);
+            preferenceTooltip.SetTooltipContent(m_actionSet.TargetingPreference);
         }
         
         /// <summary>
@@ -391,9 +394,17 @@ namespace Game
 
         void OnCooldownAccept(string value)
         {
-            // The text is parsed with the current culture; input that is not an integer makes
-            // Int32.Parse throw.
-            m_conditionalActionSet.SetCooldown(Int32.Parse(value, TextUtils.CurrentCulture));
+            // The text is parsed with the current culture; input that is not an integer (a cleared
+            // field included) keeps the cooldown and shows it again.
+            int cooldown;
+            if (Int32.TryParse(value, System.Globalization.NumberStyles.Integer, TextUtils.CurrentCulture, out cooldown))
+            {
+                m_conditionalActionSet.SetCooldown(cooldown);
+            }
+            else
+            {
+                CooldownField.text = m_conditionalActionSet.Cooldown.ToString();
+            }
         }
 
         public void SetConditionalActionSet(UIBehaviorConditionalActionSetItemGrid parent, AIConditionalActionSet conditionalActionSet)
