@@ -3445,6 +3445,8 @@ namespace Game
             }
             AddString(ref msg, "TaskJournalQuest", journalTaskString);
 
+            SendMessage(msg);
+
             if (updateMasterEvent)
                 MasterStateEvent();
         }

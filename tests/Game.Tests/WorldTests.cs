@@ -288,6 +288,11 @@ namespace Game.Tests
 				Assert.Contains(connection.Records, r => r.Tag == "game.live" && r.Json.Contains("\"Name\":\"ApplicationSessionBegin\""));
 				Assert.DoesNotContain(connection.Records, r => r.Json.Contains("localhost"));
 				Assert.Contains(connection.Records, r => r.Json.Contains("127.0.0.9"));
+
+				// A quest start sends its row, then a progression snapshot and a master row.
+				QuestManager.Instance.StartQuest(new Guid("00000000-0000-4000-8000-000000011201"), 0);
+				analytics.QuestUpdated(QuestManager.Instance.GetLoadedQuestList()[0], AnalyticsManager.EQuestState.QuestStart);
+				Assert.Contains(connection.Records, r => r.Json.Contains("\"Name\":\"StateEvent_Progression\"") && r.Json.Contains("quest_start"));
 			}
 			finally
 			{
