@@ -146,8 +146,13 @@ namespace Game.UI
         private void OnDropdownOptionChanged(object selection)
         {
             // The cast holds because every option built above is an AIDecisionTreeDropdownItem.
-            // Picking none sets Setting to null.
+            // Picking none sets Setting to null. With Set on, the pick becomes the party member's
+            // only tree, or leaves it none.
             Setting = ((AIDecisionTreeDropdownItem)selection).DecisionTree;
+            if (Set && m_SelectedPartyMember != null)
+            {
+                m_SelectedPartyMember.AutoAttackSettings.DecisionTrees = Setting != null ? new Onyx.AIDecisionTreeData[] { Setting } : new Onyx.AIDecisionTreeData[0];
+            }
         }
     }
 }
