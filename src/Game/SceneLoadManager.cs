@@ -1002,10 +1002,10 @@ namespace Game
             string sceneName = UnityEngine.SceneManagement.SceneManager.GetActiveScene().name;
             if (!string.IsNullOrEmpty(sceneName))
             {
-                // Enum.Parse ignores case here and throws ArgumentException when the active scene
-                // name matches no MapType member.
-                GameData.MapType mapType = (GameData.MapType)Enum.Parse(typeof(GameData.MapType), sceneName, true);
-                if (mapType != GameData.MapType.None)
+                // Enum.TryParse ignores case here and fails when the active scene name matches no
+                // MapType member.
+                GameData.MapType mapType;
+                if (Enum.TryParse(sceneName, true, out mapType) && mapType != GameData.MapType.None)
                 {
                     return mapType;
                 }

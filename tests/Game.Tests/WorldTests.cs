@@ -33,6 +33,8 @@ namespace Game.Tests
 		public void FirstMapLoadsFromTheStartAndSwitchRunsTheStagesInOrder()
 		{
 			TestScene.Boot();
+			// The start's own scene names no map.
+			Assert.Equal(MapType.None, SceneLoadManager.Instance.GetActiveSceneType());
 			List<string> loaded = new List<string>();
 			Action<string> onLoaded = name => loaded.Add(name);
 			GameState.OnLevelLoaded += onLoaded;
@@ -42,6 +44,7 @@ namespace Game.Tests
 				MapGameData town = Data<MapGameData>(TownID);
 				Assert.True(SceneLoadManager.Instance.IsSceneLoaded(town));
 				Assert.Equal("Town", SceneManager.GetActiveScene().name);
+				Assert.Equal(MapType.Town, SceneLoadManager.Instance.GetActiveSceneType());
 				Assert.Same(town, GameState.Instance.CurrentMap);
 				Assert.Equal(new[] { "Town" }, loaded.ToArray());
 				Assert.False(GameState.IsLoading);
