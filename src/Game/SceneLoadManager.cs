@@ -1095,17 +1095,17 @@ namespace Game
         /// </summary>
         public IEnumerator SetInitialOnyxBehaviorValuesForGameObjectRoutine(GameObject gameObject, RootObjectContainer rootObjectContainer = null)
         {
-            s_onyxBehaviorComponents.Clear();
-            gameObject.GetComponents<OnyxBehavior>(s_onyxBehaviorComponents);
+            List<OnyxBehavior> onyxBehaviorComponents = new List<OnyxBehavior>();
+            gameObject.GetComponents<OnyxBehavior>(onyxBehaviorComponents);
 
             // Give one frame to finish assigning initial values.
             yield return null;
 
             // Handle Setting Values based on ExecutionOrder programming requirements.
-            s_onyxBehaviorComponents.Sort(ScriptExecutionOrder.Instance);
-            for (int i = 0; i < s_onyxBehaviorComponents.Count; ++i)
+            onyxBehaviorComponents.Sort(ScriptExecutionOrder.Instance);
+            for (int i = 0; i < onyxBehaviorComponents.Count; ++i)
             {
-                s_onyxBehaviorComponents[i].EnsureDefaultValuesSet();
+                onyxBehaviorComponents[i].EnsureDefaultValuesSet();
 
                 if (rootObjectContainer != null)
                 {
@@ -1113,14 +1113,14 @@ namespace Game
 
                     if (belongingScene != null)
                     {
-                        belongingScene.RegisterInitializedOnyxBehavior(s_onyxBehaviorComponents[i]);
+                        belongingScene.RegisterInitializedOnyxBehavior(onyxBehaviorComponents[i]);
                     }
                 }
 
                 yield return null;
             }
 
-            s_onyxBehaviorComponents.Clear();
+            onyxBehaviorComponents.Clear();
         }
 
         public IEnumerator PreactivateOnyxBehaviorRoutine(OnyxBehavior behavior)

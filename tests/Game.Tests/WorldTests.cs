@@ -80,6 +80,21 @@ namespace Game.Tests
 				Assert.True(SceneLoadManager.Instance.IsSceneLoaded(harbor));
 				Assert.False(SceneLoadManager.Instance.IsSceneLoaded(town));
 				Assert.False(SceneManager.GetSceneByName("Town").IsValid());
+
+				// Two objects set up at the same time each get their own behaviours' defaults.
+				FieldInfo defaultsSet = typeof(Onyx.OnyxBehavior).GetField("m_defaultValuesSet", BindingFlags.NonPublic | BindingFlags.Instance);
+				GameObject[] objects = { new GameObject("A"), new GameObject("B") };
+				foreach (GameObject go in objects)
+				{
+					go.SetActive(false);
+					go.AddComponent<Onyx.OnyxBehavior>();
+					SceneLoadManager.Instance.StartCoroutine(SceneLoadManager.Instance.SetInitialOnyxBehaviorValuesForGameObjectRoutine(go));
+				}
+				TestScene.Frames(3);
+				foreach (GameObject go in objects)
+				{
+					Assert.True((bool)defaultsSet.GetValue(go.GetComponent<Onyx.OnyxBehavior>()), go.name);
+				}
 			}
 			finally
 			{
