@@ -16,6 +16,16 @@ namespace Game.UI
     #endregion
 
     #region General Functions
+    protected override void OnyxDestroy()
+    {
+      if (m_parentClassSelector != null)
+      {
+        OnyxEventUtility.UnsubscribeSafe(m_parentClassSelector.OnSelectedObjectChanged, OnSelectedCharacterClassChanged);
+      }
+
+      base.OnyxDestroy();
+    }
+
     /// <summary>
     /// The class selector is found and subscribed before base.FindParent runs, so it is already set
     /// by then.
