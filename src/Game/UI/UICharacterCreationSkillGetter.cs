@@ -9,6 +9,15 @@ namespace Game.UI
     TextMeshPro m_label;
     ISelectAnObject<SkillGameData> m_skillParent;
 
+    protected override void OnyxDestroy()
+    {
+      if (m_skillParent != null)
+      {
+        m_skillParent.OnSelectedObjectChanged.UnsubscribeSafe(OnSelectedSkillChanged);
+      }
+      base.OnyxDestroy();
+    }
+
     public override void FindParent()
     {
       // Also listens to the skill selector, so the label refreshes when either the skill or the

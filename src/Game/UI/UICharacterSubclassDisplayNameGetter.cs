@@ -16,6 +16,16 @@ namespace Game.UI
     #endregion
 
     #region General Functions
+    protected override void OnyxDestroy()
+    {
+      if (m_parentSubclassSelector != null)
+      {
+        OnyxEventUtility.UnsubscribeSafe(m_parentSubclassSelector.OnSelectedObjectChanged, OnSelectedCharacterSubclassChanged);
+      }
+
+      base.OnyxDestroy();
+    }
+
     /// <summary>
     /// The subclass selector is found and subscribed before base.FindParent runs, so it is already
     /// set by then.

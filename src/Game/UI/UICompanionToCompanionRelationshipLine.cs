@@ -37,6 +37,19 @@ namespace Game.UI
 		}
 
 		//-----------------------------------------------------------------------------
+		// OnyxDestroy
+		//-----------------------------------------------------------------------------
+		protected override void OnyxDestroy()
+		{
+			if(m_targetStatsSelector!=null)
+			{
+				m_targetStatsSelector.OnSelectedObjectChanged.UnsubscribeSafe(NotifyParentCharacterStatsChanged);
+			}
+
+			base.OnyxDestroy();
+		}
+
+		//-----------------------------------------------------------------------------
 		// OnyxEnable
 		//-----------------------------------------------------------------------------
 		protected override void OnyxEnable()

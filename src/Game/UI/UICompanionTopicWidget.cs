@@ -34,6 +34,20 @@ namespace Game.UI
       FindParent();
     }
 
+    protected override void OnyxDestroy()
+    {
+      if (m_topicSelector != null)
+      {
+        OnyxEventUtility.UnsubscribeSafe(m_topicSelector.OnSelectedObjectChanged, NotifyTopicChanged);
+      }
+      if (m_characterStatsSelector != null)
+      {
+        OnyxEventUtility.UnsubscribeSafe(m_characterStatsSelector.OnSelectedObjectChanged, NotifyCharacterStatsChanged);
+      }
+
+      base.OnyxDestroy();
+    }
+
     public void FindParent()
     {
       UIParentSelectorListener<GameData.TopicGameData>.FindAndSubscribe(
