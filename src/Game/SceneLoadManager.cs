@@ -1443,8 +1443,7 @@ namespace Game
                 }
                 else if (sceneToActivate.CurrentLoadState == SceneLoadState.Active)
                 {
-                    // Already got loaded. No need to check any further.
-                    yield break;
+                    // Already got loaded. No load to start; the switch goes on to activate it.
                 }
 
                 // If zone is different, start loading the zone.

@@ -100,6 +100,21 @@ namespace Game.Tests
 			{
 				GameState.OnLevelLoaded -= onLoaded;
 			}
+
+			// A level open and active at startup beside the one in use: a switch to it ends.
+			TestScene.Boot();
+			SceneManager.LoadScene("Harbor", LoadSceneMode.Additive);
+			TestScene.Frames(3);
+			Assert.Equal("Harbor", SceneManager.GetActiveScene().name);
+			SceneLoadManager.Instance.AsyncLoadAndSwitchToScene(Data<MapGameData>(TownID), false);
+			for (int i = 0; i < 200 && SceneLoadManager.Instance.IsSwitchingScenes(); i++)
+			{
+				TestScene.Frames(1);
+			}
+			Assert.False(SceneLoadManager.Instance.IsSwitchingScenes());
+			Assert.False(GameState.IsLoading);
+			Assert.Equal(1f, Time.timeScale);
+			Assert.Equal("Town", SceneManager.GetActiveScene().name);
 		}
 
 		[Fact]
