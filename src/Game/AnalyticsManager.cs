@@ -383,7 +383,14 @@ namespace Game
             using (WebClient client = new WebClient())
             {
                 string externalIP;
-                externalIP = client.DownloadString(ExternalIpAddressUrl);
+                try
+                {
+                    externalIP = client.DownloadString(ExternalIpAddressUrl);
+                }
+                catch (WebException)
+                {
+                    return "error ip address";
+                }
                 // get rid of any [ \n \r ]
                 externalIP = Regex.Replace(externalIP, @"[\u000A\u000B\u000C\u000D\u2028\u2029\u0085]+", string.Empty);
                 return externalIP;

@@ -326,6 +326,12 @@ namespace Game.Tests
 				QuestManager.Instance.StartQuest(new Guid("00000000-0000-4000-8000-000000011201"), 0);
 				analytics.QuestUpdated(QuestManager.Instance.GetLoadedQuestList()[0], AnalyticsManager.EQuestState.QuestStart);
 				Assert.Contains(connection.Records, r => r.Json.Contains("\"Name\":\"StateEvent_Progression\"") && r.Json.Contains("quest_start"));
+
+				// An address lookup that cannot be reached does not stop the session.
+				analytics.ApplicationSessionEnd(AnalyticsManager.EApplicationEndType.EndTelemetryDisabled);
+				analytics.ExternalIpAddressUrl = "http://127.0.0.1:1/";
+				analytics.ApplicationSessionBegin();
+				Assert.Contains(connection.Records, r => r.Json.Contains("\"Name\":\"ApplicationSessionBegin\"") && r.Json.Contains("error ip address"));
 			}
 			finally
 			{
