@@ -107,9 +107,9 @@ namespace Game
         {    
             if (CompanionObj != null)
             {
-                ResourceManager.DestroyGameObjectImmediate(CompanionObj);
                 // Releases the guid so another adventurer node can pick this character.
                 s_spawnedAdventurers.Remove(InstanceID.GetObjectID(CompanionObj));
+                ResourceManager.DestroyGameObjectImmediate(CompanionObj);
                 CompanionObj = null;
             }
         }

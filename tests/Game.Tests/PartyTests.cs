@@ -131,6 +131,14 @@ namespace Game.Tests
 			first.GetComponent<Health>().Kill(null, null, false);
 			Assert.Same(second, node.CompanionObj);
 			Assert.Equal(PartyMemberStatus.InactiveAvailable, party.GetPartyMemberStatus(second));
+
+			// A node that goes takes its companion along and frees the character for another node.
+			Guid secondID = InstanceID.GetObjectID(second);
+			UnityEngine.Object.DestroyImmediate(node.gameObject);
+			CompanionNode next = new GameObject("Node").AddComponent<CompanionNode>();
+			next.UseForAdventurer = true;
+			next.PlaceCompanion();
+			Assert.Equal(secondID, InstanceID.GetObjectID(next.CompanionObj));
 		}
 
 		[Fact]
