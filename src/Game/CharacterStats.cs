@@ -580,6 +580,7 @@ namespace Game
 			for (int i = 0; i < num_classesPoints_count; ++i)
 			{
 				PersistentUtils.ReadEnum(reader, typeof(CharacterClass));
+				PersistentUtils.ReadInt(reader);
 			}
 			
 			// Here we are trying to read the save data of an IntArray (abstract) and we don't know which derivertive (Power Point) type are we 

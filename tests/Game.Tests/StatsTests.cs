@@ -255,6 +255,27 @@ namespace Game.Tests
 			TestScene.Frames(1);
 			Assert.Equal(2, copyStats.Level);
 			Assert.Equal(stats.CalculateAttribute(AttributeType.Might), copyStats.CalculateAttribute(AttributeType.Might));
+
+			// A version 1 save of plain stats holds per-class point entries (class, points) and power
+			// pools between the talents and the empower value (its version and value, the last 8 bytes).
+			CharacterStats wolf = Host.Start.SpawnCharacter("Wolf", new Guid("00000000-0000-4000-8000-000000014501"), false).GetComponent<CharacterStats>();
+			TestScene.Frames(1);
+			wolf.LevelUpToLevel(2);
+			MemoryStream wolfData = new MemoryStream();
+			wolf.Save(new BinaryWriter(wolfData));
+			byte[] saved = wolfData.ToArray();
+			MemoryStream version1 = new MemoryStream();
+			BinaryWriter writer = new BinaryWriter(version1);
+			writer.Write(saved, 0, saved.Length - 8);
+			writer.Write(1);
+			writer.Write((int)CharacterClass.Fighter);
+			writer.Write(3);
+			writer.Write(0);
+			writer.Write(saved, saved.Length - 8, 8);
+			version1.Position = 0;
+			wolf.Load(new BinaryReader(version1), 1);
+			Assert.Equal(2, wolf.Level);
+			Assert.Equal(version1.Length, version1.Position);
 		}
 
 		[Fact]
