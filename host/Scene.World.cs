@@ -29,6 +29,7 @@ namespace Host
 			CreateManager<WorldTime>("WorldTime");
 			CreateManager<ZoneManager>("ZoneManager");
 			CreateManager<ShipManager>("ShipManager");
+			CreateManager<ShipCrewManager>("ShipCrewManager");
 			CreateManager<ShipDuelManager>("ShipDuelManager");
 			CreateManager<TutorialManager>("TutorialManager");
 			// The telemetry settings the scene holds: no collector address and no certificate here, so

@@ -327,6 +327,11 @@ namespace Game.Tests
 				analytics.QuestUpdated(QuestManager.Instance.GetLoadedQuestList()[0], AnalyticsManager.EQuestState.QuestStart);
 				Assert.Contains(connection.Records, r => r.Json.Contains("\"Name\":\"StateEvent_Progression\"") && r.Json.Contains("quest_start"));
 
+				// A game session with a ship reports the ship and its crew's morale.
+				ShipManager.Instance.AddPlayerShip(ResourceManager.GetGameDataObject<ShipGameData>(Host.Start.SloopID), true);
+				analytics.GameSessionBegin(GameState.PlayerCharacter.GetComponent<Player>().SessionID, true, false, false);
+				Assert.Contains(connection.Records, r => r.Json.Contains("\"Name\":\"StateEvent_Ship\"") && r.Json.Contains("Morale"));
+
 				// An address lookup that cannot be reached does not stop the session.
 				analytics.ApplicationSessionEnd(AnalyticsManager.EApplicationEndType.EndTelemetryDisabled);
 				analytics.ExternalIpAddressUrl = "http://127.0.0.1:1/";
