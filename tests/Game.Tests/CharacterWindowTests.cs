@@ -83,22 +83,31 @@ namespace Game.Tests
 			Assert.Single(CustomAIBehaviorManager.CustomAIBehaviors);
 		}
 
-		[Fact]
-		public void BehaviorEditorPickersAcceptedWithoutAPickChangeNothing()
+		/// <summary>
+		/// Opens the AI editor on a copy of the first preset and gives the row of its first conditional action set.
+		/// </summary>
+		private static UIBehaviorConditionalActionSetGridItem OpenPresetCopy(out UIAIBehaviorEditor editor)
 		{
 			TestScene.Boot();
 			TestScene.ReloadPresetAIBehaviors();
 			TestScene.Frames(1);
-			UIAIBehaviorEditor editor = UIAIBehaviorEditor.Instance;
+			editor = UIAIBehaviorEditor.Instance;
 			editor.ShowWindow();
 			editor.CopyBehavior(editor.GetCurrentBehavior());
+			return editor.ConditionalActionSetGrid.GetClone(0).GetComponent<UIBehaviorConditionalActionSetGridItem>();
+		}
+
+		[Fact]
+		public void BehaviorEditorPickersAcceptedWithoutAPickChangeNothing()
+		{
+			UIAIBehaviorEditor editor;
+			UIBehaviorConditionalActionSetGridItem setItem = OpenPresetCopy(out editor);
 			AIConditionalActionSet data = editor.GetCurrentBehavior().ConditionalActionSets[0];
 			AIActionSet action = data.ActionSets[0];
 			GenericAbilityGameData ability = action.AbilityReference;
 			CustomAITargetingFilterGameData filter = action.TargetingFilter;
 			AITargetingPreferenceGameData preference = action.TargetingPreference;
 			CustomAIConditionalScriptSetGameData script = data.ConditionalSets[0].ConditionalSet;
-			UIBehaviorConditionalActionSetGridItem setItem = editor.ConditionalActionSetGrid.GetClone(0).GetComponent<UIBehaviorConditionalActionSetGridItem>();
 			UIBehaviorActionSetGridItem actionItem = setItem.ActionSetItemGrid.GetClone(0).GetComponent<UIBehaviorActionSetGridItem>();
 
 			// Each picker opened from the copy's first action or conditional and accepted at once keeps what it had.
@@ -120,15 +129,10 @@ namespace Game.Tests
 		[Fact]
 		public void BehaviorEditorRowsShowTheTargetingAFilterLeavesAndKeepTheCooldownOnBadText()
 		{
-			TestScene.Boot();
-			TestScene.ReloadPresetAIBehaviors();
-			TestScene.Frames(1);
-			UIAIBehaviorEditor editor = UIAIBehaviorEditor.Instance;
-			editor.ShowWindow();
-			editor.CopyBehavior(editor.GetCurrentBehavior());
+			UIAIBehaviorEditor editor;
+			UIBehaviorConditionalActionSetGridItem setItem = OpenPresetCopy(out editor);
 			TestScene.Frames(1);
 			AIConditionalActionSet data = editor.GetCurrentBehavior().ConditionalActionSets[0];
-			UIBehaviorConditionalActionSetGridItem setItem = editor.ConditionalActionSetGrid.GetClone(0).GetComponent<UIBehaviorConditionalActionSetGridItem>();
 			UIBehaviorActionSetGridItem actionItem = setItem.ActionSetItemGrid.GetClone(0).GetComponent<UIBehaviorActionSetGridItem>();
 
 			// The self filter does not take the "any" preference: the preference put in its place is the one shown.
