@@ -1119,8 +1119,6 @@ namespace Game
 
                 yield return null;
             }
-
-            onyxBehaviorComponents.Clear();
         }
 
         public IEnumerator PreactivateOnyxBehaviorRoutine(OnyxBehavior behavior)
@@ -1436,14 +1434,11 @@ namespace Game
 
             try
             {
-                // Only call this once. Don't call different load calls on it, because that can mess up load state
+                // Only call this once. Don't call different load calls on it, because that can mess up load state.
+                // A level that is already Active needs no load; the switch goes on to activate it.
                 if (sceneToActivate.CurrentLoadState == SceneLoadState.NotLoaded)
                 {
                     sceneToActivate.StartSceneLoad();
-                }
-                else if (sceneToActivate.CurrentLoadState == SceneLoadState.Active)
-                {
-                    // Already got loaded. No load to start; the switch goes on to activate it.
                 }
 
                 // If zone is different, start loading the zone.
